@@ -1,0 +1,35 @@
+/*
+ * Value converter that formats an integer number of seconds as time text through
+ * TimeConverter.SecsToTime, and turns text back into seconds.
+ */
+using LorraZo.Main.View;
+using System;
+using System.Windows.Data;
+
+namespace LorraZo.Main.Extensions
+{
+    public class SecsToTimeConverter : System.Windows.Data.IValueConverter
+    {
+        //*******************************************************
+        // Convert From/To (code <-> binding usage)
+        //*******************************************************
+        public object Convert(object value, System.Type targetType, object parameter,
+        System.Globalization.CultureInfo culture)
+        {
+            int nr = System.Convert.ToInt32(value);
+            string time = ViewModelHelper.TimeConverter.SecsToTime(nr);
+
+            return time;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter,
+        System.Globalization.CultureInfo culture)
+        {
+            // ConvertBack needs plain integer text; formatted time text makes Int32.Parse throw
+            // FormatException.
+            int secs = Int32.Parse(value.ToString());
+            return secs;
+        }
+
+    }
+}

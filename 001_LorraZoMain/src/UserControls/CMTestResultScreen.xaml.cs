@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace LorraZo.Main.UserControls
+{
+    /// <summary>
+    /// Test result screen of the client mode.
+    /// </summary>
+    public partial class CMTestResultScreen : UserControl
+    {
+    }
+}

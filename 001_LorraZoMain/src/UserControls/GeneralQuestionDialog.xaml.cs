@@ -1,0 +1,34 @@
+/*
+ * Window whose code-behind only loads its markup, here an empty grid; no entered text or patient
+ * type is stored or returned by the code in this class.
+ */
+using System.Windows;
+using System.Windows.Controls;
+
+using LorraZo.Common.HelperFunctions;
+using LorraZo.Controller;
+using LorraZo.Controller.Msg;
+using LorraZo.Controller.Logger;
+using LorraZo.DataAccess.Repositories;
+using LorraZo.Main.View;
+using LorraZo.Main.ViewModel;
+using LorraZo.Model;
+using LorraZo.StringResource;
+
+namespace LorraZo.Main.UserControls
+{
+    /// <summary>
+    /// This dialog box shows a simple header,notations, a field with placeholder with user input, and a buttons
+	/// this dialog box returns the string entered, and paitentType selected
+    /// </summary>
+    public partial class GeneralQuestionDialog : Window
+    {
+        #region Constructor
+        public GeneralQuestionDialog()
+        {
+            // Builds the window content from markup; it must run before any named element is used.
+            InitializeComponent();
+        }
+        #endregion // Constructor
+    }
+}

@@ -1,0 +1,25 @@
+/*
+ * Code-behind for the link-to-patient dialog window: the constructor only loads the XAML-defined
+ * layout through InitializeComponent, and no other behaviour is defined here.
+ */
+using System.Windows;
+using LorraZo.Controller.Logger;
+using LorraZo.Controller.Msg;
+
+namespace LorraZo.Main.UserControls
+{
+    /// <summary>
+    /// Interaction logic for LinkToPatientDialog.xaml
+    /// </summary>
+    public partial class LinkToPatientDialog : Window
+    {
+        #region constructor
+
+        public LinkToPatientDialog()
+        {
+            InitializeComponent();
+        }
+
+        #endregion //constructor
+    }
+}

@@ -1,0 +1,33 @@
+/*
+ * Window whose only code loads its markup; the markup holds an empty grid, so layout, input and
+ * any returned value are not provided by this class.
+ */
+using System.Windows;
+using System.Windows.Controls;
+
+using LorraZo.Common.HelperFunctions;
+using LorraZo.Controller;
+using LorraZo.Controller.Msg;
+using LorraZo.Controller.Logger;
+using LorraZo.DataAccess.Repositories;
+using LorraZo.Main.View;
+using LorraZo.Main.ViewModel;
+using LorraZo.Model;
+using LorraZo.StringResource;
+
+namespace LorraZo.Main.UserControls
+{
+    /// <summary>
+    /// This dialog box shows a simple header, VerticalScrollbar with user input, and a description as review of the users choice at the bottom of the window
+    /// </summary>
+    public partial class UserInputDialog : Window
+    {
+        #region Constructor
+        public UserInputDialog()
+        {
+            // Loads the markup content; named elements exist only after this call.
+            InitializeComponent();
+        }
+        #endregion // Constructor
+    }
+}

@@ -1,0 +1,126 @@
+/*
+ * Turns one stored mill test result into the label/value pairs shown for it. The constructor wraps
+ * the result in String_MilltestResult and picks a builder by exercise ID, and each builder fetches
+ * its labels through its own UnitOfWork. Unlike the motion result detail, no hidden-quantity
+ * setting is read, so every item a builder adds is always shown.
+ */
+using System.Collections.Generic;
+using LorraZo.DataAccess.Repositories;
+using LorraZo.Model;
+using LorraZo.Model.Enums;
+using LorraZo.StringResource;
+
+namespace LorraZo.Main.ViewModel
+{
+    public class MillResultTestItemDetail : IResultTestItemDetail
+    {
+        private String_MilltestResult _results;
+
+        private List<TestResultDisplayItemVM> _resultDisplayItems;
+        private ResultSingleTestViewModel _parent;
+
+        public MillResultTestItemDetail(ResultSingleTestViewModel parent, MilltestResult mill)
+        {
+            _parent = parent;
+            _results = new String_MilltestResult(mill);
+            
+            // Only ConconiMillTest and UKK2kmMillTest are handled. Any other exercise ID gives an
+            // empty list.
+            _resultDisplayItems = CreateResultDisplayItems((CardioTestID)mill.ExerciseID);
+        }
+        private List<TestResultDisplayItemVM> CreateResultDisplayItems(CardioTestID testID)
+        {
+            List<TestResultDisplayItemVM> displayItems = new List<TestResultDisplayItemVM>();
+
+            switch (testID)
+            {
+                case CardioTestID.ConconiMillTest:
+                    displayItems = DisplayItems_Conconi();
+                    break;
+                case CardioTestID.UKK2kmMillTest:
+                    displayItems = DisplayItems_UKK();
+                    break;
+            }
+
+            return displayItems;
+        }
+
+        /// <summary>
+        /// Conconi shows four items. The Hr and Speed values are labelled as deflection heart rate
+        /// and maximum speed here, but as HeartRateStrong and WalkingSpeed in the UKK builder.
+        /// </summary>
+        private List<TestResultDisplayItemVM> DisplayItems_Conconi()
+        {
+            List<TestResultDisplayItemVM> displayItems = new List<TestResultDisplayItemVM>();
+
+            using (UnitOfWork uow = new UnitOfWork())
+            {
+                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.HeartRateDeflection), _results.Hr));
+                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.SpeedMax), _results.Speed));
+                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.Duration), _results.Duration));
+
+                // The work label follows the user's work unit setting, as it does for motion
+                // results.
+                QuantityID w = uow.UserSettings.GetUnitWork();
+                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(w), _results.Work));
+            }
+
+            return displayItems;
+        }
+
+        private List<TestResultDisplayItemVM> DisplayItems_UKK()
+        {
+            List<TestResultDisplayItemVM> displayItems = new List<TestResultDisplayItemVM>();
+
+            using (UnitOfWork uow = new UnitOfWork())
+            {
+                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.HeartRateStrong), _results.Hr));
+                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.WalkingSpeed), _results.Speed));
+                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.Duration), _results.Duration));
+                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.FitnessIndex), _results.FitnessIndex));
+            }
+
+            return displayItems;
+        }
+
+        /// <summary>
+        /// Always false, whatever the status of the mill result.
+        /// </summary>
+        public bool IsTestEditable
+        {
+            get { return false; }
+        }
+
+        public TestCompleteStatus TestStatus
+        {
+            // The four Status flags below compare against this value, so at most one of them is
+            // true.
+            get { return _results.TestStatus; }
+        }
+
+        public bool StatusManual
+        {
+            get { return TestStatus == TestCompleteStatus.Manual; }
+        }
+
+        public bool StatusNotOk
+        {
+            get { return TestStatus == TestCompleteStatus.NotOK; }
+        }
+
+        public bool StatusAlmostOk
+        {
+            get { return TestStatus == TestCompleteStatus.AlmostOK; }
+        }
+
+        public bool StatusOk
+        {
+            get { return TestStatus == TestCompleteStatus.OK; }
+        }
+
+        public List<TestResultDisplayItemVM> ResultDisplayItems
+        {
+            get { return _resultDisplayItems; }
+        }
+    }
+}

@@ -1,0 +1,37 @@
+/*
+ * Builds the two training-basis choices, relative first and then absolute, for strength and
+ * heart-rate training, each labelled with the matching text from StringLibrary. Every call returns
+ * a new list, so callers can change theirs without affecting anyone else's.
+ */
+using System.Collections.Generic;
+
+using LorraZo.Model;
+using LorraZo.Model.Enums;
+using LorraZo.Business;
+
+namespace LorraZo.Main.ViewModelHelper
+{
+    public class TrainingBaseOptionsCreation
+    {
+        public static List<OptionTrainingBase> InitialiseStrengthList()
+        {
+            return new List<OptionTrainingBase>()
+            {
+                new OptionTrainingBase(StringLibrary.GetStrengthTrainingTargetBasis(TrainingTargetBasis.RELATIVE), TrainingTargetBasis.RELATIVE),
+                new OptionTrainingBase(StringLibrary.GetStrengthTrainingTargetBasis(TrainingTargetBasis.ABSOLUTE), TrainingTargetBasis.ABSOLUTE)
+            };
+        }
+
+        /// <summary>
+        /// Same order as the strength list; only the label source differs.
+        /// </summary>
+        public static List<OptionTrainingBase> InitialiseHRList()
+        {
+            return new List<OptionTrainingBase>()
+            {
+                new OptionTrainingBase(StringLibrary.GetHrTrainingTargetBasis(TrainingTargetBasis.RELATIVE), TrainingTargetBasis.RELATIVE),
+                new OptionTrainingBase(StringLibrary.GetHrTrainingTargetBasis(TrainingTargetBasis.ABSOLUTE), TrainingTargetBasis.ABSOLUTE)
+            };
+        }
+    }
+}

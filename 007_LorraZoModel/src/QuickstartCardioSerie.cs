@@ -1,0 +1,14 @@
+/*
+ * One series of a quickstart training item: sequence number, two targets and its item link.
+ */
+namespace LorraZo.Model
+{
+    public class QuickstartCardioSerie : IFavSerie
+    {
+        public int QuickstartID { get; set; }
+        public int SeqNr { get; set; }
+        public int Target1 { get; set; }
+        public int Target2 { get; set; }
+        public virtual QuickstartTrainItem quickstart_trainitems { get; set; }
+    }
+}

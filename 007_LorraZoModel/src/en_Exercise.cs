@@ -1,0 +1,11 @@
+/*
+ * Holds a localized exercise name keyed by ExerciseID.
+ */
+namespace LorraZo.Model
+{
+    public class en_Exercise : ILangExercise
+    {
+        public int ExerciseID { get; set; }
+        public string Name { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+/*
+ * Holds a localized extra test name keyed by ExtraTestID.
+ */
+namespace LorraZo.Model
+{
+    public class nl_ExtraTest : ILangExtraTest
+    {
+        public int ExtraTestID { get; set; }
+        public string Name { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+/*
+ * Chinese name of a cardio test, keyed by ExerciseID.
+ */
+namespace LorraZo.Model
+{
+    public class zh_CardioTest : ILangCardioTest
+    {
+        public int ExerciseID { get; set; }
+        public string Name { get; set; }
+    }
+}
