@@ -28,20 +28,19 @@ using LorraZo.Controller;
 using LorraZo.Common;
 using LorraZo.Common.Extensions;
 using LorraZo.Common.Utilities;
-using LorraZo.Controller.Msg;
 using LorraZo.Controller.RegistryHelper;
 using LorraZo.DataAccess;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.DBHelper;
 using LorraZo.Main.ViewModel;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
-using LorraZo.Model.POCO;
+using static LorraZo.Model.Enums;
 using LorraZo.StringResource;
 using LorraZo.TransferController;
 
 namespace LorraZo.Main
 {
+    using static LorraZo.Controller.Msg;
     /// <summary>
     /// Interaction logic for App.xaml
     /// </summary>

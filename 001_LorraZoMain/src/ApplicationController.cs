@@ -14,20 +14,18 @@
 using LorraZo.Common.HelperFunctions;
 using LorraZo.Business;
 using LorraZo.Controller;
-using LorraZo.Controller.Data;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.StringResource;
 using LorraZo.Main.UserControls;
 using LorraZo.Main.ViewModel;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
-using LorraZo.Controller.Logger;
+using static LorraZo.Model.Enums;
+using static LorraZo.Controller.Logger;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Threading;
-using LorraZo.Business.Patient;
 
 namespace LorraZo.Main
 {

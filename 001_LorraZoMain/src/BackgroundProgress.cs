@@ -10,13 +10,13 @@ using System;
 using System.ComponentModel;
 using System.Threading;
 
-using LorraZo.Controller.Logger;
-using LorraZo.Controller.Msg;
+using static LorraZo.Controller.Logger;
 using LorraZo.Main.ViewModel;
 
 
 namespace LorraZo.Main
 {
+    using static LorraZo.Controller.Msg;
     /// <summary>
     /// Provides a background task for Progress control
     /// </summary>

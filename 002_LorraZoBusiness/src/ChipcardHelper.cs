@@ -7,7 +7,7 @@
  * system setting and are named by a timestamp to the second.
  */
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.StringResource;
 using System;
 using System.IO;

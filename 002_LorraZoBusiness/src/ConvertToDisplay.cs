@@ -7,34 +7,23 @@
 using System;
 using System.Windows;
 
-using LorraZo.Business.Components;
 using LorraZo.Common;
 using LorraZo.Common.Extensions;
-using LorraZo.Common.Filter;
-using LorraZo.Common.Xml;
-using LorraZo.Communication.Component;
 using LorraZo.Controller;
-using LorraZo.Controller.Msg;
 using LorraZo.DataAccess;
-using LorraZo.DataAccess.EF;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
-using LorraZo.Model.ViewModel;
-using LorraZo.Translation;
+using static LorraZo.Model.Enums;
 using LorraZo.TransferController;
 using LorraZo.TransferInterface;
 
-using LorraZo.Model.DataContract;
-using LorraZo.Model.DataContractSerialization;
-using Exerciser.ApplicationService.CommonLogic;
-using LorraZo.FormsComponents.User;
 
 
-using LorraZo.Model.DialogEnums;
+using static LorraZo.Model.DialogEnums;
 
 namespace LorraZo.Business
 {
+    using static LorraZo.Controller.Msg;
     public static class ConvertToDisplay
     {
         public static double IntWithPrecisionToDouble(int value, int prec)

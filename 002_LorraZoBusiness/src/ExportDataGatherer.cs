@@ -15,7 +15,7 @@ using LorraZo.DataAccess;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Common.HelperFunctions;
 using LorraZo.Controller;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.TransferInterface;
 using LorraZo.TransferController;
 using LorraZo.StringResource;

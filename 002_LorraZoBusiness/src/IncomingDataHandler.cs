@@ -17,9 +17,8 @@ using System.Windows;
 using LorraZo.DataAccess;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
-using LorraZo.Controller.Msg;
-using LorraZo.Controller.Logger;
+using static LorraZo.Model.Enums;
+using static LorraZo.Controller.Logger;
 using LorraZo.TransferInterface;
 using LorraZo.Common.ByteManipulation;
 using LorraZo.Business.DataPersistServices;
@@ -29,6 +28,7 @@ using LorraZo.StringResource;
 
 namespace LorraZo.Business
 {
+    using static LorraZo.Controller.Msg;
     public class IncomingDataHandler
     {
         #region Private Fields

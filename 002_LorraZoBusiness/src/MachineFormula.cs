@@ -5,7 +5,7 @@
  * constants scaled by 1000. The ratings map a percentage or a distance onto a 0–4 scale and report
  * the bounds of the band that was hit.
  */
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 
 namespace LorraZo.Business
 {

@@ -10,7 +10,7 @@ using System;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.TransferInterface;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.DataAccess.Interfaces;
 
 namespace LorraZo.Business

@@ -11,7 +11,7 @@ using LorraZo.DataAccess.Repositories;
 using LorraZo.DataAccess.Interfaces;
 using LorraZo.Model;
 using LorraZo.Controller;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.TransferController;
 using System.Windows;
 using LorraZo.TransferInterface;

@@ -11,11 +11,10 @@ using System;
 using System.Linq;
 using System.Windows;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
-using LorraZo.Model.DialogEnums;
+using static LorraZo.Model.Enums;
+using static LorraZo.Model.DialogEnums;
 using LorraZo.DataAccess.Repositories;
-using LorraZo.DataAccess.EntityFramework;
-using LorraZo.Model.DBLibrary;
+using static LorraZo.Model.DBLibrary;
 using LorraZo.StringResource;
 using LorraZo.Common;
 

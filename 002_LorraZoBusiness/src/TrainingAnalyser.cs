@@ -14,8 +14,8 @@ using System.Text;
 using LorraZo.StringResource;
 using LorraZo.Model;
 using LorraZo.TransferInterface;
-using LorraZo.Model.Enums;
-using LorraZo.Controller.Logger;
+using static LorraZo.Model.Enums;
+using static LorraZo.Controller.Logger;
 using LorraZo.TransferController;
 
 namespace LorraZo.Business

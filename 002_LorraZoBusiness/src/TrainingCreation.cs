@@ -9,7 +9,7 @@
 using System;
 using LorraZo.Model;
 using LorraZo.TransferController;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.StringResource;
 using LorraZo.TransferInterface;
 using LorraZo.DataAccess.Repositories;

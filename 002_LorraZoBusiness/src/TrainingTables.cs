@@ -3,6 +3,7 @@
  * every value is read directly by the code that uses it.
  */
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 
 using LorraZo.Common.Extensions;
 

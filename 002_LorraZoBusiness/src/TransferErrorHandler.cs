@@ -11,28 +11,23 @@ using System.Windows;
 using LorraZo.Common;
 using System;
 using LorraZo.DataAccess;
-using LorraZo.DataAccess.EF;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
-using LorraZo.DataAccess.Repositories.Differentiators;
+using static LorraZo.Model.Enums;
 using LorraZo.Controller;
-using LorraZo.Controller.Msg;
-using LorraZo.DataAccess.Repositories.Importer.Parsers;
 
 using LorraZo.Common.Extensions;
 using LorraZo.TransferController;
 
-using Exerciser.ApplicationService.CommonLogic;
 
 using LorraZo.Business.DataPersistServices;
-using LorraZo.Model.DialogEnums;
-using LorraZo.Model.ViewModel;
+using static LorraZo.Model.DialogEnums;
 
 using LorraZo.StringResource;
 
 namespace LorraZo.Business
 {
+    using static LorraZo.Controller.Msg;
     public class TransferErrorHandler
     {
         /// <summary>

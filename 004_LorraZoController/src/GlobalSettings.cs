@@ -2,7 +2,7 @@
  * Process-wide settings holder: assembly folder, application and database config file paths, and
  * the date-time format, each stored by an Init method and read through a property.
  */
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 
 namespace LorraZo.Controller
 {
@@ -18,9 +18,9 @@ namespace LorraZo.Controller
         /// <summary>
         /// Starts equal to DEFAULT_DT_FORMAT until InitDTFormat replaces it.
         /// </summary>
-        private static DateAndTimeFormat _dtFormat = DateAndTimeFormat.DD_MM_YYYY;
+        private static DateAndTimeFormat _dtFormat = DateAndTimeFormat.DMY;
 
-        public const DateAndTimeFormat DEFAULT_DT_FORMAT = DateAndTimeFormat.DD_MM_YYYY;
+        public const DateAndTimeFormat DEFAULT_DT_FORMAT = DateAndTimeFormat.DMY;
 
         public static string AssemblyDirectory
         {

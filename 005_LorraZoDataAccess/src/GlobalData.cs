@@ -8,10 +8,10 @@
  */
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using System;
 using System.Collections.Generic;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.Common.Extensions;
 
 namespace LorraZo.DataAccess

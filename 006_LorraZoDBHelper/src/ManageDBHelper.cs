@@ -9,7 +9,7 @@
 using LorraZo.Business;
 using LorraZo.Common.Extensions;
 using LorraZo.Controller;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.Controller.RegistryHelper;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Model;

@@ -6,6 +6,7 @@
  * fields, so fields such as PATIENT_ID, MAX_HR or DOB have no limit entry.
  */
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using LorraZo.Common.Extensions;
 
 namespace LorraZo.Model

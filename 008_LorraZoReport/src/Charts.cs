@@ -15,7 +15,7 @@ using MigraDoc.Rendering;
 
 using LorraZo.Model;
 using LorraZo.Business;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 
 namespace LorraZo.Report
 {

@@ -19,7 +19,7 @@ using LorraZo.Model;
 using LorraZo.Business;
 using LorraZo.DataAccess;
 using LorraZo.StringResource;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 
 namespace LorraZo.Report
 {

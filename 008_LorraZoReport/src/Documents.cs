@@ -15,7 +15,7 @@ using System.Linq;
 
 using LorraZo.Common;
 using LorraZo.Controller;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.Model;
 
 using MigraDoc.DocumentObjectModel;

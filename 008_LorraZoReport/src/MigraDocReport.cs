@@ -18,7 +18,7 @@ using MigraDoc.RtfRendering;
 
 using PdfSharp.Pdf;
 
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.Model;
 using LorraZo.Business;
 using System.IO;

@@ -16,7 +16,7 @@ using MigraDoc.DocumentObjectModel.Tables;
 using LorraZo.Controller;
 using LorraZo.Model;
 using LorraZo.Business;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 
 namespace LorraZo.Report
 {

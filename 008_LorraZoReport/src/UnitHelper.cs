@@ -18,7 +18,7 @@ using PdfSharp.Pdf;
 
 using LorraZo.Model;
 using LorraZo.Business;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 
 namespace LorraZo.Report
 {

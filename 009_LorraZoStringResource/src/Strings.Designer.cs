@@ -2931,5 +2931,11 @@ namespace LorraZo.StringResource {
                 return ResourceManager.GetString("Unit_Weight", resourceCulture);
             }
         }
+        
+        public static string Prompt_DataExcludedBasedOnMaxTestAttempts {
+            get {
+                return ResourceManager.GetString("Prompt_DataExcludedBasedOnMaxTestAttempts", resourceCulture);
+            }
+        }
     }
 }

@@ -5,15 +5,15 @@
  * module through TransferModule.
  */
 using System.Collections.Generic;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.TransferInterface;
 using LorraZo.ChipCard.Business;
-using LorraZo.Model.Enums;
-using LorraZo.Controller.Msg;
+using static LorraZo.Model.Enums;
 using System.Threading;
 
 namespace LorraZo.TransferController
 {
+    using static LorraZo.Controller.Msg;
     public sealed class Transfer
     {
         private static Transfer m_instance = null;

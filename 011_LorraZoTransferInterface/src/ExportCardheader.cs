@@ -4,7 +4,7 @@
  * setters. ToString prints the four values one per line.
  */
 using System;  
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 
 namespace LorraZo.TransferInterface
 {
@@ -21,9 +21,9 @@ namespace LorraZo.TransferInterface
 
         public ExportCardheader()
         {
-            this.cardType = CardType.NormalCard;
+            this.cardType = CardType.ONE_TREAT;
             this.readonlyCard = false;
-            this.cardDataState = CardDataState.Normal;
+            this.cardDataState = CardDataState.WRITTEN;
             // The creation date defaults to the moment of construction, so two default headers
             // made at different times differ only here.
             this.cardCreationDate = DateTime.Now;

@@ -11,7 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 
 namespace LorraZo.TransferInterface
 {
@@ -210,17 +210,17 @@ namespace LorraZo.TransferInterface
             this.min = 0;
             this.max = 0;
             this.step = 0;
-            this.precision = ExercisePrecision.Fifthkg;
+            this.precision = ExercisePrecision.ZERO;
             this.equipID = 0;
             this.equipShortName = string.Empty;
-            this.seriesType = SeriesType.LoadedSeries;
+            this.seriesType = SeriesType.SERIES_STRENGTH;
             this.lastTrainingNr = 0;
             this.pause = 0;
-            this.progType = ProgressionType.ReducingTime;
+            this.progType = ProgressionType.NONE;
             this.blankLoad = false;
             this.topDetect = false;
             this.numSeries = 1;
-            this.trainStage = TrainStage.Active;
+            this.trainStage = TrainStage.TRAIN_POWER;
             this.exerciseOnTime = false;
             this.modify = true;
             this.started = false;

@@ -8,7 +8,7 @@ using System;
 using System.Collections.Generic;  
 using System.Linq;  
 using System.Text;  
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 
 namespace LorraZo.TransferInterface
 {

@@ -4,7 +4,7 @@
  * labelled lines for logs.
  */
 using System;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 
 namespace LorraZo.TransferInterface
 {
@@ -28,13 +28,13 @@ namespace LorraZo.TransferInterface
 
         #region Constructor
         /// <summary>
-        /// The defaults give ID zero, SeriesType.Unknow and empty names, so a default machine has
+        /// The defaults give ID zero, SeriesType.NONE and empty names, so a default machine has
         /// no null names. Nulls passed to the other constructor print as empty text.
         /// </summary>
         public ExportMachine()
         {
             equipID = 0;
-            seriesType = SeriesType.Unknow;
+            seriesType = SeriesType.NONE;
             equipShortName = String.Empty;
             equipLongName = String.Empty;
         }

@@ -4,7 +4,7 @@
  * and none are checked. ToString prints them one per line.
  */
 using System;  
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 
 namespace LorraZo.TransferInterface
 {
@@ -19,7 +19,7 @@ namespace LorraZo.TransferInterface
         private int weight;
 
         /// <summary>
-        /// Defaults are zero numbers, an empty name and Gender.Male.
+        /// Defaults are zero numbers, an empty name and Gender.MALE.
         /// </summary>
         public ExportPatient()
 		{
@@ -28,7 +28,7 @@ namespace LorraZo.TransferInterface
             this.age = 0;
             this.maxHR = 0;
             this.height = 0;
-            this.gender = Gender.Male;
+            this.gender = Gender.MALE;
 			this.weight	= 0;
 		}
 			

@@ -7,7 +7,7 @@
  * field order.
  */
 using System;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 
 namespace LorraZo.TransferInterface
 {

@@ -6,7 +6,7 @@
  * it next to the mill and cardio series types.
  */
 using System;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 
 namespace LorraZo.TransferInterface
 {

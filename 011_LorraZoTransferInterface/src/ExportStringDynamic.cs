@@ -3,7 +3,7 @@
  * properties have only getters. ToString prints the ID and the text on two lines.
  */
 using System;  
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 
 namespace LorraZo.TransferInterface
 {

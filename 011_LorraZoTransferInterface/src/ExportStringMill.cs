@@ -4,7 +4,7 @@
  * ExportStringDynamic.
  */
 using System;  
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 
 namespace LorraZo.TransferInterface
 {

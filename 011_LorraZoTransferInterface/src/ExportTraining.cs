@@ -6,7 +6,7 @@
  * values out one per line for diagnostics.
  */
 using System;  
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 
 namespace LorraZo.TransferInterface
 {
@@ -57,9 +57,9 @@ namespace LorraZo.TransferInterface
             this.started = false;
             this.done = false;
 
-            this.cardType = CardType.NormalCard;
+            this.cardType = CardType.ONE_TREAT;
             this.readonlyCard = false;
-            this.cardDataState = CardDataState.Normal;
+            this.cardDataState = CardDataState.WRITTEN;
         }
 
         /// <summary>

@@ -5,7 +5,7 @@
  */
 using System;
 using System.Collections.Generic;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 
 namespace LorraZo.TransferInterface
 {

@@ -10,7 +10,7 @@ using LorraZo.Common;
 using LorraZo.DataAccess;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -8,10 +8,10 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.Main.ViewModel;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 
 namespace LorraZo.Main.Controls
 {

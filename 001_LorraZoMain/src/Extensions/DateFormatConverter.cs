@@ -6,7 +6,7 @@ using System;
 using System.Globalization;
 using System.Windows.Data;
 using LorraZo.Business;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 
 namespace LorraZo.Main.Extensions
 {

@@ -5,7 +5,7 @@
 using System;
 using System.Windows.Data;
 
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 
 namespace LorraZo.Main.Extensions
 {

@@ -7,7 +7,7 @@ namespace LorraZo.Main.Extensions
     using System;
     using System.Globalization;
     using System.Windows.Data;
-    using LorraZo.Model.Enums;
+    using static LorraZo.Model.Enums;
     using System.Windows;
 
     /// <summary>

@@ -9,9 +9,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using LorraZo.Controller.Logger;
-using LorraZo.Controller.Msg;
-using LorraZo.Controller.Utilities;
+using static LorraZo.Controller.Logger;
 using LorraZo.Model;
 using LorraZo.Main.Controls;
 using LorraZo.Main.ViewModel;
@@ -20,6 +18,7 @@ using System.Windows.Threading;
 
 namespace LorraZo.Main.UserControls
 {   
+    using static LorraZo.Controller.Msg;
     /// <summary>
     /// Code-behind for CMHomeScreen user control. Identifies when the CTHomeScreen UserControl is visible.
     /// </summary>

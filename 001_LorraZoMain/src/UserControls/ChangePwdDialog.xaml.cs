@@ -11,7 +11,7 @@ using System.Windows.Input;
 using System.Windows.Threading;
 
 using LorraZo.Main.ViewModel;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 
 namespace LorraZo.Main.UserControls
 {

@@ -7,7 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using LorraZo.Business;
 using LorraZo.Controller;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.Model;
 
 namespace LorraZo.Main.UserControls

@@ -7,8 +7,7 @@ using System.Windows.Controls;
 
 using LorraZo.Common.HelperFunctions;
 using LorraZo.Controller;
-using LorraZo.Controller.Msg;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Main.View;
 using LorraZo.Main.ViewModel;
@@ -17,6 +16,7 @@ using LorraZo.StringResource;
 
 namespace LorraZo.Main.UserControls
 {
+    using static LorraZo.Controller.Msg;
     /// <summary>
     /// This dialog box shows a simple header,notations, a field with placeholder with user input, and a buttons
 	/// this dialog box returns the string entered, and paitentType selected

@@ -6,7 +6,7 @@ namespace LorraZo.Main.UserControls
 {
     using System.Windows.Controls;
     using System.Windows.Input;
-    using LorraZo.Controller.Logger;
+    using static LorraZo.Controller.Logger;
     using System.Threading;
     using LorraZo.Main.ViewModel;
 

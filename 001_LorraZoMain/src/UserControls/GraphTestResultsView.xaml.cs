@@ -4,11 +4,11 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Controls.DataVisualization;
 using System.Windows.Controls.DataVisualization.Charting;
-using LorraZo.Controller.Msg;
 using LorraZo.Main.ViewModel;
 
 namespace LorraZo.Main.UserControls
 {
+    using static LorraZo.Controller.Msg;
     public partial class GraphTestResultsView
     {
         public GraphTestResultsView()

@@ -3,11 +3,11 @@
  * layout through InitializeComponent, and no other behaviour is defined here.
  */
 using System.Windows;
-using LorraZo.Controller.Logger;
-using LorraZo.Controller.Msg;
+using static LorraZo.Controller.Logger;
 
 namespace LorraZo.Main.UserControls
 {
+    using static LorraZo.Controller.Msg;
     /// <summary>
     /// Interaction logic for LinkToPatientDialog.xaml
     /// </summary>

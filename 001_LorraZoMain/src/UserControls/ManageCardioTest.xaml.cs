@@ -2,7 +2,7 @@
  * Code-behind for the cardio test management list: double-clicking a list item puts that item's
  * CardioTestViewModel into edit mode.
  */
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.Main.ViewModel;
 using System;
 using System.Windows.Controls;

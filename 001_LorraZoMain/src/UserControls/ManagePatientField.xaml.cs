@@ -5,7 +5,7 @@
 using System.Windows.Controls;
 using System.Windows;
 
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.Main.ViewModel;
 
 namespace LorraZo.Main.UserControls

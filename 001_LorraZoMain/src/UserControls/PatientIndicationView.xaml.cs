@@ -2,7 +2,7 @@
  * Code-behind for the patient indication view; its constructor only builds the control laid out in
  * the XAML and adds no behaviour of its own.
  */
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.Main.ViewModel;
 using System.Windows;
 using System.Windows.Controls;

@@ -12,11 +12,11 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.DataAccess;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.StringResource;
 using LorraZo.Main.HelperFunctions;
 using LorraZo.Main.ViewModel;

@@ -7,17 +7,17 @@ using System.Windows.Controls;
 
 using LorraZo.Common.HelperFunctions;
 using LorraZo.Controller;
-using LorraZo.Controller.Msg;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.DataAccess;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Main.ViewModel;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 
 
 namespace LorraZo.Main.UserControls
 {
+    using static LorraZo.Controller.Msg;
     /// <summary>
     /// Interaction logic for PhysicalTestGeneralFavs.xaml
     /// </summary>

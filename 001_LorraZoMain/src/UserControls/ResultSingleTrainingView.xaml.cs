@@ -3,7 +3,7 @@
  * other logic lives here.
  */
 using System.Windows.Controls;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 
 namespace LorraZo.Main.UserControls
 {

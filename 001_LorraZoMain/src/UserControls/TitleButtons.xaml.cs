@@ -6,8 +6,8 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 
-using LorraZo.Model.Constants;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Constants;
+using static LorraZo.Model.Enums;
 
 namespace LorraZo.Main.UserControls
 {

@@ -4,7 +4,7 @@
 namespace LorraZo.Main.UserControls
 {
     using System.Windows.Controls;
-    using LorraZo.Controller.Logger;
+    using static LorraZo.Controller.Logger;
     using LorraZo.Main.Extensions;
 
     public partial class TrainingGeneralFavs : UserControl

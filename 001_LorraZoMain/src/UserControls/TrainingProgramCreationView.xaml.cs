@@ -5,7 +5,7 @@
 using System;
 using System.Windows.Controls;
 using System.Windows;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 
 namespace LorraZo.Main.UserControls
 {

@@ -7,7 +7,7 @@
 using System;
 using System.Windows.Controls;
 using System.Windows;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.Main.ViewModel;
 
 namespace LorraZo.Main.UserControls

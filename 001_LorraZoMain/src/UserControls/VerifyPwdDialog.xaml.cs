@@ -5,7 +5,7 @@
  * actions. Every handler logs exceptions to ErrorLogFile and swallows them. Input that arrives
  * while DataContext is some other type is ignored.
  */
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.Main.ViewModel;
 using System;
 using System.Windows;

@@ -15,14 +15,14 @@ using System.Windows.Input;
 using System.Windows.Threading;
 
 using LorraZo.Controller;
-using LorraZo.Controller.Logger;
-using LorraZo.Controller.Msg;
+using static LorraZo.Controller.Logger;
 using LorraZo.Main.ViewModel;
 using LorraZo.Model;
 using LorraZo.StringResource;
 
 namespace LorraZo.Main.UserControls
 {
+    using static LorraZo.Controller.Msg;
     /// <summary>
     /// Interaction logic for cmpatientlistscreen.xaml
     /// </summary>

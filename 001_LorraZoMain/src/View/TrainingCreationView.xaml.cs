@@ -2,8 +2,7 @@
  * Code-behind for the training creation view; the constructor only loads the layout from XAML, and
  * the class adds no behaviour of its own.
  */
-using LorraZo.Controller.Logger;
-using LorraZo.Controller.Msg;
+using static LorraZo.Controller.Logger;
 using LorraZo.Main.ViewModel;
 using LorraZo.Model;
 using System.Windows;
@@ -11,6 +10,7 @@ using System.Windows.Controls;
 
 namespace LorraZo.Main.View
 {
+    using static LorraZo.Controller.Msg;
     /// <summary>
     /// Interaction logic for TrainingCreationView.xaml
     /// </summary>

@@ -8,12 +8,12 @@
  */
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     using System.Collections.Generic;
     using System.Windows.Input;
     using LorraZo.Common.HelperFunctions;
     using LorraZo.Controller;
-    using LorraZo.Controller.Logger;
-    using LorraZo.Controller.Msg;
+    using static LorraZo.Controller.Logger;
     using LorraZo.Model;
     using LorraZo.StringResource;
     using System.Linq;

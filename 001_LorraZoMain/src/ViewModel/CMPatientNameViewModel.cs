@@ -9,23 +9,18 @@ using System.Windows.Controls;
 
 using LorraZo.Common.HelperFunctions;
 using LorraZo.Controller;
-using LorraZo.Controller.Msg;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.DataAccess;
 using LorraZo.DataAccess.Repositories;
-using LorraZo.Main.WindowData;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
-using LorraZo.Model.Filter;
-using LorraZo.Model.TransferObjects;
+using static LorraZo.Model.Enums;
 using LorraZo.StringResource;
-using LorraZo.Transfer;
-using LorraZo.Transfer.DataObjects.Service;
 using LorraZo.Main.UserControls;
 using LorraZo.Business;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class CMPatientNameViewModel : ViewModelBase
     {
         #region Constructor

@@ -18,19 +18,16 @@ using LorraZo.Model;
 using LorraZo.DataAccess;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Controller;
-using LorraZo.Controller.Logger;
-using LorraZo.Controller.Msg;
-using LorraZo.Controller.Util.File;
-using LorraZo.Transfer.Controller;
+using static LorraZo.Controller.Logger;
 using LorraZo.Business;
 using SS = LorraZo.StringResource.Strings;
 using System.Windows;
 using System.Threading;
-using LorraZo.Controller.Msg.Msg;
 using ActivityStateEnum = LorraZo.Model.Enums.ActivityState;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class CMPatientScreenVM : ViewModelBase
     {
         #region Fields

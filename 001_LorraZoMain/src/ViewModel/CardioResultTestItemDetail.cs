@@ -6,10 +6,9 @@
  * construction, while the status flags read the wrapped result on every call.
  */
 using System.Collections.Generic;
-using LorraZo.Controller.ApplicationData.Decoding;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 
 namespace LorraZo.Main.ViewModel
 {

@@ -6,8 +6,8 @@
  * the current list.
  */
 using LorraZo.Model;
-using LorraZo.Model.CardioTest;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.CardioTest;
+using static LorraZo.Model.Enums;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -12,14 +12,13 @@ using System.IO;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.Main.ViewModelHelper;
 using LorraZo.Model;
 using LorraZo.StringResource;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using Microsoft.Win32;
 using LorraZo.Business;
-using LorraZo.Common.Interfaces;
 
 namespace LorraZo.Main.ViewModel
 {

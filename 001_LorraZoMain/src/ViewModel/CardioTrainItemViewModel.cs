@@ -2,11 +2,8 @@
  * Adds no behaviour of its own: every constructor forwards its arguments unchanged to the matching
  * base constructor, so all building of the cardio item happens in TrainItemViewModelBase.
  */
-using LorraZo.DataAccess.DataElements;
 using LorraZo.Model;
-using LorraZo.Model.DataElements;
-using LorraZo.Model.Enums;
-using LorraZo.Resources;
+using static LorraZo.Model.Enums;
 using LorraZo.StringResource;
 
 namespace LorraZo.Main.ViewModel

@@ -5,8 +5,7 @@
  * is logged and shown in a general status dialog instead of reaching the caller.
  */
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Controller.Logger;
-using LorraZo.Controller.Msg;
+using static LorraZo.Controller.Logger;
 using LorraZo.StringResource;
 using System;
 using System.Security;
@@ -14,6 +13,7 @@ using System.Windows.Input;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class ChangePwdViewModel : ViewModelBase
     {
         private SecureString _newPasswordSecure;

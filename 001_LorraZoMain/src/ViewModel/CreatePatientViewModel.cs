@@ -12,18 +12,17 @@ using System.Windows.Input;
 using LorraZo.Business.DataPersistServices;
 using LorraZo.Common.HelperFunctions;
 using LorraZo.Common.Extensions;
-using LorraZo.Controller.Logger;
-using LorraZo.Controller.Msg;
+using static LorraZo.Controller.Logger;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Model;
 using LorraZo.StringResource;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.Business;
-using LorraZo.Common.Interfaces;
-using LorraZo.Model.DialogEnums;
+using static LorraZo.Model.DialogEnums;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class CreatePatientViewModel : ViewModelBase, IMainPageViewModel, IDisposable, IContainerPatient
     {
         #region data

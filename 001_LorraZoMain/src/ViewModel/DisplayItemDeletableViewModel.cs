@@ -4,14 +4,14 @@
  * all the loading, and they run their database lookups before the parent is stored.
  */
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using System;
 using System.Collections.Generic;
 using System.Windows.Input;
-using LorraZo.Controller.Msg;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     /// <summary>
     /// Used for the editor page and NOT the user display page
     /// </summary>

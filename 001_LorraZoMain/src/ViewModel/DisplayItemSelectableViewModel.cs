@@ -4,10 +4,8 @@
  * only calls OnEquipmentItemSelectionChanged on the parent. Both setters raise PropertyChanged
  * only when the value actually changes, and unlike the filter item they do not notify the parent.
  */
-using LorraZo.Common.Definitions;
 using LorraZo.Common.HelperFunctions;
 using System.Windows.Input;
-using LorraZo.Common.Enums;
 
 namespace LorraZo.Main.ViewModel
 {

@@ -6,8 +6,7 @@
  * mostly blank if the machine is missing. Sub-exercise models created here are owned by this item
  * and disposed with it.
  */
-using LorraZo.Controller.Logger;
-using LorraZo.Controller.Msg;
+using static LorraZo.Controller.Logger;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Main.ViewModelHelper;
 using LorraZo.Model;
@@ -18,6 +17,7 @@ using System.Windows.Media.Imaging;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class DisplayItemViewModel : ViewModelBase
     {
         private GroupViewModel _displayGroup;

@@ -7,7 +7,7 @@
  * icon reference.
  */
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Main.ViewModelHelper;
 using LorraZo.Model;

@@ -10,7 +10,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Model;
 using LorraZo.Common.HelperFunctions;

@@ -6,8 +6,7 @@
  * Cancelling only sends the close message and leaves the result unsaved.
  */
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Controller.Logger;
-using LorraZo.Controller.Msg;
+using static LorraZo.Controller.Logger;
 using LorraZo.DataAccess;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Main.UserControls;
@@ -18,6 +17,7 @@ using System.Windows.Input;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     /// <summary>
     /// ViewModel to display a result control which is linked to a corresponding result from the database.
     /// And to display two buttons that will allow updating the result data back to the database inside a dialog box.  

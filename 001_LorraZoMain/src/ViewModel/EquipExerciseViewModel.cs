@@ -15,14 +15,14 @@ using System.Windows.Media.Imaging;
 using Microsoft.Win32;
 
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.Controller;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.DataAccess.Interfaces;
 using LorraZo.Common.HelperFunctions;
 
 using LorraZo.StringResource;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.Main.ViewModelHelper;
 
 namespace LorraZo.Main.ViewModel

@@ -21,7 +21,7 @@ using System.Windows.Media.Effects;
 using LorraZo.Model;
 using LorraZo.Common.HelperFunctions;
 using LorraZo.Controller;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 
 using LorraZo.Main.ViewModelHelper;
 

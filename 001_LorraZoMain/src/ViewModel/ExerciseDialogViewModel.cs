@@ -8,11 +8,11 @@ using System.Collections.Generic;
 using System.Windows.Input;
 using LorraZo.StringResource;
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Controller.Msg;
 using LorraZo.DataAccess.Repositories;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     /// <summary>
     /// ViewModel for the exercise list dialog
     /// </summary>

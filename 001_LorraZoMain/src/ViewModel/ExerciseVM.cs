@@ -11,8 +11,6 @@ using System.Windows.Input;
 using LorraZo.Business;
 using LorraZo.Common.HelperFunctions;
 using LorraZo.Controller;
-using LorraZo.Controller.Msg;
-using LorraZo.DataAccess.Helpers;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Model;
 using LorraZo.StringResource;
@@ -20,6 +18,7 @@ using LorraZo.StringResource;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class ExerciseViewModel : ViewModelBase
     {
         #region Fields

@@ -7,27 +7,18 @@
 using System.Windows.Input;
 
 using LorraZo.Model;
-using LorraZo.Model.Enums;
-using LorraZo.Model.PhysicalTest;
+using static LorraZo.Model.Enums;
 using LorraZo.TransferInterface;
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Controller.DB;
-using LorraZo.Controller.Logger;
-using LorraZo.Controller.Messages;
-using LorraZo.Controller.Msg;
-using LorraZo.Controller.Msg.BusinessMsgs;
-using LorraZo.Controller.Msg.MainViewMsgs;
-using LorraZo.Controller.Msg.OverlayMsgs;
-using LorraZo.Controller.Msg.PhysicalTestMsgs;
-using LorraZo.Controller.Msg.TransferMsgs;
+using static LorraZo.Controller.Logger;
 using LorraZo.TransferController;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.DataAccess;
 using LorraZo.DataAccess.Interfaces;
-using LorraZo.DataAccess.QueryResult;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     /// <summary>
     /// Deletable extra test viewmodel.
     /// </summary>

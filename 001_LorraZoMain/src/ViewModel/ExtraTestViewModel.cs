@@ -6,7 +6,6 @@
  */
 using System.Linq;
 using LorraZo.Model;
-using LorraZo.Platform;
 
 namespace LorraZo.Main.ViewModel
 {

@@ -9,11 +9,8 @@ using System;
 using LorraZo.Common.HelperFunctions;
 using System.Windows.Input;
 using LorraZo.Model;
-using LorraZo.Controller.Logger;
-using LorraZo.Controller.Messaging;
-using LorraZo.Controller.TransferController;
+using static LorraZo.Controller.Logger;
 using LorraZo.Common;
-using LorraZo.Common.Extension;
 
 namespace LorraZo.Main.ViewModel
 {

@@ -10,9 +10,9 @@ using System.Windows.Input;
 
 using LorraZo.Common.HelperFunctions;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.DBHelper;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 
 namespace LorraZo.Main.ViewModel
 {

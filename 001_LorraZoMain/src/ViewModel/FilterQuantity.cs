@@ -6,7 +6,7 @@
 using LorraZo.Common.HelperFunctions;
 
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.StringResource;
 
 namespace LorraZo.Main.ViewModel

@@ -9,10 +9,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.DataAccess.Repositories;
-using LorraZo.Model.UserSettings;
-using LorraZo.Common.CalculationFunctions;
 using LorraZo.Business;
 
 namespace LorraZo.Main.ViewModel

@@ -8,12 +8,12 @@
 using System.Windows.Input;
 
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Controller.Msg;
 using LorraZo.Model;
 using LorraZo.Business;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     /// <summary>
     /// GeneralQuestionViewModel class.
     /// </summary>

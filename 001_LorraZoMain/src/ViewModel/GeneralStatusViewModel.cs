@@ -6,13 +6,13 @@
 using System.ComponentModel;
 using System.Windows.Input;
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Controller.Logger;
-using LorraZo.Controller.Msg;
+using static LorraZo.Controller.Logger;
 using LorraZo.Model;
 using System.Threading;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class GeneralStatusViewModel : ViewModelBase
     {
         private string _displayName;

@@ -8,7 +8,7 @@
 using System;
 using System.Collections.Generic;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.DataAccess.Repositories;
 
 

@@ -8,7 +8,6 @@
  */
 using System.Collections.Generic;
 using System.Linq;
-using LorraZo.Common.Const;
 using LorraZo.Model;
 
 namespace LorraZo.Main.ViewModel

@@ -6,7 +6,7 @@
 using System;
 using System.Collections.Generic;
 
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.Model;
 
 namespace LorraZo.Main.ViewModel

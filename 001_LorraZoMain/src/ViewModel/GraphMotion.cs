@@ -6,8 +6,7 @@
  * directly.
  */
 using LorraZo.Model;
-using LorraZo.Model.Enums;
-using LorraZo.StringResource.Helper;
+using static LorraZo.Model.Enums;
 using LorraZo.DataAccess.Repositories;
 
 namespace LorraZo.Main.ViewModel

@@ -2,7 +2,7 @@
  * Plain data holder with no logic, pairing a test group and a test item ID with the series type
  * used for a graph.
  */
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 
 
 namespace LorraZo.Main.ViewModel

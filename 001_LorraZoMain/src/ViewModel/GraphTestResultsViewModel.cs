@@ -8,11 +8,10 @@
  * fall back to an empty string or the enum name instead of failing.
  */
 using LorraZo.Common;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.DataAccess;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
-using LorraZo.Model.UIModel;
+using static LorraZo.Model.Enums;
 using LorraZo.StringResource;
 using System;
 using System.Collections.Generic;

@@ -10,14 +10,14 @@ using System.Windows;
 using System.Windows.Input;
 using LorraZo.Common.HelperFunctions;
 using LorraZo.Controller;
-using LorraZo.Controller.Msg;
 using LorraZo.DataAccess;
 using LorraZo.StringResource;
 using LorraZo.Business;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class HomePageViewModel : ViewModelBase, IMainPageViewModel
     {
         #region Fields

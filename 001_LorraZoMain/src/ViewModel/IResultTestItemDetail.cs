@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 
 namespace LorraZo.Main.ViewModel
 {

@@ -2,7 +2,7 @@
  * Contract for a series entry with two settable integer quantity values and the precision of the
  * first one.
  */
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 
 namespace LorraZo.Main.ViewModel
 {

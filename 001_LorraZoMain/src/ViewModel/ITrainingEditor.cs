@@ -6,9 +6,8 @@
  */
 using LorraZo.Main.ViewModel;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.Common;
-using LorraZo.Model.Models.Protocols;
 
 namespace LorraZo.Main.ViewModel
 {

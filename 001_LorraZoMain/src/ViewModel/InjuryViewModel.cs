@@ -6,7 +6,7 @@
  */
 using LorraZo.Common.HelperFunctions;
 using LorraZo.Model;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 
 namespace LorraZo.Main.ViewModel
 {

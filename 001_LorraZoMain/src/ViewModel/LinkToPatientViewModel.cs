@@ -13,14 +13,13 @@ using LorraZo.Business;
 using LorraZo.StringResource;
 using LorraZo.Model;
 using LorraZo.Controller;
-using LorraZo.Controller.Msg;
-using LorraZo.Controller.ScreenSituation;
 using LorraZo.Common.HelperFunctions;
 using LorraZo.DBHelper;
 
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class LinkToPatientViewModel : ViewModelBase, IContainerPatientList
     {
         #region Fields

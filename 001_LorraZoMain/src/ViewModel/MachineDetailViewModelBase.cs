@@ -9,23 +9,23 @@
  * runtime type and then dispose the instance, which drops its messenger registration.
  */
 using LorraZo.Business;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using System;
 using System.Collections.Generic;
 using System.Windows.Input;
-using LorraZo.Controller.Msg;
 using LorraZo.Model;
 using System.ComponentModel;
 using LorraZo.Common.HelperFunctions;
 using LorraZo.Main.ViewModelHelper;
 using LorraZo.StringResource;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using System.Windows;
 using LorraZo.DataAccess.Repositories;
 using System.Linq;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     /// <summary>
     /// Abstract base for machine detail view models. As IContainerSeries it passes itself as owner
     /// into every series list it creates, so that list can call back into this instance.

@@ -3,19 +3,17 @@
  * a strength machine, for use in bound lists.
  */
 using LorraZo.DataAccess;
-using LorraZo.DataAccess.Extensions;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.Controller;
-using LorraZo.Controller.Msg;
 using LorraZo.Business;
-using LorraZo.Business.MessageBoxes;
 using LorraZo.StringResource;
 
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     /// <summary>
     /// Machine item.
     /// </summary>

@@ -14,13 +14,12 @@ using LorraZo.Common.HelperFunctions;
 using LorraZo.Model;
 using LorraZo.DataAccess.Repositories;
 
-using LorraZo.Controller.PathController;
-using LorraZo.Controller.Msg;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.StringResource;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class ManageCCDiagnoseVM : ViewModelBase, ISettingsWorkspaceVM, ISettingsLevel3VM
     {
         #region Fields

@@ -8,19 +8,17 @@
  */
 using System;
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Controller.VM;
 using LorraZo.DataAccess;
 using LorraZo.DataAccess.Repositories;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.StringResource;
 using System.Windows.Input;
 using LorraZo.Controller;
-using LorraZo.Controller.Msg;
-using LorraZo.Controller.Logger;
-using LorraZo.DataAccess.MIBS.Model;
+using static LorraZo.Controller.Logger;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class ManageCCEraseVM : ViewModelBase, ISettingsWorkspaceVM, ISettingsLevel3VM
     {
         #region member

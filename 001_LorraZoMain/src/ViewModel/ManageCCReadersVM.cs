@@ -7,14 +7,9 @@ using System.Windows.Input;
 using LorraZo.StringResource;
 using LorraZo.Model;
 using LorraZo.Controller;
-using LorraZo.Controller.Comms;
-using LorraZo.Controller.Msg;
-using LorraZo.Controller.Config;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.Business;
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Common.DirectoryList;
-using LorraZo.Common.Const;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.DataAccess.Interfaces;
 using LorraZo.Report;
@@ -22,12 +17,12 @@ using LorraZo.DBHelper;
 using LorraZo.Main.ViewModelHelper;
 using LorraZo.Common.Utilities;
 using LorraZo.TransferController;
-using LorraZo.TransferController.CCReader;
 using LorraZo.TransferInterface;
 #endregion  // Includes
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
 public class ManageCCReadersVM : ViewModelBase, ISettingsWorkspaceVM, ISettingsLevel3VM
 {
 #region Fields

@@ -19,17 +19,14 @@ using System.Windows.Input;
 using LorraZo.Model;
 using LorraZo.Controller;
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Controller.Logger;
-using LorraZo.Controller.SettingsController;
-using LorraZo.Controller.Controllers;
-using LorraZo.Controller.CentralController;
-using LorraZo.Controller.Msg;
+using static LorraZo.Controller.Logger;
 using LorraZo.DataAccess.Repositories;
 
 using LorraZo.StringResource;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class ManageCardioTestVM : ViewModelBase, ISettingsWorkspaceVM, ISettingsLevel3VM
     {
         #region Fields

@@ -20,13 +20,13 @@ using LorraZo.Common.HelperFunctions;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Controller;
 using LorraZo.DataAccess;
-using LorraZo.Controller.Msg;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.StringResource;
 
 // refer-clinic: delete used referral clinic confirmation and deleting an instance of a physician used in a clinic
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
 	/// <summary>
     /// This ViewModel represents the Refer-Clinic settigs page the user works on for creating, editing and deleeting refer-clinic instances 
     /// </summary>

@@ -25,15 +25,14 @@ using LorraZo.DataAccess.Repositories;
 
 using LorraZo.Main.ViewModelHelper;
 
-using LorraZo.Controller.PathController;
-using LorraZo.Controller.Msg;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.StringResource;
 
 using System.ComponentModel;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class ManageCompanyVM : ViewModelBase, ISettingsWorkspaceVM, ISettingsLevel3VM
     {
         #region Fields

@@ -12,11 +12,11 @@ using System.Windows.Input;
 
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Controller.Msg;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class ManageDBAutoBackupVM : ViewModelBase, ISettingsWorkspaceVM, ISettingsLevel3VM
     {
         #region Data

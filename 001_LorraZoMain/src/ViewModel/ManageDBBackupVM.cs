@@ -15,11 +15,7 @@ using System.Windows.Input;
 using LorraZo.Model;
 using LorraZo.Controller;
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Controller.Logger;
-using LorraZo.Controller.SettingsController;
-using LorraZo.Controller.Controllers;
-using LorraZo.Controller.CentralController;
-using LorraZo.Controller.Msg;
+using static LorraZo.Controller.Logger;
 
 using LorraZo.DBHelper;
 
@@ -27,6 +23,7 @@ using LorraZo.StringResource;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class ManageDBBackupVM : ViewModelBase, ISettingsWorkspaceVM, ISettingsLevel3VM
     {
         #region Fields

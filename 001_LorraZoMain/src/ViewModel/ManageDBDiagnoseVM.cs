@@ -19,20 +19,17 @@ using System.Timers;
 using System.ComponentModel;
 using LorraZo.Common.HelperFunctions;
 using LorraZo.Model;
-using LorraZo.Model.Log;
 using LorraZo.Controller;
-using LorraZo.Controller.Report;
-using LorraZo.Controller.Logger;
-using LorraZo.Controller.Msg;
+using static LorraZo.Controller.Logger;
 using LorraZo.StringResource;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Business;
-using LorraZo.Business.Log;
 using LorraZo.DBHelper;
 using LorraZo.Controller.AppConfiguration;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class ManageDBDiagnoseVM : ViewModelBase, ISettingsWorkspaceVM, ISettingsLevel3VM
     {
         #region Fields

@@ -6,16 +6,16 @@
  * parent to close the sheet. Dispose unregisters messages and then disposes the UnitOfWork.
  */
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Controller.Msg;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Model;
 using LorraZo.StringResource;
 using System;
 using System.Windows.Input;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class ManageDBInfoVM : ViewModelBase, ISettingsWorkspaceVM, ISettingsLevel3VM
     {
         private SettingsViewModel _parent;

@@ -7,17 +7,16 @@
  * settings screen.
  */
 using System;
-using LorraZo.Controller.Msg;
 using LorraZo.DataAccess.Repositories;
 using System.Windows.Input;
 using LorraZo.Common.HelperFunctions;
 using System.Windows.Forms;
-using LorraZo.Controller.Logger;
-using LorraZo.Model.Enums.EventCode;
+using static LorraZo.Controller.Logger;
 using LorraZo.Controller;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class ManageDBLocationVM : ViewModelBase, ISettingsWorkspaceVM, ISettingsLevel3VM
     {
         SettingsViewModel _parent;

@@ -14,8 +14,7 @@ using System.IO;
 using LorraZo.Model;
 using LorraZo.Common.HelperFunctions;
 using LorraZo.Controller;
-using LorraZo.Controller.Msg;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.DBHelper;
 using LorraZo.StringResource;
 
@@ -23,6 +22,7 @@ using LorraZo.StringResource;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class ManageDBRestoreVM : ViewModelBase, ISettingsWorkspaceVM, ISettingsLevel3VM
     {
         private SettingsViewModel _parent;

@@ -12,16 +12,15 @@ using System.Linq;
 using System.Windows.Input;
 
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Common.Global;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.StringResource;
 using LorraZo.Model;
-using LorraZo.Controller.Msg;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Business;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class ManageDateTimeVM : ViewModelBase, ISettingsWorkspaceVM, ISettingsLevel3VM
     {
         #region Fields

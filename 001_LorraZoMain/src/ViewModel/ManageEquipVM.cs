@@ -8,7 +8,6 @@
  * messages, deletes the temp folder with all its contents and disposes the UnitOfWork.
  */
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Controller.Msg;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Model;
 using LorraZo.StringResource;
@@ -16,10 +15,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Input;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class ManageEquipVM : ViewModelBase, ISettingsWorkspaceVM, ISettingsLevel3VM
     {
         private SettingsViewModel _parent;

@@ -24,8 +24,7 @@ using LorraZo.StringResource;
 using LorraZo.Business;
 using LorraZo.Common;
 using LorraZo.Controller;
-using LorraZo.Controller.Logger;
-using LorraZo.Controller.Msg;
+using static LorraZo.Controller.Logger;
 using LorraZo.Common.HelperFunctions;
 using LorraZo.DBHelper;
 using LorraZo.DataAccess;
@@ -33,10 +32,11 @@ using LorraZo.DataAccess.Interfaces;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Report;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     /// <summary>
     /// Every change to exercises gathers in the single _UoW, which is shared with the exercise view
     /// models and the create dialog, until SaveExercise commits it. OnExerciseSavePending and

@@ -13,8 +13,7 @@ using System.Windows.Input;
 using LorraZo.Model;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Controller.Msg;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.StringResource;
 
 
@@ -22,6 +21,7 @@ using LorraZo.StringResource;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class ManageExtraTestVM : ViewModelBase, ISettingsWorkspaceVM, ISettingsLevel3VM
     {
         private SettingsViewModel _parent;

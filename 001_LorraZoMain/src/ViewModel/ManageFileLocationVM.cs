@@ -17,11 +17,9 @@ using System.Windows.Input;
 using LorraZo.Common.HelperFunctions;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
-using LorraZo.Controller.Msg;
+using static LorraZo.Model.Enums;
 using LorraZo.Controller;
 using LorraZo.StringResource;
-using LorraZo.Controller.Logic;
 
 using System.Windows;
 using System.Windows.Forms;
@@ -29,6 +27,7 @@ using System.IO;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     /// <summary>
     /// ViewModel which manages custom settings in the user interface.
     /// </summary>

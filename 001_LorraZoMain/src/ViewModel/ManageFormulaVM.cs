@@ -10,8 +10,7 @@ using System.Windows.Input;
 
 using LorraZo.Common.HelperFunctions;
 using LorraZo.Controller;
-using LorraZo.Controller.Msg;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.DataAccess;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Model;
@@ -21,6 +20,7 @@ using LorraZo.Report;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class ManageFormulaVM : ViewModelBase, ISettingsWorkspaceVM, ISettingsLevel3VM
     {
         #region DataMembers

@@ -18,10 +18,9 @@ using LorraZo.StringResource;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Business;
 using LorraZo.Controller;
-using LorraZo.Controller.Logger;
-using LorraZo.Controller.Msg;
+using static LorraZo.Controller.Logger;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.Common.HelperFunctions;
 using LorraZo.Common.Extensions;
 using LorraZo.Common.ImportUtils;
@@ -29,6 +28,7 @@ using LorraZo.Common.ImportUtils;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
 
     /// <summary>
     /// Handles the initial import of patients from an ASCII file into an empty LorraZo database.

@@ -13,16 +13,16 @@ using System.Collections.ObjectModel;
 
 using LorraZo.Model;
 using LorraZo.Controller;
-using LorraZo.Controller.Msg;
 using LorraZo.DataAccess;
 using LorraZo.Common.HelperFunctions;
 using LorraZo.DataAccess.Repositories;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.StringResource;
 
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class ManageInjuryVM : ViewModelBase, ISettingsWorkspaceVM, ISettingsLevel3VM, IContainerInjury
     {
         #region Fields

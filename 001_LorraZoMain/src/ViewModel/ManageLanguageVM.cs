@@ -10,19 +10,17 @@
 using System.Windows.Input;
 using System.Collections.Generic;
 using System.Linq;
-using LorraZo.Controller.Msg;
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.Business;
 using LorraZo.Model;
 using System;
 using LorraZo.DataAccess.Repositories;
-using LorraZo.Model.Enums.TestEvent;
-using LorraZo.Model.Enums.EventCode;
 using LorraZo.DBHelper;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class ManageLanguageVM : ViewModelBase, ISettingsWorkspaceVM, ISettingsLevel3VM
     {
         SettingsViewModel _parent;

@@ -14,18 +14,18 @@ using System.Windows;
 using System.Windows.Input;
 
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.Common.HelperFunctions;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Controller;
-using LorraZo.Controller.Msg;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.StringResource;
 
 
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class ManagePatientFieldVM : ViewModelBase, ISettingsWorkspaceVM, ISettingsLevel3VM
     {
         private SettingsViewModel _parent;

@@ -11,21 +11,20 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Input;
 using LorraZo.Controller;
-using LorraZo.Controller.Logger;
-using LorraZo.Controller.Msg;
+using static LorraZo.Controller.Logger;
 using LorraZo.DataAccess;
 using LorraZo.DataAccess.Interfaces;
 using LorraZo.DataAccess.Repositories;
 using System.Collections.ObjectModel;
 using LorraZo.Common.HelperFunctions;
 using LorraZo.StringResource;
-using LorraZo.Business.MessageBoxes;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
-using LorraZo.Model.DialogEnums;
+using static LorraZo.Model.Enums;
+using static LorraZo.Model.DialogEnums;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     /// <summary>
     /// Settings sheet to manage the physios.
     /// </summary>

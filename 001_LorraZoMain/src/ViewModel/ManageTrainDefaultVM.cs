@@ -9,11 +9,10 @@
 using LorraZo.Business;
 using LorraZo.Common.HelperFunctions;
 using LorraZo.Controller;
-using LorraZo.Controller.Logger;
-using LorraZo.Controller.Msg;
+using static LorraZo.Controller.Logger;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.Report;
 using LorraZo.StringResource;
 using System;
@@ -27,6 +26,7 @@ using TrainingTargetBasis = LorraZo.Model.Enums.TrainingTargetBasis;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     /// <summary>
     /// Settings sheet view model driven by SettingsViewModel, which reads SavePending and calls
     /// SaveSettingsSheet. This class calls OnLevel3SheetCancelled on the parent to close itself

@@ -18,8 +18,7 @@ using LorraZo.StringResource;
 using LorraZo.Business;
 using LorraZo.Common;
 using LorraZo.Controller;
-using LorraZo.Controller.Logger;
-using LorraZo.Controller.Msg;
+using static LorraZo.Controller.Logger;
 using LorraZo.Common.HelperFunctions;
 using LorraZo.DBHelper;
 using LorraZo.DataAccess;
@@ -27,10 +26,11 @@ using LorraZo.DataAccess.Interfaces;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Report;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class ManageUnitsVM : ViewModelBase, ISettingsWorkspaceVM, ISettingsLevel3VM
     {
         #region constructor

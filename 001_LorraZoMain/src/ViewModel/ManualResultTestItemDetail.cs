@@ -5,7 +5,7 @@
  */
 using LorraZo.Business;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using System.Collections.Generic;
 
 namespace LorraZo.Main.ViewModel

@@ -7,7 +7,7 @@
 using System.Collections.Generic;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.StringResource;
 
 namespace LorraZo.Main.ViewModel

@@ -12,7 +12,7 @@ using System.Collections.Generic;
 using LorraZo.Model;
 using LorraZo.Common.HelperFunctions;
 using LorraZo.StringResource;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.DataAccess.Repositories;
 
 namespace LorraZo.Main.ViewModel

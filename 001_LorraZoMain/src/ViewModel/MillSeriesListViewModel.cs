@@ -12,7 +12,7 @@ using System.Linq;
 
 using System.Collections.ObjectModel;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 
 namespace LorraZo.Main.ViewModel
 {

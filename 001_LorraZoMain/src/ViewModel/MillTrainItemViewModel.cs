@@ -6,10 +6,9 @@
 using System.Windows;
 
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Controller.Msg;
 
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.StringResource;
 using LorraZo.Business;
 using LorraZo.Controller;
@@ -17,6 +16,7 @@ using LorraZo.DataAccess.Repositories;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class MillTrainItemViewModel: TrainItemViewModelBase
     {
         #region Init Members

@@ -15,23 +15,11 @@ using System.Collections.Generic;
 
 using LorraZo.Common.HelperFunctions;
 using LorraZo.Controller;
-using LorraZo.Controller.Logger;
-using LorraZo.Controller.DB;
-using LorraZo.Controller.Messages;
-using LorraZo.Controller.Msg;
-using LorraZo.Controller.Msg.BusinessMsgs;
-using LorraZo.Controller.Msg.MainViewMsgs;
-using LorraZo.Controller.Msg.OverlayMsgs;
-using LorraZo.Controller.Msg.PhysicalTestMsgs;
-using LorraZo.Controller.Msg.TransferMsgs;
-using LorraZo.Controller.Msg.TrainingEquipmentViewMsgs;
+using static LorraZo.Controller.Logger;
 using LorraZo.TransferController;
-using LorraZo.DataAccess.QueryResult;
 
 using LorraZo.Model;
-using LorraZo.Model.Enums;
-using LorraZo.Model.PhysicalTest;
-using LorraZo.Model.DataFileReport;
+using static LorraZo.Model.Enums;
 
 using LorraZo.DataAccess;
 using LorraZo.DataAccess.Interfaces;
@@ -42,6 +30,7 @@ using LorraZo.Business;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     /// <summary>
     /// The logic of motion machine ui element. 
     /// Handles machine-specific options

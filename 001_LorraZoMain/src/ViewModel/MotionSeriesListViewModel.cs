@@ -11,8 +11,7 @@ using System.Linq;
 using System.Collections.ObjectModel;
 
 using LorraZo.Model;
-using LorraZo.Model.Enums;
-using LorraZo.Controller.ViewModel;
+using static LorraZo.Model.Enums;
 
 using LorraZo.DataAccess.Repositories;
 

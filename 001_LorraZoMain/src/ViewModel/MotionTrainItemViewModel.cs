@@ -11,10 +11,9 @@ using System.Text;
 using System.Windows;
 
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Controller.Msg;
 
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.StringResource;
 using LorraZo.Business;
 using LorraZo.Controller;
@@ -22,6 +21,7 @@ using LorraZo.DataAccess.Repositories;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class MotionTrainItemViewModel: TrainItemViewModelBase
     {
         #region Init Members

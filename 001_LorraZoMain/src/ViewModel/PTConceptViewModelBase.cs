@@ -22,10 +22,10 @@ using LorraZo.DataAccess.Repositories;
 using LorraZo.Common.Extensions;
 using LorraZo.StringResource;
 using LorraZo.Controller;
-using LorraZo.Controller.Msg;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     /// <summary>
     /// Derived concept view models add commands on top of this state, and every change path reports
     /// to the parent given at construction.

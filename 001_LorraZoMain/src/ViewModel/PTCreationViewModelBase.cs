@@ -11,8 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Controller.Logger;
-using LorraZo.Controller.Msg;
+using static LorraZo.Controller.Logger;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Main.ViewModelHelper;
 using LorraZo.Model;
@@ -21,6 +20,7 @@ using LorraZo.StringResource;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     /// <summary>
     /// ViewModel abstract base class for
     /// the physical test creation page: 

@@ -13,8 +13,7 @@ using System.ComponentModel;
 using System.Windows.Data;
 using LorraZo.Common.Extensions;
 using LorraZo.Controller;
-using LorraZo.Controller.Logger;
-using LorraZo.Controller.Msg;
+using static LorraZo.Controller.Logger;
 using LorraZo.Model;
 using LorraZo.StringResource;
 
@@ -22,6 +21,7 @@ using LorraZo.Common.HelperFunctions;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class PTListViewModelBase : ViewModelBase, IPhysicalTestWorkspaceViewModel
     {
         /// <summary>

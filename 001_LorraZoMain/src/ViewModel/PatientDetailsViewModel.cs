@@ -21,18 +21,17 @@ using LorraZo.Common.Extensions;
 using LorraZo.Common.HelperFunctions;
 using LorraZo.Business;
 using LorraZo.Business.DataPersistServices;
-using LorraZo.Business.DataPersistServices.Helpers;
 using LorraZo.Controller;
-using LorraZo.Controller.Logger;
-using LorraZo.Controller.Msg;
+using static LorraZo.Controller.Logger;
 using LorraZo.DataAccess;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Model;
-using LorraZo.Model.DialogEnums;
+using static LorraZo.Model.DialogEnums;
 using LorraZo.StringResource;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     /// <summary>
     /// Acts as the container for both the patient list and the individual patient sheets. The
     /// sheets call back through the IContainerPatient methods and the list calls back through the

@@ -15,15 +15,14 @@ using LorraZo.DataAccess;
 using LorraZo.Model;
 using System.ComponentModel;
 using System.Windows.Input;
-using LorraZo.Platform;
 using LorraZo.Business;
 using LorraZo.Controller;
 using LorraZo.StringResource;
-using LorraZo.Controller.Msg;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     /// <summary>
     /// Patient indications
     /// </summary>

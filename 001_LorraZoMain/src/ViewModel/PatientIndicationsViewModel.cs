@@ -16,13 +16,13 @@ using System.Diagnostics;
 
 using LorraZo.Common.HelperFunctions;
 using LorraZo.Controller;
-using LorraZo.Controller.Msg;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Model;
 using System.Collections.ObjectModel;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class PatientIndicationsViewModel : ViewModelBase, IPatientWorkspaceViewModel
     {
 		//*** PRIVATE PROPERTIES **********************************

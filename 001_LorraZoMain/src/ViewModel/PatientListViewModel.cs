@@ -15,12 +15,12 @@ using System.Windows.Data;
 using System.Windows.Input;
 using LorraZo.Common.Extensions;
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Controller.Logger;
-using LorraZo.Controller.Msg;
+using static LorraZo.Controller.Logger;
 using LorraZo.Model;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class PatientListViewModel : ViewModelBase
     {
         #region Construction and variables

@@ -12,12 +12,9 @@ using System.Collections.Generic;
 using System.Windows.Input;
 using LorraZo.Common.HelperFunctions;
 using LorraZo.Main.ViewModelHelper;
-using LorraZo.Model.TestConcept;
 using LorraZo.Controller;
-using LorraZo.Controller.Msg;
 using LorraZo.StringResource;
-using LorraZo.Controller.TestAccess;
-using LorraZo.Model.CardioTest;
+using static LorraZo.Model.CardioTest;
 using System.Windows;
 using LorraZo.Business;
 using LorraZo.Model;
@@ -27,6 +24,7 @@ using System.Threading;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class PatientPhysicalTestCreationViewModel : PTCreationViewModelBase, IPatientWorkspaceViewModel
     {
         #region Fields

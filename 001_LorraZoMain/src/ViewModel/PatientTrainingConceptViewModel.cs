@@ -11,7 +11,7 @@
 using System.Collections.Generic;
 using LorraZo.Common.HelperFunctions;
 using LorraZo.Controller;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.Model;
 using LorraZo.Business;   
 

@@ -11,10 +11,9 @@
 using System;
 using System.Linq;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
-using LorraZo.Controller.Msg;
+using static LorraZo.Model.Enums;
 using LorraZo.StringResource;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.DataAccess.Repositories;
 using System.Windows.Input;
 using LorraZo.Common.HelperFunctions;
@@ -25,6 +24,7 @@ using LorraZo.Business;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     /// <summary>
     /// Depends on the parent PatientDetailsViewModel for indication checks, save, cancel and
     /// navigation. _trainingConcept and _favourites are fields of the base class that this class

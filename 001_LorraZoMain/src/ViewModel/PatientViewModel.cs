@@ -19,13 +19,13 @@ using LorraZo.Model;
 using LorraZo.Business;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Controller.Msg;
 using LorraZo.DataAccess.Interfaces;
 using LorraZo.StringResource;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     //-------------------------------------------------------------------------------------
     // PatientViewModel is the ViewModel for a Patient (in the database)
     //   Note: it extends ViewModelBase.

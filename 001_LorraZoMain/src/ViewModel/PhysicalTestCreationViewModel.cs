@@ -16,14 +16,13 @@ using System.Windows;
 using System.Windows.Input;
 using LorraZo.Business;
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Controller.Invoke;
-using LorraZo.Controller.Logger;
-using LorraZo.Controller.Msg;
+using static LorraZo.Controller.Logger;
 using LorraZo.Model;
 using LorraZo.StringResource;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class PhysicalTestCreationViewModel : PTCreationViewModelBase, IMainPageViewModel, IDisposable
     {
         #region Data members

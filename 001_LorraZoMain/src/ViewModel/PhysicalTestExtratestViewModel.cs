@@ -11,7 +11,7 @@ using System.ComponentModel;
 using System.Windows.Data;
 using LorraZo.Model;
 using LorraZo.DataAccess.Repositories;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 
 namespace LorraZo.Main.ViewModel
 {

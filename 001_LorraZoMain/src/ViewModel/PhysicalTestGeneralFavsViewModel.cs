@@ -9,6 +9,7 @@
  * synchronously.
  */
 namespace LorraZo.Main.ViewModel {
+    using static LorraZo.Controller.Msg;
     using System;
     using System.Linq;
     using System.Windows;
@@ -18,7 +19,6 @@ namespace LorraZo.Main.ViewModel {
     using LorraZo.Common.Extensions;
     using LorraZo.Common.HelperFunctions;
     using LorraZo.Controller;
-    using LorraZo.Controller.Msg;
     using LorraZo.DataAccess.Repositories;
     using LorraZo.Model;
     using LorraZo.StringResource;

@@ -21,11 +21,11 @@ using LorraZo.StringResource;
 using LorraZo.Model;
 using LorraZo.Common.Extensions;
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Controller.Msg;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     #region PhysicalTestViewModel
     /// <summary>
     /// Models one test entry in a list owned by a PTListViewModelBase, which receives all command

@@ -6,7 +6,7 @@
  */
 using System;
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.Model;
 using LorraZo.StringResource.StringHelpers;
 using System.Windows.Input;

@@ -5,7 +5,7 @@
  * Dispose disposes the children and then sets the list to null, so after disposal CancelSelection
  * does nothing.
  */
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.Model;
 using System;
 using System.Collections.Generic;

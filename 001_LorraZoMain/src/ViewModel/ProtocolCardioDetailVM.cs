@@ -12,17 +12,16 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 
-using LorraZo.Model.Enums;
-using LorraZo.Common.EventArgs;
+using static LorraZo.Model.Enums;
 using LorraZo.Common.HelperFunctions;
 using LorraZo.Controller;
-using LorraZo.Controller.Msg;
 using LorraZo.StringResource;
 using LorraZo.Business;
 using LorraZo.Model;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     /// <summary>
     /// Cardio protocol detail properties.
     /// </summary>

@@ -3,7 +3,7 @@
  * Its auto-properties raise no change notifications, so bound views only see values set before
  * binding.
  */
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.Model;
 using System.Linq;
 

@@ -11,20 +11,18 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using LorraZo.Common.StringExtension;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
-using LorraZo.Controller.Logger;
+using static LorraZo.Model.Enums;
+using static LorraZo.Controller.Logger;
 using LorraZo.Business;
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Controller.Msg;
 using LorraZo.Main.ViewModelHelper;
 using LorraZo.StringResource;
-using LorraZo.Common.Const;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     /// <summary>
     /// This class contains the properties needed to define the protocol strength test to be performed.
     /// The underlying view contains contains a summary of the protocol strength test and a diagram.

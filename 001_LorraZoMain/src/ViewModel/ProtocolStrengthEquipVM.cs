@@ -5,7 +5,6 @@
  * machines. OK is enabled only when at least one exercise is chosen, and it tells the parent.
  * Cancel sends a close-dialog message, and ResetSelection clears every machine's choices.
  */
-using LorraZo.Controller.Msg;
 using LorraZo.Main.ViewModelHelper;
 using LorraZo.StringResource;
 using System.Collections.Generic;
@@ -13,6 +12,7 @@ using System.Windows.Input;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
 	/*===========================================================================
 	 * CLASS ProtocolStrengthEquipVM --> VIEWMODEL
 	 *=========================================================================*/

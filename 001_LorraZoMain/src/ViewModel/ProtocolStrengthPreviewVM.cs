@@ -12,16 +12,16 @@ using System.Linq;
 using System.Windows.Input;
 using LorraZo.Business;
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Controller.Logger;
-using LorraZo.Controller.Msg;
+using static LorraZo.Controller.Logger;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Main.ViewModelHelper;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.StringResource;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     /// <summary>
     /// View model for the preview window; it owns the training stage choice and the protocol header
     /// texts, while the per-series values live in ProtStrengthDetail.

@@ -2,7 +2,7 @@
  * Pairs two quantity view models and exposes their names, units and IDs as flat properties, with a
  * localized connector word for the text between them.
  */
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 
 namespace LorraZo.Main.ViewModel
 {

@@ -6,10 +6,10 @@ namespace LorraZo.Main.ViewModel
 {
     using System;
     using System.Windows;
-    using LorraZo.Controller.Logger;
+    using static LorraZo.Controller.Logger;
     using LorraZo.DataAccess.Repositories;
     using LorraZo.Model;
-    using LorraZo.Model.Enums;
+    using static LorraZo.Model.Enums;
     using LorraZo.StringResource;
 
     public class QuantityViewModel

@@ -11,14 +11,14 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.StringResource;
 using LorraZo.DataAccess;
 using LorraZo.Controller;
 using LorraZo.Common.HelperFunctions;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Business;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 
 namespace LorraZo.Main.ViewModel
 {

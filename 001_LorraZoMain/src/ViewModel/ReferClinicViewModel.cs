@@ -9,8 +9,7 @@ using System;
 using System.Windows.Input;
 using LorraZo.Model;
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Controller.Msg;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 
 
 
@@ -18,6 +17,7 @@ using LorraZo.Controller.Logger;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class ReferClinicViewModel : ViewModelBase
     {
         /// <summary>

@@ -9,8 +9,7 @@
  */
 using LorraZo.Common.HelperFunctions;
 using LorraZo.Business;
-using LorraZo.Controller.Logger;
-using LorraZo.Controller.Msg;
+using static LorraZo.Controller.Logger;
 using LorraZo.DataAccess;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Model;
@@ -24,6 +23,7 @@ using System.Windows.Input;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class ResultSingleTestViewModel : ViewModelBase
     {
         #region DataMembers

@@ -11,7 +11,7 @@ using System.Collections.Generic;
 
 using LorraZo.Model;
 using LorraZo.Business;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.DataAccess.Repositories;
 
 #endregion << Using >>

@@ -15,13 +15,13 @@ using System.Windows.Input;
 using LorraZo.Common.HelperFunctions;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Model;
-using LorraZo.Controller.Msg;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.StringResource;
 
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class ResultTestDetailViewModel : ViewModelBase, IContainerTestResult
     {
         /// <summary>

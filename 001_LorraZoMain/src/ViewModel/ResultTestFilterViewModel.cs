@@ -18,10 +18,9 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.Common;
 using LorraZo.Controller;
-using LorraZo.Controller.Msg;
 using LorraZo.DataAccess;
 using LorraZo.StringResource;
 using LorraZo.Common.HelperFunctions;
@@ -31,6 +30,7 @@ using LorraZo.DataAccess.Repositories;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     /// <summary>
     /// Owns the selection state for sessions, test items and quantities, and turns every selection
     /// change into calls on GraphTestResultsViewModel.

@@ -5,10 +5,7 @@ using System.Windows;
 using LorraZo.StringResource;
 using LorraZo.Model;
 using LorraZo.Controller;
-using LorraZo.Controller.Msg;
-using LorraZo.Controller.Config;
-using LorraZo.Controller.Logger;
-using LorraZo.Common.Const;
+using static LorraZo.Controller.Logger;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.DataAccess.Interfaces;
 using LorraZo.Report;
@@ -18,6 +15,7 @@ using LorraZo.Main.ViewModelHelper;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
 public class ResultTestsViewModel : ViewModelBase, IPatientWorkspaceViewModel
 {
 #region Fields

@@ -10,14 +10,14 @@ using LorraZo.StringResource;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Business;
 using LorraZo.Controller;
-using LorraZo.Controller.Msg;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.Model;
 using LorraZo.Common.HelperFunctions;
 
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     /// <summary>
     /// Summary of previous results (all database saved, current calculated and user edits)
     /// </summary>

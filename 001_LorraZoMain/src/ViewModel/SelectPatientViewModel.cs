@@ -13,13 +13,13 @@ using System.Windows.Input;
 using LorraZo.Business;
 using LorraZo.Common.HelperFunctions;
 using LorraZo.Controller;
-using LorraZo.Controller.Msg;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Model;
 using LorraZo.StringResource;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class SelectPatientViewModel : ViewModelBase, IMainPageViewModel, IDisposable, IContainerPatientList
     {
         #region FIELDS

@@ -20,7 +20,7 @@ namespace LorraZo.Main.ViewModel {
     using LorraZo.DataAccess.Repositories;
     using LorraZo.Main.ViewModelHelper;
     using LorraZo.Model;
-    using LorraZo.Model.Enums;
+    using static LorraZo.Model.Enums;
     using LorraZo.StringResource;
 
     /// <summary>

@@ -8,18 +8,17 @@
  * and differ only in type.
  */
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.Business;
-using LorraZo.DataAccess.Helpers;
 using LorraZo.Main.ViewModelHelper;
 using System.Windows.Input;
-using LorraZo.Controller.Msg;
 using LorraZo.StringResource;
 using LorraZo.Common.HelperFunctions;
 
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     /// <summary>
     /// Chooses how Quantity1ValueString formats the first quantity; NON_HR covers every quantity
     /// other than heart rate.

@@ -14,24 +14,12 @@ using System.Windows.Controls;
 
 
 using LorraZo.Main.ViewModelHelper;
-using LorraZo.Model.Enums;
-using LorraZo.Controller.Logger;
-using LorraZo.Controller.Msg;
-using LorraZo.Controller.Messages;
-using LorraZo.Controller.Msg.BusinessMsgs;
-using LorraZo.Controller.Msg.MainViewMsgs;
+using static LorraZo.Model.Enums;
+using static LorraZo.Controller.Logger;
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Main.Display;
-using LorraZo.Controller.Msg.PhysicalTestMsgs;
-using LorraZo.Controller.DB;
 using LorraZo.Controller;
-using LorraZo.Controller.Msg.TransferMsgs;
 using LorraZo.TransferInterface;
-using LorraZo.Controller.TransferController;
 using LorraZo.Model;
-using LorraZo.Model.DataFileReport;
-using LorraZo.Controller.Msg.TrainingEquipmentViewMsgs;
-using LorraZo.DataAccess.QueryResult;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.DataAccess;
 using LorraZo.DataAccess.Interfaces;
@@ -40,6 +28,7 @@ using LorraZo.Business;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     /// <summary>
     /// Implements ISessionDetail, so callers can save through SaveEditSheet without knowing the
     /// concrete type.

@@ -12,8 +12,6 @@ using System.Linq;
 using System.Text;
 using System.Windows.Input;
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Common.EventArgs;
-using LorraZo.Controller.Msg;
 using LorraZo.Model;
 using LorraZo.DataAccess;
 using LorraZo.StringResource;
@@ -22,6 +20,7 @@ using LorraZo.Controller;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     /// <summary>
     /// Passed as the owning container (this) to every item view model it creates.
     /// </summary>

@@ -7,7 +7,7 @@
  * on to the parent TrainingProgramViewModel.
  */
 using LorraZo.Business;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using System;
 using System.Linq;
 using LorraZo.Model;

@@ -9,7 +9,7 @@ using System.Windows.Input;
 using LorraZo.StringResource;
 using LorraZo.Common.HelperFunctions;
 using LorraZo.DataAccess.Repositories;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.Model;
 
 

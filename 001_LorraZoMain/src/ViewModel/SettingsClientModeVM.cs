@@ -15,14 +15,14 @@ using System.Windows;
 using System.Windows.Input;
 using LorraZo.Common;
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Controller.Logger;
-using LorraZo.Controller.Msg;
+using static LorraZo.Controller.Logger;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using Strings = LorraZo.StringResource.Strings;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     /// <summary>
     /// ViewModel for the Settings Client Mode Worksheet
     /// </summary>

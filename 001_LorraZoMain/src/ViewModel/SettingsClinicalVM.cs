@@ -6,16 +6,13 @@
  * and the error members always report success.
  */
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using System.ComponentModel;
 using System.Windows.Input;
 using LorraZo.Model;
-using LorraZo.Controller.Messaging;
 using LorraZo.Controller;
-using LorraZo.Controller.TransferController;
 using LorraZo.Common;
 using LorraZo.StringResource;
-using LorraZo.Business.Facade;
 
 namespace LorraZo.Main.ViewModel
 {

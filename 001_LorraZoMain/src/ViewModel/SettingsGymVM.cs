@@ -11,11 +11,10 @@ using System.Windows.Input;
 
 
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.Common.HelperFunctions;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Controller;
-using LorraZo.Controller.Msg;
 using LorraZo.StringResource;
 
 using LorraZo.Main.ViewModelHelper;
@@ -24,6 +23,7 @@ using LorraZo.Main.ViewModelHelper;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class SettingsGymVM : ViewModelBase, ISettingsWorkspaceVM, ISettingsLevel2VM
     {
         /// <summary>

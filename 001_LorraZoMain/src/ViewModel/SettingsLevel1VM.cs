@@ -13,7 +13,7 @@ using System.Windows.Input;
 using LorraZo.Business;
 using LorraZo.DBHelper;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using RelayCommand = LorraZo.Common.HelperFunctions.RelayCommand;
 
 

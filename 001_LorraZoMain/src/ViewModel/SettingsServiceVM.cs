@@ -10,12 +10,12 @@ using System.Windows.Input;
 
 using LorraZo.Common;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.StringResource;
 using LorraZo.DataAccess;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Controller;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.Controller.AppConfiguration;
 using LorraZo.Common.HelperFunctions;
 using LorraZo.Common.Utilities;

@@ -11,7 +11,7 @@ using LorraZo.Common;
 using LorraZo.Controller;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.StringResource;
 
 namespace LorraZo.Main.ViewModel

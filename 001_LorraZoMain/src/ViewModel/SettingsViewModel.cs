@@ -4,28 +4,21 @@ using System.Windows.Input;
 using LorraZo.Business;
 using LorraZo.Common.HelperFunctions;
 using LorraZo.Controller;
-using LorraZo.Controller.Logger;
-using LorraZo.Controller.Msg;
+using static LorraZo.Controller.Logger;
 using LorraZo.Model;
 using LorraZo.StringResource;
 
 #if SIMULATION
-using LorraZo.TransferInterface.Simulation;
-using LorraZo.TransferController.Simulation;
-using ILanguageController = LorraZo.TransferInterface.Simulation.ILanguageController;
 using LorraZo.TransferController;
 #else
-using LorraZo.TransferInterface.Device;
-using LorraZo.TransferController.Device;
-using ILanguageController = LorraZo.TransferInterface.Device.ILanguageController;
 using LorraZo.TransferController;
 #endif
 
 using LorraZo.Report;
-using LorraZo.Model.Entities;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class SettingsViewModel : ViewModelBase, IMainPageViewModel, IDisposable
     {
 

@@ -19,16 +19,16 @@ using LorraZo.Main;
 using LorraZo.Model;
 using LorraZo.Controller;
 using LorraZo.Common;
-using LorraZo.Controller.Msg;
 using LorraZo.DataAccess;
 using LorraZo.Common.HelperFunctions;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Business;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.StringResource;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class StatisticsViewModel : ViewModelBase, IMainPageViewModel
     {
         #region Fields

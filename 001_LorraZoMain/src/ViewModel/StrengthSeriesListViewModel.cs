@@ -8,7 +8,7 @@
  * _numSeriesMax.
  */
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -7,7 +7,7 @@
 using System;
 using LorraZo.Model;
 using LorraZo.StringResource;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 
 
 namespace LorraZo.Main.ViewModel

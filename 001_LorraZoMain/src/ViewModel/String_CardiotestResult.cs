@@ -6,7 +6,6 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using LorraZo.Business;
 using LorraZo.Model;
-using LorraZo.Common.Interfaces;
 
 namespace LorraZo.Main.ViewModel
 {

@@ -10,7 +10,7 @@ using LorraZo.Business;
 using LorraZo.DataAccess;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 
 
 namespace LorraZo.Main.ViewModel

@@ -13,7 +13,7 @@ using LorraZo.Common.HelperFunctions;
 using LorraZo.StringResource;
 using LorraZo.Business;
 using LorraZo.DataAccess.Repositories;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 
 namespace LorraZo.Main.ViewModel
 {

@@ -8,7 +8,7 @@
 using System.Windows;
 
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.Business;
 using LorraZo.DataAccess.Repositories;
 

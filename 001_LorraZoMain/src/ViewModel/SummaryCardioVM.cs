@@ -11,7 +11,7 @@ using LorraZo.Common;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Main.ViewModelHelper;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -6,11 +6,10 @@
  * the view, the rest into a hidden list, and show and hide calls move graphs between the two. The
  * cardio summary class totals one session's distance, time and work and derives an average speed.
  */
-using LorraZo.Controller.Logger;
-using LorraZo.Controller.Msg;
+using static LorraZo.Controller.Logger;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.StringResource;
 using System;
 using System.Collections.Generic;
@@ -19,6 +18,7 @@ using System.Linq;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public abstract class SummaryExerciseVMBase : ViewModelBase
     {
         protected ObservableCollection<GraphDataViewModel> _displayGraphs;

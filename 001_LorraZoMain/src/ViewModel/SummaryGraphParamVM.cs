@@ -3,7 +3,7 @@
  * Every real change of its selection is reported to the owning SummaryTrainingsVM before the
  * IsSelected change notification is raised.
  */
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 
 namespace LorraZo.Main.ViewModel
 {

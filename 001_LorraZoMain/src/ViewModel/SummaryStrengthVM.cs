@@ -13,11 +13,10 @@ using LorraZo.Business;
 using LorraZo.Common;
 
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.DataAccess.Repositories;
 
 using LorraZo.StringResource;
-using LorraZo.Controller.PathController;
 
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

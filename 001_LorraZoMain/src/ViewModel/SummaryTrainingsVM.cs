@@ -18,15 +18,14 @@ using LorraZo.Common;
 using LorraZo.Common.HelperFunctions;
 using LorraZo.Model;
 using LorraZo.DataAccess.Repositories;
-using LorraZo.Model.DBHelpers;
 using LorraZo.Business;
 using LorraZo.DataAccess;
-using LorraZo.Model.Enums;
-using LorraZo.Controller.Msg;
-using LorraZo.Controller.Logger;
+using static LorraZo.Model.Enums;
+using static LorraZo.Controller.Logger;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class SummaryTrainingsVM : ViewModelBase
     {
         #region Constructor

@@ -16,8 +16,7 @@ using System.Windows.Input;
 using System.Linq;
 
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Controller.Msg;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.Model;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Controller.AppConfiguration;
@@ -35,6 +34,7 @@ using LorraZo.StringResource;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     /// <summary>
     /// Implements the settings-workspace interfaces with constant answers, because this page holds
     /// nothing that needs saving; all of its work happens when a command runs.

@@ -10,14 +10,12 @@
  */
 using LorraZo.Common.HelperFunctions;
 using LorraZo.Model;
-using LorraZo.Controller.Msg;
 using System.Windows.Input;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.StringResource;
-using LorraZo.Model.Enums.EventCode;
 using LorraZo.Controller;
 using LorraZo.Controller.RegistryHelper;
 using LorraZo.Report;
@@ -25,6 +23,7 @@ using LorraZo.DataAccess.Repositories;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class TestPDFOptionsViewModel : ViewModelBase
     {
         /// <summary>

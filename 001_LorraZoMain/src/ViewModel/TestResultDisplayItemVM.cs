@@ -6,14 +6,13 @@
 using LorraZo.Common;
 using LorraZo.Common.Extensions;
 using LorraZo.Controller;
-using LorraZo.Controller.Msg;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
-using LorraZo.Model.POCO;
+using static LorraZo.Model.Enums;
 using LorraZo.StringResource;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class TestResultDisplayItemVM
     {
         #region Constructors

@@ -9,7 +9,7 @@
  */
 using System;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.Common;
 using LorraZo.Controller;
 using LorraZo.Common.Utilities;

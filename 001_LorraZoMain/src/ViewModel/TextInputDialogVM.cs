@@ -7,11 +7,11 @@
 using System;
 using System.Windows.Input;
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Controller.Logger;
-using LorraZo.Controller.Msg;
+using static LorraZo.Controller.Logger;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class TextInputDialogVM : ViewModelBase
     {
         // Internal fields

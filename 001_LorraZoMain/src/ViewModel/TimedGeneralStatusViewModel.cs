@@ -4,11 +4,9 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Controls.DataVisualization.Charting;
 using LorraZo.StringResource;
-using LorraZo.Controller.Msg;
 using LorraZo.Model;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Common.Const;
 using LorraZo.Business;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Main.ViewModelHelper;
@@ -19,6 +17,7 @@ using LorraZo.Common.Utilities;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
  	/// <summary>
 	/// Shows a status dialog with a title and a status text; the Ok command
     /// closes the timed status dialog.

@@ -13,20 +13,18 @@ using System.Linq;
 using System.Text;
 using LorraZo.Common.HelperFunctions;
 using System.Windows.Input;
-using LorraZo.Controller.Msg;
 using LorraZo.Model;
 using LorraZo.DataAccess.Repositories;
-using LorraZo.Common.Helpers;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.Business;
 using LorraZo.StringResource;
 using LorraZo.DataAccess;
 using System.Windows;
-using LorraZo.DataAccess.DataObject;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public abstract class TrainItemViewModelBase : ViewModelBase, IContainerSeries
     {
         #region Data

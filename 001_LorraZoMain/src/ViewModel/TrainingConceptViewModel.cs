@@ -7,16 +7,9 @@
  * The anonymous save only reaches the parent when it is a TrainingCreationViewModel.
  */
 using System.Windows.Input;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Main.Model;
-using LorraZo.Controller.LogicController;
-using LorraZo.Controller.Logger;
-using LorraZo.Controller.MasterPassController;
-using LorraZo.Controller.ItemController;
-using LorraZo.Sessions;
-using LorraZo.Controller.ReportController;
-using LorraZo.Controller.PrintController;
+using static LorraZo.Controller.Logger;
 
 namespace LorraZo.Main.ViewModel
 {

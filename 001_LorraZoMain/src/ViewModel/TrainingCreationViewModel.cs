@@ -16,21 +16,20 @@ using System.ComponentModel;
 using System.Threading;
 
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Controller.Msg;
 
 using LorraZo.Model;
-using LorraZo.Model.DialogEnums;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.DialogEnums;
+using static LorraZo.Model.Enums;
 using LorraZo.StringResource;
 using LorraZo.Business;
 using LorraZo.Controller;
-using LorraZo.Controller.Logger;
-using LorraZo.Report.ReportItems;
+using static LorraZo.Controller.Logger;
 using LorraZo.Business.DataPersistServices;
 using LorraZo.DataAccess.Repositories;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class TrainingCreationViewModel : TrainingCreationViewModelBase, IMainPageViewModel, IDisposable
     {
         #region InitMembers

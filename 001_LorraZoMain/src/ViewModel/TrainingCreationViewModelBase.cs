@@ -14,21 +14,17 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using LorraZo.Common;
-using LorraZo.Common.Container;
-using LorraZo.Controller.Msg;
-using LorraZo.Main.Converter;
-using LorraZo.Main.CustomControl;
-using LorraZo.Main.ViewProperty;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.DBHelper;
 using LorraZo.Controller;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.TransferInterface;
 using LorraZo.TransferController;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
 	/// <summary>
 	/// Subclasses supply the concept and favourites view models and decide how to react to
 	/// equipment selection and to pending or cleared concept saves.

@@ -11,15 +11,15 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Diagnostics;
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Controller.Msg;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Model;
 using LorraZo.StringResource;
 using LorraZo.Controller;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     /// <summary>
     /// ViewModel for the available equipment in a Training.
     /// </summary>

@@ -14,7 +14,7 @@ using System.Windows.Data;
 
 using LorraZo.Common.Extensions;
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Model;
 

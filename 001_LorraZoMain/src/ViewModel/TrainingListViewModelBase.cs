@@ -14,11 +14,11 @@ using System.ComponentModel;
 using System.Windows.Data;
 
 using LorraZo.Common.Extensions;
-using LorraZo.Controller.Msg;
 using LorraZo.Model;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public abstract class TrainingListViewModelBase : ViewModelBase
     {
         #region Fields

@@ -11,7 +11,7 @@ using System.Collections.Generic;
 using System.Windows.Input;
 
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.Model;
 using LorraZo.StringResource;
 

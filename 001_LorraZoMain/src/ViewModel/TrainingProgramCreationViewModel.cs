@@ -13,25 +13,20 @@ using System.Windows;
 using System.Collections.Generic;
 using System.Linq;
 using LorraZo.Controller;
-using LorraZo.Controller.Msg;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.Common;
-using LorraZo.Common.BusinessEntities;
-using LorraZo.Common.DataTransferObjects;
 using LorraZo.DBHelper;
 using LorraZo.Model;
-using LorraZo.Model.Entities;
-using LorraZo.Model.Enums;
-using LorraZo.Report.WordReport;
+using static LorraZo.Model.Enums;
 using LorraZo.DataAccess;
 using LorraZo.DataAccess.Interfaces;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.StringResource;
 using LorraZo.Business;
-using LorraZo.Business.Main;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     /// <summary>
     /// Every child view model built here receives this instance as its owner, and the public On...
     /// methods are the entry points the children and the parent workspace call into. Most of them

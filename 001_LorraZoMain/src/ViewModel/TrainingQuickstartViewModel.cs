@@ -5,13 +5,13 @@
  * read returned is still used. Each item gets this model as its owner, and CancelSelection clears
  * every item's selection flag.
  */
-using LorraZo.Controller.Msg;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Model;
 using System.Collections.Generic;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class TrainingQuickstartViewModel : ViewModelBase
     {
         private List<QuickstartNameViewModel> _displayQuickstarts;

@@ -6,7 +6,6 @@
  */
 using System;
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Controller.Msg;
 using LorraZo.Model;
 using LorraZo.StringResource;
 
@@ -15,6 +14,7 @@ using System.Windows.Input;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
     public class TrainingSaveAsViewModel : ViewModelBase
     {
 

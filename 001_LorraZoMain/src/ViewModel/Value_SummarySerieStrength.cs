@@ -10,10 +10,10 @@ using System.Collections.Generic;
 using System.Windows.Media.Animation;
 
 using LorraZo.Business;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.Main.ViewModelHelper;
 using LorraZo.Common.HelperFunctions;
 using LorraZo.StringResource;

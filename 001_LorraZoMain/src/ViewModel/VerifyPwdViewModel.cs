@@ -5,8 +5,7 @@ using System.Windows;
 using System.Windows.Input;
 using LorraZo.Common.HelperFunctions;
 using LorraZo.Common.Utilities;
-using LorraZo.Controller.Msg;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.Model;
 using LorraZo.Business;
 using LorraZo.StringResource;
@@ -14,6 +13,7 @@ using LorraZo.StringResource;
 
 namespace LorraZo.Main.ViewModel
 {
+    using static LorraZo.Controller.Msg;
 public class VerifyPwdViewModel : ViewModelBase
 {
     #region Fields

@@ -7,7 +7,7 @@ namespace LorraZo.Main.ViewModelHelper
     using System.Windows.Controls;
     using System.Windows.Media.Imaging;
     using System.IO;
-    using LorraZo.Controller.Logger;
+    using static LorraZo.Controller.Logger;
     using LorraZo.DataAccess.Repositories;
     using LorraZo.Model;
 

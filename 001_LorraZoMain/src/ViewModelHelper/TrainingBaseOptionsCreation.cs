@@ -6,7 +6,7 @@
 using System.Collections.Generic;
 
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.Business;
 
 namespace LorraZo.Main.ViewModelHelper

@@ -9,20 +9,19 @@ using System.Text;
 using System.Windows.Media.Animation;
 
 using LorraZo.Controller;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.Business;
 using LorraZo.DataAccess;
 using LorraZo.Model;
-using LorraZo.Model.DTO;
 using LorraZo.DataAccess.Repositories;
-using LorraZo.Controller.Msg;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.Main.ViewModel;
 using ActivityState = LorraZo.Model.ActivityState;
 using ActivityStateEnum = LorraZo.Model.Enums.ActivityState;
 
 namespace LorraZo.Main.ViewModelHelper
 {
+    using static LorraZo.Controller.Msg;
     public class TrainingItemCreation
     {
         /// <summary>

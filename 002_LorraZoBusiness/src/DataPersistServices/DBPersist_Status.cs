@@ -1,7 +1,6 @@
 /*
  * Persistence outcomes, with ERROR set apart at 100 from the two non-error codes.
  */
-using LorraZo.Common.Log;
 
 namespace LorraZo.Business.DataPersistServices
 {

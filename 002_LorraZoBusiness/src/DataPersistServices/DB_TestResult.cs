@@ -6,7 +6,7 @@ using LorraZo.StringResource;
 using System;
 using LorraZo.Model;
 using LorraZo.DataAccess.Repositories;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 
 namespace LorraZo.Business.DataPersistServices
 {

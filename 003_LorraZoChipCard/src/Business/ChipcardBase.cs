@@ -15,7 +15,7 @@ using LorraZo.Common.Logging;
 using LorraZo.Common.ByteManipulation;
 using LorraZo.Controller;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.ChipCard.Service;
 using System.Runtime.InteropServices;
 

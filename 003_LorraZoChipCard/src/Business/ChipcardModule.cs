@@ -16,10 +16,10 @@ using System.Runtime.InteropServices;
 using LorraZo.ChipCard.Model;
 using LorraZo.Common.ByteManipulation;
 using LorraZo.Common.DeepClone;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using LorraZo.TransferInterface;
 using LorraZo.Common.Logging;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 
 
 namespace LorraZo.ChipCard.Business

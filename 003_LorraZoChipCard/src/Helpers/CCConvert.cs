@@ -7,7 +7,7 @@
  * methods are internal and static, so callers inside this assembly use them without an instance.
  */
 using LorraZo.ChipCard.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 
 namespace LorraZo.ChipCard.Helpers
 {

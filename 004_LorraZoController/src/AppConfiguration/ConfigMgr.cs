@@ -48,7 +48,7 @@ namespace LorraZo.Controller.AppConfiguration
             // with a non-success code.
             if (! System.IO.File.Exists(configFile))
             {
-                errorCode = ErrorCodeApp.ERROR_FILE_NOT_FOUND;
+                errorCode = ErrorCodeApp.CONFIG_FILE_NOT_FOUND;
                 return null;
             }
 
@@ -59,14 +59,14 @@ namespace LorraZo.Controller.AppConfiguration
             var config = LoadConfigFile(configFile, ref statusMsg);
             if (config == null)
             {
-                errorCode = ErrorCodeApp.ERROR_LOAD_CONFIG_FILE_FAILED;
+                errorCode = ErrorCodeApp.CONFIG_FILE_LOAD_FAIL;
                 return null;
             }
 
             try
             {
                 // GetSection returns null when the file has no section of this name, which is
-                // reported as ERROR_ELEMENT_NOT_FOUND. Invalid section content, or a declared
+                // reported as CONFIG_FILE_EXTRACT_DB_FAIL. Invalid section content, or a declared
                 // section type that fails to load, raises ConfigurationErrorsException, which the
                 // catch below maps to the same code.
                 dbConfigSection = (DatabaseConfigSection)config.GetSection(sectionGroupName);
@@ -74,7 +74,7 @@ namespace LorraZo.Controller.AppConfiguration
                 if (dbConfigSection == null)
                 {
                     statusMsg += "\r\nERROR: could not find databaseSettings section of application config file: " + config.FilePath;
-                    errorCode = ErrorCodeApp.ERROR_ELEMENT_NOT_FOUND;
+                    errorCode = ErrorCodeApp.CONFIG_FILE_EXTRACT_DB_FAIL;
                     return null;
                 }
 
@@ -90,11 +90,11 @@ namespace LorraZo.Controller.AppConfiguration
             {
                 statusMsg += "\r\nERROR reading databaseSettings section of application config file: " + config.FilePath;
                 statusMsg += "\r\n" + exc.ToCustomString();
-                errorCode = ErrorCodeApp.ERROR_ELEMENT_NOT_FOUND;
+                errorCode = ErrorCodeApp.CONFIG_FILE_EXTRACT_DB_FAIL;
                 return null;
             }
 
-            errorCode = ErrorCodeApp.DB_SETTINGS_SUCCESS;
+            errorCode = ErrorCodeApp.NONE;
             return dbSettings;
         }
 

@@ -61,7 +61,7 @@ namespace LorraZo.Controller.AppConfiguration
             // Returns before any parsing when the path does not exist. Load sits outside the try,
             // so a file that exists but is not well-formed XML throws to the caller.
             if (!File.Exists(configFile))
-                return ErrorCodeApp.ERROR_FILE_NOT_FOUND;
+                return ErrorCodeApp.CONFIG_FILE_NOT_FOUND;
 
             var xmlDoc = new XmlDocument();
             // A null resolver keeps Load from fetching external DTDs or entities that the file
@@ -73,12 +73,12 @@ namespace LorraZo.Controller.AppConfiguration
             if (mysqlNode == null)
             {
                 statusMsg += "\r\n mysqlNode not found (mysqlNode == null)";
-                return ErrorCodeApp.ERROR_ELEMENT_NOT_FOUND;
+                return ErrorCodeApp.CONFIG_FILE_EXTRACT_DB_FAIL;
             }
 
             // Every attribute must already exist on the element. A missing one makes
             // Attributes[...] return null, and the resulting exception returns
-            // ERROR_ELEMENT_NODE_CHANGE_ERROR. Edits stay in memory until Save, so the file is
+            // CONFIG_FILE_WRITE_DB_FAIL. Edits stay in memory until Save, so the file is
             // written only when all five assignments succeed; a failing Save returns the same
             // code.
             try
@@ -104,10 +104,10 @@ namespace LorraZo.Controller.AppConfiguration
                 statusMsg += "ERROR while writing database settings to app.config file.";
                 statusMsg += "\r\n Configuration file: " + configFile;
                 statusMsg += exc.ToCustomString();
-                return ErrorCodeApp.ERROR_ELEMENT_NODE_CHANGE_ERROR;
+                return ErrorCodeApp.CONFIG_FILE_WRITE_DB_FAIL;
             }
 
-            return ErrorCodeApp.DB_SETTINGS_SUCCESS;
+            return ErrorCodeApp.NONE;
         }
 
         /// <summary>

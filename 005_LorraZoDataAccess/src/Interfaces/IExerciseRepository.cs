@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using LorraZo.DataAccess.Model;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 namespace LorraZo.DataAccess.Interfaces
 {
     /// <summary>

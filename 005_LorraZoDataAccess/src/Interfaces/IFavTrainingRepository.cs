@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using LorraZo.DataAccess.Model;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 
 namespace LorraZo.DataAccess.Interfaces
 {

@@ -1,6 +1,6 @@
 using LorraZo.DataAccess.Model;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 using System.Collections.Generic;
 
 namespace LorraZo.DataAccess.Interfaces

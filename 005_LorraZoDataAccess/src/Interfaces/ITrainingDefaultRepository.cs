@@ -1,6 +1,6 @@
 using LorraZo.DataAccess.Model;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 
 namespace LorraZo.DataAccess.Interfaces
 {

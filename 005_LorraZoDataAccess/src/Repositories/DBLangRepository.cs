@@ -17,7 +17,7 @@ namespace LorraZo.DataAccess.Repositories {
     using LorraZo.DataAccess.Model;
     using LorraZo.Model;
     using System.Data.Entity;
-    using LorraZo.Controller.Logger;
+    using static LorraZo.Controller.Logger;
     using System.Data;
 
     /// <summary>

@@ -6,7 +6,7 @@
  * repositories, errors are logged and turned into Error7 with a null result.
  */
 using System;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.Model;
 using LorraZo.DataAccess.Interfaces;
 using LorraZo.DataAccess.Model;

@@ -9,9 +9,9 @@ using System.Linq;
 using LorraZo.DataAccess.Interfaces;
 using LorraZo.Model;
 using LorraZo.DataAccess.Model;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using System;
-using Strings = LorraZo.StringResource.StringResource;
+using Strings = LorraZo.StringResource.Strings;
 
 namespace LorraZo.DataAccess.Repositories
 {

@@ -16,7 +16,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using LorraZo.DataAccess.Interfaces;
 using LorraZo.DataAccess.Model;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.Model;
 using LorraZo.StringResource;
 

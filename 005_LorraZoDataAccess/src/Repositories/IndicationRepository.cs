@@ -15,7 +15,7 @@ using System.Data.Entity;
 using LorraZo.Model;
 using LorraZo.DataAccess.Interfaces;
 using LorraZo.DataAccess.Model;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 
 namespace LorraZo.DataAccess.Repositories
 {

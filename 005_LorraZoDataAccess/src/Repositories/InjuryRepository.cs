@@ -12,7 +12,7 @@ using System.Linq;
 using LorraZo.DataAccess.Interfaces;
 using LorraZo.DataAccess.Model;
 using LorraZo.Model;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 
 
 namespace LorraZo.DataAccess.Repositories

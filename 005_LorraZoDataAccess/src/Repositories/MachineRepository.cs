@@ -11,14 +11,13 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using LorraZo.Common.EncryptionDecryption;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.StringResource;
 using LorraZo.DataAccess.Model;
 using LorraZo.Model;
 using System.Data.SqlClient;
 using LorraZo.DataAccess.Interfaces;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 
 namespace LorraZo.DataAccess.Repositories
 {

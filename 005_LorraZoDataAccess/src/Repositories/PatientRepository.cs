@@ -17,7 +17,7 @@ using System.Data.Objects;
 using LorraZo.DataAccess.Interfaces;
 using LorraZo.Model;
 using LorraZo.Common.Extensions;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 
 namespace LorraZo.DataAccess.Repositories
 {

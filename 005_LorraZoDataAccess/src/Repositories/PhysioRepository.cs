@@ -4,7 +4,7 @@
  * failure as false, or as Error7 with a null out value.
  */
 using System;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.DataAccess.Interfaces;
 using LorraZo.DataAccess.Model;
 using LorraZo.Model;

@@ -15,8 +15,8 @@ using System.Data;
 using LorraZo.DataAccess.Model;
 using LorraZo.DataAccess.Interfaces;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
-using LorraZo.Controller.Logger;
+using static LorraZo.Model.Enums;
+using static LorraZo.Controller.Logger;
 using LorraZo.StringResource;
 
 namespace LorraZo.DataAccess.Repositories

@@ -17,9 +17,9 @@ using System.Data.Entity.Infrastructure;
 using LorraZo.Common;
 using LorraZo.DataAccess.Interfaces;
 using LorraZo.DataAccess.Model;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
+using static LorraZo.Model.Enums;
 
 namespace LorraZo.DataAccess.Repositories
 {

@@ -6,7 +6,7 @@
 using LorraZo.DataAccess.Interfaces;
 using LorraZo.DataAccess.Model;
 using LorraZo.Model;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using System;
 using System.Data;
 using System.Data.Entity;

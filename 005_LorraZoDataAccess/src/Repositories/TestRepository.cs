@@ -12,10 +12,10 @@ using System.Collections.Generic;
 using System.Linq;
 using LorraZo.DataAccess.Interfaces;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
-using LorraZo.Controller.Logger;
+using static LorraZo.Model.Enums;
+using static LorraZo.Controller.Logger;
 using LorraZo.DataAccess.Model;
-using Strings = LorraZo.StringResource.StringResource;
+using Strings = LorraZo.StringResource.Strings;
 
 namespace LorraZo.DataAccess.Repositories
 {

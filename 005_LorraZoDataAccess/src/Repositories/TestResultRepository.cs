@@ -11,7 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using LorraZo.DataAccess.Interfaces;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using System.Data;
 
 namespace LorraZo.DataAccess.Repositories

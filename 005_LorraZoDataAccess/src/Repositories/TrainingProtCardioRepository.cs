@@ -12,7 +12,7 @@ using LorraZo.DataAccess.Model;
 using LorraZo.Model;
 using System.Data;
 using System.Data.Entity;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 
 namespace LorraZo.DataAccess.Repositories
 {

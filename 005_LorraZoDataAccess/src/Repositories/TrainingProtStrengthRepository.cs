@@ -14,8 +14,8 @@ using System.Data.Entity.Infrastructure;
 using LorraZo.DataAccess.Model;
 using LorraZo.DataAccess.Interfaces;
 using LorraZo.Model;
-using LorraZo.Model.Enums;
-using LorraZo.Controller.Logger;
+using static LorraZo.Model.Enums;
+using static LorraZo.Controller.Logger;
 
 namespace LorraZo.DataAccess.Repositories
 {

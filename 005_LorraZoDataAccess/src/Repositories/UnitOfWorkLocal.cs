@@ -10,7 +10,7 @@ using LorraZo.DataAccess.Interfaces;
 using LorraZo.DataAccess.Model;
 using LorraZo.Model;
 using System;
-using LorraZo.Controller.Logger;
+using static LorraZo.Controller.Logger;
 using System.Data.Entity.Validation;
 
 namespace LorraZo.DataAccess.Repositories
