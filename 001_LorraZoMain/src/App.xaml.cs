@@ -93,7 +93,7 @@ namespace LorraZo.Main
             // Handlers are hooked before any database work so that exceptions thrown later in
             // startup are still logged.
             RegisterForEvents();
-            // Must run before InitLanguage, which reads the LanguageCultureCode restored here;
+            // Must run before InitLanguage, which reads the LANGUAGE restored here;
             // otherwise the language would always fall back to "en".
             RestoreIsolatedStorage();
 
@@ -110,11 +110,11 @@ namespace LorraZo.Main
 
             // The current dispatcher is stored as an application property. OnExit will also write
             // it to isolated storage through its ToString text, but restore ignores that key.
-            Current.Properties[AppProperty.IdleTimerObj] = System.Windows.Threading.Dispatcher.CurrentDispatcher;
+            Current.Properties[AppProperty.UI_DISPATCHER] = System.Windows.Threading.Dispatcher.CurrentDispatcher;
 
             Logger.AppStartupLogFile.LogRaw("App.xaml.cs OnStartup ThreadID: " + Thread.CurrentThread.GetHashCode());
 
-            ErrorCodeApp errorCode = ErrorCodeApp.NoError;
+            ErrorCodeApp errorCode = ErrorCodeApp.NONE;
             DBSettings dbSetting = null;
 
             // "0" stays as the version text shown in the error dialog when the compatibility check
@@ -135,7 +135,7 @@ namespace LorraZo.Main
 
                 // The version check needs a working connection, so it only runs after every
                 // connection stage has returned NoError.
-                if (errorCode == ErrorCodeApp.NoError)
+                if (errorCode == ErrorCodeApp.NONE)
                 {
                     string statusMsg = "";
                     // The out values are kept for DisplayDatabaseErrorMessage, so a version
@@ -147,19 +147,19 @@ namespace LorraZo.Main
                 }
             }
 
-            // Despite its name, this property ends up true only when every database stage
+            // DATABASE_OK ends up true only when every database stage
             // succeeded; the branch below treats true as "continue normal startup".
-            if (errorCode == ErrorCodeApp.NoError)
-                Current.Properties[AppProperty.DatabaseStartupExceptionOccurred] = true;
+            if (errorCode == ErrorCodeApp.NONE)
+                Current.Properties[AppProperty.DATABASE_OK] = true;
             else
-                Current.Properties[AppProperty.DatabaseStartupExceptionOccurred] = false;
+                Current.Properties[AppProperty.DATABASE_OK] = false;
 
             // Must come before MainWindow is built, because the language metadata override only
             // affects elements created afterwards.
             InitLanguage();  // selects the language to be used by the app and initialises the string resources
             // Starts each run as false; it is set to false after restore, so a saved value for
             // this key never carries over.
-            Current.Properties[AppProperty.PromptedUserUserPermissionCheck] = false;
+            Current.Properties[AppProperty.PROMPTED_USER_PERMISSION_CHECK] = false;
 
             // The window is created and shown on both paths, so a database failure still leaves
             // the application open with an error dialog on top.
@@ -174,8 +174,8 @@ namespace LorraZo.Main
             StartupDebugListener(appLogDir);
 
             // everything is good - dont show message and can continue start up
-            if (Current.Properties.Contains(AppProperty.DatabaseStartupExceptionOccurred)
-             && ((bool)Current.Properties[AppProperty.DatabaseStartupExceptionOccurred]))
+            if (Current.Properties.Contains(AppProperty.DATABASE_OK)
+             && ((bool)Current.Properties[AppProperty.DATABASE_OK]))
             {
                 // Init application settings
                 // Global settings dependent on user/system settings being retrieved from db
@@ -201,14 +201,14 @@ namespace LorraZo.Main
                 // Handed to GlobalSettings only after the unit of work above is disposed.
                 GlobalSettings.InitDTFormat(dateTimeFormat);
 
-                // Filled with the LogFileDir system setting from the database, which then becomes
+                // Filled with the LOG_FILE_PATH system setting from the database, which then becomes
                 // the Logger's directory.
                 string applogDir;
                 using (UnitOfWork unitOfWork = new UnitOfWork())
                 {
-                    // Reads the LogFileDir entry from the system settings table.
+                    // Reads the LOG_FILE_PATH entry from the system settings table.
                     applogDir = unitOfWork.SystemSettings
-                                       .GetSystemSettingValue(SystemSettingEnum.LogFileDir);
+                                       .GetSystemSettingValue(SystemSettingEnum.LOG_FILE_PATH);
                 }
                 // From here on the Logger uses the directory configured in the database; the debug
                 // listener started earlier stays in the first directory.
@@ -224,7 +224,7 @@ namespace LorraZo.Main
 
                 // This flag is what later tells OnExit to dispose the transfer module, so it is
                 // only ever true after a successful database startup.
-                Current.Properties[AppProperty.EnableProtocolComparison] = true;
+                Current.Properties[AppProperty.ENABLE_PROTOCOL_COMPARISON] = true;
                 var testModule = LorraZo.TransferController.Transfer.Instance.TransferModule;
 
             }
@@ -270,21 +270,22 @@ namespace LorraZo.Main
             {
                 // no incoming parameters or database setting is incorrect
                 if (dbSettings == null)
-                    return ErrorCodeApp.GenericError;
+                    return ErrorCodeApp.GEN_ERROR;
 
                 // set up parameters for data access layer
                 UnitOfWork.InitDatabaseSettings(dbSettings);
+                UnitOfWorkLocal.InitLocalDBSettings(dbSettings);
 
                 // UnitOfWork.InitDatabaseSettings must already have run, because the later stages
                 // build their connections from those stored settings.
                 ErrorCodeApp errorCode = VerifyMySqlConnection(dbSettings);
-                if (errorCode != ErrorCodeApp.NoError)
+                if (errorCode != ErrorCodeApp.NONE)
                     return errorCode;
 
                 // Only reached once the server accepts the plain MySQL connection, so a failure
                 // here points at the Entity Framework setup rather than the server.
                 errorCode = VerifyEFConnectionString(dbSettings);
-                if (errorCode != ErrorCodeApp.NoError)
+                if (errorCode != ErrorCodeApp.NONE)
                     return errorCode;
 
                 // The first real use of the data layer; it depends on InitDatabaseSettings above.
@@ -296,13 +297,13 @@ namespace LorraZo.Main
                     errorCode = unitOfWork.CheckDB.CheckConnection(ref srvrInfoMsg);
                     Logger.AppStartupLogFile.LogRaw(srvrInfoMsg);
 
-                    if (errorCode != ErrorCodeApp.NoError)
+                    if (errorCode != ErrorCodeApp.NONE)
                         return errorCode;
 
                     // Reached only when all three stages have passed.
                     Logger.AppStartupLogFile.LogDate(" ** EF connection ok ...");
                 }
-                return ErrorCodeApp.NoError;
+                return ErrorCodeApp.NONE;
 
             }
             catch (Exception ex)
@@ -310,7 +311,7 @@ namespace LorraZo.Main
                 Logger.AppStartupLogFile.LogException(ex);
                 // Any unexpected exception, including one from InitDatabaseSettings, is reported
                 // as no connection.
-                return ErrorCodeApp.NoDatabaseConnection;
+                return ErrorCodeApp.DB_CONN_LOST;
             }
         }
 
@@ -322,7 +323,7 @@ namespace LorraZo.Main
         private static ErrorCodeApp VerifyMySqlConnection(DBSettings dbSettings)
         {
             if (dbSettings == null)
-                return ErrorCodeApp.InvalidDatabaseConfigFile;
+                return ErrorCodeApp.CONFIG_FILE_LOAD_FAIL;
 
             Logger.AppStartupLogFile.LogDate("Verify MySQL connection");
 
@@ -340,10 +341,10 @@ namespace LorraZo.Main
                 // valid.
                 DBLibrary.ConnStringStatus connectionStatus = MySqlHelpers.VerifyConnection(mysqlConnStr, ref status);
 
-                // ConnStringValid is the only status treated as success; every other value falls
+                // SUCCESS is the only status treated as success; every other value falls
                 // through to logging and NoDatabaseConnection.
-                if (connectionStatus == DBLibrary.ConnStringStatus.ConnStringValid)
-                    return ErrorCodeApp.NoError;
+                if (connectionStatus == DBLibrary.ConnStringStatus.SUCCESS)
+                    return ErrorCodeApp.NONE;
 
                 Logger.AppStartupLogFile.LogRaw(status);
                 Logger.AppStartupLogFile.LogRaw("   Server: " + dbSettings.Server);
@@ -355,13 +356,13 @@ namespace LorraZo.Main
                 // Logs the library's text for the specific failing status after the settings.
                 Logger.AppStartupLogFile.LogRaw(DBLibrary.GetConnStringError(connectionStatus));
 
-                return ErrorCodeApp.NoDatabaseConnection;
+                return ErrorCodeApp.DB_CONN_LOST;
             }
 
             catch (Exception ex)
             {
                 Logger.AppStartupLogFile.LogException(ex);
-                return ErrorCodeApp.NoDatabaseConnection;
+                return ErrorCodeApp.DB_CONN_LOST;
             }
         }
 
@@ -372,7 +373,7 @@ namespace LorraZo.Main
         private static ErrorCodeApp VerifyEFConnectionString(DBSettings dbSettings)
         {
             if (dbSettings == null)
-                return ErrorCodeApp.NoDatabaseConnection;
+                return ErrorCodeApp.DB_CONN_LOST;
 
             Logger.AppStartupLogFile.LogDate("Verify Entity Framework connection");
 
@@ -387,17 +388,17 @@ namespace LorraZo.Main
                 {
                     // No detail is logged for a false result; only a thrown exception leaves an
                     // entry.
-                    return ErrorCodeApp.NoDatabaseConnection;
+                    return ErrorCodeApp.DB_CONN_LOST;
                 }
 
-                return ErrorCodeApp.NoError;
+                return ErrorCodeApp.NONE;
 
             }
 
             catch (Exception ex)
             {
                 Logger.AppStartupLogFile.LogException(ex);
-                return ErrorCodeApp.NoDatabaseConnection;
+                return ErrorCodeApp.DB_CONN_LOST;
             }
         }
 
@@ -440,13 +441,13 @@ namespace LorraZo.Main
                 bool isCompatible = IsDBCompatible(dBVersionActual, dBVersionReqd, ref statusMsg);
 
                 // Any outcome other than an exact match maps to IncompatibleDBVersion.
-                return (isCompatible) ? ErrorCodeApp.NoError : ErrorCodeApp.IncompatibleDBVersion;
+                return (isCompatible) ? ErrorCodeApp.NONE : ErrorCodeApp.DB_INCOMPATIBLE;
             }
             catch (Exception ex)
             {
                 Logger.AppStartupLogFile.LogException(ex);
                 // A thrown exception is reported as a version mismatch, not as a connection error.
-                return ErrorCodeApp.IncompatibleDBVersion;
+                return ErrorCodeApp.DB_INCOMPATIBLE;
             }
         }
 
@@ -541,7 +542,7 @@ namespace LorraZo.Main
                                                         string dbVerReqd)
         {
             string errMsg = StringLibrary.GetErrorCodeAppString(errorCode);
-            if (errorCode == ErrorCodeApp.IncompatibleDBVersion)
+            if (errorCode == ErrorCodeApp.DB_INCOMPATIBLE)
             {
                 // The version values are the ones from CheckDBCompatibility, or "0" when that
                 // check never ran.
@@ -551,7 +552,7 @@ namespace LorraZo.Main
                 errMsg += (Environment.NewLine + Environment.NewLine + Strings.Info_WebDownload + ":");
                 errMsg += (Environment.NewLine + "   www.lorrazo.example");
             }
-            else if (errorCode == ErrorCodeApp.NoService)
+            else if (errorCode == ErrorCodeApp.DB_SERVICE_NOT_RUNNING)
             {
                 // For NoService only the server check is suggested.
                 errMsg += Environment.NewLine + Environment.NewLine + Strings.ErrDB_CheckServer;
@@ -584,8 +585,8 @@ namespace LorraZo.Main
         {
             try
             {
-                string cultureName = Current.Properties.Contains(AppProperty.LanguageCultureCode) ?
-                                (string)Current.Properties[AppProperty.LanguageCultureCode] : "en";
+                string cultureName = Current.Properties.Contains(AppProperty.LANGUAGE) ?
+                                (string)Current.Properties[AppProperty.LANGUAGE] : "en";
 
                 // The culture and UI culture are both set on the current thread.
                 Thread.CurrentThread.CurrentCulture = Thread.CurrentThread.CurrentUICulture = new CultureInfo(cultureName);
@@ -684,8 +685,8 @@ namespace LorraZo.Main
 
             // The flag is set only on the successful database path of OnStartup, so the transfer
             // module is disposed only when startup reached it.
-            if (Current.Properties.Contains(AppProperty.EnableProtocolComparison)
-             && ((bool)Current.Properties[AppProperty.EnableProtocolComparison]))
+            if (Current.Properties.Contains(AppProperty.ENABLE_PROTOCOL_COMPARISON)
+             && ((bool)Current.Properties[AppProperty.ENABLE_PROTOCOL_COMPARISON]))
             {
                 if (Transfer.Instance != null && Transfer.Instance.TransferModule != null)
                 {
@@ -727,7 +728,7 @@ namespace LorraZo.Main
                     {
                         switch (key)
                         {
-                            case AppProperty.StorePasswordsInMemory:
+                            case AppProperty.CLIENT_MODE_PWD:
                                 SecureString securePwd = (System.Security.SecureString)Properties[key];
                                 string unsafePwd = SecureStringUtils.ConvertToUnsecureString(securePwd);
 
@@ -735,10 +736,10 @@ namespace LorraZo.Main
                                 break;
                             // This value and the next are written as they are; formatting a null
                             // value this way gives an empty field instead of an exception.
-                            case AppProperty.ActiveSessionLogUseHoursTimeout:
+                            case AppProperty.ACTIVE_SESSION_LOG_USE_HOURS_TIMEOUT:
                                 writer.WriteLine("{0},{1}", key.ToString(), Properties[key]);
                                 break;
-                            case AppProperty.LanguageCultureCode:
+                            case AppProperty.LANGUAGE:
                                 writer.WriteLine("{0},{1}", key.ToString(), Properties[key]);
                                 break;
                             default:
@@ -759,7 +760,7 @@ namespace LorraZo.Main
 
         /// <summary>
         /// Reads "key,value" lines back into Properties. Split with a limit of 2 keeps any commas
-        /// in the value, e.g. "LanguageCultureCode,en" gives key LanguageCultureCode and value
+        /// in the value, e.g. "LANGUAGE,en" gives key LANGUAGE and value
         /// "en". Keys are matched case-insensitively, unknown names are skipped, and only the three
         /// handled keys are restored.
         /// </summary>
@@ -792,7 +793,7 @@ namespace LorraZo.Main
 
                             switch (key)
                             {
-                                case AppProperty.StorePasswordsInMemory:
+                                case AppProperty.CLIENT_MODE_PWD:
                                     securePwd = SecureStringUtils.ConvertToSecureString(valueStr);
                                     // If the conversion gives no result, the property is left
                                     // unset and restore moves to the next line.
@@ -802,13 +803,13 @@ namespace LorraZo.Main
                                     Properties[key] = securePwd;
                                     continue;
 
-                                case AppProperty.ActiveSessionLogUseHoursTimeout:
+                                case AppProperty.ACTIVE_SESSION_LOG_USE_HOURS_TIMEOUT:
                                     // Restored as text; code that reads this timeout must parse it
                                     // itself.
                                     Properties[key] = valueStr;
                                     continue;
 
-                                case AppProperty.LanguageCultureCode:
+                                case AppProperty.LANGUAGE:
                                     // Read by InitLanguage, which runs later in OnStartup.
                                     Properties[key] = valueStr;
                                     continue;

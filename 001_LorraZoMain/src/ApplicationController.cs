@@ -9,7 +9,7 @@
  * and GoToHomeViewModel move through it. Card data is fetched by IncomingDataHandler and,
  * depending on the client-mode flag, queued on TestQueue or forwarded as new test or training data
  * messages; nothing is shown on screen when no dispatcher has been stored under
- * AppProperty.DISPATCHER.
+ * AppProperty.UI_DISPATCHER.
  */
 using LorraZo.Common.HelperFunctions;
 using LorraZo.Business;
@@ -428,10 +428,10 @@ namespace LorraZo.Main
                 //
                 //  If in client mode, then notify the windowclientmode instead of own UI
                 //
-                if (Application.Current.Properties.Contains(AppProperty.CLIENT_MODE) &&
-                         (bool)Application.Current.Properties[AppProperty.CLIENT_MODE])
+                if (Application.Current.Properties.Contains(AppProperty.CLIENT_MODE_ENABLED) &&
+                         (bool)Application.Current.Properties[AppProperty.CLIENT_MODE_ENABLED])
                 {
-                    // Client mode counts only when the CLIENT_MODE property exists and is true. In
+                    // Client mode counts only when the CLIENT_MODE_ENABLED property exists and is true. In
                     // that mode no status dialog is shown; results go to TestQueue or to the
                     // CM_NEW_DATA_FROM_CC message instead. A null ccData leads to no action at
                     // all.
@@ -477,13 +477,13 @@ namespace LorraZo.Main
                                     // date. Any other result, including other error codes, falls
                                     // through to forwarding. Example: a count equal to the limit
                                     // is excluded, and a count one below it is forwarded.
-                                    if (maxAttempt.ErrorCode == ErrorCodeApp.UOW_REPOSITORY_NOTFOUND)
+                                    if (maxAttempt.ErrorCode == ErrorCodeApp.EF_CONTEXT_ERROR)
                                     {
                                         TestQueue.Add(ccData.XMLFilePath, ccData.PatientIdentification.FirstName, ccData.PatientIdentification.LastName, ccData.PatientIdentification.PID);
 
                                         bSkipDownload = true;                                        
                                     }
-                                    else if ((maxAttempt.ErrorCode == ErrorCodeApp.UOW_NOERROR) && (maxAttempt.MaxTestAttempt >= PrintCode.MAX_TEST_ATTEMPT))
+                                    else if ((maxAttempt.ErrorCode == ErrorCodeApp.NONE) && (maxAttempt.MaxTestAttempt >= PrintCode.MAX_TEST_ATTEMPT))
                                     {
                                         TestQueue.AddExcluded(ccData.XMLFilePath, ccData.PatientIdentification.FirstName, ccData.PatientIdentification.LastName, ccData.PatientIdentification.PID);
 
@@ -549,9 +549,9 @@ namespace LorraZo.Main
                     // the data below does not wait for the user to close the dialog. Without a
                     // stored dispatcher the dialog is skipped, but the data is still forwarded.
                     GeneralStatusViewModel vm = new GeneralStatusViewModel(LorraZo.StringResource.Strings.TitleStatus_ReadCC, resultStatus.StatusMsg);
-                    if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+                    if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
                     {
-                        Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                        Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                         dp.BeginInvoke(DispatcherPriority.Normal, showDialogDelegate, vm);
                     }
 
@@ -564,7 +564,7 @@ namespace LorraZo.Main
                         {
                             Msg.Messenger.NotifyColleagues("NEW_TEST_DATA_FROM_CC", ccData);
                         }
-                        else if (ccData.TypeOfData == CCDataType.TRAIN)
+                        else if (ccData.TypeOfData == CCDataType.TRAINING)
                         {
                             Msg.Messenger.NotifyColleagues("NEW_TRAINING_DATA_FROM_CC", ccData);
                         }
@@ -601,9 +601,9 @@ namespace LorraZo.Main
 
             statusMsg = StringLibrary.GetErrorCodeTransferModuleString(error);
             GeneralStatusViewModel vm = new GeneralStatusViewModel(LorraZo.StringResource.Strings.TitleStatus_CCReader, statusMsg);            
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, showDialogDelegate, vm);
             }
 
@@ -614,7 +614,7 @@ namespace LorraZo.Main
 
         /// <summary>
         /// Each OnShow handler can run on any thread. It fetches the UI dispatcher stored under
-        /// AppProperty.DISPATCHER and runs the matching UI_ method with Invoke. Because that method
+        /// AppProperty.UI_DISPATCHER and runs the matching UI_ method with Invoke. Because that method
         /// ends in ShowDialog, Invoke returns only after the dialog closes, so the calling thread
         /// waits for the user. If no dispatcher was stored, the request is dropped.
         /// </summary>
@@ -622,9 +622,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnShowDialogTestExerciseList ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnShowDialogTestExerciseList(vm)));
             }
         }
@@ -665,9 +665,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnCloseDialogTestExerciseList ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnCloseDialogTestExerciseList()));
             }
         }
@@ -705,9 +705,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnShowDialogTestExerciseDeletable ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnShowDialogTestExerciseDeletable(vm)));
             }
         }
@@ -745,9 +745,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnCloseDialogTestExerciseDeletable ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnCloseDialogTestExerciseDeletable()));
             }
         }
@@ -785,9 +785,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnShowDialogTestSaveAs ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnShowDialogTestSaveAs(vm)));
             }
         }
@@ -825,9 +825,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnCloseDialogTestSaveAs ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnCloseDialogTestSaveAs()));
             }
         }
@@ -864,9 +864,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnShowDialogTestUserInput ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnShowDialogTestUserInput(inputGroup)));
             }
         }
@@ -906,9 +906,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnCloseDialogTestUserInput ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnCloseDialogTestUserInput()));
             }
         }
@@ -946,9 +946,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnShowDialogQuestion ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnShowDialogQuestion(question)));
             }
         }
@@ -988,9 +988,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnCloseDialogQuestion ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnCloseDialogQuestion()));
             }
         }
@@ -1028,9 +1028,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("\r\nApplicationController.OnShowDialogProgress ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnShowDialogProgress(progress)));
             }
         }
@@ -1081,9 +1081,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnCloseDialogProgress ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnCloseDialogProgress()));
             }
         }
@@ -1129,9 +1129,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("\r\nApplicationController.OnShowDialogContinueProgress ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnShowDialogContinueProgress(progress)));
             }
         }
@@ -1171,9 +1171,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnCloseDialogContinueProgress ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnCloseDialogContinueProgress()));
             }
         }
@@ -1212,9 +1212,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnShowDialogGeneralStatus ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnShowDialogGeneralStatus(vm)));
             }
         }
@@ -1253,9 +1253,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnCloseDialogGeneralStatus ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnCloseDialogGeneralStatus()));
             }
         }
@@ -1296,9 +1296,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnShowTimedDialogGeneralStatus ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnShowTimedDialogGeneralStatus(vm)));
             }
         }
@@ -1336,9 +1336,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnCloseTimedDialogGeneralStatus ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnCloseTimedDialogGeneralStatus()));
             }
         }
@@ -1379,9 +1379,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnShowDialogCCStatus ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.BeginInvoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnShowDialogCCStatus(vm)));
             }
         }
@@ -1420,9 +1420,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnCloseDialogCCStatus ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.BeginInvoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnCloseDialogCCStatus()));
             }
         }
@@ -1463,9 +1463,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnShowDialogLinkToPatient ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnShowDialogLinkToPatient(vm)));
             }
         }
@@ -1503,9 +1503,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnCloseDialogLinkToPatient ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnCloseDialogLinkToPatient()));
             }
         }
@@ -1542,9 +1542,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnShowDialogResultsLinkToPatient ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnShowDialogResultsLinkToPatient(userInput)));
             }
         }
@@ -1584,9 +1584,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnCloseDialogResultsLinkToPatient ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnCloseDialogResultsLinkToPatient()));
             }
         }
@@ -1623,9 +1623,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnShowDialogTextInput ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnShowDialogTextInput(vm)));
             }
         }
@@ -1663,9 +1663,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnCloseDialogTextInput ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnCloseDialogTextInput()));
             }
         }
@@ -1702,9 +1702,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnShowDialogTrainingSaveAs ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnShowDialogTrainingSaveAs(vm)));
             }
         }
@@ -1741,9 +1741,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnCloseDialogTrainingSaveAs ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnCloseDialogTrainingSaveAs()));
             }
         }
@@ -1780,9 +1780,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnShowDialogTestPDFOptions ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnShowDialogTestPDFOptions(vm)));
             }
         }
@@ -1820,9 +1820,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnCloseDialogTestPDFOptions ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnCloseDialogTestPDFOptions()));
             }
         }
@@ -1859,9 +1859,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnShowDialogTrainingPDFOptions ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnShowDialogTrainingPDFOptions(vm)));
             }
         }
@@ -1898,9 +1898,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnCloseDialogTrainingPDFOptions ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnCloseDialogTrainingPDFOptions()));
             }
         }
@@ -1936,9 +1936,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnShowDialogCreateStrengthExercise ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnShowDialogCreateStrengthExercise(vm)));
             }
         }
@@ -1975,9 +1975,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnCloseDialogCreateStrengthExercise ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnCloseDialogCreateStrengthExercise()));
             }
         }
@@ -2013,9 +2013,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnShowDialogEditStrengthResult ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnShowDialogEditStrengthResult(vm)));
             }
         }
@@ -2053,9 +2053,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnCloseDialogEditStrengthResult ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnCloseDialogEditStrengthResult()));
             }
         }
@@ -2093,9 +2093,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnShowDialogEditManualResult ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnShowDialogEditManualResult(vm)));
             }
         }
@@ -2132,9 +2132,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnCloseDialogEditManualResult ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnCloseDialogEditManualResult()));
             }
         }
@@ -2170,9 +2170,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnShowDialogProtStrengthEquip ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnShowDialogProtStrengthEquip(vm)));
             }
         }
@@ -2210,9 +2210,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnCloseDialogProtStrengthEquip ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnCloseDialogProtStrengthEquip()));
             }
         }
@@ -2249,9 +2249,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnShowDialogProtCardioEquip ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnShowDialogProtCardioEquip(vm)));
             }
         }
@@ -2288,9 +2288,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnCloseDialogProtCardioEquip ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnCloseDialogProtCardioEquip()));
             }
         }
@@ -2326,9 +2326,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnShowDialogChangePwd ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnShowDialogChangePwd(vm)));
             }
         }
@@ -2366,9 +2366,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnCloseDialogChangePwd ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnCloseDialogChangePwd()));
             }
         }
@@ -2406,9 +2406,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnShowDialogVerifyPwd ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnShowDialogVerifyPwd(vm)));
             }
         }
@@ -2445,9 +2445,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnCloseDialogVerifyPwd ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnCloseDialogVerifyPwd()));
             }
         }
@@ -2483,9 +2483,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnShowWindowClientMode ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnShowWindowClientMode(vm)));
             }
         }
@@ -2528,9 +2528,9 @@ namespace LorraZo.Main
         {
             ErrorLogFile.LogRaw("ApplicationController.OnCloseWindowClientMode ThreadID: " + System.Threading.Thread.CurrentThread.GetHashCode());
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, new System.Action(() => this.UI_OnCloseWindowClientMode()));
             }
         }
@@ -2613,16 +2613,16 @@ namespace LorraZo.Main
         {
             int recordsAffected;
             ErrorCodeApp error = uow.SaveUow(out recordsAffected);
-            if (error == ErrorCodeApp.UOW_NOERROR)
+            if (error == ErrorCodeApp.NONE)
             {
                 return true;
             }
 
             GeneralStatusViewModel vm = new GeneralStatusViewModel(Strings.TitleStatus_SaveToDB, StringLibrary.GetErrorCodeAppString(error));
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, showDialogDelegate, vm);
             }
             return false;
@@ -2636,16 +2636,16 @@ namespace LorraZo.Main
         {
             int recordsAffected;
             ErrorCodeApp error = uow.SaveUow(out recordsAffected);
-            if (error == ErrorCodeApp.UOW_NOERROR)
+            if (error == ErrorCodeApp.NONE)
             {
                 return true;
             }
 
             GeneralStatusViewModel vm = new GeneralStatusViewModel(Strings.TitleStatus_SaveToDB, StringLibrary.GetErrorCodeAppString(error));
 
-            if (Application.Current.Properties.Contains(AppProperty.DISPATCHER))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.DISPATCHER];
+                Dispatcher dp = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dp.Invoke(DispatcherPriority.Normal, showDialogDelegate, vm);
             }
             return false;

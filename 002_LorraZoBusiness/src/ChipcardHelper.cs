@@ -3,7 +3,7 @@
  * bytes to a file, writing a file's bytes back to a card, and logging what was read. Each card
  * operation first asks the module to validate the card. TransferErrorHandler then decides whether
  * a failed check still allows going on and turns module error codes into a UserResultStatus. Log
- * and backup files go to a DataTransfer folder below the path in the TransferMonitorExecPath
+ * and backup files go to a DataTransfer folder below the path in the LOG_FILE_PATH
  * system setting and are named by a timestamp to the second.
  */
 using LorraZo.Model;
@@ -39,7 +39,7 @@ namespace LorraZo.Business
         return result;
       }
 
-      result.StatusCode = ResultStatusCode.OK;
+      result.StatusCode = ResultStatusCode.SUCCESS;
       result.StatusMsg = Strings.Info_CardFormatted;
       return result;
     }
@@ -58,7 +58,7 @@ namespace LorraZo.Business
       string directory;
       using (var unitOwWork = new UnitOfWork())
       {
-        directory = unitOwWork.SystemSettings.GetSystemSettingValue(SystemSettingEnum.TransferMonitorExecPath);
+        directory = unitOwWork.SystemSettings.GetSystemSettingValue(SystemSettingEnum.LOG_FILE_PATH);
       }
 
       // One timestamp is shared by all files of this call, so logs of the same read carry the same
@@ -112,7 +112,7 @@ namespace LorraZo.Business
           // ref, the caller gets that name back even when the card read later fails.
           using (var unitOwWork = new UnitOfWork())
           {
-            directory = unitOwWork.SystemSettings.GetSystemSettingValue(SystemSettingEnum.TransferMonitorExecPath);
+            directory = unitOwWork.SystemSettings.GetSystemSettingValue(SystemSettingEnum.LOG_FILE_PATH);
           }
 
           string logGenerationString = string.Format("{0:yyyyMMdd HH.mm.ss}", DateTime.Now);
@@ -160,14 +160,14 @@ namespace LorraZo.Business
 
       // Success is set only after File.WriteAllBytes returns; if it throws, the catch reports
       // failure.
-      result.StatusCode = ResultStatusCode.OK;
+      result.StatusCode = ResultStatusCode.SUCCESS;
       result.StatusMsg = Strings.Info_Successful;
       return result;
     }
     catch (Exception ex)
     {
       Logger.ErrorLogFile.LogException(ex);
-      result.StatusCode = ResultStatusCode.Error;
+      result.StatusCode = ResultStatusCode.ERROR;
       result.StatusMsg = Strings.Info_Failed;
       return result;
     }
@@ -221,7 +221,7 @@ namespace LorraZo.Business
       }
       
 
-      result.StatusCode = ResultStatusCode.OK;
+      result.StatusCode = ResultStatusCode.SUCCESS;
       result.StatusMsg = Strings.Info_Successful;
       return result;
     }

@@ -78,7 +78,7 @@ namespace LorraZo.Business
 	        using (UnitOfWork uw = new UnitOfWork())
 	        {
 		        QuantityID quantity = uw.UserSettings.GetUnitEnergy();
-				isKJ = ((quantity == QuantityID.ENERGY_CALORIES) || (quantity == QuantityID.ENERGY_KILOCALORIES)) ? true : false;
+				isKJ = ((quantity == QuantityID.ENERGY_KJ) || (quantity == QuantityID.ENERGY_KJ)) ? true : false;
 			}
 
             // For a calories or kilocalories unit, the value is scaled by 4.187 and shown with no
@@ -102,7 +102,7 @@ namespace LorraZo.Business
 	        using (UnitOfWork uw = new UnitOfWork())
 	        {
 		        QuantityID quantity = uw.UserSettings.GetUnitEnergy();
-				isKJ = ((quantity == QuantityID.ENERGY_CALORIES) || (quantity == QuantityID.ENERGY_KILOCALORIES)) ? true : false;
+				isKJ = ((quantity == QuantityID.ENERGY_KJ) || (quantity == QuantityID.ENERGY_KJ)) ? true : false;
 			}
 
             double val = 0;
@@ -180,13 +180,13 @@ namespace LorraZo.Business
             // the current culture's date separator.
             switch (dtf)
             {
-                case DateAndTimeFormat.MMDDYYYY:
+                case DateAndTimeFormat.MDY:
                     strFormat = "MM/dd/yyyy HH:mm";
                     break;
-                case DateAndTimeFormat.YYYYMMDD:
+                case DateAndTimeFormat.YMD:
                     strFormat = "yyyy/MM/dd HH:mm";
                     break;
-                case DateAndTimeFormat.DDMMYYYY:
+                case DateAndTimeFormat.DMY:
                 default:
                     strFormat = "dd/MM/yyyy HH:mm";
                     break;
@@ -203,13 +203,13 @@ namespace LorraZo.Business
             string strFormat = "";
             switch (dtf)
             {
-                case DateAndTimeFormat.MMDDYYYY:
+                case DateAndTimeFormat.MDY:
                     strFormat = "MM/dd/yyyy";
                     break;
-                case DateAndTimeFormat.YYYYMMDD:
+                case DateAndTimeFormat.YMD:
                     strFormat = "yyyy/MM/dd";
                     break;
-                case DateAndTimeFormat.DDMMYYYY:
+                case DateAndTimeFormat.DMY:
                 default:
                     strFormat = "dd/MM/yyyy";
                     break;
@@ -229,13 +229,13 @@ namespace LorraZo.Business
             string strFormat = "";
             switch (dtf)
             {
-                case DateAndTimeFormat.MMDDYYYY:
+                case DateAndTimeFormat.MDY:
                     strFormat = "MM/dd/yy";
                     break;
-                case DateAndTimeFormat.YYYYMMDD:
+                case DateAndTimeFormat.YMD:
                     strFormat = "yy/MM/dd";
                     break;
-                case DateAndTimeFormat.DDMMYYYY:
+                case DateAndTimeFormat.DMY:
                 default:
                     strFormat = "dd/MM/yy";
                     break;
@@ -256,13 +256,13 @@ namespace LorraZo.Business
             string strFormat = "";
             switch (dtf)
             {
-                case DateAndTimeFormat.MMDDYYYY:
+                case DateAndTimeFormat.MDY:
                     strFormat = "MM/dd/yyyy";
                     break;
-                case DateAndTimeFormat.YYYYMMDD:
+                case DateAndTimeFormat.YMD:
                     strFormat = "yyyy/MM/dd";
                     break;
-                case DateAndTimeFormat.DDMMYYYY:
+                case DateAndTimeFormat.DMY:
                 default:
                     strFormat = "dd/MM/yyyy";
                     break;

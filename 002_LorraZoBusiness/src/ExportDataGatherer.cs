@@ -16,6 +16,7 @@ using LorraZo.DataAccess.Repositories;
 using LorraZo.Common.HelperFunctions;
 using LorraZo.Controller;
 using static LorraZo.Model.Enums;
+using TrainingTargetBasis = LorraZo.Model.Enums.TrainingTargetBasis;
 using LorraZo.TransferInterface;
 using LorraZo.TransferController;
 using LorraZo.StringResource;
@@ -198,10 +199,10 @@ namespace LorraZo.Business
                 // Starting values shown to staff are height 0, weight 0, male and age 50.
                 UserInputGroup inputGroup = new UserInputGroup();
                 inputGroup.GroupName = Strings.Label_PatientData;
-                inputGroup.Items.Add(new UserInputItem<int> { ItemType = UserInputItemName.PatientHeight, Value = 0 });
-                inputGroup.Items.Add(new UserInputItem<int> { ItemType = UserInputItemName.PatientWeight, Value = 0 });
-                inputGroup.Items.Add(new UserInputItem<Gender> { ItemType = UserInputItemName.PatientGender, Value = Gender.male });
-                inputGroup.Items.Add(new UserInputItem<int> { ItemType = UserInputItemName.PatientAge, Value = 50 });
+                inputGroup.Items.Add(new UserInputItem<int> { ItemType = UserInputItemName.Height, Value = 0 });
+                inputGroup.Items.Add(new UserInputItem<int> { ItemType = UserInputItemName.Weight, Value = 0 });
+                inputGroup.Items.Add(new UserInputItem<Gender> { ItemType = UserInputItemName.Gender, Value = Gender.MALE });
+                inputGroup.Items.Add(new UserInputItem<int> { ItemType = UserInputItemName.Age, Value = 50 });
                 // The values are read back right after the notification, so the dialog must have
                 // written them into inputGroup before this call returns.
                 Msg.Messenger.NotifyColleagues("SHOW_DIALOG_TEST_USER_INPUT", inputGroup);
@@ -214,10 +215,10 @@ namespace LorraZo.Business
                 {
                     ClientID = _patientID,
                     Name = patientName,
-                    Height = UserInputGroup.GetUserInput<int>(inputGroup, UserInputItemName.PatientHeight),
-                    Weight = UserInputGroup.GetUserInput<int>(inputGroup, UserInputItemName.PatientWeight),
-					Gender = UserInputGroup.GetUserInput<Gender>(inputGroup, UserInputItemName.PatientGender),
-					Age = UserInputGroup.GetUserInput<int>(inputGroup, UserInputItemName.PatientAge),
+                    Height = UserInputGroup.GetUserInput<int>(inputGroup, UserInputItemName.Height),
+                    Weight = UserInputGroup.GetUserInput<int>(inputGroup, UserInputItemName.Weight),
+					Gender = UserInputGroup.GetUserInput<Gender>(inputGroup, UserInputItemName.Gender),
+					Age = UserInputGroup.GetUserInput<int>(inputGroup, UserInputItemName.Age),
                 };
 				(export as ExportPatient).MaxHR = TrainingFormula.GetDefaultHRMaxWithAge((export as ExportPatient).Age);
             }
@@ -245,11 +246,11 @@ namespace LorraZo.Business
                     inputGroup.GroupName = Strings.Label_PatientData;
 
                     if (age == 0)
-                        inputGroup.Items.Add(new UserInputItem<int> { ItemType = UserInputItemName.PatientAge, Value = 50 });
+                        inputGroup.Items.Add(new UserInputItem<int> { ItemType = UserInputItemName.Age, Value = 50 });
                     if (height == 0)
-                        inputGroup.Items.Add(new UserInputItem<int> { ItemType = UserInputItemName.PatientHeight, Value = 0 });
+                        inputGroup.Items.Add(new UserInputItem<int> { ItemType = UserInputItemName.Height, Value = 0 });
                     if (weight == 0)
-                        inputGroup.Items.Add(new UserInputItem<int> { ItemType = UserInputItemName.PatientWeight, Value = 0 });
+                        inputGroup.Items.Add(new UserInputItem<int> { ItemType = UserInputItemName.Weight, Value = 0 });
 
                     Msg.Messenger.NotifyColleagues("SHOW_DIALOG_TEST_USER_INPUT", inputGroup);
 
@@ -261,14 +262,14 @@ namespace LorraZo.Business
                         {
                             switch (item.ItemType)
                             {
-                                case UserInputItemName.PatientAge:
-                                    age = UserInputGroup.GetUserInput<int>(inputGroup, UserInputItemName.PatientAge);
+                                case UserInputItemName.Age:
+                                    age = UserInputGroup.GetUserInput<int>(inputGroup, UserInputItemName.Age);
                                     break;
-                                case UserInputItemName.PatientHeight:
-                                    height = UserInputGroup.GetUserInput<int>(inputGroup, UserInputItemName.PatientHeight);
+                                case UserInputItemName.Height:
+                                    height = UserInputGroup.GetUserInput<int>(inputGroup, UserInputItemName.Height);
                                     break;
-                                case UserInputItemName.PatientWeight:
-                                    weight = UserInputGroup.GetUserInput<int>(inputGroup, UserInputItemName.PatientWeight);
+                                case UserInputItemName.Weight:
+                                    weight = UserInputGroup.GetUserInput<int>(inputGroup, UserInputItemName.Weight);
                                     break;
                                 default:
                                     break;
@@ -313,7 +314,7 @@ namespace LorraZo.Business
             // fixed.
             switch (_cardType)
             {
-                case CardType.PhysicalTest:
+                case CardType.INTAKE:
                     break;
                 default:
                     using (UnitOfWork uow = new UnitOfWork())
@@ -335,8 +336,8 @@ namespace LorraZo.Business
             if (item == null)
                 return null;
 
-            if (_cardType != CardType.training &&
-                _cardType != CardType.test)
+            if (_cardType != CardType.ONE_TREAT &&
+                _cardType != CardType.MULTI_TREAT)
                 return null;
 
             // The primary quantity supplies the machine ID and the value range. Its quantity kind
@@ -352,7 +353,7 @@ namespace LorraZo.Business
 
             switch (_cardType)
             {
-                case CardType.PhysicalTest:
+                case CardType.INTAKE:
                     break;
                 default:
                     // Per-item settings: SeqNr and Pause come from the item, TopDetect is always
@@ -368,7 +369,7 @@ namespace LorraZo.Business
 
                         QuantityID secondQuantityID = uow.Exercises.GetSecondaryQuantityForExercise(item.ExerciseID);
                         // The exercise counts as time-based when its secondary quantity is time.
-                        export.ExerciseOnTime = (secondQuantityID == QuantityID.time) ? true : false;
+                        export.ExerciseOnTime = (secondQuantityID == QuantityID.TIME_S) ? true : false;
                     }
                     export.TrainStage = item.TrainingStageIDEnum;
                     break;
@@ -382,7 +383,7 @@ namespace LorraZo.Business
             // training item and saved before the series are built, so the stored item records the
             // value its targets were derived from. For other items base1RM stays 0, and the series
             // builders use the stored targets as absolute values.
-            if (item.UseTestResultEnum == TrainingTargetBasis.testResult)
+            if (item.UseTestResultEnum == TrainingTargetBasis.TEST_RESULT)
             {
                 base1RM = CalcBaseAbsoluteValueForExercise(item.ExerciseID, primQuantity, exerMaxHr);
                 using (UnitOfWork uoW = new UnitOfWork())
@@ -394,7 +395,7 @@ namespace LorraZo.Business
             }
             // Age 50 and male are used when the patient part is not an ExportPatient.
             int patientAge = 50;
-            Gender patientGender = Gender.male;
+            Gender patientGender = Gender.MALE;
             if (_patientExportData is ExportPatient)
             {
                 patientAge = (_patientExportData as ExportPatient).Age;
@@ -410,7 +411,7 @@ namespace LorraZo.Business
             // type outside these four adds no series.
             switch (export.SeriesType)
 	        {
-                case Model.Enums.SeriesType.strength:
+                case Model.Enums.SeriesType.SERIES_STRENGTH:
                     foreach (IFavSerie serie in list)
                     {
                         StrengthSerie newSerie = (StrengthSerie)serie;
@@ -418,7 +419,7 @@ namespace LorraZo.Business
                         export.AddSeries(expSerie);
                     }
                     break;
-                case Model.Enums.SeriesType.cardio:
+                case Model.Enums.SeriesType.SERIES_CARDIO:
                     foreach (IFavSerie serie in list)
                     {
                         CardioSerie newSerie = (CardioSerie)serie;
@@ -426,7 +427,7 @@ namespace LorraZo.Business
                         export.AddSeries(expSerie);
                     }
                     break;
-                case Model.Enums.SeriesType.mill:
+                case Model.Enums.SeriesType.SERIES_MILL:
                     foreach (IFavSerie serie in list)
                     {
                         MillSerie newSerie = (MillSerie)serie;
@@ -434,7 +435,7 @@ namespace LorraZo.Business
                         export.AddSeries(expSerie);
                     }
                     break;
-                case Model.Enums.SeriesType.motion:
+                case Model.Enums.SeriesType.SERIES_MOTION:
                     // Speed limits come from the item only when it is a MotionTrainingItem;
                     // otherwise both are sent as 0.
                     int speedMax = 0;
@@ -464,7 +465,7 @@ namespace LorraZo.Business
         /// </summary>
         private ExportExercise CreateExerciseExportData_PT(int exerciseID)
         {
-            if (_cardType != CardType.PhysicalTest)
+            if (_cardType != CardType.INTAKE)
                 return null;
 
             MachineQuantity primQuantity = GlobalData.ExerIDTestID_Quantity(exerciseID);
@@ -482,28 +483,28 @@ namespace LorraZo.Business
 
             switch (export.SeriesType)
             {
-                case Model.Enums.SeriesType.strength:
+                case Model.Enums.SeriesType.SERIES_STRENGTH:
                     for (int i = 1; i <= numSeries; i++)
                     {
                         var expSerie = CreateExportSeriesStrength_PT(i, exerciseID, patientAge, patientGender);
                         export.AddSeries(expSerie);
                     }
                     break;
-                case Model.Enums.SeriesType.cardio:
+                case Model.Enums.SeriesType.SERIES_CARDIO:
                     for (int i = 1; i <= numSeries; i++)
                     {
                         var expSerie = CreateExportSeriesCardio_PT(i, exerciseID, patientAge, patientGender);
                         export.AddSeries(expSerie);
                     }
                     break;
-                case Model.Enums.SeriesType.mill:
+                case Model.Enums.SeriesType.SERIES_MILL:
                     for (int i = 1; i <= numSeries; i++)
                     {
                         var expSerie = CreateExportSeriesMill_PT(i, exerciseID, patientAge, patientGender);
                         export.AddSeries(expSerie);
                     }
                     break;
-                case Model.Enums.SeriesType.motion:
+                case Model.Enums.SeriesType.SERIES_MOTION:
                     for (int i = 1; i <= numSeries; i++)
                     {
                         var expSerie = CreateExportSeriesMotion_PT(i, exerciseID, patientAge, patientGender);
@@ -533,7 +534,7 @@ namespace LorraZo.Business
             using (UnitOfWork uow = new UnitOfWork())
             {
                 equipShortName = uow.Machines.GetMachineShortName(machineID);
-                if (_cardType == CardType.PhysicalTest)
+                if (_cardType == CardType.INTAKE)
                     exerShortName = uow.Tests.GetTestShortName(exerciseID);
                 else
                     exerShortName = uow.Exercises.GetExerciseShortName(exerciseID);
@@ -596,11 +597,11 @@ namespace LorraZo.Business
         private int CalcBaseAbsoluteValueForExercise(int exerID, MachineQuantity primQuantity, int maxHr)
         {
             int baseAbsoluteValue = 0;
-            if (primQuantity.QuantityIDEnum == QuantityID.heartRate)
+            if (primQuantity.QuantityIDEnum == QuantityID.HR_BPM)
             {
                 baseAbsoluteValue = maxHr;
             }
-            if (primQuantity.QuantityIDEnum == QuantityID.load)
+            if (primQuantity.QuantityIDEnum == QuantityID.F_KG)
             {
                 if (_patientID > 0)
                 {
@@ -628,51 +629,51 @@ namespace LorraZo.Business
             _stringListExportData = new ExportStringList();
             
             //ADD even if not display the dynamic feedback
-            _stringListExportData.AddStringDynamic(new ExportStringDynamic(EndynStringID.Return_ToPC, Strings.EnDyn_4char_ToPC));
-            _stringListExportData.AddStringDynamic(new ExportStringDynamic(EndynStringID.Stop, Strings.EnDyn_4char_Stop));
-            _stringListExportData.AddStringDynamic(new ExportStringDynamic(EndynStringID.Day, Strings.EnDyn_4char_Day));
+            _stringListExportData.AddStringDynamic(new ExportStringDynamic(EndynStringID.TO_PC, Strings.EnDyn_4char_ToPC));
+            _stringListExportData.AddStringDynamic(new ExportStringDynamic(EndynStringID.STOP, Strings.EnDyn_4char_Stop));
+            _stringListExportData.AddStringDynamic(new ExportStringDynamic(EndynStringID.DAY, Strings.EnDyn_4char_Day));
 
-            _stringListExportData.AddStringMill(new ExportStringMill(MillStringID.GoToPcSpeedFin, Strings.Mill_16char_GoToPC));
-            _stringListExportData.AddStringMill(new ExportStringMill(MillStringID.CardError, Strings.Mill_16char_CardError));
+            _stringListExportData.AddStringMill(new ExportStringMill(MillStringID.GOTOPC, Strings.Mill_16char_GoToPC));
+            _stringListExportData.AddStringMill(new ExportStringMill(MillStringID.CARDERROR, Strings.Mill_16char_CardError));
 
             // Physical test cards get result texts. Conconi adds its main and reversed texts, and
             // UKK adds a rating text for each fitness level plus its main and reversed texts.
-            if (cardType == CardType.PhysicalTest)
+            if (cardType == CardType.INTAKE)
             {
                 if (_exerciseIDs.Contains((int)MillMotionID.ConconiMill12h))
                 {
-                    _stringListExportData.AddStringMill(new ExportStringMill(MillStringID.CC12MainErr, Strings.Mill_16char_Conconi));
-                    _stringListExportData.AddStringMill(new ExportStringMill(MillStringID.ConconiCalcHasErr, Strings.Mill_16char_Conconi_Reverse));
+                    _stringListExportData.AddStringMill(new ExportStringMill(MillStringID.EXER_HR_CONCONI, Strings.Mill_16char_Conconi));
+                    _stringListExportData.AddStringMill(new ExportStringMill(MillStringID.HR_FLIKKER, Strings.Mill_16char_Conconi_Reverse));
                 }
                 if (_exerciseIDs.Contains((int)MillMotionID.UKKFitnessTest))
                 {
-                    _stringListExportData.AddStringMill(new ExportStringMill(MillStringID.PerLvlWorst, Strings.Mill_16char_LevelIs));
-                    _stringListExportData.AddStringMill(new ExportStringMill(MillStringID.PerFCworst, Strings.Mill_16char_Worst));
-                    _stringListExportData.AddStringMill(new ExportStringMill(MillStringID.PerFCbad, Strings.Mill_16char_Bad));
-                    _stringListExportData.AddStringMill(new ExportStringMill(MillStringID.PerFCmedium, Strings.Mill_16char_Moderate));
-                    _stringListExportData.AddStringMill(new ExportStringMill(MillStringID.PerFCgood, Strings.Mill_16char_Perfect));
-                    _stringListExportData.AddStringMill(new ExportStringMill(MillStringID.PerFCperfect, Strings.Mill_16char_Excelent));
-                    _stringListExportData.AddStringMill(new ExportStringMill(MillStringID.UKKMainErr, Strings.Mill_16char_UKK));
-                    _stringListExportData.AddStringMill(new ExportStringMill(MillStringID.UKKCalcHasErr, Strings.Mill_16char_UKK_Reverse));
+                    _stringListExportData.AddStringMill(new ExportStringMill(MillStringID.UKK_RES_LEVEL, Strings.Mill_16char_LevelIs));
+                    _stringListExportData.AddStringMill(new ExportStringMill(MillStringID.UKK_RES_ZEER_SLECHT, Strings.Mill_16char_Worst));
+                    _stringListExportData.AddStringMill(new ExportStringMill(MillStringID.UKK_RES_SLECHT, Strings.Mill_16char_Bad));
+                    _stringListExportData.AddStringMill(new ExportStringMill(MillStringID.UKK_RES_GEMIDDELD, Strings.Mill_16char_Moderate));
+                    _stringListExportData.AddStringMill(new ExportStringMill(MillStringID.UKK_RES_GOED, Strings.Mill_16char_Perfect));
+                    _stringListExportData.AddStringMill(new ExportStringMill(MillStringID.UKK_RES_ZEER_GOED, Strings.Mill_16char_Excelent));
+                    _stringListExportData.AddStringMill(new ExportStringMill(MillStringID.EXER_V_UKK, Strings.Mill_16char_UKK));
+                    _stringListExportData.AddStringMill(new ExportStringMill(MillStringID.V_FLIKKER, Strings.Mill_16char_UKK_Reverse));
                 }
             }
-            else if (_cardType == CardType.training || _cardType == CardType.test)
+            else if (_cardType == CardType.ONE_TREAT || _cardType == CardType.MULTI_TREAT)
             {
                 // Training and test cards containing these test IDs instead get pause, end-of-day
                 // and exercise value texts with their reversed forms.
                 if (_exerciseIDs.Contains((int)MillMotionID.ConconiMill12h))
                 {
-                    _stringListExportData.AddStringMill(new ExportStringMill(MillStringID.Pause, Strings.Mill_16char_Pause));
+                    _stringListExportData.AddStringMill(new ExportStringMill(MillStringID.V_PAUSE, Strings.Mill_16char_Pause));
                     _stringListExportData.AddStringMill(new ExportStringMill(MillStringID.EOD, Strings.Mill_16char_EOD));
-                    _stringListExportData.AddStringMill(new ExportStringMill(MillStringID.ExerHR, Strings.Mill_16char_ExerHR));
-                    _stringListExportData.AddStringMill(new ExportStringMill(MillStringID.ConconiCalcHasErr, Strings.Mill_16char_ExerHR_Reverse));
+                    _stringListExportData.AddStringMill(new ExportStringMill(MillStringID.EXER_HR_CONCONI, Strings.Mill_16char_ExerHR));
+                    _stringListExportData.AddStringMill(new ExportStringMill(MillStringID.HR_FLIKKER, Strings.Mill_16char_ExerHR_Reverse));
                 }
                 if (_exerciseIDs.Contains((int)MillMotionID.UKKFitnessTest))
                 {
-                    _stringListExportData.AddStringMill(new ExportStringMill(MillStringID.Pause, Strings.Mill_16char_Pause));
+                    _stringListExportData.AddStringMill(new ExportStringMill(MillStringID.V_PAUSE, Strings.Mill_16char_Pause));
                     _stringListExportData.AddStringMill(new ExportStringMill(MillStringID.EOD, Strings.Mill_16char_EOD));
-                    _stringListExportData.AddStringMill(new ExportStringMill(MillStringID.ExerSpeed, Strings.Mill_16char_ExerSpeed));
-                    _stringListExportData.AddStringMill(new ExportStringMill(MillStringID.UKKCalcHasErr, Strings.Mill_16char_ExerSpeed_Reverse));
+                    _stringListExportData.AddStringMill(new ExportStringMill(MillStringID.EXER_V_UKK, Strings.Mill_16char_ExerSpeed));
+                    _stringListExportData.AddStringMill(new ExportStringMill(MillStringID.V_FLIKKER, Strings.Mill_16char_ExerSpeed_Reverse));
                 }
             }
         }
@@ -688,15 +689,15 @@ namespace LorraZo.Business
             MachineQuantity primQuantity)
         {
             //Strength Serie
-            if (_cardType != CardType.training &&
-                _cardType != CardType.test)
+            if (_cardType != CardType.ONE_TREAT &&
+                _cardType != CardType.MULTI_TREAT)
                 return null;
 
             ExportSeries expSerie = null;
             switch (_cardType)
             {
-                case CardType.training:
-                case CardType.test:
+                case CardType.ONE_TREAT:
+                case CardType.MULTI_TREAT:
                     int targetWeight;
                     if (baseOneRM > 0)
                     {
@@ -729,13 +730,13 @@ namespace LorraZo.Business
         private ExportSeries CreateExportSeriesStrength_PT(int seqNr, int exerciseID, int age, Gender gender)
         {
             //Strength Serie
-            if (_cardType != CardType.PhysicalTest)
+            if (_cardType != CardType.INTAKE)
                 return null;
 
             ExportSeries expSerie = null;
             switch (_cardType)
             {
-                case CardType.PhysicalTest:
+                case CardType.INTAKE:
                     int targetWeight;
                     int oneRM;
                     if (_patientID != 0)
@@ -774,15 +775,15 @@ namespace LorraZo.Business
             int maxHr)
         {
             //Cardio Serie
-            if (_cardType != CardType.training &&
-                _cardType != CardType.test)
+            if (_cardType != CardType.ONE_TREAT &&
+                _cardType != CardType.MULTI_TREAT)
                 return null;
 
             ExportSeriesCardio expSerie = null;
             switch (_cardType)
             {
-                case CardType.training:
-                case CardType.test:
+                case CardType.ONE_TREAT:
+                case CardType.MULTI_TREAT:
                     int targetValue;
                     if (baseMaxHr > 0)
                     {
@@ -799,18 +800,18 @@ namespace LorraZo.Business
                     // Heart-rate controlled sessions also carry the machine's default resistance.
                     // Ergo bikes get default power and torque, steppers get their default level in
                     // Power, and other groups keep both at 0.
-                    if ((primQuantity != null) && (primQuantity.QuantityIDEnum == QuantityID.heartRate))
+                    if ((primQuantity != null) && (primQuantity.QuantityIDEnum == QuantityID.HR_BPM))
                     {
                         using (UnitOfWork uow = new UnitOfWork())
                         {
-                            if (MachineLibrary.GetJalroRoMachineGroup(primQuantity.MachineID) == JalroRoMachineGroup.ergoBike)
+                            if (MachineLibrary.GetJalroRoMachineGroup(primQuantity.MachineID) == JalroRoMachineGroup.FIETSGROUP)
                             {
-                                power = uow.TrainingDefaults.GetDefCardioAbsoluteValue(primQuantity.MachineID, QuantityID.power);
-                                torque = uow.TrainingDefaults.GetDefCardioAbsoluteValue(primQuantity.MachineID, QuantityID.tourque);
+                                power = uow.TrainingDefaults.GetDefCardioAbsoluteValue(primQuantity.MachineID, QuantityID.POWER_W);
+                                torque = uow.TrainingDefaults.GetDefCardioAbsoluteValue(primQuantity.MachineID, QuantityID.TORQUE_NM);
                             }
-                            else if (MachineLibrary.GetJalroRoMachineGroup(primQuantity.MachineID) == JalroRoMachineGroup.stepper)
+                            else if (MachineLibrary.GetJalroRoMachineGroup(primQuantity.MachineID) == JalroRoMachineGroup.STAPGROUP)
                             {
-                                power = uow.TrainingDefaults.GetDefCardioAbsoluteValue(primQuantity.MachineID, QuantityID.level);
+                                power = uow.TrainingDefaults.GetDefCardioAbsoluteValue(primQuantity.MachineID, QuantityID.LEVEL);
                             }
                         }
                     }
@@ -841,7 +842,7 @@ namespace LorraZo.Business
         private ExportSeriesCardio CreateExportSeriesCardio_PT(int seqNr, int exerciseID, int age, Gender gender)
         {
             //Cardio Serie
-            if (_cardType != CardType.PhysicalTest)
+            if (_cardType != CardType.INTAKE)
                 return null;
 
             int loadVal = 0;
@@ -890,15 +891,15 @@ namespace LorraZo.Business
             Gender gender)
         {
             //Mill Serie
-            if (_cardType != CardType.training &&
-                _cardType != CardType.test)
+            if (_cardType != CardType.ONE_TREAT &&
+                _cardType != CardType.MULTI_TREAT)
                 return null;
 
             ExportSeriesMill expSerie = null;
             switch (_cardType)
             {
-                case CardType.training:
-                case CardType.test:
+                case CardType.ONE_TREAT:
+                case CardType.MULTI_TREAT:
                     int targetValue;
                     if (baseMaxHr > 0)
                     {
@@ -911,7 +912,7 @@ namespace LorraZo.Business
                     }
 
                     int speed = 0;
-                    if ((primQuantity != null) && (primQuantity.QuantityIDEnum == QuantityID.heartRate))
+                    if ((primQuantity != null) && (primQuantity.QuantityIDEnum == QuantityID.HR_BPM))
                     {
                         targetValue -= 5;	//decrease 5 per
                         speed = MachineFormula.GetENMillStartSpeed(age, gender);
@@ -939,7 +940,7 @@ namespace LorraZo.Business
         private ExportSeriesMill CreateExportSeriesMill_PT(int seqNr, int exerciseID, int age, Gender gender)
         {
             //Mill Serie
-            if (_cardType != CardType.PhysicalTest)
+            if (_cardType != CardType.INTAKE)
                 return null;
 
             int speed = 0;
@@ -996,9 +997,9 @@ namespace LorraZo.Business
             {
                 inputGroup.GroupName = uow.Tests.GetCardioTestDisplayName(exerciseID);
             }
-            inputGroup.Items.Add(new UserInputItem<int> { ItemType = UserInputItemName.PatientSpeed, Value = speed });
+            inputGroup.Items.Add(new UserInputItem<int> { ItemType = UserInputItemName.MillSpeed, Value = speed });
             Msg.Messenger.NotifyColleagues("SHOW_DIALOG_TEST_USER_INPUT", inputGroup);
-            speed = UserInputGroup.GetUserInput<int>(inputGroup, UserInputItemName.PatientSpeed);
+            speed = UserInputGroup.GetUserInput<int>(inputGroup, UserInputItemName.MillSpeed);
 
             ExportSeriesMill expSerie = new ExportSeriesMill
             {
@@ -1024,15 +1025,15 @@ namespace LorraZo.Business
             int autoSpeed)
         {
             //Motion Serie
-            if (_cardType != CardType.training &&
-                _cardType != CardType.test)
+            if (_cardType != CardType.ONE_TREAT &&
+                _cardType != CardType.MULTI_TREAT)
                 return null;
 
             ExportSeriesMotion expSerie = null;
             switch (_cardType)
             {
-                case CardType.training:
-                case CardType.test:
+                case CardType.ONE_TREAT:
+                case CardType.MULTI_TREAT:
                     int targetValue;
                     if (baseMaxHr > 0)
                     {
@@ -1053,7 +1054,7 @@ namespace LorraZo.Business
 						
 						SpeedMax = speedMax,
 						AutoSpeed = autoSpeed,
-                        Speed = ((primQuantity != null) && (primQuantity.QuantityIDEnum == QuantityID.heartRate)) ? 200 : 0,
+                        Speed = ((primQuantity != null) && (primQuantity.QuantityIDEnum == QuantityID.HR_BPM)) ? 200 : 0,
                         HrMax = maxHr
                     };
                     break;
@@ -1071,7 +1072,7 @@ namespace LorraZo.Business
         private ExportSeriesMotion CreateExportSeriesMotion_PT(int seqNr, int exerciseID, int age, Gender gender)
         {
             //Motion Serie
-            if (_cardType != CardType.PhysicalTest)
+            if (_cardType != CardType.INTAKE)
                 return null;
 
             int speedMax = 0;
@@ -1086,11 +1087,11 @@ namespace LorraZo.Business
                     {
                         inputGroup1.GroupName = uow.Tests.GetCardioTestDisplayName(exerciseID);
                     }
-                    inputGroup1.Items.Add(new UserInputItem<QualaFenAutospeed> { ItemType = UserInputItemName.PatientMotionAutoSpeed, Value = (QualaFenAutospeed)speedMax });
-                    inputGroup1.Items.Add(new UserInputItem<int> { ItemType = UserInputItemName.PatientMotionSpeed, Value = speed });
+                    inputGroup1.Items.Add(new UserInputItem<QualaFenAutospeed> { ItemType = UserInputItemName.Autospeed, Value = (QualaFenAutospeed)speedMax });
+                    inputGroup1.Items.Add(new UserInputItem<int> { ItemType = UserInputItemName.MotionSpeed, Value = speed });
                     Msg.Messenger.NotifyColleagues("SHOW_DIALOG_TEST_USER_INPUT", inputGroup1);
-                    speedMax = (int)(UserInputGroup.GetUserInput<QualaFenAutospeed>(inputGroup1, UserInputItemName.PatientMotionAutoSpeed));
-                    speed = UserInputGroup.GetUserInput<int>(inputGroup1, UserInputItemName.PatientMotionSpeed);
+                    speedMax = (int)(UserInputGroup.GetUserInput<QualaFenAutospeed>(inputGroup1, UserInputItemName.Autospeed));
+                    speed = UserInputGroup.GetUserInput<int>(inputGroup1, UserInputItemName.MotionSpeed);
                     break;
 
                 case (int)MillMotionID.StepTest:
@@ -1099,9 +1100,9 @@ namespace LorraZo.Business
                     {
                         inputGroup2.GroupName = uow.Tests.GetCardioTestDisplayName(exerciseID);
                     }
-                    inputGroup2.Items.Add(new UserInputItem<int> { ItemType = UserInputItemName.PatientMotionSpeed, Value = speed });
+                    inputGroup2.Items.Add(new UserInputItem<int> { ItemType = UserInputItemName.MotionSpeed, Value = speed });
                     Msg.Messenger.NotifyColleagues("SHOW_DIALOG_TEST_USER_INPUT", inputGroup2);
-                    speed = UserInputGroup.GetUserInput<int>(inputGroup2, UserInputItemName.PatientMotionSpeed);
+                    speed = UserInputGroup.GetUserInput<int>(inputGroup2, UserInputItemName.MotionSpeed);
                     break;
 
                 case (int)MillMotionID.AirBikeAnaTest:
@@ -1134,18 +1135,18 @@ namespace LorraZo.Business
         private void GetAgeAndSex(int patientID, out int age, out Gender gender)
         {
             age = 0;
-            gender = Gender.male;
+            gender = Gender.MALE;
             if (patientID != 0)
             {
                 //patient exists
                 Patient patient = DB_Patient.GetPatient(patientID);
                 age = 50;
-                gender = Gender.male;
+                gender = Gender.MALE;
             }
             else
             {
                 age = 50;
-                gender = Gender.male;
+                gender = Gender.MALE;
             }
         }
 

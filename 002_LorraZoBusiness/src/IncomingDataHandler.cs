@@ -66,10 +66,10 @@ namespace LorraZo.Business
             _ccDataInfo = null;
             // Checked before the try, so a paused passive read returns without opening the
             // progress dialog and without the finally block closing one.
-            if (Application.Current.Properties.Contains(AppProperty.ReadPassivePaused) && (bool)Application.Current.Properties[AppProperty.ReadPassivePaused])
+            if (Application.Current.Properties.Contains(AppProperty.READ_PASSIVE_PAUSED) && (bool)Application.Current.Properties[AppProperty.READ_PASSIVE_PAUSED])
             {
                 errorCodeResult = ErrorCodeTransferModule.CC_PassiveRetrievalPaused;
-                result.StatusCode = ResultStatusCode.NoOK;
+                result.StatusCode = ResultStatusCode.ERROR;
                 result.StatusMsg = StringLibrary.GetErrorCodeTransferModuleString(errorCodeResult);
                 return result;
             }
@@ -78,7 +78,7 @@ namespace LorraZo.Business
             {
                 // Set while the dialog is shown and reset in finally, so code reading this
                 // application property sees a read in progress for exactly this span.
-                Application.Current.Properties[AppProperty.ProgressBarReading] = true;   
+                Application.Current.Properties[AppProperty.BUSY_CC_READ] = true;   
                 ProgressBar progress = new ProgressBar(Strings.Label_ReadingCC, Strings.Label_Busy, 10);
 
                 Messenger.NotifyColleagues(MessengerConstants.SHOW_DIALOG_PROGRESS, progress);
@@ -125,7 +125,7 @@ namespace LorraZo.Business
                 if (exportDataList == null)
                 {
                     errorCodeResult = ErrorCodeTransferModule.CC_ErrorRead;
-                    result.StatusCode = ResultStatusCode.NoOK;
+                    result.StatusCode = ResultStatusCode.ERROR;
                     result.StatusMsg = StringLibrary.GetErrorCodeTransferModuleString(errorCodeResult);
                     return result;
                 }
@@ -134,10 +134,10 @@ namespace LorraZo.Business
                 if (_cardheaderData == null)
                 {
                     errorCodeResult = ErrorCodeTransferModule.CC_ErrorRead;
-                    result.StatusCode = ResultStatusCode.NoOK;
+                    result.StatusCode = ResultStatusCode.ERROR;
                     // The transfer code says read error, but the user sees a data corrupt message,
                     // because the list exists yet has no card header block.
-                    result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.CC_ErrorDataCorrupt);
+                    result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.CARD_ERROR_READ);
                     return result;
                 }
 
@@ -145,36 +145,36 @@ namespace LorraZo.Business
                 // exercise fields. Unknown and force cards stop here with a not supported message.
                 switch (_cardheaderData.CardType)
                 {
-                    case CardType.TestCard:
-                    case CardType.TrainingCard:
-                    case CardType.PhysicalTestCard:
+                    case CardType.INTAKE:
+                    case CardType.ONE_TREAT:
+                    case CardType.MULTI_TREAT:
                         // Any of these three can come back null when the card lacks the block. The
                         // consistency validators turn that into a data inconsistent error.
                         _patientData = exportDataList.GetExportData<ExportPatient>();
                         _trainingData = exportDataList.GetExportData<ExportTraining>();
                         _exerciseData = exportDataList.GetExportData<ExportExerciseList>();
                         break;
-                    case CardType.MachineDefinitionCard:
+                    case CardType.LOC_DEFINE:
                         _machineData = exportDataList.GetExportData<ExportMachineDefList>();
                         break;
-                    case CardType.Unknown:
-                    case CardType.Force:
+                    case CardType.INIT:
+                    case CardType.SERVICE:
                         errorCodeResult = ErrorCodeTransferModule.CC_NotSupported;
-                        result.StatusCode = ResultStatusCode.NoOK;
-                        result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.ChipcardIDNotSupported);
+                        result.StatusCode = ResultStatusCode.ERROR;
+                        result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.CARD_UNSUPPORTED);
                         return result;
                 }
 
                 // it is not allowed to save testresult with client ID = 0
-                if (_patientData.ClientID == 0 && Application.Current.Properties.Contains(AppProperty.PhysicalTestSaveHideClientID)
-                    && (bool)Application.Current.Properties[AppProperty.PhysicalTestSaveHideClientID])
+                if (_patientData.ClientID == 0 && Application.Current.Properties.Contains(AppProperty.PHYSICAL_TEST_SAVE_HIDE_CLIENT_ID)
+                    && (bool)Application.Current.Properties[AppProperty.PHYSICAL_TEST_SAVE_HIDE_CLIENT_ID])
                 {
-                    // Reached when the card's client ID is 0 and the PhysicalTestSaveHideClientID
+                    // Reached when the card's client ID is 0 and the PHYSICAL_TEST_SAVE_HIDE_CLIENT_ID
                     // property is set. Such setups reject cards not tied to a patient before the
                     // database is touched.
                     errorCodeResult = ErrorCodeTransferModule.CC_NotSupported;
-                    result.StatusCode = ResultStatusCode.NoOK;
-                    result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.CC_ErrorPatientIDZero);
+                    result.StatusCode = ResultStatusCode.ERROR;
+                    result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.CARD_DB_MISMATCH);
                     return result;
                 }
 
@@ -191,15 +191,15 @@ namespace LorraZo.Business
 
                 switch (_cardheaderData.CardType)
                 {
-                    case CardType.TestCard:
+                    case CardType.INTAKE:
                         int newTestResultID = 0;
                         result = AnalyseAndSaveTestData(out newTestResultID);
-                        if (result.StatusCode == ResultStatusCode.OK)
+                        if (result.StatusCode == ResultStatusCode.SUCCESS)
                         {
                             // _patientData.ClientID is read after the save because
                             // SaveTestResultToDB may have replaced it with the patient the user
                             // picked. NewDataID is 0 when the user chose not to link the results.
-                            _ccDataInfo = new CCDataInfo() { PatientID = _patientData.ClientID, NewDataID = newTestResultID, TypeOfData = CCDataType.TestResult };
+                            _ccDataInfo = new CCDataInfo() { PatientID = _patientData.ClientID, NewDataID = newTestResultID, TypeOfData = CCDataType.TEST };
                         }
                         else
                         {
@@ -207,15 +207,15 @@ namespace LorraZo.Business
                             return result;
                         }
                         break;
-                    case CardType.TrainingCard:
-                    case CardType.PhysicalTestCard:
+                    case CardType.ONE_TREAT:
+                    case CardType.MULTI_TREAT:
                         result = AnalyseAndSaveTrainingData();
-                        if (result.StatusCode == ResultStatusCode.OK)
+                        if (result.StatusCode == ResultStatusCode.SUCCESS)
                         {
                             // For trainings the reported ID is the card's training UniqueID, the
                             // primary key of the existing training row the results were saved
                             // through, not a newly created row.
-                            _ccDataInfo = new CCDataInfo() { PatientID = _patientData.ClientID, NewDataID = (int)_trainingData.UniqueID, TypeOfData = CCDataType.Training };
+                            _ccDataInfo = new CCDataInfo() { PatientID = _patientData.ClientID, NewDataID = (int)_trainingData.UniqueID, TypeOfData = CCDataType.TRAINING };
                         }
                         else
                         {
@@ -223,13 +223,13 @@ namespace LorraZo.Business
                             return result;
                         }
                         break;
-                    case CardType.MachineDefinitionCard:
-                    case CardType.Unknown:
-                    case CardType.Force:
+                    case CardType.LOC_DEFINE:
+                    case CardType.INIT:
+                    case CardType.SERVICE:
                         // Not Supported
                         errorCodeResult = ErrorCodeTransferModule.CC_NotSupported;
-                        result.StatusCode = ResultStatusCode.NoOK;
-                        result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.ChipcardIDNotSupported);
+                        result.StatusCode = ResultStatusCode.ERROR;
+                        result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.CARD_UNSUPPORTED);
                         return result;
                 }
 
@@ -239,7 +239,7 @@ namespace LorraZo.Business
                 // status. The read is reported as successful and the status code stays the one the
                 // save set.
                 errorCodeResult = ErrorCodeTransferModule.NoError;
-                result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.NewCCData);
+                result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.CARD_SUCCESS_READ);
                 return result;
             }
             catch (Exception exc)
@@ -248,7 +248,7 @@ namespace LorraZo.Business
                 // failures, ends up here. It is logged and reported as a generic read error.
                 ErrorLogFile.LogException(exc);
                 errorCodeResult = ErrorCodeTransferModule.CC_ErrorRead;
-                result.StatusCode = ResultStatusCode.NoOK;
+                result.StatusCode = ResultStatusCode.ERROR;
                 result.StatusMsg = StringLibrary.GetErrorCodeTransferModuleString(errorCodeResult);
                 return result;
             }
@@ -256,7 +256,7 @@ namespace LorraZo.Business
             {
                 // Runs on every exit from the try, including the early returns, so the progress
                 // dialog opened above is always closed and the reading flag cleared.
-                Application.Current.Properties[AppProperty.ProgressBarReading] = false;   
+                Application.Current.Properties[AppProperty.BUSY_CC_READ] = false;   
                 Messenger.NotifyColleagues(MessengerConstants.CLOSE_DIALOG_PROGRESS);
             }
         }
@@ -302,8 +302,8 @@ namespace LorraZo.Business
 
             ccByteString = ByteArrayConversion.ByteArrayToFormattedString(ccBytes, 8, baseType);
 
-            result.StatusCode = ResultStatusCode.OK;
-            result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.NewCCData);
+            result.StatusCode = ResultStatusCode.SUCCESS;
+            result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.CARD_SUCCESS_READ);
 
             return result;
         }
@@ -368,35 +368,35 @@ namespace LorraZo.Business
             // reports a read error.
             if (exportDataList == null)
             {
-                result.StatusCode = ResultStatusCode.NoOK;
-                result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.CC_NoDataNoCard);
+                result.StatusCode = ResultStatusCode.ERROR;
+                result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.CARD_ERROR_READ);
                 return result;
             }
 
             _cardheaderData = exportDataList.GetExportData<ExportCardheader>();
             if (_cardheaderData == null)
             {
-                result.StatusCode = ResultStatusCode.NoOK;
-                result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.CC_ErrorDataCorrupt);
+                result.StatusCode = ResultStatusCode.ERROR;
+                result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.CARD_ERROR_READ);
                 return result;
             }
 
             switch (_cardheaderData.CardType)
             {
-                case CardType.TestCard:
-                case CardType.TrainingCard:
-                case CardType.PhysicalTestCard:
+                case CardType.INTAKE:
+                case CardType.ONE_TREAT:
+                case CardType.MULTI_TREAT:
                     _patientData = exportDataList.GetExportData<ExportPatient>();
                     _trainingData = exportDataList.GetExportData<ExportTraining>();
                     _exerciseData = exportDataList.GetExportData<ExportExerciseList>();
                     break;
-                case CardType.MachineDefinitionCard:
+                case CardType.LOC_DEFINE:
                     _machineData = exportDataList.GetExportData<ExportMachineDefList>();
                     break;
-                case CardType.Unknown:
-                case CardType.Force:
-                    result.StatusCode = ResultStatusCode.NoOK;
-                    result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.ChipcardIDNotSupported);
+                case CardType.INIT:
+                case CardType.SERVICE:
+                    result.StatusCode = ResultStatusCode.ERROR;
+                    result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.CARD_UNSUPPORTED);
                     return result;
             }
 
@@ -408,7 +408,7 @@ namespace LorraZo.Business
             {
                 // Only the forced path logs the general inconsistency text here. The validators
                 // log the specific ID that failed.
-                ErrorLogFile.LogRaw(StringLibrary.GetErrorCodeAppString(ErrorCodeApp.CC_ErrorDataInconsistent));
+                ErrorLogFile.LogRaw(StringLibrary.GetErrorCodeAppString(ErrorCodeApp.CARD_DB_MISMATCH));
                 return consistencyResult;
             }
 
@@ -418,22 +418,22 @@ namespace LorraZo.Business
             {
                 switch (_cardheaderData.CardType)
                 {
-                    case CardType.TestCard:
+                    case CardType.INTAKE:
                         int newTestResultID = 0;
                         // The new test result ID is not passed on, because forced reads report
                         // only the status.
                         result = AnalyseAndSaveTestData(out newTestResultID);
                         break;
-                    case CardType.PhysicalTestCard:
-                    case CardType.TrainingCard:
+                    case CardType.MULTI_TREAT:
+                    case CardType.ONE_TREAT:
                         result = AnalyseAndSaveTrainingData();
                         break;
-                    case CardType.MachineDefinitionCard:
-                    case CardType.Unknown:
-                    case CardType.Force:
+                    case CardType.LOC_DEFINE:
+                    case CardType.INIT:
+                    case CardType.SERVICE:
                         // Not Supported
-                        result.StatusCode = ResultStatusCode.NoOK;
-                        result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.ChipcardIDNotSupported);
+                        result.StatusCode = ResultStatusCode.ERROR;
+                        result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.CARD_UNSUPPORTED);
                         break;
                 }
             }
@@ -441,9 +441,9 @@ namespace LorraZo.Business
             // For example, a saved training read from a corrupt card with a valid end check gives
             // three lines: the new data message, the saved-to-database note with the patient name
             // from the card's patient block, and the card corrupt warning.
-            if (result.StatusCode == ResultStatusCode.OK)
+            if (result.StatusCode == ResultStatusCode.SUCCESS)
             {
-                result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.NewCCData) +
+                result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.CARD_SUCCESS_READ) +
                                    (saveDataToDB ? Environment.NewLine + Strings.Info_SavedToDB + " " + Strings.Label_Patient + ": " + this._patientData.Name : "")+
                                    (cardCorruptButEndCheckOK? Environment.NewLine + "WARNING: " + Strings.ErrCC_CardCorrupt : "");
             }
@@ -463,26 +463,26 @@ namespace LorraZo.Business
         {
             result = new UserResultStatus();
             bool consistent = false;
-            ErrorCodeApp errorCode = ErrorCodeApp.NoError;
+            ErrorCodeApp errorCode = ErrorCodeApp.NONE;
 
             switch (_cardheaderData.CardType)
             {
-                case CardType.TestCard:
+                case CardType.INTAKE:
                     consistent = ValidateTestDataConsistency(out errorCode);
                     break;
-                case CardType.TrainingCard:
-                case CardType.PhysicalTestCard:
+                case CardType.ONE_TREAT:
+                case CardType.MULTI_TREAT:
                     consistent = ValidateTrainingDataConsistency(out errorCode);
                     break;
-                case CardType.MachineDefinitionCard:
-                case CardType.Unknown:
-                case CardType.Force:
+                case CardType.LOC_DEFINE:
+                case CardType.INIT:
+                case CardType.SERVICE:
                     break;
             }
 
             if (!consistent)
             {
-                result.StatusCode = ResultStatusCode.NoOK;
+                result.StatusCode = ResultStatusCode.ERROR;
                 result.StatusMsg = StringLibrary.GetErrorCodeAppString(errorCode);
             }
 
@@ -498,7 +498,7 @@ namespace LorraZo.Business
             // are read here. A card missing any of them counts as inconsistent.
             if (_patientData == null || _trainingData == null || _exerciseData == null)
             {
-                errorCode = ErrorCodeApp.CC_ErrorDataInconsistent;
+                errorCode = ErrorCodeApp.CARD_DB_MISMATCH;
                 return false;
             }
 
@@ -515,7 +515,7 @@ namespace LorraZo.Business
                 errorCode = uow.OngoingTests.OngoingTestExists(ongoingTestID, out exists);
                 // A repository error is returned unchanged, so the user sees the database failure
                 // instead of an inconsistency message.
-                if (errorCode != ErrorCodeApp.NoError)
+                if (errorCode != ErrorCodeApp.NONE)
                 {
                     return false;
                 }
@@ -524,7 +524,7 @@ namespace LorraZo.Business
                 if (!exists)
                 {
                     ErrorLogFile.LogRaw("LorraZo OngoingTest ID not found in database: " + ongoingTestID);
-                    errorCode = ErrorCodeApp.CC_ErrorDataInconsistent;
+                    errorCode = ErrorCodeApp.CARD_DB_MISMATCH;
                     return false;
                 }
 
@@ -533,14 +533,14 @@ namespace LorraZo.Business
                 {
                     // clientID in database?
                     errorCode = uow.Patients.PatientExists(clientID, ref exists);
-                    if (errorCode != ErrorCodeApp.NoError)
+                    if (errorCode != ErrorCodeApp.NONE)
                     {
                         return false;
                     }
                     if (!exists)
                     {
                         ErrorLogFile.LogRaw("LorraZo Client ID not found in database: " + clientID);
-                        errorCode = ErrorCodeApp.CC_ErrorDataInconsistent;
+                        errorCode = ErrorCodeApp.CARD_DB_MISMATCH;
                         return false;
                     }
 
@@ -550,19 +550,19 @@ namespace LorraZo.Business
                     // belong to this client, or results could be filed under another patient's
                     // indication.
                     errorCode = uow.OngoingTests.GetIndicationIDByTestID(ongoingTestID, out indicationID);
-                    if (errorCode != ErrorCodeApp.NoError)
+                    if (errorCode != ErrorCodeApp.NONE)
                     {
                         return false;
                     }
                     errorCode = uow.Indications.IndicationExists(indicationID, ref exists);
-                    if (errorCode != ErrorCodeApp.NoError)
+                    if (errorCode != ErrorCodeApp.NONE)
                     {
                         return false;
                     }
                     if (!exists)
                     {
                         ErrorLogFile.LogRaw("LorraZo Indication ID not found in database: " + indicationID);
-                        errorCode = ErrorCodeApp.CC_ErrorDataInconsistent;
+                        errorCode = ErrorCodeApp.CARD_DB_MISMATCH;
                         return false;
                     }
 
@@ -572,20 +572,20 @@ namespace LorraZo.Business
                     // example, client 17 with an indication owned by patient 23 fails here and is
                     // logged with both IDs.
                     errorCode = uow.Indications.IndicationPatientConsistent(indicationID, clientID, out consistent);
-                    if (errorCode != ErrorCodeApp.NoError)
+                    if (errorCode != ErrorCodeApp.NONE)
                     {
                         return false;
                     }
                     if (!consistent)
                     {
                         ErrorLogFile.LogRaw("LorraZo Indication ID not consistent with patientID in database. PatientID: " + clientID + ". IndID: " + indicationID);
-                        errorCode = ErrorCodeApp.CC_ErrorDataInconsistent;
+                        errorCode = ErrorCodeApp.CARD_DB_MISMATCH;
                         return false;
                     }
                 }
             }
 
-            errorCode = ErrorCodeApp.NoError;
+            errorCode = ErrorCodeApp.NONE;
             return true;
         }
 
@@ -598,7 +598,7 @@ namespace LorraZo.Business
             // of ongoing tests. Keep the two in step when changing either.
             if (_patientData == null || _trainingData == null || _exerciseData == null)
             {
-                errorCode = ErrorCodeApp.CC_ErrorDataInconsistent;
+                errorCode = ErrorCodeApp.CARD_DB_MISMATCH;
                 return false;
             }
 
@@ -612,14 +612,14 @@ namespace LorraZo.Business
                 bool exists;
                 // 1) validate TrainingID
                 errorCode = uow.Trainings.TrainingExists(trainingID, out exists);
-                if (errorCode != ErrorCodeApp.NoError)
+                if (errorCode != ErrorCodeApp.NONE)
                 {
                     return false;
                 }
                 if (!exists)
                 {
                     ErrorLogFile.LogRaw("LorraZo Training ID not found in database: " + trainingID);
-                    errorCode = ErrorCodeApp.CC_ErrorDataInconsistent;
+                    errorCode = ErrorCodeApp.CARD_DB_MISMATCH;
                     return false;
                 }
 
@@ -628,14 +628,14 @@ namespace LorraZo.Business
                 {
                     // clientID in database?
                     errorCode = uow.Patients.PatientExists(clientID, ref exists);
-                    if (errorCode != ErrorCodeApp.NoError)
+                    if (errorCode != ErrorCodeApp.NONE)
                     {
                         return false;
                     }
                     if (!exists)
                     {
                         ErrorLogFile.LogRaw("LorraZo Client ID not found in database: " + clientID);
-                        errorCode = ErrorCodeApp.CC_ErrorDataInconsistent;
+                        errorCode = ErrorCodeApp.CARD_DB_MISMATCH;
                         return false;
                     }
 
@@ -644,39 +644,39 @@ namespace LorraZo.Business
                     // The indication is looked up from the training row, not taken from the card.
                     // The card only has to carry the training ID and the client ID.
                     errorCode = uow.Trainings.GetIndicationIDByTrainingID(trainingID, out indicationID);
-                    if (errorCode != ErrorCodeApp.NoError)
+                    if (errorCode != ErrorCodeApp.NONE)
                     {
                         return false;
                     }
                     errorCode = uow.Indications.IndicationExists(indicationID, ref exists);
-                    if (errorCode != ErrorCodeApp.NoError)
+                    if (errorCode != ErrorCodeApp.NONE)
                     {
                         return false;
                     }
                     if (!exists)
                     {
                         ErrorLogFile.LogRaw("LorraZo Indication ID not found in database: " + indicationID);
-                        errorCode = ErrorCodeApp.CC_ErrorDataInconsistent;
+                        errorCode = ErrorCodeApp.CARD_DB_MISMATCH;
                         return false;
                     }
 
                     // Check if Training.indicaton.patientID == patient.ID
                     bool consistent;
                     errorCode = uow.Indications.IndicationPatientConsistent(indicationID, clientID, out consistent);
-                    if (errorCode != ErrorCodeApp.NoError)
+                    if (errorCode != ErrorCodeApp.NONE)
                     {
                         return false;
                     }
                     if (!consistent)
                     {
                         ErrorLogFile.LogRaw("LorraZo Indication ID not consistent with patientID in database. PatientID: " + clientID + ". IndID: " + indicationID);
-                        errorCode = ErrorCodeApp.CC_ErrorDataInconsistent;
+                        errorCode = ErrorCodeApp.CARD_DB_MISMATCH;
                         return false;
                     }
                 }
             }
 
-            errorCode = ErrorCodeApp.NoError;
+            errorCode = ErrorCodeApp.NONE;
             return true;
         }
 
@@ -699,8 +699,8 @@ namespace LorraZo.Business
 
             if (!result1Ok || testResults == null)
             {
-                result.StatusCode = ResultStatusCode.NoOK;
-                result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.CC_NoDataNoCard);
+                result.StatusCode = ResultStatusCode.ERROR;
+                result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.CARD_ERROR_READ);
                 return result;
             }
 
@@ -747,7 +747,7 @@ namespace LorraZo.Business
                 // On any error the lists stay null, and the matching part of the merge is skipped
                 // without a message.
                 ErrorCodeApp gwError = uow.OngoingTests.GetExerciseIDList(matchingOngoingTestID, ref testPlan);
-                if (gwError == ErrorCodeApp.NoError)
+                if (gwError == ErrorCodeApp.NONE)
                 {
                     gwError = uow.OngoingTests.GetExtraTestIDList(matchingOngoingTestID, ref extraTestPlan);
                 }
@@ -770,16 +770,16 @@ namespace LorraZo.Business
                         SeriesType testItemType = DataAccess.GlobalData.ExerIDTestID_Series(testPlanItem);
                         switch (testItemType)
                         {
-                            case SeriesType.Strengthtest:
+                            case SeriesType.SERIES_STRENGTH:
                                 testResults.strengthtest_results.Add(new StrengthtestResult() { ExerciseID = testPlanItem } );
                                 break;
-                            case SeriesType.Cardioglide:
+                            case SeriesType.SERIES_CARDIO:
                                 testResults.cardiotest_results.Add(new CardiotestResult() { ExerciseID = testPlanItem });
                                 break;
-                            case SeriesType.Milltest:
+                            case SeriesType.SERIES_MILL:
                                 testResults.milltest_results.Add(new MilltestResult() { ExerciseID = testPlanItem });
                                 break;
-                            case SeriesType.Motiontest:
+                            case SeriesType.SERIES_MOTION:
                                 testResults.motiontest_results.Add(new MotiontestResult() { ExerciseID = testPlanItem });
                                 break;
                         }
@@ -815,7 +815,7 @@ namespace LorraZo.Business
 
                 if (newTestResultID == 0)
                 {
-                    result.StatusCode = ResultStatusCode.NoOK;
+                    result.StatusCode = ResultStatusCode.ERROR;
                     result.StatusMsg = StringLibrary.GetErrorCodeAppString(errorCode);
                     return result;
                 }
@@ -844,9 +844,9 @@ namespace LorraZo.Business
                         // of work is closed again before saving, because SaveTestResults takes
                         // none.
                         errorCode = uow.Indications.GetLatestIndicationIDForPatient(inputPatientID, out indicationIDForSelectedPatient);
-                        if (errorCode != ErrorCodeApp.NoError)
+                        if (errorCode != ErrorCodeApp.NONE)
                         {
-                            result.StatusCode = ResultStatusCode.NoOK;
+                            result.StatusCode = ResultStatusCode.ERROR;
                             result.StatusMsg = StringLibrary.GetErrorCodeAppString(errorCode);
                             newTestResultID = 0;
                             return result;
@@ -861,7 +861,7 @@ namespace LorraZo.Business
 
                     if (newTestResultID == 0)
                     {
-                        result.StatusCode = ResultStatusCode.NoOK;
+                        result.StatusCode = ResultStatusCode.ERROR;
                         result.StatusMsg = StringLibrary.GetErrorCodeAppString(errorCode);
                         return result;
                     }
@@ -874,14 +874,14 @@ namespace LorraZo.Business
             }
 
             // Both a successful save and a declined link end here with OK.
-            result.StatusCode = ResultStatusCode.OK;
+            result.StatusCode = ResultStatusCode.SUCCESS;
             return result;
         }
 
         /// <summary>
         /// Loads the card's training row and keeps the same unit of work open through analysis and
         /// save. Changes made to matching_Training are then committed by SaveUow in
-        /// SaveTrainingResultToDB. A missing row or a database error returns NoOK before the
+        /// SaveTrainingResultToDB. A missing row or a database error returns ERROR before the
         /// analyser runs.
         /// </summary>
         private UserResultStatus AnalyseAndSaveTrainingData()
@@ -892,17 +892,17 @@ namespace LorraZo.Business
             using (UnitOfWork uow = new UnitOfWork())
             {
                 ErrorCodeApp gwError = uow.Trainings.GetByPrimaryKey(trainingID, out matching_Training);
-                if (gwError != ErrorCodeApp.NoError)
+                if (gwError != ErrorCodeApp.NONE)
                 {
-                    result.StatusCode = ResultStatusCode.NoOK;
+                    result.StatusCode = ResultStatusCode.ERROR;
                     result.StatusMsg = StringLibrary.GetErrorCodeAppString(gwError);
                     return result;
                 }
 
                 if (matching_Training == null)
                 {
-                    result.StatusCode = ResultStatusCode.NoOK;
-                    result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.CC_ErrorNoMatchingDBEntryFound);
+                    result.StatusCode = ResultStatusCode.ERROR;
+                    result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.CARD_DB_MISMATCH);
                     return result;
                 }
 
@@ -913,8 +913,8 @@ namespace LorraZo.Business
                 // SaveUow is never reached.
                 if (!result1Ok)
                 {
-                    result.StatusCode = ResultStatusCode.NoOK;
-                    result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.CC_ErrorDataInconsistent);
+                    result.StatusCode = ResultStatusCode.ERROR;
+                    result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.CARD_DB_MISMATCH);
                     return result;
                 }
 
@@ -953,9 +953,9 @@ namespace LorraZo.Business
                 {
                     int indicationIDForSelectedPatient;
                     ErrorCodeApp errorCode = uow.Indications.GetLatestIndicationIDForPatient(inputPatientID, out indicationIDForSelectedPatient);
-                    if (errorCode != ErrorCodeApp.NoError)
+                    if (errorCode != ErrorCodeApp.NONE)
                     {
-                        result.StatusCode = ResultStatusCode.NoOK;
+                        result.StatusCode = ResultStatusCode.ERROR;
                         result.StatusMsg = StringLibrary.GetErrorCodeAppString(errorCode);
                         return result;
                     }
@@ -979,9 +979,9 @@ namespace LorraZo.Business
                     // renumbered trainings together. For example, when the last done number is 4,
                     // the training is inserted at 5.
                     errorCode = uow.SaveUow(out numberOfRecordsUpdated2);
-                    if (errorCode != ErrorCodeApp.NoError)
+                    if (errorCode != ErrorCodeApp.NONE)
                     {
-                        result.StatusCode = ResultStatusCode.NoOK;
+                        result.StatusCode = ResultStatusCode.ERROR;
                         result.StatusMsg = StringLibrary.GetErrorCodeAppString(errorCode);
                         return result;
                     }
@@ -993,15 +993,15 @@ namespace LorraZo.Business
                 // With a known patient or indication, the training row already has its link, so
                 // the changes are saved as they are.
                 ErrorCodeApp gwError = uow.SaveUow(out numberOfRecordsUpdated);
-                if (gwError != ErrorCodeApp.NoError)
+                if (gwError != ErrorCodeApp.NONE)
                 {
-                    result.StatusCode = ResultStatusCode.NoOK;
+                    result.StatusCode = ResultStatusCode.ERROR;
                     result.StatusMsg = StringLibrary.GetErrorCodeAppString(gwError);
                     return result;
                 }
             }
 
-            result.StatusCode = ResultStatusCode.OK;
+            result.StatusCode = ResultStatusCode.SUCCESS;
             return result;
         }
         #endregion

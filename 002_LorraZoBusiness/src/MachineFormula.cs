@@ -44,7 +44,7 @@ namespace LorraZo.Business
         /// <returns></returns>
         public static int GetQualaFenStartSpeed(int age, Gender sex)
         {
-            if (sex == Gender.Man)
+            if (sex == Gender.MALE)
             {
                 // The bands split at under 30 and over 50, so ages 30 and 50 both fall in the
                 // middle band; a man of 30 starts at 600.
@@ -83,7 +83,7 @@ namespace LorraZo.Business
         /// <returns></returns>
         public static int GetQualaFenMaxSpeed(int age, Gender sex)
         {
-            if (sex == Gender.Man)
+            if (sex == Gender.MALE)
             {
                 // These are the same bands as the start speed, and each maximum sits above its
                 // band's start, e.g. 1200 against 750 for a man under 30.
@@ -120,7 +120,7 @@ namespace LorraZo.Business
             // Each term is divided at a different step, so the truncation points matter: a woman
             // of 40 with time 15, avgHr 120 and milliBMI 22000 gives (320000 - (2125 + 38400 +
             // 24200)) / 1000 = 255.
-            int VO2max = gender == Gender.Woman ? (304000 + age * 400 - (time * 14170 / 100 + avgHr * 320 + milliBMI * 11 / 10)) / 1000 : (420000 + age * 200 - (time * 19338 / 100 + avgHr * 560 + milliBMI * 26 / 10)) / 1000;
+            int VO2max = gender == Gender.FEMALE ? (304000 + age * 400 - (time * 14170 / 100 + avgHr * 320 + milliBMI * 11 / 10)) / 1000 : (420000 + age * 200 - (time * 19338 / 100 + avgHr * 560 + milliBMI * 26 / 10)) / 1000;
             return VO2max;
         }
         /// <summary>
@@ -200,27 +200,27 @@ namespace LorraZo.Business
             // ten-year bands up to 49, and one table covers 50 and over.
             ushort[] cooperTable;
             if (age <= 12)
-                cooperTable = gender == Gender.Woman ? TrainingTables.cooperWoman12 : TrainingTables.cooperMan12;
+                cooperTable = gender == Gender.FEMALE ? TrainingTables.cooperWoman12 : TrainingTables.cooperMan12;
             else if (age == 13)
-                cooperTable = gender == Gender.Woman ? TrainingTables.cooperWoman13 : TrainingTables.cooperMan13;
+                cooperTable = gender == Gender.FEMALE ? TrainingTables.cooperWoman13 : TrainingTables.cooperMan13;
             else if (age == 14)
-                cooperTable = gender == Gender.Woman ? TrainingTables.cooperWoman14 : TrainingTables.cooperMan14;
+                cooperTable = gender == Gender.FEMALE ? TrainingTables.cooperWoman14 : TrainingTables.cooperMan14;
             else if (age == 15)
-                cooperTable = gender == Gender.Woman ? TrainingTables.cooperWoman15 : TrainingTables.cooperMan15;
+                cooperTable = gender == Gender.FEMALE ? TrainingTables.cooperWoman15 : TrainingTables.cooperMan15;
             else if (age == 16)
-                cooperTable = gender == Gender.Woman ? TrainingTables.cooperWoman16 : TrainingTables.cooperMan16;
+                cooperTable = gender == Gender.FEMALE ? TrainingTables.cooperWoman16 : TrainingTables.cooperMan16;
             else if (age == 17)
-                cooperTable = gender == Gender.Woman ? TrainingTables.cooperWoman17 : TrainingTables.cooperMan17;
+                cooperTable = gender == Gender.FEMALE ? TrainingTables.cooperWoman17 : TrainingTables.cooperMan17;
             else if (age == 18)
-                cooperTable = gender == Gender.Woman ? TrainingTables.cooperWoman18 : TrainingTables.cooperMan18;
+                cooperTable = gender == Gender.FEMALE ? TrainingTables.cooperWoman18 : TrainingTables.cooperMan18;
             else if (age <= 29)
-                cooperTable = gender == Gender.Woman ? TrainingTables.cooperWoman29 : TrainingTables.cooperMan29;
+                cooperTable = gender == Gender.FEMALE ? TrainingTables.cooperWoman29 : TrainingTables.cooperMan29;
             else if (age <= 39)
-                cooperTable = gender == Gender.Woman ? TrainingTables.cooperWoman39 : TrainingTables.cooperMan39;
+                cooperTable = gender == Gender.FEMALE ? TrainingTables.cooperWoman39 : TrainingTables.cooperMan39;
             else if (age <= 49)
-                cooperTable = gender == Gender.Woman ? TrainingTables.cooperWoman49 : TrainingTables.cooperMan49;
+                cooperTable = gender == Gender.FEMALE ? TrainingTables.cooperWoman49 : TrainingTables.cooperMan49;
             else
-                cooperTable = gender == Gender.Woman ? TrainingTables.cooperWomanOld : TrainingTables.cooperManOld;
+                cooperTable = gender == Gender.FEMALE ? TrainingTables.cooperWomanOld : TrainingTables.cooperManOld;
             // Only the first four entries are read, as rising thresholds; normMin trails one
             // threshold behind normMax and starts from 0.
             normMax = 0;
@@ -255,7 +255,7 @@ namespace LorraZo.Business
         {
             // The coefficients are scaled by 1000 and only men add 51310; height 170, age 40 and
             // weight 70 for a man give 804310.
-            return 218000 + 5140 * height - 5320 * age - 1800 * weight + 51310 * (gender == Gender.Woman ? 0 : 1);
+            return 218000 + 5140 * height - 5320 * age - 1800 * weight + 51310 * (gender == Gender.FEMALE ? 0 : 1);
         }
         public static int SerieMotion_SixMWTNormPercentage(int distance, int milliNorm)
         {
@@ -292,7 +292,7 @@ namespace LorraZo.Business
         /// <returns></returns>
         public static int GetENMillStartSpeed(int age, Gender sex)
         {
-            if (sex == Gender.Man)
+            if (sex == Gender.MALE)
             {
                 // The age bands match GetQualaFenStartSpeed, and each value is one tenth of its
                 // counterpart there.
@@ -325,7 +325,7 @@ namespace LorraZo.Business
             double targetHR;
             // Both branches take 80 percent of an estimated maximum heart rate; a man of 40 gets
             // 180*0.8 = 144.
-            if (sex == Gender.Man)
+            if (sex == Gender.MALE)
             {
                 //男性最大心率=220-年龄
                 targetHR = (220.0 - age) * 0.8;

@@ -85,28 +85,28 @@ namespace LorraZo.Business
                         // Series types without a case here are ignored.
                         switch (exe.SeriesType)
                         {
-                            case SeriesType.Strength:
+                            case SeriesType.SERIES_STRENGTH:
                                 StrengthtestResult sres = StrengthAnalysis(exe);
                                 if (sres != null)
                                 {
                                     test.strengthtest_results.Add(sres);
                                 }
                                 break;
-                            case SeriesType.Cardio:
+                            case SeriesType.SERIES_CARDIO:
                                 CardiotestResult cres = CardioAnalysis(exe);
                                 if (cres != null)
                                 {
                                     test.cardiotest_results.Add(cres);
                                 }
                                 break;
-                            case SeriesType.Mill:
+                            case SeriesType.SERIES_MILL:
                                 MilltestResult mres = MillAnalysis(exe);
                                 if (mres != null)
                                 {
                                     test.milltest_results.Add(mres);
                                 }
                                 break;
-                            case SeriesType.MotionTest:
+                            case SeriesType.SERIES_MOTION:
                                 MotiontestResult motres = MotionAnalysis(exe);
                                 if (motres != null)
                                 {
@@ -137,8 +137,8 @@ namespace LorraZo.Business
 
         /// <summary>
         /// The exercise ID selects the cardio test, and each test keeps its results in different
-        /// series fields. For example, Home_Harv takes VO2Max per kg from Speed1 and VO2Max from
-        /// Speed2, while Cardio612 takes the fitness index from HrMeasure. An unknown ID returns
+        /// series fields. For example, CARDIO_BIKE_VO2 takes VO2Max per kg from Speed1 and VO2Max from
+        /// Speed2, while CARDIO_BIKE_CB12 takes the fitness index from HrMeasure. An unknown ID returns
         /// null, which Analyse skips.
         /// </summary>
         private static CardiotestResult CardioAnalysis(ExportExercise exercise)
@@ -148,18 +148,18 @@ namespace LorraZo.Business
 
             switch ((CardioTestID)exercise.ExerciseID)
             {
-                case CardioTestID.Home_Harv:
+                case CardioTestID.CARDIO_BIKE_VO2:
                     res = new CardiotestResult() { ExerciseID = exercise.ExerciseID, Manual = 0, TargetLoad = ser.TargetLoad, Hr = ser.Hr, HrMax = ser.HrLimit, HrMeasure = ser.HrMeasure, Power = ser.Power, Work = ser.Work, Duration = ser.Duration, VO2MaxKg = ser.Speed1, VO2Max = ser.Speed2 };
                     break;
-                case CardioTestID.Cardio612:
+                case CardioTestID.CARDIO_BIKE_CB12:
                     res = new CardiotestResult() { ExerciseID = exercise.ExerciseID, Manual = 0, TargetDuration = ser.TargetDuration, TargetLoad = ser.TargetLoad, HrMax = ser.HrLimit, FitnessIndex = ser.HrMeasure, Power = ser.Power, Work = ser.Work, Duration = ser.Duration, FitnessLevel = ser.Speed2 };
                     break;
-                case CardioTestID.Home_5Min:
+                case CardioTestID.CARDIO_BIKE_CP3:
                     // The fitness index is Torque divided by 5, so a Torque of 150 stores 30.
                     // Efficiency comes from Speed1.
                     res = new CardiotestResult() { ExerciseID = exercise.ExerciseID, Manual = 0, TargetDuration = ser.TargetDuration, TargetLoad = ser.TargetLoad, Hr = ser.Hr, HrMax = ser.HrLimit, Work = ser.Work, Duration = ser.Duration, FitnessLevel = ser.Speed2, FitnessIndex = ser.Torque / 5, Efficiency = ser.Speed1 };
                     break;
-                case CardioTestID.Home_Bike:
+                case CardioTestID.CARDIO_BIKE_STEEPRAMP:
                     // For the bike test, the fitness index comes from Speed1, VO2Max from Speed2
                     // and efficiency from Distance.
                     res = new CardiotestResult() { ExerciseID = exercise.ExerciseID, Manual = 0, Duration = ser.Duration, HrMeasure = ser.HrMeasure, Power = ser.Power, Work = ser.Work, FitnessIndex = ser.Speed1, VO2Max = ser.Speed2, Efficiency = ser.Distance };
@@ -170,7 +170,7 @@ namespace LorraZo.Business
         }
 
         /// <summary>
-        /// Only Cooper and M12Min are handled, and any other ID returns null.
+        /// Only MILL_CONCONI and MILL_UKK are handled, and any other ID returns null.
         /// </summary>
         private static MilltestResult MillAnalysis(ExportExercise exercise)
         {
@@ -179,7 +179,7 @@ namespace LorraZo.Business
 
             switch ((CardioTestID)exercise.ExerciseID)
             {
-                case CardioTestID.Cooper:
+                case CardioTestID.MILL_CONCONI:
                     res = new MilltestResult() { ExerciseID = exercise.ExerciseID, Manual = 0, Duration = ser.Duration, Work = ser.Work };
                     // A positive Angle decides where the Cooper values sit. With Angle above 0,
                     // heart rate comes from Angle and speed from Speed, and the test counts as
@@ -198,7 +198,7 @@ namespace LorraZo.Business
                         res.TestComplete = 0;
                     }                    
                     break;
-                case CardioTestID.M12Min:
+                case CardioTestID.MILL_UKK:
                     res = new MilltestResult() { ExerciseID = exercise.ExerciseID, Manual = 0, Speed = ser.Speed, Duration = ser.Duration, Hr = ser.HrMeasure, Distance = ser.Distance };
                     // A distance of at least 200 counts as complete, and the fitness index is then
                     // taken from Angle. A distance of 199 gives TestComplete 0 and index 0.
@@ -248,12 +248,12 @@ namespace LorraZo.Business
             
             switch ((CardioTestID)exercise.ExerciseID)
             {
-                case CardioTestID.Step:
+                case CardioTestID.MOTION_CONCONI:
                     // AutoSpeed from the card serves as the completion flag.
                     res.TestComplete = (sbyte)ser.AutoSpeed;
                     res.Speed = ser.Speed;
                     break;
-                case CardioTestID.TwoMinutesWalking:
+                case CardioTestID.MOTION_UKK:
                     // The test is complete only when the distance is exactly 2000. The norm
                     // percentage uses age, gender, average heart rate, the BMI value from
                     // SerieMotion_getMilliBMI and the duration. The index is then graded from that
@@ -265,7 +265,7 @@ namespace LorraZo.Business
                     res.Norm = normPercentage;
                     res.FitnessIndex = fitnessIndex;
                     break;
-                case CardioTestID.Cooper12Min:
+                case CardioTestID.MOTION_COOPER:
                     // Duration must equal 720 exactly, so 719 or 721 marks the test incomplete.
                     // The index is scored from distance, age and gender, and no norm percentage is
                     // stored for this test.
@@ -274,7 +274,7 @@ namespace LorraZo.Business
                     fitnessIndex = MachineFormula.SerieMotion_CooperFitnessIndex(_patient.Age, _patient.Gender, res.Distance, out norm, out fraction);
                     res.FitnessIndex = fitnessIndex;
                     break;
-                case CardioTestID.SixMWalking:
+                case CardioTestID.MOTION_6MWT:
                     // Duration must be exactly 360. The walked distance becomes a percentage of a
                     // norm distance computed from height, age, weight and gender. The index is
                     // derived from that percentage alone.
@@ -285,7 +285,7 @@ namespace LorraZo.Business
                     res.Norm = normPercentage;
                     res.FitnessIndex = fitnessIndex;
                     break;
-                case CardioTestID.ThreeMinWalkingMachine:
+                case CardioTestID.MOTION_CLAUDICATIO:
                     // This test reuses fields: AutoSpeed as completion, TargetDuration as
                     // pain-free time and Speed as pain-free distance.
                     res.TestComplete = (sbyte)ser.AutoSpeed;

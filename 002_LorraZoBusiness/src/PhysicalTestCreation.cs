@@ -34,8 +34,8 @@ namespace LorraZo.Business
 
             if (newPhysicalTest == null)
             {
-                result.StatusCode = ResultStatusCode.Error;
-                result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.EntityError);
+                result.StatusCode = ResultStatusCode.ERROR;
+                result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.EF_CONTEXT_ERROR);
                 waitForCard = false;
                 return result;
             }
@@ -59,7 +59,7 @@ namespace LorraZo.Business
             }
 
             waitForCard = false;
-            CardType cardType = CardType.PhysicalExRecord;
+            CardType cardType = CardType.INTAKE;
 
             List<int> exerciseIDList = new List<int>();
             // Null entries and a null list are skipped, so the card may get an empty exercise
@@ -90,8 +90,8 @@ namespace LorraZo.Business
             int newTestID = DataPersistServices.DB_PhysicalTest.SaveOngoingTest(newPhysicalTest, out errorCode2);
             if (newTestID == 0)
             {
-                result.StatusCode = ResultStatusCode.Error;
-                result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.UnableToSaveNewTest) + "\r\n" + StringLibrary.GetErrorCodeAppString(errorCode2);
+                result.StatusCode = ResultStatusCode.ERROR;
+                result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.DB_SAVE_ENTITY_INVALID) + "\r\n" + StringLibrary.GetErrorCodeAppString(errorCode2);
                 return result;
             }
 
@@ -99,7 +99,7 @@ namespace LorraZo.Business
             ExportDataList exlist = dataGatherer.GatherPhysicalTestData(cardType, exerciseIDList, patientID, name, newTestID);
             if (exlist == null)
             {
-                result.StatusCode = ResultStatusCode.Error;
+                result.StatusCode = ResultStatusCode.ERROR;
                 result.StatusMsg = StringLibrary.GetErrorCodeTransferModuleString(ErrorCodeTransferModule.UnableToExportData);
                 return result;
             }
@@ -107,7 +107,7 @@ namespace LorraZo.Business
             var resTransfer = transfer.TransferData(exlist);
             if (resTransfer != ErrorCodeTransferModule.NoError)
             {
-                result.StatusCode = ResultStatusCode.Error;
+                result.StatusCode = ResultStatusCode.ERROR;
                 result.StatusMsg = StringLibrary.GetErrorCodeTransferModuleString(resTransfer);
                 // write to log-file
                 string folder;
@@ -117,7 +117,7 @@ namespace LorraZo.Business
                 // two names are timestamped separately, so they can differ by a second.
                 using (UnitOfWork uow = new UnitOfWork())
                 {
-                    folder = uow.SystemSettings.GetSystemSettingValue(SystemSettingEnum.FolderLogFile);
+                    folder = uow.SystemSettings.GetSystemSettingValue(SystemSettingEnum.LOG_FILE_PATH);
                 }
                 string logFilePathAndName = folder + @"\DataTransfer\" + String.Format("{0:yyyyMMdd HH.mm.ss}", DateTime.Now) + " ExportData2Write.log";
                 exlist.WriteExportDataToLog(logFilePathAndName);
@@ -134,7 +134,7 @@ namespace LorraZo.Business
                 // card leaves a record.
                 using (UnitOfWork uow = new UnitOfWork())
                 {
-                    folder = uow.SystemSettings.GetSystemSettingValue(SystemSettingEnum.FolderLogFile);
+                    folder = uow.SystemSettings.GetSystemSettingValue(SystemSettingEnum.LOG_FILE_PATH);
                 }
                 string logFilePathAndName = folder + @"\DataTransfer\" + String.Format("{0:yyyyMMdd HH.mm.ss}", DateTime.Now) + " ExportData2Write.log";
                 exlist.WriteExportDataToLog(logFilePathAndName);
@@ -142,8 +142,8 @@ namespace LorraZo.Business
                 string ctLogFileName = folder + @"\DataTransfer\" + String.Format("{0:yyyyMMdd HH.mm.ss}", DateTime.Now) + " CCTables2Write.log";
                 transfer.SendContentToLog(ctLogFileName);
 
-                result.StatusCode = ResultStatusCode.Success;
-                result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.TestCardWritten);
+                result.StatusCode = ResultStatusCode.SUCCESS;
+                result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.CARD_SUCCESS_PT_WRITE);
                 return result;
             }          
         }

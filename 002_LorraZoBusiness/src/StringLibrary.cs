@@ -12,6 +12,9 @@ using System.Linq;
 using System.Windows;
 using LorraZo.Model;
 using static LorraZo.Model.Enums;
+using ActivityState = LorraZo.Model.Enums.ActivityState;
+using TrainingTargetBasis = LorraZo.Model.Enums.TrainingTargetBasis;
+using TrainingClientAdjustment = LorraZo.Model.Enums.TrainingClientAdjustment;
 using static LorraZo.Model.DialogEnums;
 using LorraZo.DataAccess.Repositories;
 using static LorraZo.Model.DBLibrary;
@@ -71,50 +74,50 @@ namespace LorraZo.Business
             string errorString = "";    // Empty will mean no error string available (i.e. only the consumer has specific info).
 
             // Several codes share one message, so the text alone can't tell them apart:
-            // FailCardConnect, FailCardAuthenticate and FailCardActivate all give
-            // ErrCC_CardConnect, and FailCCConvertToCC and FailCCConvertToObj both give
+            // E_MCARD_CONNECT, ERROR_SET_MCARD_ATTRIB and ERROR_GET_MCARD_ATTRIB all give
+            // ErrCC_CardConnect, and ERROR_CONVERT_EXPORT_DATA_TO_CC and ERROR_CREATE_WRITE_BUFFER both give
             // ErrCC_ConvertToCC.
             switch (errCode)
             {
                 // Unknown has its own resource message and does not give "", which only unlisted
                 // codes produce.
-                case ErrorCodeTransferModule.Unknown: errorString = Strings.ErrCC_Unknown; break;
+                case ErrorCodeTransferModule.UNKNOWN: errorString = Strings.ErrCC_Unknown; break;
                 // Successful maps to an info message, not an error, so a caller that always shows
                 // this text also reports success.
-                case ErrorCodeTransferModule.Successful: errorString = Strings.Info_Successful; break;
-                case ErrorCodeTransferModule.FailResMgr: errorString = Strings.ErrCC_ResMgr; break;
+                case ErrorCodeTransferModule.SUCCESS: errorString = Strings.Info_Successful; break;
+                case ErrorCodeTransferModule.E_PCSC_RES_MGR: errorString = Strings.ErrCC_ResMgr; break;
 
-                case ErrorCodeTransferModule.FailNoReader: errorString = Strings.ErrCC_NoReader; break;
-                case ErrorCodeTransferModule.FailMCardInit: errorString = Strings.ErrCC_MCardInit; break;
-                case ErrorCodeTransferModule.FailMCardDll: errorString = Strings.ErrCC_MCardDllNotFound; break;
-                case ErrorCodeTransferModule.FailNoCard: errorString = Strings.ErrCC_NoCard; break;
-                case ErrorCodeTransferModule.FailCardConnect: errorString = Strings.ErrCC_CardConnect; break;
-                case ErrorCodeTransferModule.FailCardAuthenticate: errorString = Strings.ErrCC_CardConnect; break;
-                case ErrorCodeTransferModule.FailCardActivate: errorString = Strings.ErrCC_CardConnect; break;
-                case ErrorCodeTransferModule.FailCCConvertToCC: errorString = Strings.ErrCC_ConvertToCC; break;
-                case ErrorCodeTransferModule.FailCCConvertToObj: errorString = Strings.ErrCC_ConvertToCC; break;
-                case ErrorCodeTransferModule.FailInvalidDataRead: errorString = Strings.ErrCC_InvalidDataRead; break;          // From controller
-                case ErrorCodeTransferModule.FailInvalidDataWrite: errorString = Strings.ErrCC_InvalidDataWrite; break;          // From consumer
-                case ErrorCodeTransferModule.FailInvalidHeader: errorString = Strings.ErrCC_InvalidHeader; break;                // From controller
-                case ErrorCodeTransferModule.FailDataUnsaved: errorString = Strings.ErrCC_DataUnsaved; break;
-                // Two resource entries are joined with one space. FailDataNoNew and
-                // FailDataAlreadyRead share the first sentence, ErrCC_DataNoNew, and differ only
+                case ErrorCodeTransferModule.E_NO_READERS: errorString = Strings.ErrCC_NoReader; break;
+                case ErrorCodeTransferModule.E_MCARD_INIT: errorString = Strings.ErrCC_MCardInit; break;
+                case ErrorCodeTransferModule.E_MCARD_DLL_NOT_FOUND: errorString = Strings.ErrCC_MCardDllNotFound; break;
+                case ErrorCodeTransferModule.E_NO_MCARD: errorString = Strings.ErrCC_NoCard; break;
+                case ErrorCodeTransferModule.E_MCARD_CONNECT: errorString = Strings.ErrCC_CardConnect; break;
+                case ErrorCodeTransferModule.ERROR_SET_MCARD_ATTRIB: errorString = Strings.ErrCC_CardConnect; break;
+                case ErrorCodeTransferModule.ERROR_GET_MCARD_ATTRIB: errorString = Strings.ErrCC_CardConnect; break;
+                case ErrorCodeTransferModule.ERROR_CONVERT_EXPORT_DATA_TO_CC: errorString = Strings.ErrCC_ConvertToCC; break;
+                case ErrorCodeTransferModule.ERROR_CREATE_WRITE_BUFFER: errorString = Strings.ErrCC_ConvertToCC; break;
+                case ErrorCodeTransferModule.E_READ_INVALID_DATA: errorString = Strings.ErrCC_InvalidDataRead; break;          // From controller
+                case ErrorCodeTransferModule.E_WRITE_INVALID_DATA: errorString = Strings.ErrCC_InvalidDataWrite; break;          // From consumer
+                case ErrorCodeTransferModule.E_HEADER_INVALID: errorString = Strings.ErrCC_InvalidHeader; break;                // From controller
+                case ErrorCodeTransferModule.E_DATA_NOT_YET_READ: errorString = Strings.ErrCC_DataUnsaved; break;
+                // Two resource entries are joined with one space. E_NO_NEW_DATA and
+                // E_DATA_ALREADY_READ share the first sentence, ErrCC_DataNoNew, and differ only
                 // in the second, which gives the reason there is no new data.
-                case ErrorCodeTransferModule.FailDataNoNew: errorString = Strings.ErrCC_DataNoNew + " " + Strings.ErrCC_DataNotPerformed; break;
-                case ErrorCodeTransferModule.FailDataAlreadyRead: errorString = Strings.ErrCC_DataNoNew + " " + Strings.ErrCC_DataAlreadyRead; break;
+                case ErrorCodeTransferModule.E_NO_NEW_DATA: errorString = Strings.ErrCC_DataNoNew + " " + Strings.ErrCC_DataNotPerformed; break;
+                case ErrorCodeTransferModule.E_DATA_ALREADY_READ: errorString = Strings.ErrCC_DataNoNew + " " + Strings.ErrCC_DataAlreadyRead; break;
 
                 // The following are operation n-specific, not module-specific, since there can be separate operations in this module (e.g. read data vs write data)
-                case ErrorCodeTransferModule.FailRead: errorString = Strings.ErrCC_FailRead; break;
-                case ErrorCodeTransferModule.FailWrite: errorString = Strings.ErrCC_FailWrite; break;
-                case ErrorCodeTransferModule.FailCCConvertFromCC: errorString = Strings.ErrCC_ConvertFromCC; break;
-                // A description of the card problem is followed by advice. FailCCError and
-                // FailCCUnresponsive both end with ErrCC_CardInsertProperly.
-                case ErrorCodeTransferModule.FailCCAccessCorrupt: errorString = Strings.ErrCC_CardAccessProblem + " " + Strings.ErrCC_CardCorrupt; break;
-                case ErrorCodeTransferModule.FailCCError: errorString = Strings.ErrCC_CardError + " " + Strings.ErrCC_CardInsertProperly; break;
-                case ErrorCodeTransferModule.FailCCUnresponsive: errorString = Strings.ErrCC_CardUnresponsive + " " + Strings.ErrCC_CardInsertProperly; break;
+                case ErrorCodeTransferModule.E_READ_FAIL: errorString = Strings.ErrCC_FailRead; break;
+                case ErrorCodeTransferModule.E_WRITE_FAIL: errorString = Strings.ErrCC_FailWrite; break;
+                case ErrorCodeTransferModule.ERROR_CONVERT_CC_TO_EXPORT_DATA: errorString = Strings.ErrCC_ConvertFromCC; break;
+                // A description of the card problem is followed by advice. E_CARD_ERROR and
+                // E_UNRESPONSIVE_CARD both end with ErrCC_CardInsertProperly.
+                case ErrorCodeTransferModule.E_CARD_CORRUPT: errorString = Strings.ErrCC_CardAccessProblem + " " + Strings.ErrCC_CardCorrupt; break;
+                case ErrorCodeTransferModule.E_CARD_ERROR: errorString = Strings.ErrCC_CardError + " " + Strings.ErrCC_CardInsertProperly; break;
+                case ErrorCodeTransferModule.E_UNRESPONSIVE_CARD: errorString = Strings.ErrCC_CardUnresponsive + " " + Strings.ErrCC_CardInsertProperly; break;
                 // The last card case; every code above yields non-empty text as long as its
                 // resource entries are non-empty.
-                case ErrorCodeTransferModule.FailCCFull: errorString = Strings.ErrCC_CardFull; break;
+                case ErrorCodeTransferModule.E_CARD_FULL: errorString = Strings.ErrCC_CardFull; break;
 
                 // Unlisted codes give "". GetErrorCodeAppString differs here: it falls back to the
                 // enum member's name.
@@ -135,17 +138,17 @@ namespace LorraZo.Business
 
             switch (question)
             {
-                case DialogQuestionType.OverwriteFav: questionString = Strings.Ques_OverwriteFav; break;
-                case DialogQuestionType.DeleteFav: questionString = Strings.Ques_DeleteFav; break;
+                case DialogQuestionType.OVERWRITE_FAV: questionString = Strings.Ques_OverwriteFav; break;
+                case DialogQuestionType.DELETE_FAV: questionString = Strings.Ques_DeleteFav; break;
                 // Reuses the card text about unsaved data, the same first part that
-                // FailDataUnsaved gives in GetErrorCodeTransferModuleString, and appends
+                // E_DATA_NOT_YET_READ gives in GetErrorCodeTransferModuleString, and appends
                 // ErrCC_DataOverwrite to make it a question.
-                case DialogQuestionType.DataUnsaved: questionString = Strings.ErrCC_DataUnsaved + " " + Strings.ErrCC_DataOverwrite; break;
-                case DialogQuestionType.SaveEdit: questionString = Strings.Ques_SaveEdit; break;
-                case DialogQuestionType.DeletePermanent: questionString = Strings.Ques_DeletePermanent; break;
-                case DialogQuestionType.DeletePatientData: questionString = Strings.Ques_DeletePatientData; break;
-                case DialogQuestionType.DeletePhysio: questionString = Strings.Ques_DeletePhysio; break;
-                case DialogQuestionType.DeleteClinic: questionString = Strings.Ques_DeleteClinic; break;
+                case DialogQuestionType.CC_OVERWRITE: questionString = Strings.ErrCC_DataUnsaved + " " + Strings.ErrCC_DataOverwrite; break;
+                case DialogQuestionType.SAVE_EDITS: questionString = Strings.Ques_SaveEdit; break;
+                case DialogQuestionType.DELETE_PERMANENTLY: questionString = Strings.Ques_DeletePermanent; break;
+                case DialogQuestionType.DELETE_PATIENT_DATA: questionString = Strings.Ques_DeletePatientData; break;
+                case DialogQuestionType.DELETE_PHYSIO: questionString = Strings.Ques_DeletePhysio; break;
+                case DialogQuestionType.DELETE_CLINIC: questionString = Strings.Ques_DeleteClinic; break;
             }
 
             return questionString;
@@ -158,11 +161,11 @@ namespace LorraZo.Business
         {
             switch (group)
             {
-                case TestGroup.Strength: return Strings.Label_Strength;
-                case TestGroup.Cardio: return Strings.Label_Cardio;
+                case TestGroup.STRENGTH: return Strings.Label_Strength;
+                case TestGroup.CARDIO: return Strings.Label_Cardio;
                 // Extra uses a button caption entry, not a label entry, so changing that caption
                 // also changes the name shown for this group.
-                case TestGroup.Extra: return Strings.Button_ExtraTests;
+                case TestGroup.MANUAL: return Strings.Button_ExtraTests;
                 default: return "";
             }
         }
@@ -177,8 +180,8 @@ namespace LorraZo.Business
 
             switch (targetEnum)
             {
-                case TrainingTargetBasis.Manual: targetBasis = Strings.Label_ManualSetting; break;
-                case TrainingTargetBasis.TestResult:
+                case TrainingTargetBasis.MACHINE_MAX: targetBasis = Strings.Label_ManualSetting; break;
+                case TrainingTargetBasis.TEST_RESULT:
                     using (UnitOfWork unitOfWork = new UnitOfWork())
                     {
                         // The test-result label is followed by the 1RM quantity in parentheses;
@@ -201,10 +204,10 @@ namespace LorraZo.Business
 
             switch (targetEnum)
             {
-                case TrainingTargetBasis.Manual: targetBasis = Strings.Label_ManualSetting; break;
+                case TrainingTargetBasis.MACHINE_MAX: targetBasis = Strings.Label_ManualSetting; break;
                 // Unlike the strength version, a test-result basis is shown as the HR max quantity
                 // name alone, with no test label.
-                case TrainingTargetBasis.TestResult: targetBasis = Strings.Quantity_HrMax; break;
+                case TrainingTargetBasis.TEST_RESULT: targetBasis = Strings.Quantity_HrMax; break;
             }
 
             return targetBasis;
@@ -220,8 +223,8 @@ namespace LorraZo.Business
 
             switch (adjustmentEnum)
             {
-                case TrainingClientAdjustment.Permitted: clientAdjustment = Strings.ClientAdjust_Allowed; break;
-                case TrainingClientAdjustment.Restricted: clientAdjustment = Strings.ClientAdjust_Restricted; break;
+                case TrainingClientAdjustment.UNLIMITED: clientAdjustment = Strings.ClientAdjust_Allowed; break;
+                case TrainingClientAdjustment.LIMITED: clientAdjustment = Strings.ClientAdjust_Restricted; break;
             }
 
             return clientAdjustment;
@@ -238,7 +241,7 @@ namespace LorraZo.Business
             switch (stateEnum)
             {
                 case ActivityState.Initial: actState = Strings.ActivityState_Initial; break;
-                case ActivityState.OnCC: actState = Strings.ActivityState_OnCC; break;
+                case ActivityState.Written: actState = Strings.ActivityState_OnCC; break;
                 case ActivityState.Started: actState = Strings.ActivityState_Started; break;
                 case ActivityState.Done: actState = Strings.ActivityState_Done; break;
             }
@@ -294,11 +297,11 @@ namespace LorraZo.Business
 
             switch (autospeedEnum)
             {
-                case QualaFenAutospeed.Type1: mode = Strings.Autospeed_1; break;
-                case QualaFenAutospeed.Type2: mode = Strings.Autospeed_2; break;
-                case QualaFenAutospeed.Type3: mode = Strings.Autospeed_3; break;
-                case QualaFenAutospeed.Type4: mode = Strings.Autospeed_4; break;
-                case QualaFenAutospeed.Type5: mode = Strings.Autospeed_5; break;
+                case QualaFenAutospeed.ONE: mode = Strings.Autospeed_1; break;
+                case QualaFenAutospeed.TWO: mode = Strings.Autospeed_2; break;
+                case QualaFenAutospeed.THREE: mode = Strings.Autospeed_3; break;
+                case QualaFenAutospeed.FOUR: mode = Strings.Autospeed_4; break;
+                case QualaFenAutospeed.FIVE: mode = Strings.Autospeed_5; break;
             }
 
             return mode;
@@ -313,13 +316,13 @@ namespace LorraZo.Business
 
             switch (dtFormat)
             {
-                case DateAndTimeFormat.MMDDYYYY: dateFormat = "mm/dd/yyyy"; break;
-                case DateAndTimeFormat.YYYYMMDD: dateFormat = "yyyy/mm/dd"; break;
-                // DDMMYYYY shares its branch with default, so any unlisted format gives
+                case DateAndTimeFormat.MDY: dateFormat = "mm/dd/yyyy"; break;
+                case DateAndTimeFormat.YMD: dateFormat = "yyyy/mm/dd"; break;
+                // DMY shares its branch with default, so any unlisted format gives
                 // "dd/mm/yyyy" and this method never returns "". In .NET custom format strings,
                 // lower-case "mm" means minutes, so these patterns are display text and are not
                 // meant to be passed to DateTime.ToString.
-                case DateAndTimeFormat.DDMMYYYY: default: dateFormat = "dd/mm/yyyy"; break;     // No "Not translated" condition.
+                case DateAndTimeFormat.DMY: default: dateFormat = "dd/mm/yyyy"; break;     // No "Not translated" condition.
             }
 
             return dateFormat;
@@ -334,14 +337,14 @@ namespace LorraZo.Business
 
             switch (lang)
             {
-                case LanguageEnum.English: language = LANGUAGE_ENGLISH; break;
-                case LanguageEnum.Dutch: language = LANGUAGE_DUTCH; break;
-                case LanguageEnum.French: language = LANGUAGE_FRENCH; break;
-                case LanguageEnum.Spanish: language = LANGUAGE_SPANISH; break;
-                case LanguageEnum.German: language = LANGUAGE_GERMAN; break;
-                case LanguageEnum.Hebrew: language = LANGUAGE_HEBREW; break;
-                case LanguageEnum.Chinese: language = LANGUAGE_CHINESE; break;
-                case LanguageEnum.Russian: language = LANGUAGE_RUSSIAN; break;
+                case LanguageEnum.ENGLISH: language = LANGUAGE_ENGLISH; break;
+                case LanguageEnum.DUTCH: language = LANGUAGE_DUTCH; break;
+                case LanguageEnum.FRENCH: language = LANGUAGE_FRENCH; break;
+                case LanguageEnum.SPANISH: language = LANGUAGE_SPANISH; break;
+                case LanguageEnum.GERMAN: language = LANGUAGE_GERMAN; break;
+                case LanguageEnum.HEBREW: language = LANGUAGE_HEBREW; break;
+                case LanguageEnum.CHINESE: language = LANGUAGE_CHINESE; break;
+                case LanguageEnum.RUSSIAN: language = LANGUAGE_RUSSIAN; break;
                 // Unlisted languages fall back to English, so this method never returns "".
                 default: language = LANGUAGE_ENGLISH; break;
             }
@@ -357,16 +360,16 @@ namespace LorraZo.Business
         public static string GetConnStringHint(ConnStringStatus connStringStatus)
         { 
             // The hints are fixed English text, not resource entries, so they stay in English
-            // whatever language is active. Statuses without a case give "". The MySQLIssue text
+            // whatever language is active. Statuses without a case give "". The ERROR text
             // has no "Hint:" prefix, unlike the other three.
             string hint = "";
 
             switch (connStringStatus)
             {
-                case ConnStringStatus.ServerNotFound: hint = "Hint: Server name may be incorrect."; break;
-                case ConnStringStatus.PortNotFound: hint = "Hint: Port number may be incorrect."; break;
-                case ConnStringStatus.WrongPassword: hint = "Hint: Password may be incorrect."; break;
-                case ConnStringStatus.MySQLIssue: hint = "Ensure MySQL server is started and connection parameters are correct."; break;
+                case ConnStringStatus.SERVER_INVALID: hint = "Hint: Server name may be incorrect."; break;
+                case ConnStringStatus.PORT_INVALID: hint = "Hint: Port number may be incorrect."; break;
+                case ConnStringStatus.PWD_INVALID: hint = "Hint: Password may be incorrect."; break;
+                case ConnStringStatus.ERROR: hint = "Ensure MySQL server is started and connection parameters are correct."; break;
             }
 
             return hint;
@@ -382,61 +385,61 @@ namespace LorraZo.Business
             switch (errorCode)
             {
                 // None gives "", the same as the initial value, so success shows no text.
-                case ErrorCodeApp.None: errorString = ""; break;
-                case ErrorCodeApp.ConfigFileNotFound: errorString = Strings.ErrApp_ConfigNotFound; break;
-                case ErrorCodeApp.ConfigFileFail: errorString = Strings.ErrApp_ConfigLoad; break;
+                case ErrorCodeApp.NONE: errorString = ""; break;
+                case ErrorCodeApp.CONFIG_FILE_NOT_FOUND: errorString = Strings.ErrApp_ConfigNotFound; break;
+                case ErrorCodeApp.CONFIG_FILE_LOAD_FAIL: errorString = Strings.ErrApp_ConfigLoad; break;
                 // Two resource entries are joined with no separator, so any space between the
                 // sentences must come from the resource text itself; the same applies to
                 // ConfigDBWriteFail.
-                case ErrorCodeApp.ConfigDBLoadFail: errorString = Strings.ErrApp_ConfigExtractDB + Strings.ErrApp_ConfigCheckDB; break;
-                case ErrorCodeApp.ConfigDBWriteFail: errorString = Strings.ErrApp_ConfigWriteDB + Strings.ErrApp_ConfigCheckDB; break;
+                case ErrorCodeApp.CONFIG_FILE_EXTRACT_DB_FAIL: errorString = Strings.ErrApp_ConfigExtractDB + Strings.ErrApp_ConfigCheckDB; break;
+                case ErrorCodeApp.CONFIG_FILE_WRITE_DB_FAIL: errorString = Strings.ErrApp_ConfigWriteDB + Strings.ErrApp_ConfigCheckDB; break;
                 // The connection error entry gets a full stop appended here, so the resource entry
                 // itself is expected to have none.
-                case ErrorCodeApp.DBNotConnected: errorString = Strings.ErrDB_Connection + "."; break;
-                case ErrorCodeApp.DBConnectionLostPromptSettings: errorString = Strings.ErrDB_ConnLost; break;  
+                case ErrorCodeApp.DB_SERVICE_NOT_RUNNING: errorString = Strings.ErrDB_Connection + "."; break;
+                case ErrorCodeApp.DB_CONN_LOST: errorString = Strings.ErrDB_ConnLost; break;  
                 // The message spans two lines: the lost-connection text, then a line asking to
                 // check the server. DBConnectionLostPromptSettings gives only the first line.
-                case ErrorCodeApp.DBConnectionLostPromptServer: errorString = Strings.ErrDB_ConnLost + Environment.NewLine + Strings.ErrDB_CheckServer; break;       // For environment where admin on site; set in AppConfig
-                case ErrorCodeApp.DbConnectionStringNotFound: errorString = Strings.ErrDB_ConnectSettings; break;
-                case ErrorCodeApp.DBConnectionStringEFNotFound: errorString = Strings.ErrDB_ConnStringEF; break;         // Application-level modified
-                case ErrorCodeApp.DBIncompatibleVersion: errorString = Strings.ErrDB_Incompatible; break;
+                case ErrorCodeApp.DB_CONN_FAIL_CHECK_SERVER: errorString = Strings.ErrDB_ConnLost + Environment.NewLine + Strings.ErrDB_CheckServer; break;       // For environment where admin on site; set in AppConfig
+                case ErrorCodeApp.DB_CONN_STRING_MYSQL_FAIL: errorString = Strings.ErrDB_ConnectSettings; break;
+                case ErrorCodeApp.DB_CONN_STRING_EF_FAIL: errorString = Strings.ErrDB_ConnStringEF; break;         // Application-level modified
+                case ErrorCodeApp.DB_INCOMPATIBLE: errorString = Strings.ErrDB_Incompatible; break;
                 // Besides None, this is the only listed code that gives "".
-                case ErrorCodeApp.DbConnectionExceptionData: errorString = ""; break;
+                case ErrorCodeApp.EF_CONTEXT_ERROR: errorString = ""; break;
                 // Shares the connection-settings message with DbConnectionStringNotFound, so the
                 // two codes read the same to the user.
-                case ErrorCodeApp.DBProviderIntegrityViolation: errorString = Strings.ErrDB_ConnectSettings; break;
-                case ErrorCodeApp.DBGeneralErrorOnSaveData: errorString = Strings.ErrDB_Provider; break;       // Is a catch-all statement.
-                case ErrorCodeApp.DBErrorOnSaveData: errorString = Strings.ErrDB_Save; break;
-                case ErrorCodeApp.CanceledByUser: errorString = Strings.ErrApp_Cancel; break;
-                case ErrorCodeApp.CCAccessFailPT: errorString = Strings.ErrApp_CardWritePT; break;
-                case ErrorCodeApp.CCAccessFailTraining: errorString = Strings.ErrApp_CardWriteTraining; break;
-                case ErrorCodeApp.CCFailRead: errorString = Strings.ErrCC_FailRead; break;
-                case ErrorCodeApp.CCAccessFailHeader: errorString = Strings.ErrApp_CardReadHeader; break;
-                case ErrorCodeApp.CCAccessInvalidData: errorString = Strings.ErrApp_CardUnsupported; break;
-                case ErrorCodeApp.CCAccessWrongDB: errorString = Strings.ErrApp_CardDBMismatch; break;
-                case ErrorCodeApp.CCAccessWrongDBEntity: errorString = Strings.ErrApp_CardDBTrainMismatch; break;
+                case ErrorCodeApp.EF_CONNECT_FAIL: errorString = Strings.ErrDB_ConnectSettings; break;
+                case ErrorCodeApp.DB_PROVIDER_FAIL: errorString = Strings.ErrDB_Provider; break;       // Is a catch-all statement.
+                case ErrorCodeApp.DB_SAVE_ENTITY_INVALID: errorString = Strings.ErrDB_Save; break;
+                case ErrorCodeApp.ACTION_CANCEL: errorString = Strings.ErrApp_Cancel; break;
+                case ErrorCodeApp.CARD_ERROR_PT_WRITE: errorString = Strings.ErrApp_CardWritePT; break;
+                case ErrorCodeApp.CARD_ERROR_TRAINING_WRITE: errorString = Strings.ErrApp_CardWriteTraining; break;
+                case ErrorCodeApp.CARD_ERROR_READ: errorString = Strings.ErrCC_FailRead; break;
+                case ErrorCodeApp.CARD_ERROR_READ_HEADER: errorString = Strings.ErrApp_CardReadHeader; break;
+                case ErrorCodeApp.CARD_UNSUPPORTED: errorString = Strings.ErrApp_CardUnsupported; break;
+                case ErrorCodeApp.CARD_DB_MISMATCH: errorString = Strings.ErrApp_CardDBMismatch; break;
+                case ErrorCodeApp.CARD_DB_TRAINING_MISMATCH: errorString = Strings.ErrApp_CardDBTrainMismatch; break;
                 // Card text about unsaved data is joined by a space to the info line telling the
                 // user to inform the physiotherapist.
-                case ErrorCodeApp.CCAccessNoUnsavedTrain: errorString = Strings.ErrCC_DataUnsaved + " " + Strings.Info_InformPhysio; break;
+                case ErrorCodeApp.CARD_UNSAVED_PHYSIO: errorString = Strings.ErrCC_DataUnsaved + " " + Strings.Info_InformPhysio; break;
                 // The success codes also pass through this method, so its result is not always an
                 // error.
-                case ErrorCodeApp.CCSuccessRead: errorString = Strings.ErrApp_CardSuccessRead; break;
-                case ErrorCodeApp.CCSuccessPTWrite: errorString = Strings.ErrApp_CardSuccessPTWrite; break;
-                case ErrorCodeApp.CCSuccessTrainingWrite: errorString = Strings.ErrApp_CardSuccessTrainingWrite; break;
-                case ErrorCodeApp.DBCheckNoFab: errorString = Strings.ErrApp_NoTrainResults; break;
-                case ErrorCodeApp.DBCheckNoTest: errorString = Strings.ErrApp_NoTestResults; break;
-                case ErrorCodeApp.DBCheckNoData: errorString = Strings.ErrApp_NoDataFound; break;
-                case ErrorCodeApp.DBGetData: errorString = Strings.ErrDB_GetData; break;
-                case ErrorCodeApp.NoPatient: errorString = Strings.ErrApp_NoPatient; break;
-                case ErrorCodeApp.NoIndication: errorString = Strings.ErrApp_NoIndication; break;
-                case ErrorCodeApp.NoPatientDOB: errorString = Strings.ErrApp_NoPatientDOB; break;
-                case ErrorCodeApp.NoCCTraining: errorString = Strings.ErrApp_NoTrainingCC; break;
-                case ErrorCodeApp.InvalidDate: errorString = Strings.ErrApp_InvalidDate; break;
-                case ErrorCodeApp.InvalidPassword: errorString = Strings.ErrApp_InvalidPwd; break;
+                case ErrorCodeApp.CARD_SUCCESS_READ: errorString = Strings.ErrApp_CardSuccessRead; break;
+                case ErrorCodeApp.CARD_SUCCESS_PT_WRITE: errorString = Strings.ErrApp_CardSuccessPTWrite; break;
+                case ErrorCodeApp.CARD_SUCCESS_TRAINING_WRITE: errorString = Strings.ErrApp_CardSuccessTrainingWrite; break;
+                case ErrorCodeApp.DB_NO_TRAINING_RESULTS: errorString = Strings.ErrApp_NoTrainResults; break;
+                case ErrorCodeApp.DB_NO_TEST_RESULTS: errorString = Strings.ErrApp_NoTestResults; break;
+                case ErrorCodeApp.DB_NO_DATA_FOUND: errorString = Strings.ErrApp_NoDataFound; break;
+                case ErrorCodeApp.DATA_FROM_DB: errorString = Strings.ErrDB_GetData; break;
+                case ErrorCodeApp.NO_PATIENT_SELECTED: errorString = Strings.ErrApp_NoPatient; break;
+                case ErrorCodeApp.NO_IND_SELECTED: errorString = Strings.ErrApp_NoIndication; break;
+                case ErrorCodeApp.NO_PATIENT_DOB: errorString = Strings.ErrApp_NoPatientDOB; break;
+                case ErrorCodeApp.NO_TRAINING_CC: errorString = Strings.ErrApp_NoTrainingCC; break;
+                case ErrorCodeApp.INVALID_DATE: errorString = Strings.ErrApp_InvalidDate; break;
+                case ErrorCodeApp.INVALID_PWD: errorString = Strings.ErrApp_InvalidPwd; break;
                 // FileExportError and DBDisconnect produce identical text: a general application
                 // error followed by a pointer to the log.
-                case ErrorCodeApp.FileExportError: errorString = Strings.ErrENT_ErrApp + " " + Strings.ErrENT_SeeLog; break;
-                case ErrorCodeApp.DBDisconnect: errorString = Strings.ErrENT_ErrApp + " " + Strings.ErrENT_SeeLog; break;
+                case ErrorCodeApp.GEN_EXCEPTION: errorString = Strings.ErrENT_ErrApp + " " + Strings.ErrENT_SeeLog; break;
+                case ErrorCodeApp.GEN_ERROR: errorString = Strings.ErrENT_ErrApp + " " + Strings.ErrENT_SeeLog; break;
                 // Unlisted codes return the enum member's name through ToString; for example, a
                 // member named X yields "X". A new member therefore shows its identifier until it
                 // gets a case here.
@@ -457,8 +460,8 @@ namespace LorraZo.Business
             {
                 // Any value other than Female, including unlisted ones, gives the male text, so
                 // this method never returns "".
-                case Gender.Male: return Strings.Gender_Male;
-                case Gender.Female: return Strings.Gender_Female;
+                case Gender.MALE: return Strings.Gender_Male;
+                case Gender.FEMALE: return Strings.Gender_Female;
                 default: return Strings.Gender_Male;
             }
         }
@@ -476,13 +479,13 @@ namespace LorraZo.Business
         {
             switch (param)
             {
-                case SummaryParamStrength.Reps: return Strings.Quantity_TotalReps;
-                case SummaryParamStrength.Volume: return Strings.Quantity_TotalVolume;
-                case SummaryParamStrength.Load: return Strings.Quantity_AvgLoad;
+                case SummaryParamStrength.TOTAL_REPS: return Strings.Quantity_TotalReps;
+                case SummaryParamStrength.TOTAL_VOLUME: return Strings.Quantity_TotalVolume;
+                case SummaryParamStrength.AVG_LOAD: return Strings.Quantity_AvgLoad;
                 // The Intensity label is a percent sign, a space and the 1RM quantity, for example
                 // "% 1RM". It pairs with the empty unit that GetSummaryParamStrengthUnit returns
                 // for Intensity.
-                case SummaryParamStrength.Intensity: return "% " + Strings.Quantity_1RM;
+                case SummaryParamStrength.PERC_ONE_RM: return "% " + Strings.Quantity_1RM;
                 default: return "";
             }
         }
@@ -498,10 +501,10 @@ namespace LorraZo.Business
             // "", so a caller joining name and unit gets no unit part for them.
             switch (param)
             {
-                case SummaryParamStrength.Reps: return "";
-                case SummaryParamStrength.Volume: return Strings.Unit_Weight;
-                case SummaryParamStrength.Load: return Strings.Unit_Weight;
-                case SummaryParamStrength.Intensity: return "";
+                case SummaryParamStrength.TOTAL_REPS: return "";
+                case SummaryParamStrength.TOTAL_VOLUME: return Strings.Unit_Weight;
+                case SummaryParamStrength.AVG_LOAD: return Strings.Unit_Weight;
+                case SummaryParamStrength.PERC_ONE_RM: return "";
                 default: return "";
             }
         }
@@ -522,18 +525,18 @@ namespace LorraZo.Business
             {
                 switch (param)
                 {
-                    case SummaryParamCardio.Distance:
-                        paramName = unitOfWork.Quantities.GetName(QuantityID.Distance);
+                    case SummaryParamCardio.TOTAL_DIST:
+                        paramName = unitOfWork.Quantities.GetName(QuantityID.DIST_KM);
                         break;
-                    case SummaryParamCardio.Speed: paramName = unitOfWork.Quantities.GetName(QuantityID.Speed);
+                    case SummaryParamCardio.AVG_SPEED: paramName = unitOfWork.Quantities.GetName(QuantityID.V_KMH);
                         break;
-                    case SummaryParamCardio.Slope:
-                        paramName = unitOfWork.Quantities.GetName(QuantityID.Slope);
+                    case SummaryParamCardio.SLOPE:
+                        paramName = unitOfWork.Quantities.GetName(QuantityID.ANGLE_PERC);
                         break;
-                    case SummaryParamCardio.Watts:
-                        // Watts is looked up under QuantityID.Power; it is the only case whose
+                    case SummaryParamCardio.TOTAL_WORK:
+                        // Watts is looked up under QuantityID.POWER_W; it is the only case whose
                         // enum name differs from its quantity ID.
-                        paramName = unitOfWork.Quantities.GetName(QuantityID.Power);
+                        paramName = unitOfWork.Quantities.GetName(QuantityID.POWER_W);
                         break;
                     // Unlisted parameters give "" without any repository call, although the
                     // UnitOfWork has already been created.
@@ -561,22 +564,22 @@ namespace LorraZo.Business
             {
                 switch (param)
                 {
-                    case SummaryParamCardio.Distance:
+                    case SummaryParamCardio.TOTAL_DIST:
                         // The distance unit depends on the exercise: the exercise's own distance
                         // quantity is found first and then its unit, so two exercises can show
                         // different distance units. exerID is used only in this case.
                         QuantityID distQuanID = unitOfWork.Exercises.GetDistQuanIDForExer(exerID);     // Returns the distance quantity of the given exercise
                         paramUnit = unitOfWork.Quantities.GetUnit(distQuanID);
                         break;
-                    case SummaryParamCardio.Speed:
+                    case SummaryParamCardio.AVG_SPEED:
                         // Speed and slope units come from fixed quantity IDs, so they are the same
                         // for every exercise.
-                        paramUnit = unitOfWork.Quantities.GetUnit(QuantityID.Speed);
+                        paramUnit = unitOfWork.Quantities.GetUnit(QuantityID.V_KMH);
                         break;
-                    case SummaryParamCardio.Slope:
-                        paramUnit = unitOfWork.Quantities.GetUnit(QuantityID.Slope);
+                    case SummaryParamCardio.SLOPE:
+                        paramUnit = unitOfWork.Quantities.GetUnit(QuantityID.ANGLE_PERC);
                         break;
-                    case SummaryParamCardio.Watts:
+                    case SummaryParamCardio.TOTAL_WORK:
                         // The power unit follows the user's work-unit setting instead of a fixed
                         // quantity, so changing that setting changes the unit shown for Watts.
                         QuantityID userMainUnit = unitOfWork.UserSettings.GetUnitWork();

@@ -15,6 +15,7 @@ using LorraZo.StringResource;
 using LorraZo.Model;
 using LorraZo.TransferInterface;
 using static LorraZo.Model.Enums;
+using ActivityState = LorraZo.Model.Enums.ActivityState;
 using static LorraZo.Controller.Logger;
 using LorraZo.TransferController;
 
@@ -78,10 +79,10 @@ namespace LorraZo.Business
                 // Done takes priority over Started. A training the card reports as neither keeps
                 // its state and is rejected.
                 if (trainingDone)
-                    DBTraining.ActivityStateID = ActivityState.Convert(ActivityState.Done);
+                    DBTraining.ActivityStateID = LorraZo.Model.ActivityState.Convert(ActivityState.Done);
 
                 else if (trainingStarted)
-                    DBTraining.ActivityStateID = ActivityState.Convert(ActivityState.Started);
+                    DBTraining.ActivityStateID = LorraZo.Model.ActivityState.Convert(ActivityState.Started);
                 
                 else
                     return false;
@@ -136,12 +137,12 @@ namespace LorraZo.Business
                         // Items that do not implement IActiveTrainingItem keep their state, but
                         // their series are still filled.
                         if (timedItem is IActiveTrainingItem)
-                            (timedItem as IActiveTrainingItem).ActivityStateID = ActivityState.Convert(ActivityState.Done);
+                            (timedItem as IActiveTrainingItem).ActivityStateID = LorraZo.Model.ActivityState.Convert(ActivityState.Done);
                     }
                     else if (exerciseStarted)
                     {
                         if (timedItem is IActiveTrainingItem)
-                            (timedItem as IActiveTrainingItem).ActivityStateID = ActivityState.Convert(ActivityState.Started);
+                            (timedItem as IActiveTrainingItem).ActivityStateID = LorraZo.Model.ActivityState.Convert(ActivityState.Started);
                     }
 
                     // Exercises that are neither started nor done are checked by Match and
@@ -156,7 +157,7 @@ namespace LorraZo.Business
                         // exercise still counts as matched.
                         switch (seriesType)
                         {
-                            case SeriesType.Strength:
+                            case SeriesType.SERIES_STRENGTH:
                                 // The as-cast gives null when the item is not a TrainingItem; the
                                 // member access then throws, and Analyse returns false through its
                                 // catch.
@@ -166,14 +167,14 @@ namespace LorraZo.Business
                                     return false;
                                 break;
 
-                            case SeriesType.Cardio:
+                            case SeriesType.SERIES_CARDIO:
                                 List<CardioSerie> DBCardioSerieses = (timedItem as TrainingItem).cardio_serieses.ToList();
 
                                 if (!FillSeriesResults(DBCardioSerieses, CCSerieses, exerciseDone))
                                     return false;
                                 break;
 
-                            case SeriesType.Mill:
+                            case SeriesType.SERIES_MILL:
                                 List<MillSerie> DBMillSerieses = (timedItem as TrainingItem).mill_serieses.ToList();
 
                                 if (!FillSeriesResults(DBMillSerieses, CCSerieses, exerciseDone))
@@ -181,7 +182,7 @@ namespace LorraZo.Business
         
                                 break;
 
-                            case SeriesType.Motion:
+                            case SeriesType.SERIES_MOTION:
                                 // Motion series are read only from a MotionTrainingItem, so a
                                 // motion-type exercise stored as any other item type fails the
                                 // same way.

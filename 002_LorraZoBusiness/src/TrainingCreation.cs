@@ -2,7 +2,7 @@
  * Writes a patient's training plan onto a chip card. The code checks the training ID, validates
  * the card through the shared transfer module, gathers the export data for the plan and sends it
  * to the card. On success it logs the sent data to a timestamped file under the
- * TransferMonitorExecPath setting. Every failure returns a UserResultStatus with Error and a
+ * LOG_FILE_PATH setting. Every failure returns a UserResultStatus with Error and a
  * message for the module error code. The out flag waitForCard tells the caller whether the only
  * reason for refusal was a missing card.
  */
@@ -33,7 +33,7 @@ namespace LorraZo.Business
       // ID 0 is rejected before the card is touched and reported as INCONSISTENCY.
       if (uniqueTrainingID == 0)
       {
-        result.StatusCode = ResultStatusCode.Error;
+        result.StatusCode = ResultStatusCode.ERROR;
         result.StatusMsg = StringLibrary.GetErrorCodeTransferModuleString(ErrorCodeTransferModule.INCONSISTENCY);
         waitForCard = false;
         return result;
@@ -63,15 +63,15 @@ namespace LorraZo.Business
       waitForCard = false;
 
       // Gather all data for incoming patient data
-      CardType cardType = CardType.StandardPersonalised;
-      // Cards are always written as StandardPersonalised; a null export list means the data could
+      CardType cardType = CardType.ONE_TREAT;
+      // Cards are always written as ONE_TREAT; a null export list means the data could
       // not be gathered and is reported as INCONSISTENCY.
       ExportDataGatherer dataGatherer = new ExportDataGatherer();
       ExportDataList exportData = dataGatherer.GatherTrainingData(cardType, patientID, trainingName, uniqueTrainingID);
 
       if (exportData == null)
       {
-        result.StatusCode = ResultStatusCode.Error;
+        result.StatusCode = ResultStatusCode.ERROR;
         result.StatusMsg = StringLibrary.GetErrorCodeTransferModuleString(ErrorCodeTransferModule.INCONSISTENCY);
         return result;
       }
@@ -105,12 +105,12 @@ namespace LorraZo.Business
           // There has been some error in entering the entry into the indicated table
           case ErrorCodeTransferModule.ENTRY_TRANSFER_BAD:
           default:
-            result.StatusCode = ResultStatusCode.Error;
+            result.StatusCode = ResultStatusCode.ERROR;
             result.StatusMsg = StringLibrary.GetErrorCodeTransferModuleString(writeResult);
             return result;
         }
         // Print error in all cases
-        result.StatusCode = ResultStatusCode.Error;
+        result.StatusCode = ResultStatusCode.ERROR;
         result.StatusMsg = StringLibrary.GetErrorCodeTransferModuleString(writeResult);
         return result;
       }
@@ -121,15 +121,15 @@ namespace LorraZo.Business
       // name.
       using (var unitOfWork = new UnitOfWork())
       {
-        path = unitOfWork.SystemSettings.GetSystemSettingValue(SystemSettingEnum.TransferMonitorExecPath);
+        path = unitOfWork.SystemSettings.GetSystemSettingValue(SystemSettingEnum.LOG_FILE_PATH);
       }
       string filenameDataLog = path + @"\DataTransfer\" + string.Format("{0:yyyyMMdd HH.mm.ss}", DateTime.Now) + " ExportData2Write.log";
       exportData.WriteExportDataToLog(filenameDataLog);
 
-      result.StatusCode = ResultStatusCode.OK;
+      result.StatusCode = ResultStatusCode.SUCCESS;
       // Success carries the application's TransferSucceeded message, not a transfer module
       // message.
-      result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.TransferSucceeded);
+      result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.CARD_SUCCESS_TRAINING_WRITE);
       return result;
     }
   }

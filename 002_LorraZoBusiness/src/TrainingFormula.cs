@@ -50,11 +50,11 @@ namespace LorraZo.Business
 
       if (_1RM > 0)
       {
-        oneRMType = OneRMType.FromPatient;
+        oneRMType = OneRMType.TEST;
       }
       else
       {
-        oneRMType = OneRMType.WeightedDefault;
+        oneRMType = OneRMType.DEFAULT;
         _1RM = GetWeightedDefault1RM(exerciseID, patientID);
       }
 
@@ -73,7 +73,7 @@ namespace LorraZo.Business
       int maxHr = GetPatientLastConconiHr(patientID, preferredExerID);
       if (maxHr > 0)
       {
-        maxHrType = MaxHrType.FromPatient;
+        maxHrType = MaxHrType.CONCONI;
         return maxHr;
       }
 
@@ -84,11 +84,11 @@ namespace LorraZo.Business
 
       if (maxHr>0)
       {
-        maxHrType = MaxHrType.FromPatientData;
+        maxHrType = MaxHrType.MANUAL;
         return maxHr;
       }
 
-      maxHrType = MaxHrType.WeightedDefault;
+      maxHrType = MaxHrType.FORMULA;
 
       return GetDefaultHRMaxForPatient(patientID);
     }
@@ -203,7 +203,7 @@ namespace LorraZo.Business
       using (var unitOfWork = new UnitOfWork())
       {
         Patient patient;
-        if (unitOfWork.Patients.GetByPrimaryKey(patientID, out patient) == ErrorCodeApp.OK)
+        if (unitOfWork.Patients.GetByPrimaryKey(patientID, out patient) == ErrorCodeApp.NONE)
         {
           if (patient != null)
           {
@@ -230,7 +230,7 @@ namespace LorraZo.Business
       using (var unitOfWork = new UnitOfWork())
       {
         Patient patient;
-        if (unitOfWork.Patients.GetByPrimaryKey(patientID, out patient) == ErrorCodeApp.OK)
+        if (unitOfWork.Patients.GetByPrimaryKey(patientID, out patient) == ErrorCodeApp.NONE)
         {
           if (patient != null)
           {
@@ -268,7 +268,7 @@ namespace LorraZo.Business
       using (var unitOfWork = new UnitOfWork())
       {
         Patient patient;
-        if (unitOfWork.Patients.GetByPrimaryKey(patientID, out patient) == ErrorCodeApp.OK)
+        if (unitOfWork.Patients.GetByPrimaryKey(patientID, out patient) == ErrorCodeApp.NONE)
         {
           if (patient != null)
           {
@@ -298,10 +298,10 @@ namespace LorraZo.Business
       {
         _1RM = unitOfWork.TestResults.GetPatientLast1RMValue(patientID, exerciseID, out oneRMDate);
 
-        // With no 1RM and TrainingLoad as the secondary quantity, the lookup is retried with the
+        // With no 1RM and TRAINING_LOAD as the secondary quantity, the lookup is retried with the
         // ID 100 lower if that ID is positive; exercise 105 falls back to 5, and oneRMDate then
         // comes from that second lookup.
-        if (_1RM == 0 && (unitOfWork.Exercises.GetSecondaryQuantityForExercise(exerciseID) == QuantityID.TrainingLoad))
+        if (_1RM == 0 && (unitOfWork.Exercises.GetSecondaryQuantityForExercise(exerciseID) == QuantityID.TRAINING_LOAD))
         {
           int idOtherHand = exerciseID - 100;
           if (idOtherHand > 0)
@@ -329,20 +329,20 @@ namespace LorraZo.Business
       List<CardioMachineID> machineIDs = new List<CardioMachineID>();
 
       // The preferred machine's test is tried first. Any other machine ID, including 0 when no
-      // exercise is given, tries EnMot before EnMillMot.
+      // exercise is given, tries MOTION before MILL.
       switch ((CardioMachineID)machineID)
       {
-        case CardioMachineID.EnMillMot:
-          machineIDs.Add(CardioMachineID.EnMillMot);
-          machineIDs.Add(CardioMachineID.EnMot);
+        case CardioMachineID.MILL:
+          machineIDs.Add(CardioMachineID.MILL);
+          machineIDs.Add(CardioMachineID.MOTION);
           break;
-        case CardioMachineID.EnMot:
-          machineIDs.Add(CardioMachineID.EnMot);
-          machineIDs.Add(CardioMachineID.EnMillMot);
+        case CardioMachineID.MOTION:
+          machineIDs.Add(CardioMachineID.MOTION);
+          machineIDs.Add(CardioMachineID.MILL);
           break;
         default:
-          machineIDs.Add(CardioMachineID.EnMot);
-          machineIDs.Add(CardioMachineID.EnMillMot);
+          machineIDs.Add(CardioMachineID.MOTION);
+          machineIDs.Add(CardioMachineID.MILL);
           break;
       }
 
@@ -352,7 +352,7 @@ namespace LorraZo.Business
       {
         switch (machID)
         {
-          case CardioMachineID.EnMillMot:
+          case CardioMachineID.MILL:
             using (var unitOfWork = new UnitOfWork())
             {
               var millTestResult = unitOfWork.TestResults.GetPatientLastMillTestResult(patientID, 70);
@@ -363,7 +363,7 @@ namespace LorraZo.Business
               }
             }
           break;
-          case CardioMachineID.EnMot:
+          case CardioMachineID.MOTION:
             using (var unitOfWork = new UnitOfWork())
             {
               var motionTestResult = unitOfWork.TestResults.GetPatientLastMotionTestResult(patientID, 85);
@@ -531,7 +531,7 @@ namespace LorraZo.Business
     public static StatusDone GetStatusDone(int targetLoad, int loadDone)
     {
       // Without a band the set must reach the target exactly; with target 50, a load of 51 is
-      // TooHeavy, 50 is Done, 49 is GiveUp and 0 is NoAttempt.
+      // MORE, 50 is OK, 49 is ALMOST and 0 is NOT_STARTED.
       return GetStatusDone(targetLoad, loadDone, 0);
     }
 
@@ -540,18 +540,18 @@ namespace LorraZo.Business
     // Band is  0.5kg for weights < 50 and 1kg for weights >= 50.
     public static StatusDone GetStatusDone(int targetLoad, int loadDone, int band)
     {
-      // The checks run from heaviest down; with target 50 and band 1, 52 is TooHeavy, 49 to 51 are
-      // Done, 1 to 48 are GiveUp, and 0 or less is NoAttempt.
+      // The checks run from heaviest down; with target 50 and band 1, 52 is MORE, 49 to 51 are
+      // OK, 1 to 48 are ALMOST, and 0 or less is NOT_STARTED.
       if (loadDone > targetLoad + band)     // Set status range
-        return StatusDone.TooHeavy;
+        return StatusDone.MORE;
 
       if (loadDone >= targetLoad || loadDone >= targetLoad - band)
-        return StatusDone.Done;
+        return StatusDone.OK;
 
       if ( loadDone > 0)                // Set status range
-        return StatusDone.GiveUp;
+        return StatusDone.ALMOST;
 
-      return StatusDone.NoAttempt;
+      return StatusDone.NOT_STARTED;
     }
   }
 }

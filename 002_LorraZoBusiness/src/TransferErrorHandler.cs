@@ -1,7 +1,7 @@
 /*
  * Decides whether a transfer can go on from the status code the transfer module reports. Each
  * method takes one ErrorCodeTransferModule value and returns a bool, and also fills a
- * UserResultStatus out parameter. On failure that status carries UNKNOWN_ERROR and a message from
+ * UserResultStatus out parameter. On failure that status carries ERROR and a message from
  * GetErrorCodeTransferModuleString or GetErrorCodeAppString. The read and retrieval checks only
  * look at the code. ValidWrite can also read a flag in Application.Current.Properties or ask the
  * user through a Messenger dialog, so it must run where that application state and the dialog
@@ -32,13 +32,13 @@ namespace LorraZo.Business
     {
         /// <summary>
         /// Builds a failure status straight from the code without checking it, so even No_Error
-        /// comes back as UNKNOWN_ERROR with that code's own text.
+        /// comes back as ERROR with that code's own text.
         /// </summary>
         public static UserResultStatus GetInvalidUserResult(ErrorCodeTransferModule validStatus)
         {
             return new UserResultStatus()
             {
-                StatusCode = ResultStatusCode.UNKNOWN_ERROR,
+                StatusCode = ResultStatusCode.ERROR,
                 StatusMsg = validStatus.GetErrorCodeTransferModuleString(),
             };
         }
@@ -75,11 +75,11 @@ namespace LorraZo.Business
                     break;
             }
 
-            // When valid is false, the caller gets UNKNOWN_ERROR together with the text for the
+            // When valid is false, the caller gets ERROR together with the text for the
             // code that was passed in.
             if (false == valid)
             {
-                result.StatusCode = ResultStatusCode.UNKNOWN_ERROR;
+                result.StatusCode = ResultStatusCode.ERROR;
                 result.StatusMsg = validStatus.GetErrorCodeTransferModuleString();
             }
 
@@ -89,7 +89,7 @@ namespace LorraZo.Business
         /// <summary>
         /// Only three machine codes let a forced retrieval go on. For example, Machine_NoData
         /// returns true with SUCCESS, while No_Error or Machine_WorkoutInProcess return false with
-        /// UNKNOWN_ERROR and that code's text.
+        /// ERROR and that code's text.
         /// </summary>
         public static bool ValidForForcedRetrieval(ErrorCodeTransferModule validStatus, out UserResultStatus result)
         {
@@ -108,7 +108,7 @@ namespace LorraZo.Business
                 #endregion
 
                 default:
-                    result.StatusCode = ResultStatusCode.UNKNOWN_ERROR;
+                    result.StatusCode = ResultStatusCode.ERROR;
                     result.StatusMsg = validStatus.GetErrorCodeTransferModuleString();
                     break;
             }
@@ -149,7 +149,7 @@ namespace LorraZo.Business
 
             if (false == valid)
             {
-                result.StatusCode = ResultStatusCode.UNKNOWN_ERROR;
+                result.StatusCode = ResultStatusCode.ERROR;
                 result.StatusMsg = validStatus.GetErrorCodeTransferModuleString();
             }
 
@@ -178,7 +178,7 @@ namespace LorraZo.Business
                 #endregion
 
                 default:
-                    result.StatusCode = ResultStatusCode.UNKNOWN_ERROR;
+                    result.StatusCode = ResultStatusCode.ERROR;
                     result.StatusMsg = validStatus.GetErrorCodeTransferModuleString();
                     break;
             }
@@ -206,21 +206,21 @@ namespace LorraZo.Business
                     {
                         // With the flag set, no dialog is shown and the write is refused with an
                         // application-level message instead of the transfer code's text.
-                        result.StatusCode = ResultStatusCode.UNKNOWN_ERROR;
+                        result.StatusCode = ResultStatusCode.ERROR;
                         result.StatusMsg = ErrorCodeApp.User_TrainingInMachineNotSelected.GetErrorCodeAppString();
 
                     }
                     else
                     {
                         // notify the user
-                        DialogQuestion dq = new DialogQuestion(DialogQuestionType.YES_NO, Strings.Button_Overwrite, Strings.Button_Cancel);
+                        DialogQuestion dq = new DialogQuestion(DialogQuestionType.CC_OVERWRITE, Strings.Button_Overwrite, Strings.Button_Cancel);
                         // dq.Result is read right after this call, so whoever shows the dialog
                         // must set the answer on dq before NotifyColleagues returns.
                         Messenger.NotifyColleagues("SHOW_DIALOG_QUESTION", dq);
 
                         // The left button is the only answer taken as overwrite. On that path the
                         // result keeps its default status code and no message.
-                        if (DialogQuestionResult.BUTTON_LEFT == dq.Result)
+                        if (DialogQuestionResult.BUTTON1 == dq.Result)
                         {
                             // Overwrite: 
                             valid = true;
@@ -229,7 +229,7 @@ namespace LorraZo.Business
                         {
                             // Any other answer refuses the write with the cancelled-overwrite
                             // message.
-                            result.StatusCode = ResultStatusCode.UNKNOWN_ERROR;
+                            result.StatusCode = ResultStatusCode.ERROR;
                             result.StatusMsg = ErrorCodeApp.User_CancelledOverwriteProces.GetErrorCodeAppString();
                         }
                     }
@@ -252,7 +252,7 @@ namespace LorraZo.Business
                 case ErrorCodeTransferModule.User_SelectedSameAlreadyRead:
                 case ErrorCodeTransferModule.User_SelectedNewUserInMachine:
                 default:
-                    result.StatusCode = ResultStatusCode.UNKNOWN_ERROR;
+                    result.StatusCode = ResultStatusCode.ERROR;
                     result.StatusMsg = validStatus.GetErrorCodeTransferModuleString();
                     break;
             }

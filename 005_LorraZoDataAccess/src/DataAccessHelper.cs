@@ -45,7 +45,7 @@ namespace LorraZo.DataAccess
 				{
                     List<IFavSerie> orderedItems;
 					errorCode = unitOfWork.FavTrainings.GetOrderedSeriesList(trainingItemID, seriesType, out orderedItems);
-					return errorCode == ErrorCodeApp.Success ? orderedItems : null;
+					return errorCode == ErrorCodeApp.NONE ? orderedItems : null;
 				}
 			}
 			else if (trainingItem is ConceptTrainItem || trainingItem is ConceptMotionTrainItem)
@@ -57,7 +57,7 @@ namespace LorraZo.DataAccess
                 {
 				    List<IFavSerie> orderedItems;
                     errorCode = unitOfWork.Patients.GetOrderedConceptItemSeriesList(trainingItemID, seriesType, out orderedItems);
-				    return errorCode == ErrorCodeApp.Success ? orderedItems : null;
+				    return errorCode == ErrorCodeApp.NONE ? orderedItems : null;
                 }
                 finally
                 {
@@ -71,7 +71,7 @@ namespace LorraZo.DataAccess
                 {
                     List<IFavSerie> orderedItems;
                     errorCode = unitOfWork.Trainings.GetOrderedSeriesList(trainingItemID, seriesType, out orderedItems);
-                    return errorCode == ErrorCodeApp.Success ? orderedItems : null;
+                    return errorCode == ErrorCodeApp.NONE ? orderedItems : null;
                 }
                 finally
                 {
@@ -86,7 +86,7 @@ namespace LorraZo.DataAccess
                 {
 				    List<IFavSerie> orderedItems;
                     errorCode = unitOfWork.QuickstartTrainings.GetOrderedSeriesList(trainingItemID, seriesType, out orderedItems);
-				    return errorCode == ErrorCodeApp.Success ? orderedItems : null;
+				    return errorCode == ErrorCodeApp.NONE ? orderedItems : null;
                 }
                 finally
                 {

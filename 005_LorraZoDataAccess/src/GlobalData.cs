@@ -43,7 +43,7 @@ namespace LorraZo.DataAccess
 
         /// <summary>
         /// Exercise IDs and cardio test IDs share one key space here; an ID in neither map yields
-        /// SeriesType.Undefined.
+        /// SeriesType.NONE.
         /// </summary>
         public static SeriesType ExerIDTestID_Series(int exerID)
         {
@@ -56,7 +56,7 @@ namespace LorraZo.DataAccess
 
             try
             {
-                SeriesType seriesData = SeriesType.Undefined;
+                SeriesType seriesData = SeriesType.NONE;
                 // If loading left the dictionary null, TryGetValue throws, the catch logs it and
                 // Undefined is returned.
                 if (_exerTest_Series.TryGetValue(exerID, out seriesData))
@@ -69,7 +69,7 @@ namespace LorraZo.DataAccess
                 ErrorLogFile.LogException(ex);
             }
 
-            return SeriesType.Undefined;
+            return SeriesType.NONE;
         }
 
         public static void InvalidateExerTestSeries()

@@ -62,7 +62,7 @@ namespace LorraZo.DBHelper
             // NoError, and only then is a connection string built and tested.
             DBSettings dbSettings = MySqlHelpers.GetWorkingDBSettings(configFile, out result);
 
-            if (result != ErrorCodeApp.NoError)
+            if (result != ErrorCodeApp.NONE)
             {
                 statusMsg = StringLibrary.GetErrorCodeAppString(result);
 
@@ -84,7 +84,7 @@ namespace LorraZo.DBHelper
             // error text and the server and port appended below.
             DBLibrary.ConnStringStatus status = MySqlHelpers.VerifyConnection(connString, ref statusMsg);
 
-            if (status != DBLibrary.ConnStringStatus.ConnSuccess)
+            if (status != DBLibrary.ConnStringStatus.SUCCESS)
             {
                 statusMsg += DBLibrary.GetConnStringError(status)
                     + System.Environment.NewLine + "   Server: " + dbSettings.Server

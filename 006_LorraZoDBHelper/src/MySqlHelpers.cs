@@ -234,19 +234,19 @@ namespace LorraZo.DBHelper
             statusMsg += "\r\n  Directory for storage of database backups: " + dataBackupDir;
 
             // Only an empty string is rejected here; a null path passes this check and fails later
-            // inside the try, giving ProgramError.
+            // inside the try, giving FAIL_BACKUP_DB.
             if (dumpFile == string.Empty)
             {
                 statusMsg += "\r\nFAIL: The MySQL dump program could not be found.";
                 statusMsg += "\r\nPath to mysqldumpFile is empty.";
-                return ErrorCodeDBBackup.DumpProgramNotFound;
+                return ErrorCodeDBBackup.NO_MYSQL_DUMP_EXE;
             }
 
             if (dataBackupDir == string.Empty)
             {
                 statusMsg += "\r\nFAIL: The location for the MySQL backup could not be accessed.";
                 statusMsg += "\r\nmysqlDataBackupDir is empty.";
-                return ErrorCodeDBBackup.BackupDirectoryNotFound;
+                return ErrorCodeDBBackup.NO_DB_BACKUP_DIR;
             }
 
             try
@@ -317,13 +317,13 @@ namespace LorraZo.DBHelper
                 statusMsg += "\r\nDATABASE BACKUP SUCCESSFUL.";
                 // Success means the output was captured and the process exited; the tool's exit
                 // code is not read.
-                return ErrorCodeDBBackup.Success;
+                return ErrorCodeDBBackup.NONE;
             }
             catch (Exception ex)
             {
                 statusMsg += "\r\nException occurred during database Backup !";
                 statusMsg += "\r\n" + ex.ToCustomString();
-                return ErrorCodeDBBackup.ProgramError;
+                return ErrorCodeDBBackup.FAIL_BACKUP_DB;
             }
         }
 
@@ -504,7 +504,7 @@ namespace LorraZo.DBHelper
                     conn.Open();
                 }
                 statusMsg += "\r\nConnection string OK.";
-                return ConnStringStatus.Success;
+                return ConnStringStatus.SUCCESS;
             }
             catch (Exception e)
             {
@@ -524,24 +524,24 @@ namespace LorraZo.DBHelper
                               || tempErrorMsg.Contains("No such host is known"))
                 {
                     // Host checks run first, so an outer unable-to-connect message with an inner
-                    // unknown-host message is classed as HostNotFound, not as a port problem.
-                    return ConnStringStatus.HostNotFound;
+                    // unknown-host message is classed as SERVER_INVALID, not as a port problem.
+                    return ConnStringStatus.SERVER_INVALID;
                 }
                 else if (tempErrorMsg.Contains("Unable to connect to any of the specified MySQL hosts"))
                 {
-                    return ConnStringStatus.WrongPortOrFirewall;
+                    return ConnStringStatus.PORT_INVALID;
                 }
                 else if (tempErrorMsg.Contains("Access denied for user")
                                 || tempErrorMsg.Contains("using method 'mysql_native_password' failed")
                                 || tempErrorMsg.Contains("Authentication to host"))
                 {
-                    return ConnStringStatus.AccessDenied;
+                    return ConnStringStatus.PWD_INVALID;
                 }
                 else
                 {
                     // Any failure whose text matches none of the phrases above, including a
                     // malformed connection string, lands here.
-                    return ConnStringStatus.OTHER;
+                    return ConnStringStatus.ERROR;
                 }
             }
         }
@@ -560,7 +560,7 @@ namespace LorraZo.DBHelper
 
             string connString = GenerateConnectionString(dbSettings);
             ConnStringStatus connStatusMySQL = MySqlHelpers.VerifyConnection(connString, ref statusMsg);
-            if (connStatusMySQL == ConnStringStatus.Success)
+            if (connStatusMySQL == ConnStringStatus.SUCCESS)
             {
                 statusMsg += "\r\nSUCCESS connecting to database. Valid connection string: ";
                 return true;
@@ -676,7 +676,7 @@ namespace LorraZo.DBHelper
             // any exception below.
             if (dbSettings == null)
             {
-                return ErrorCodeApp.ReadingConfig_DBSettings_FileCorrupt;
+                return ErrorCodeApp.CONFIG_FILE_LOAD_FAIL;
             }
 
             try
@@ -693,7 +693,7 @@ namespace LorraZo.DBHelper
                     // connection worked.
                     Logger.ErrorLogFile.LogRaw(errorMessage);
 
-                    if (errorCode != ErrorCodeApp.OK)
+                    if (errorCode != ErrorCodeApp.NONE)
                     {
                         Logger.ErrorLogFile.LogDate(" ** Could not connect to local Database...");
                         return errorCode;
@@ -701,14 +701,14 @@ namespace LorraZo.DBHelper
                     else
                     {
                         Logger.ErrorLogFile.LogDate(" ** Connected to local Database...");
-                        return ErrorCodeApp.OK;
+                        return ErrorCodeApp.NONE;
                     }
                 }
             }
             catch (Exception ex)
             {
                 Logger.ErrorLogFile.LogException(ex);
-                return ErrorCodeApp.ReadingConfig_DBSettings_FileCorrupt;
+                return ErrorCodeApp.CONFIG_FILE_LOAD_FAIL;
             }
         }
 
@@ -739,7 +739,7 @@ namespace LorraZo.DBHelper
             String connString = GenerateConnectionString(dbSettingsNew);
             string tempMsg = "";
             ConnStringStatus connStatusMySQL = VerifyConnection(connString, ref tempMsg);
-            if (connStatusMySQL == ConnStringStatus.Success && dbSettingsNew != null)
+            if (connStatusMySQL == ConnStringStatus.SUCCESS && dbSettingsNew != null)
             {
                 return dbSettingsNew;
             }
@@ -748,7 +748,7 @@ namespace LorraZo.DBHelper
             connString = GenerateConnectionString(dbSettings);
             tempMsg = "";
             connStatusMySQL = VerifyConnection(connString, ref tempMsg);
-            if (connStatusMySQL == ConnStringStatus.Success && dbSettings != null)
+            if (connStatusMySQL == ConnStringStatus.SUCCESS && dbSettings != null)
             {
                 return dbSettings;
             }
@@ -760,7 +760,7 @@ namespace LorraZo.DBHelper
             // stopped server apart from other connection failures.
             if (!status.Equals(WINDOWS_SERVICE_STATUS.Running))
             {
-                errorCode = ErrorCodeApp.CouldNotConnectToDB_MYSQL_STOPPED;
+                errorCode = ErrorCodeApp.DB_SERVICE_NOT_RUNNING;
             }
 
             Logger.AppStartupLogFile.LogDate(errorMessage);
@@ -768,9 +768,9 @@ namespace LorraZo.DBHelper
             // If the config read gave OK and the service is running, this sets the general failure
             // code; a non-OK code from the config read with the service running is returned as it
             // was.
-            if (errorCode == ErrorCodeApp.OK)
+            if (errorCode == ErrorCodeApp.NONE)
             {
-                errorCode = ErrorCodeApp.CouldNotConnectToDB;
+                errorCode = ErrorCodeApp.DB_CONN_FAIL_CHECK_SERVER;
             }
 
             return null;

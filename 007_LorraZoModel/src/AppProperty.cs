@@ -29,5 +29,18 @@ namespace LorraZo.Model
     CLIENT_MODE_PWD,          // password from user-defined entry (xml)
     CLIENT_MODE_INPUT_DEVICE, // input device used for client mode (i.e. keyboard or card reader)
     LANGUAGE,                 // current language
+    PROMPTED_USER_PERMISSION_CHECK,       // user was already asked for the permission check; set false at startup
+    ENABLE_PROTOCOL_COMPARISON,           // protocol comparison is enabled; true or false
+    ACTIVE_SESSION_LOG_USE_HOURS_TIMEOUT, // session log timeout in hours (text, kept in isolated storage)
+    CLIENT_MODE_STARTING,                 // client mode start (password dialog) is under way
+    DB_LOCKED,                            // database is locked; true or false
+    CARD_INSERTED,                        // a chipcard is inserted in the reader; true or false
+    TECH_ANALYSIS_ENABLED,                // technical analysis is enabled; true or false
+    CARD_TEST_IS_WRITABLE_TESTING,        // test flag: the card is writable; true or false
+    SIMULATION_MODE,                      // simulation mode (no chipcard); true or false
+    REQUEST_STOP_CC_HANDLER,              // the chipcard handler is asked to stop; true or false
+    READ_PASSIVE_PAUSED,                  // passive card reading is paused; true or false
+    PHYSICAL_TEST_SAVE_HIDE_CLIENT_ID,    // test results of cards with client ID 0 are refused; true or false
+    OVERWRITE_PROGRAM,                    // a program already on the machine is overwritten without asking; true or false
   }
 }

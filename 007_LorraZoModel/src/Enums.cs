@@ -66,6 +66,28 @@ namespace LorraZo.Model
             PF_TIME_S,
             BASIC_FIT_PERC,
             ONE_RM_PERC,
+            // Added after ONE_RM_PERC, so the values above keep their numbers: EFFICIENCY is 41
+            // and STEP_COUNT 60.
+            EFFICIENCY,
+            CROSSTRAINER_LEVEL,
+            ROWING_LEVEL,
+            GRIP_ID,
+            TRAINING_LOAD,
+            SAO2,
+            SAO2_DROP,
+            VE,
+            FEV1_BTPS,
+            FVC_BTPS,
+            FEV1_FVC,
+            PEF,
+            PEF_PREDICTED,
+            BMI,
+            BODY_HEIGHT,
+            BODY_WEIGHT,
+            HEIGHT,
+            TEMPERATURE,
+            ISWT_INCREMENTING,
+            STEP_COUNT,
         }
         #endregion
 
@@ -363,7 +385,8 @@ namespace LorraZo.Model
             TOTAL_DIST = 1,
             TOTAL_TIME,
             AVG_SPEED,
-            TOTAL_WORK
+            TOTAL_WORK,
+            SLOPE       // 5; GetValue of the summaries has no case for it, so its chart holds only zeros
         };
         #endregion
 

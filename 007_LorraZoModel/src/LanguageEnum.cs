@@ -1,5 +1,6 @@
 /*
- * Supported languages with fixed numbers 0 to 7; LanguageCode maps each one to its code string.
+ * Supported languages with fixed numbers 0 to 10; LanguageCode maps 0 to 7 to their code strings,
+ * while ENGLISH_US, HUNGARIAN and ITALIAN have no code there and fall back to English.
  */
 namespace LorraZo.Model
 {
@@ -16,5 +17,8 @@ namespace LorraZo.Model
     HEBREW          = 5,
     CHINESE         = 6,
     RUSSIAN         = 7,
+    ENGLISH_US      = 8,
+    HUNGARIAN       = 9,
+    ITALIAN         = 10,
   }
 }

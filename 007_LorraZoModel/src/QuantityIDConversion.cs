@@ -116,6 +116,46 @@ namespace LorraZo.Model
                     return LorraZo.Model.Enums.QuantityID.BASIC_FIT_PERC;
                 case "ONE_RM_PERC":
                     return LorraZo.Model.Enums.QuantityID.ONE_RM_PERC;
+                case "EFFICIENCY":
+                    return LorraZo.Model.Enums.QuantityID.EFFICIENCY;
+                case "CROSSTRAINER_LEVEL":
+                    return LorraZo.Model.Enums.QuantityID.CROSSTRAINER_LEVEL;
+                case "ROWING_LEVEL":
+                    return LorraZo.Model.Enums.QuantityID.ROWING_LEVEL;
+                case "GRIP_ID":
+                    return LorraZo.Model.Enums.QuantityID.GRIP_ID;
+                case "TRAINING_LOAD":
+                    return LorraZo.Model.Enums.QuantityID.TRAINING_LOAD;
+                case "SAO2":
+                    return LorraZo.Model.Enums.QuantityID.SAO2;
+                case "SAO2_DROP":
+                    return LorraZo.Model.Enums.QuantityID.SAO2_DROP;
+                case "VE":
+                    return LorraZo.Model.Enums.QuantityID.VE;
+                case "FEV1_BTPS":
+                    return LorraZo.Model.Enums.QuantityID.FEV1_BTPS;
+                case "FVC_BTPS":
+                    return LorraZo.Model.Enums.QuantityID.FVC_BTPS;
+                case "FEV1_FVC":
+                    return LorraZo.Model.Enums.QuantityID.FEV1_FVC;
+                case "PEF":
+                    return LorraZo.Model.Enums.QuantityID.PEF;
+                case "PEF_PREDICTED":
+                    return LorraZo.Model.Enums.QuantityID.PEF_PREDICTED;
+                case "BMI":
+                    return LorraZo.Model.Enums.QuantityID.BMI;
+                case "BODY_HEIGHT":
+                    return LorraZo.Model.Enums.QuantityID.BODY_HEIGHT;
+                case "BODY_WEIGHT":
+                    return LorraZo.Model.Enums.QuantityID.BODY_WEIGHT;
+                case "HEIGHT":
+                    return LorraZo.Model.Enums.QuantityID.HEIGHT;
+                case "TEMPERATURE":
+                    return LorraZo.Model.Enums.QuantityID.TEMPERATURE;
+                case "ISWT_INCREMENTING":
+                    return LorraZo.Model.Enums.QuantityID.ISWT_INCREMENTING;
+                case "STEP_COUNT":
+                    return LorraZo.Model.Enums.QuantityID.STEP_COUNT;
                 // Both unknown text and the literal text "NONE" end here, so NONE is also what an
                 // empty or misspelled code becomes.
                 default:
@@ -218,6 +258,46 @@ namespace LorraZo.Model
                     return "BASIC_FIT_PERC";
                 case LorraZo.Model.Enums.QuantityID.ONE_RM_PERC:
                     return "ONE_RM_PERC";
+                case LorraZo.Model.Enums.QuantityID.EFFICIENCY:
+                    return "EFFICIENCY";
+                case LorraZo.Model.Enums.QuantityID.CROSSTRAINER_LEVEL:
+                    return "CROSSTRAINER_LEVEL";
+                case LorraZo.Model.Enums.QuantityID.ROWING_LEVEL:
+                    return "ROWING_LEVEL";
+                case LorraZo.Model.Enums.QuantityID.GRIP_ID:
+                    return "GRIP_ID";
+                case LorraZo.Model.Enums.QuantityID.TRAINING_LOAD:
+                    return "TRAINING_LOAD";
+                case LorraZo.Model.Enums.QuantityID.SAO2:
+                    return "SAO2";
+                case LorraZo.Model.Enums.QuantityID.SAO2_DROP:
+                    return "SAO2_DROP";
+                case LorraZo.Model.Enums.QuantityID.VE:
+                    return "VE";
+                case LorraZo.Model.Enums.QuantityID.FEV1_BTPS:
+                    return "FEV1_BTPS";
+                case LorraZo.Model.Enums.QuantityID.FVC_BTPS:
+                    return "FVC_BTPS";
+                case LorraZo.Model.Enums.QuantityID.FEV1_FVC:
+                    return "FEV1_FVC";
+                case LorraZo.Model.Enums.QuantityID.PEF:
+                    return "PEF";
+                case LorraZo.Model.Enums.QuantityID.PEF_PREDICTED:
+                    return "PEF_PREDICTED";
+                case LorraZo.Model.Enums.QuantityID.BMI:
+                    return "BMI";
+                case LorraZo.Model.Enums.QuantityID.BODY_HEIGHT:
+                    return "BODY_HEIGHT";
+                case LorraZo.Model.Enums.QuantityID.BODY_WEIGHT:
+                    return "BODY_WEIGHT";
+                case LorraZo.Model.Enums.QuantityID.HEIGHT:
+                    return "HEIGHT";
+                case LorraZo.Model.Enums.QuantityID.TEMPERATURE:
+                    return "TEMPERATURE";
+                case LorraZo.Model.Enums.QuantityID.ISWT_INCREMENTING:
+                    return "ISWT_INCREMENTING";
+                case LorraZo.Model.Enums.QuantityID.STEP_COUNT:
+                    return "STEP_COUNT";
                 // Returns the literal "NONE", which the string overload maps back to NONE through
                 // its default, so NONE also round-trips.
                 default:

@@ -1,6 +1,8 @@
 /*
  * Keys for training default settings, grouped by strength, heart rate and general cardio, then by
- * bike, step, Motion and Mill machines, and ending with the client adjustment flag. No values are
+ * bike, step, Motion and Mill machines, then the client adjustment flag, and ending with the
+ * per-machine absolute defaults that TrainingDefaultRepository reads but no settings screen writes
+ * yet (treadmill/incline/resistance/speed/frequency keys). No values are
  * given, so each key takes its position counted from 0, and reordering changes the number of every
  * later key.
  */
@@ -48,5 +50,14 @@ namespace LorraZo.Model
     MILL_SPEED,
 
     TRAIN_CLIENT_ADJUST,
+
+    STRENGTH_TREADMILL_SPEED,
+    STRENGTH_TREADMILL_INCLINE,
+    CARDIO_INCLINE,
+    MOTION_RESISTANCE,
+    MOTION_INCLINE,
+    MILL_RESISTANCE,
+    BIKE_SPEED,
+    STEP_FREQUENCY,
   }
 }

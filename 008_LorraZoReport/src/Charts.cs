@@ -295,9 +295,9 @@ namespace LorraZo.Report
             // columns.
             switch (seriesData.SeriesType)
             {
-                case GraphSeriesType.Bar:
+                case GraphSeriesType.COLUMN:
                     return ChartType.Column2D;
-                case GraphSeriesType.Line:
+                case GraphSeriesType.LINE:
                     return ChartType.Line;
                 default:
                     return ChartType.Column2D;

@@ -137,7 +137,7 @@ namespace LorraZo.Report
                 {
                     col1Text = Strings.Label_Gender + ":";
                     // Any gender value other than Male is printed with the Female string.
-                    col2Text = patient.GenderEnum == LorraZo.Model.Enums.Gender.Male ? StringLibrary.GetGenderString(LorraZo.Model.Enums.Gender.Male) : StringLibrary.GetGenderString(LorraZo.Model.Enums.Gender.Female);
+                    col2Text = patient.GenderEnum == LorraZo.Model.Enums.Gender.MALE ? StringLibrary.GetGenderString(LorraZo.Model.Enums.Gender.MALE) : StringLibrary.GetGenderString(LorraZo.Model.Enums.Gender.FEMALE);
                     measuredWidth = AddRowToTable(table, col1Text, col2Text);
                     maxColWidth = Math.Max(maxColWidth, measuredWidth);
                 }

@@ -61,7 +61,7 @@ namespace LorraZo.TransferController
             ErrorCodeTransferModule errCode = _transferModule.InitialiseTransferModule();
 
             // notify the other components if initialisation failed
-            if (errCode != ErrorCodeTransferModule.ErrNone)
+            if (errCode != ErrorCodeTransferModule.SUCCESS)
             {
                 CCLogFile.LogRaw("Instance.Transfer() ThreadID: " + Thread.CurrentThread.GetHashCode().ToString());
                 CCLogFile.LogRaw("  Failed to initialise CC reader.");

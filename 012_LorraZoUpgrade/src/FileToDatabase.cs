@@ -254,9 +254,9 @@ namespace LorraZo.Upgrade
             Machine mach = new Machine();
             int machineID = 0;
             string machineShortName = "";
-            // Without a SERIETAB line the machine counts as amp_cl and so lands in the Amplitude
+            // Without a SERIETAB line the machine counts as SERIES_STRENGTH and so lands in the Amplitude
             // category below.
-            _seriesType = SeriesType.amp_cl;
+            _seriesType = SeriesType.SERIES_STRENGTH;
             string machineLongName = "";
 
             if (fileParams.machine != null)
@@ -276,7 +276,7 @@ namespace LorraZo.Upgrade
                             break;
                         case MachineParam.SERIETAB:
                             // Casting an int to the enum never fails, even for a number with no
-                            // named member; any value other than amp_cl then puts the machine in
+                            // named member; any value other than SERIES_STRENGTH then puts the machine in
                             // the Motion category.
                             _seriesType = (SeriesType)(int.Parse(machineParam.ParamString));
                             break;
@@ -298,9 +298,9 @@ namespace LorraZo.Upgrade
             mach.ShortName = machineShortName;
             mach.Name = machineLongName;
 
-            // The category is what CreateExercise checks to choose the Force branch: amp_cl maps
+            // The category is what CreateExercise checks to choose the Force branch: SERIES_STRENGTH maps
             // to Amplitude and every other series type, cardio ones included, maps to Motion.
-            if (_seriesType == SeriesType.amp_cl)
+            if (_seriesType == SeriesType.SERIES_STRENGTH)
             {
                 mach.CategoryID = (int)CategoryID.Amplitude;
             } 
@@ -443,22 +443,22 @@ namespace LorraZo.Upgrade
 
             // Time is the secondary quantity for every case below that does not set one; the
             // primary quantity is left at the Exercise default when no case matches.
-            exer.QuantitySecondaryEnum = QuantityID.Time;
+            exer.QuantitySecondaryEnum = QuantityID.TIME_S;
 
             // Amplitude machines always measure force; with REPS_TIME 0 the secondary quantity is
             // repetitions with DEFAULTREPS, otherwise time with DEFAULTTIME.
             if (m_machine.CategoryID == (int)CategoryID.Amplitude)
             {
-                exer.QuantityPrimaryEnum = QuantityID.Force;
+                exer.QuantityPrimaryEnum = QuantityID.F_KG;
                 exer.DefQuanPrimary = m_defaultPrimary;
                 if (repsBeforeTime == 0)
                 {
-                    exer.QuantitySecondaryEnum = QuantityID.Reps;
+                    exer.QuantitySecondaryEnum = QuantityID.REPS;
                     exer.DefQuanSecondary = m_defaultReps;
                 }
                 else
                 {
-                    exer.QuantitySecondaryEnum = QuantityID.Time;
+                    exer.QuantitySecondaryEnum = QuantityID.TIME_S;
                     exer.DefQuanSecondary = m_defaultTime;
                 }
             }
@@ -469,85 +469,85 @@ namespace LorraZo.Upgrade
                 if ((m_trainingType == TRAIN_TYPE_CARDIO_HR) ||
                     (m_trainingType == TRAIN_TYPE_CARDIO_HR_TEST))
                 {
-                    exer.QuantityPrimaryEnum = QuantityID.HR;
-                    exer.QuantitySecondaryEnum = QuantityID.Time; // is always time, now
+                    exer.QuantityPrimaryEnum = QuantityID.HR_BPM;
+                    exer.QuantitySecondaryEnum = QuantityID.TIME_S; // is always time, now
                 }
                 else
                 {
-                    // Series types other than cardio_P, cardio_V and cardio_Lev, and training
+                    // Series types other than SERIES_MILL, SERIES_MOTION and SERIES_CARDIO, and training
                     // types not listed within a case, leave the primary quantity unset and the
                     // secondary at Time.
                     switch (_seriesType)
                     {
-                        case SeriesType.cardio_P:
+                        case SeriesType.SERIES_MILL:
                             {
-                                // A cardio_P machine gets a primary quantity only for training
+                                // A SERIES_MILL machine gets a primary quantity only for training
                                 // type 34; types 50, 66 and others set nothing here.
                                 if (m_trainingType == TRAIN_TYPE_MILL_V)
                                 {
-                                    exer.QuantityPrimaryEnum = QuantityID.Speed;
-                                    exer.QuantitySecondaryEnum = QuantityID.Time; // is always time, now
+                                    exer.QuantityPrimaryEnum = QuantityID.V_KMH;
+                                    exer.QuantitySecondaryEnum = QuantityID.TIME_S; // is always time, now
                                 }
                             }
                             break;
-                        case SeriesType.cardio_V:
+                        case SeriesType.SERIES_MOTION:
                             {
                                 // Speed is always primary here; the training type picks the
                                 // secondary quantity: 34 or 40 gives time, 50 gives distance and
                                 // 82 gives energy.
                                 if ((m_trainingType == TRAIN_TYPE_MILL_V) || (m_trainingType == TRAIN_TYPE_TEST_V))
                                 {
-                                    exer.QuantityPrimaryEnum = QuantityID.Speed;
-                                    exer.QuantitySecondaryEnum = QuantityID.Time; // is always time, now
+                                    exer.QuantityPrimaryEnum = QuantityID.V_KMH;
+                                    exer.QuantitySecondaryEnum = QuantityID.TIME_S; // is always time, now
                                 }
                                 else if (m_trainingType == TRAIN_TYPE_V_D)
                                 {
-                                    exer.QuantityPrimaryEnum = QuantityID.Speed;
-                                    exer.QuantitySecondaryEnum = QuantityID.Distance;
+                                    exer.QuantityPrimaryEnum = QuantityID.V_KMH;
+                                    exer.QuantitySecondaryEnum = QuantityID.DIST_M;
                                 }
                                 else if (m_trainingType == TRAIN_TYPE_V_W)
                                 {
-                                    exer.QuantityPrimaryEnum = QuantityID.Speed;
-                                    exer.QuantitySecondaryEnum = QuantityID.Energy;
+                                    exer.QuantityPrimaryEnum = QuantityID.V_KMH;
+                                    exer.QuantitySecondaryEnum = QuantityID.ENERGY_KCAL;
                                 }
                             }
                             break;
 
-                        case SeriesType.cardio_Lev:
+                        case SeriesType.SERIES_CARDIO:
                             {
                                 // Machines 130 and 131 use Level as primary quantity, while all
-                                // other cardio_Lev machines use Power, or Torque for training type
+                                // other SERIES_CARDIO machines use Power, or Torque for training type
                                 // 66; only types 34 and 50 (and 66 for the others) set anything.
                                 if (m_machine.MachineID == 130 || m_machine.MachineID == 131)
                                 {
                                     //new step/stair machines in right new category
                                     if (m_trainingType == TRAIN_TYPE_MILL_V)
                                     {
-                                        exer.QuantityPrimaryEnum = QuantityID.Level;
-                                        exer.QuantitySecondaryEnum = QuantityID.Time; // is always time, now
+                                        exer.QuantityPrimaryEnum = QuantityID.LEVEL;
+                                        exer.QuantitySecondaryEnum = QuantityID.TIME_S; // is always time, now
                                     }
                                     else if (m_trainingType == TRAIN_TYPE_V_D)
                                     {
-                                        exer.QuantityPrimaryEnum = QuantityID.Level;
-                                        exer.QuantitySecondaryEnum = QuantityID.Distance;
+                                        exer.QuantityPrimaryEnum = QuantityID.LEVEL;
+                                        exer.QuantitySecondaryEnum = QuantityID.DIST_M;
                                     }
                                 }
                                 else
                                 {
                                     if (m_trainingType == TRAIN_TYPE_MILL_V)
                                     {
-                                        exer.QuantityPrimaryEnum = QuantityID.Power;
-                                        exer.QuantitySecondaryEnum = QuantityID.Time; // is always time, now
+                                        exer.QuantityPrimaryEnum = QuantityID.POWER_W;
+                                        exer.QuantitySecondaryEnum = QuantityID.TIME_S; // is always time, now
                                     }
                                     else if (m_trainingType == TRAIN_TYPE_V_D)
                                     {
-                                        exer.QuantityPrimaryEnum = QuantityID.Power;
-                                        exer.QuantitySecondaryEnum = QuantityID.Distance;
+                                        exer.QuantityPrimaryEnum = QuantityID.POWER_W;
+                                        exer.QuantitySecondaryEnum = QuantityID.DIST_KM;
                                     }
                                     else if (m_trainingType == TRAIN_TYPE_CARDIO_T)
                                     {
-                                        exer.QuantityPrimaryEnum = QuantityID.Torque;
-                                        exer.QuantitySecondaryEnum = QuantityID.Time; // is always time, now
+                                        exer.QuantityPrimaryEnum = QuantityID.TORQUE_NM;
+                                        exer.QuantitySecondaryEnum = QuantityID.TIME_S; // is always time, now
                                     }
                                 }
                             }
@@ -617,7 +617,7 @@ namespace LorraZo.Upgrade
                         uow.SaveUow(ref identifier);
                     }
                 }
-                catch (Exception ex) // problem: if the machine has SeriesType.amplitude, it cannot be inserted:
+                catch (Exception ex) // problem: if the machine has SeriesType.SERIES_STRENGTH, it cannot be inserted:
                 // compositeType found in dbx file: IX_compositetype with compositeType = 2 already exists
                 {
                     // On a failed machine insert the method returns at once, so none of this
@@ -728,17 +728,17 @@ namespace LorraZo.Upgrade
         {
             // Covers every quantity CreateExercise can assign (Force, HR, Speed, Power, Torque,
             // Level, Distance, Energy, Time, Reps) plus None.
-            InsertQuantity(QuantityID.None, "-", "-", "-");
-            InsertQuantity(QuantityID.Force, "Force", "F", "kg");
-            InsertQuantity(QuantityID.HR, "HR", "Hr", "BPM");
-            InsertQuantity(QuantityID.Speed, "Speed", "v", "km/h");
-            InsertQuantity(QuantityID.Power, "Power", "P", "W");
-            InsertQuantity(QuantityID.Torque, "Torque", "T", "Nm");
-            InsertQuantity(QuantityID.Level, "Level", "Lev", "-");
-            InsertQuantity(QuantityID.Distance, "Distance", "D", "km");
-            InsertQuantity(QuantityID.Energy, "Energy", "E", "kcal");
-            InsertQuantity(QuantityID.Time, "Time", "t", "sec");
-            InsertQuantity(QuantityID.Reps, "Reps", "#", "-");
+            InsertQuantity(QuantityID.NONE, "-", "-", "-");
+            InsertQuantity(QuantityID.F_KG, "Force", "F", "kg");
+            InsertQuantity(QuantityID.HR_BPM, "HR", "Hr", "BPM");
+            InsertQuantity(QuantityID.V_KMH, "Speed", "v", "km/h");
+            InsertQuantity(QuantityID.POWER_W, "Power", "P", "W");
+            InsertQuantity(QuantityID.TORQUE_NM, "Torque", "T", "Nm");
+            InsertQuantity(QuantityID.LEVEL, "Level", "Lev", "-");
+            InsertQuantity(QuantityID.DIST_KM, "Distance", "D", "km");
+            InsertQuantity(QuantityID.ENERGY_KCAL, "Energy", "E", "kcal");
+            InsertQuantity(QuantityID.TIME_S, "Time", "t", "sec");
+            InsertQuantity(QuantityID.REPS, "Reps", "#", "-");
         }
 
         /** 

@@ -13,6 +13,11 @@ namespace LorraZo.Common.Extensions
         {
             return string.IsNullOrWhiteSpace(text);
         }
+
+        public static bool Contains(this string text, string value, StringComparison comparison)
+        {
+            return text.IndexOf(value, comparison) >= 0;
+        }
     }
 
     public static class ExceptionExtensions

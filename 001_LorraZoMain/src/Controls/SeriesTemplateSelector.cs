@@ -1,5 +1,5 @@
 /*
- * Chooses the chart series template for each SeriesData item: BAR gets the column template, while
+ * Chooses the chart series template for each SeriesData item: COLUMN gets the column template, while
  * LINE and every other type get the line template. The templates can be set from XAML. If they are
  * not, they are looked up once by key in the MultiChart container's resources and cached in the
  * properties. Items that are not SeriesData give null, and any failure is logged and also gives
@@ -40,11 +40,11 @@ namespace LorraZo.Main.Controls
                     SeriesData sItem = item as SeriesData;
                     switch (sItem.SeriesType)
                     {
-                        case GraphSeriesType.BAR:
+                        case GraphSeriesType.COLUMN:
                             return ColumnSeriesTemplate;
                         case GraphSeriesType.LINE:
                             return LineSeriesTemplate;
-                        // Any series type other than BAR or LINE falls back to the line template.
+                        // Any series type other than COLUMN or LINE falls back to the line template.
                         default:
                             return LineSeriesTemplate;
                     }

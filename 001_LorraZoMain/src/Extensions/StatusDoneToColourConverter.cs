@@ -31,11 +31,11 @@ namespace LorraZo.Main.Extensions
             {
                 // Every branch builds a fresh, fully opaque brush (alpha 255) on each call, so
                 // bound elements never share a brush instance.
-                case StatusDone.isDone:
+                case StatusDone.OK:
                     return new SolidColorBrush(Color.FromArgb(255, 125, 154, 65));
-                case StatusDone.isDonePartially:
+                case StatusDone.ALMOST:
                     return new SolidColorBrush(Color.FromArgb(255, 195, 233, 118));
-                case StatusDone.isNotStarted:
+                case StatusDone.NOT_STARTED:
                     return new SolidColorBrush(Color.FromArgb(255, 242, 174, 50));
                 // Any other status value, including an undefined number cast to the enum, gets
                 // this brush.

@@ -14,7 +14,7 @@ namespace LorraZo.Main.Extensions
     {
         public object Convert(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            return ((YesNoMaybe)value == YesNoMaybe.Maybe ? Visibility.Visible : Visibility.Collapsed);
+            return ((YesNoMaybe)value == YesNoMaybe.MAYBE ? Visibility.Visible : Visibility.Collapsed);
         }
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {

@@ -83,10 +83,10 @@ namespace LorraZo.Main.UserControls
                 ErrorLogFile.LogRaw("CMHomeScreen.OnCMHomeScreenActive ThreadID: " + Thread.CurrentThread.GetHashCode().ToString());
                 // Without a stored main dispatcher, the message is dropped and focus is not
                 // changed.
-                if (Application.Current.Properties.Contains(AppProperty.MainDispatcher))
+                if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
                 {                    
                     //Back to caling thread to call method which is developed in WPF
-                    Dispatcher dispather = (Dispatcher)Application.Current.Properties[AppProperty.MainDispatcher];
+                    Dispatcher dispather = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                     // Invoke blocks the sending thread until the focus work has finished on the UI
                     // thread.
                     dispather.Invoke(DispatcherPriority.Normal, new Action(delegate

@@ -54,9 +54,9 @@ namespace LorraZo.Main.UserControls
 
                 // If no dispatcher has been stored under this key, the message is ignored and
                 // focus is not restored.
-                if (Application.Current.Properties.Contains(AppProperty.CMPatListScrnDispatcher))
+                if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
                 {
-                    Dispatcher dispatcher = (Dispatcher)Application.Current.Properties[AppProperty.CMPatListScrnDispatcher];
+                    Dispatcher dispatcher = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                     // Invoke is synchronous, so the sender waits until focus has been applied on
                     // the dispatcher's thread.
                     dispatcher.Invoke(DispatcherPriority.Normal, (Action)(() => UI_OnCMPatientListScreenActive()));

@@ -4,7 +4,7 @@
  * everything once. If any lookup fails, the selected training stays null and the write command is
  * disabled. A write goes from CreateCMTrainingCard to bwCreateCC_DoWork on a BackgroundWorker,
  * which calls the static WriteCC, and then to bwCreateCC_RunWorkerCompleted, which closes the
- * screen on success or shows a status dialog. WriteCC keeps the application-wide CARD_WRITE_BUSY
+ * screen on success or shows a status dialog. WriteCC keeps the application-wide BUSY_CC_WRITE
  * property true only while the card write and the database update run.
  */
 using System;
@@ -241,7 +241,7 @@ namespace LorraZo.Main.ViewModel
             if (info == null || info.NewDataID == 0)
             {
                 Logger.ErrorLogFile.LogRaw("bwCreateCC_DoWork info == null.");
-                result.StatusCode = ResultStatusCode.GENERAL_FAILURE;
+                result.StatusCode = ResultStatusCode.ERROR;
                 result.StatusMsg = SS.ErrApp_CardWriteTraining;
             }
             else
@@ -265,7 +265,7 @@ namespace LorraZo.Main.ViewModel
 
         /// <summary>
         /// Static and run on the worker thread. It returns OK only after the card is written and
-        /// the training is saved as active; otherwise it returns GENERAL_FAILURE with a message,
+        /// the training is saved as active; otherwise it returns ERROR with a message,
         /// and an empty message means no status dialog follows.
         /// </summary>
         static UserResultStatus WriteCC(int nextTrainingID, int patientID)
@@ -275,8 +275,8 @@ namespace LorraZo.Main.ViewModel
             if (nextTrainingID == 0)
             {
                 Logger.ErrorLogFile.LogRaw("No trainings available to be written to CC for patient with ID: " + patientID);
-                result.StatusCode = ResultStatusCode.GENERAL_FAILURE;
-                result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.ERR_CC_INDICATION_INITIAL_TRAINING)
+                result.StatusCode = ResultStatusCode.ERROR;
+                result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.NO_TRAINING_CC)
                                     + Environment.NewLine + Environment.NewLine + SS.Info_InformPhysio + ".";
 
                 return result;
@@ -289,7 +289,7 @@ namespace LorraZo.Main.ViewModel
                 // In the writability test mode the result is a failure with an empty message, so
                 // the completion handler shows nothing, and neither the busy flag nor the progress
                 // dialog is touched.
-                result.StatusCode = ResultStatusCode.GENERAL_FAILURE;
+                result.StatusCode = ResultStatusCode.ERROR;
                 result.StatusMsg = "";
                 return result;
             }
@@ -298,7 +298,7 @@ namespace LorraZo.Main.ViewModel
             {
                 // Set inside the try so that the finally below always clears it and closes the
                 // progress dialog, whether the write succeeds, returns early or throws.
-                Application.Current.Properties[AppProperty.CARD_WRITE_BUSY] = true;
+                Application.Current.Properties[AppProperty.BUSY_CC_WRITE] = true;
                 ProgressBar progressBar = new ProgressBar(SS.Label_LoadingCC, SS.Label_Busy, 10);
                 Messenger.NotifyColleagues("SHOW_DIALOG_PROGRESS", progressBar);
 
@@ -318,17 +318,17 @@ namespace LorraZo.Main.ViewModel
                     result = trainingCreation.CreateTrainingCard(nextTrainingID, "", patientID, out showStatusMessageError);
                     if (showStatusMessageError)
                     {
-                        result.StatusCode = ResultStatusCode.GENERAL_FAILURE;
+                        result.StatusCode = ResultStatusCode.ERROR;
                         result.StatusMsg = "";
                         return result;
                     }
                 }
                 // A card write that did not return OK is passed through unchanged, with its own
                 // message.
-                if ((ResultStatusCode)result.StatusCode != ResultStatusCode.OK)
+                if ((ResultStatusCode)result.StatusCode != ResultStatusCode.SUCCESS)
                     return result;
 
-                ErrorCodeApp uowErr = ErrorCodeApp.SUCCESS;
+                ErrorCodeApp uowErr = ErrorCodeApp.NONE;
                 using (UnitOfWork uow = new UnitOfWork())
                 {
                     // The training is marked active only after a successful write. If it is not
@@ -336,21 +336,21 @@ namespace LorraZo.Main.ViewModel
                     Training item = uow.Trainings.GetByPrimaryKey(nextTrainingID);
                     if (item != null)
                     {
-                        item.ActivityStateID = (int)ActivityState.Convert(ActivityStateEnum.ACTIVE);
+                        item.ActivityStateID = (int)ActivityState.Convert(ActivityStateEnum.Written);
                         uowErr = ApplicationController.Instance.SaveUow(uow);
                     }
                 }
 
-                if (uowErr != ErrorCodeApp.SUCCESS)
+                if (uowErr != ErrorCodeApp.NONE)
                 {
-                    result.StatusCode = ResultStatusCode.GENERAL_FAILURE;
+                    result.StatusCode = ResultStatusCode.ERROR;
                     // The message holds the generic database error text and the specific save
                     // error on separate lines.
-                    result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.DB_ERROR) + "\r\n" + StringLibrary.GetErrorCodeAppString(uowErr);
+                    result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.EF_CONNECT_FAIL) + "\r\n" + StringLibrary.GetErrorCodeAppString(uowErr);
                     return result;
                 }
 
-                result.StatusCode = ResultStatusCode.OK;
+                result.StatusCode = ResultStatusCode.SUCCESS;
                 result.StatusMsg = "";
                 return result;
             }
@@ -358,13 +358,13 @@ namespace LorraZo.Main.ViewModel
             {
                 // An exception anywhere in the write yields the generic card-write error message.
                 Logger.ErrorLogFile.LogException(ex);
-                result.StatusCode = ResultStatusCode.GENERAL_FAILURE;
+                result.StatusCode = ResultStatusCode.ERROR;
                 result.StatusMsg = SS.ErrApp_CardWriteTraining;
                 return result;
             }
             finally
             {
-                Application.Current.Properties[AppProperty.CARD_WRITE_BUSY] = false;
+                Application.Current.Properties[AppProperty.BUSY_CC_WRITE] = false;
                 Messenger.NotifyColleagues("CLOSE_DIALOG_PROGRESS");
             }
         }
@@ -395,7 +395,7 @@ namespace LorraZo.Main.ViewModel
                 }
                 else if (e.Cancelled)
                 {
-                    Logger.ErrorLogFile.LogRaw(StringLibrary.GetErrorCodeAppString(ErrorCodeApp.CC_CREATION_CANCELED));
+                    Logger.ErrorLogFile.LogRaw(StringLibrary.GetErrorCodeAppString(ErrorCodeApp.ACTION_CANCEL));
                 }
                 else
                 {
@@ -406,7 +406,7 @@ namespace LorraZo.Main.ViewModel
                     else
                     {
                         UserResultStatus result = (UserResultStatus)e.Result;
-                        if (result.StatusCode == ResultStatusCode.OK)
+                        if (result.StatusCode == ResultStatusCode.SUCCESS)
                         {
                             // The screen is closed before the chipcard success dialog is shown.
                             Close();

@@ -41,21 +41,21 @@ namespace LorraZo.Main.ViewModel
             // An ID with no case returns the empty list made above, so the view shows no rows.
             switch (testID)
             {
-                case CardioTestID.VO2:
+                case CardioTestID.CARDIO_BIKE_VO2:
                     list = this.DisplayItems_VO2();
                     break;
 
-                case CardioTestID.CP3:
+                case CardioTestID.CARDIO_BIKE_CP3:
                     list = this.DisplayItems_CP3();
                     break;
 
-                case CardioTestID.CP12:
-                    // CP12 uses the DisplayItems_CB12 row set.
+                case CardioTestID.CARDIO_BIKE_CB12:
+                    // CARDIO_BIKE_CB12 uses the DisplayItems_CB12 row set.
                     list = this.DisplayItems_CB12();
                     break;
 
 
-                case CardioTestID.STEEP:
+                case CardioTestID.CARDIO_BIKE_STEEPRAMP:
                     list = this.DisplayItems_SteepRamp();
                     break;
             }
@@ -71,19 +71,19 @@ namespace LorraZo.Main.ViewModel
             // three ways (HR_BPM, maximum at test end, HR max), and total duration.
             using (UnitOfWork uow = new UnitOfWork())
             {
-                list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.VO2_MAX_ML), this._results.VO2Max));
+                list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.VO2_LMIN), this._results.VO2Max));
 
-                list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.VO2_MAX_KG), this._results.VO2MaxKg));
+                list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.VO2_KG), this._results.VO2MaxKg));
 
-                list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.POWER_MAX_WATT), this._results.Power));
+                list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.POWER_MAX_W), this._results.Power));
 
                 list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.HR_BPM), this._results.Hr));
 
-                list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.HR_MAX_BPM_AT_TEST_END), this._results.HrMeasure));
+                list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.HR_VO2), this._results.HrMeasure));
 
-                list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.HR_MAX_BPM), this._results.HrMax));
+                list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.HR_MAX), this._results.HrMax));
 
-                list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.DURATION_TOTAL_TEST), this._results.Duration));
+                list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.TIME_S), this._results.Duration));
             }
 
             return list;
@@ -95,22 +95,22 @@ namespace LorraZo.Main.ViewModel
 
             using (UnitOfWork uow = new UnitOfWork())
             {
-                list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.TOTAL_WATT_PER_BODYWEIGHT), this._results.FitnessIndex));
+                list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.FIT_INDEX), this._results.FitnessIndex));
                 // The fitness level label is a plain resource string with no unit line, unlike the
                 // quantity labels.
                 list.Add(new TestResultDisplayItemVM(LorraZo.StringResource.Strings.Quantity_FitnessLevel, this._results.FitnessLevel));
 
-                // CP3 and CP12 share all rows except this one: CP3 shows maximum power, CP12 shows
+                // CARDIO_BIKE_CP3 and CARDIO_BIKE_CB12 share all rows except this one: CARDIO_BIKE_CP3 shows maximum power, CARDIO_BIKE_CB12 shows
                 // target power.
-                list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.POWER_MAX_WATT), this._results.Power));
-                list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.HR_MAX_BPM), this._results.HrMax));
+                list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.POWER_MAX_W), this._results.Power));
+                list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.HR_MAX), this._results.HrMax));
 
                 // The work label follows the user's chosen work unit, read each time the rows are
                 // built; the value always comes from the Work field of the wrapped result.
                 QuantityID qID = uow.UserSettings.GetUnitWork();
                 list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(qID), this._results.Work));
 
-                list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.DURATION_TOTAL_TEST), this._results.Duration));
+                list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.TIME_S), this._results.Duration));
             }
 
             return list;
@@ -122,16 +122,16 @@ namespace LorraZo.Main.ViewModel
 
             using (UnitOfWork uow = new UnitOfWork())
             {
-                list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.TOTAL_WATT_PER_BODYWEIGHT), this._results.FitnessIndex));
+                list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.FIT_INDEX), this._results.FitnessIndex));
                 list.Add(new TestResultDisplayItemVM(LorraZo.StringResource.Strings.Quantity_FitnessLevel, this._results.FitnessLevel));
 
-                list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.POWER_TARGET), this._results.TargetLoad));
-                list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.HR_MAX_BPM), this._results.HrMax));
+                list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.POWER_W), this._results.TargetLoad));
+                list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.HR_MAX), this._results.HrMax));
 
                 QuantityID qID = uow.UserSettings.GetUnitWork();
                 list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(qID), this._results.Work));
 
-                list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.DURATION_TOTAL_TEST), this._results.Duration));
+                list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.TIME_S), this._results.Duration));
             }
 
             return list;
@@ -141,23 +141,23 @@ namespace LorraZo.Main.ViewModel
         {
             List<TestResultDisplayItemVM> list = new List<TestResultDisplayItemVM>();
 
-            // The steep ramp rows label the fitness index with FITNESS_INDEX rather than watt per
+            // The steep ramp rows label the fitness index with FIT_INDEX rather than watt per
             // body weight, add an efficiency row, and put the measured heart rate last under the
             // HR_BPM label.
             using (UnitOfWork uow = new UnitOfWork())
             {
-                list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.VO2_MAX_ML), this._results.VO2Max));
+                list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.VO2_LMIN), this._results.VO2Max));
 
-                list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.FITNESS_INDEX), this._results.FitnessIndex));
+                list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.FIT_INDEX), this._results.FitnessIndex));
 
-                list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.POWER_MAX_WATT), this._results.Power));
+                list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.POWER_MAX_W), this._results.Power));
 
-                list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.EFFICIENCY_INDEX), this._results.Efficiency));
+                list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.EFFICIENCY), this._results.Efficiency));
 
                 QuantityID qID = uow.UserSettings.GetUnitWork();
                 list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(qID), this._results.Work));
 
-                list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.DURATION_TOTAL_TEST), this._results.Duration));
+                list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.TIME_S), this._results.Duration));
 
                 list.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.HR_BPM), this._results.HrMeasure));
             }

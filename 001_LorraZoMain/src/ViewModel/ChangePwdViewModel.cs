@@ -77,7 +77,7 @@ namespace LorraZo.Main.ViewModel
             {
                 // The SecureString object itself is stored, so later changes made through
                 // NewPasswordSecure's object also appear in the stored value.
-                System.Windows.Application.Current.Properties[Model.AppProperty.Password] = _newPasswordSecure;
+                System.Windows.Application.Current.Properties[Model.AppProperty.CLIENT_MODE_PWD] = _newPasswordSecure;
 
                 Messenger.NotifyColleagues("CLOSE_DIALOG_CHANGE_PWD");
             }

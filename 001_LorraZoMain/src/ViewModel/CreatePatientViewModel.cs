@@ -69,7 +69,7 @@ namespace LorraZo.Main.ViewModel
             {
                 ErrorLogFile.LogException(ex);
                 this.IsVMOk = false;
-                LastVMError = ErrorCodeApp.VMCreatePatientNotOk;
+                LastVMError = ErrorCodeApp.GEN_ERROR;
             }
         }
 
@@ -231,8 +231,8 @@ namespace LorraZo.Main.ViewModel
 
             Boolean appLocked = false;
 
-            if (Application.Current.Properties.Contains(AppProperty.DbIsLocked) &&
-                (Boolean)Application.Current.Properties[AppProperty.DbIsLocked])
+            if (Application.Current.Properties.Contains(AppProperty.DB_LOCKED) &&
+                (Boolean)Application.Current.Properties[AppProperty.DB_LOCKED])
             {
                 appLocked = true;
             }
@@ -309,10 +309,10 @@ namespace LorraZo.Main.ViewModel
         {
             if (_patient.PatientSavePending)
             {
-                var data = new DialogQuestion(DialogQuestionType.YesNo, Strings.Misc_Yes, Strings.Misc_No);
+                var data = new DialogQuestion(DialogQuestionType.SAVE_EDITS, Strings.Misc_Yes, Strings.Misc_No);
                 Messenger.NotifyColleagues("SHOW_DIALOG_QUESTION", data);
 
-                if (data.Result == DialogQuestionResult.No)
+                if (data.Result == DialogQuestionResult.BUTTON2)
                     return false;
                 else
                     return true;

@@ -104,7 +104,7 @@ namespace LorraZo.Main.ViewModel
             _inGym = AreAnyExercisesInGym(machine.InGym, exerIDs);
 
             _deviceId = machineID;
-            _deviceType = TypeDevice.MachineTest;
+            _deviceType = TypeDevice.STRENGTH;
         }
 
         /// <summary>
@@ -141,7 +141,7 @@ namespace LorraZo.Main.ViewModel
             _groupDisplayOrder = 2;
 
             _deviceId = machineID;
-            _deviceType = TypeDevice.CardioTest;
+            _deviceType = TypeDevice.CARDIO;
 
             _testId = exerciseID;
         }
@@ -177,7 +177,7 @@ namespace LorraZo.Main.ViewModel
             _inGym = (machine.InGym == 0) ? false : true;
 
             _deviceId = machineID;
-            _deviceType = TypeDevice.MachineTest;
+            _deviceType = TypeDevice.STRENGTH;
         }
 
         public GroupViewModel DisplayGroup { get { return _displayGroup; } }
@@ -231,8 +231,8 @@ namespace LorraZo.Main.ViewModel
                 // directory setting; with settings X and Icons and icon m.png the path becomes
                 // X\Icons\m.png. Path.Combine returns the icon value alone if it is already a
                 // rooted path.
-                appFolder = UoW.SystemSettings.GetSystemSettingValue(SystemSettingEnum.LorrazoApplicationDirectory) 
-                    + "\\" + UoW.SystemSettings.GetSystemSettingValue(SystemSettingEnum.IconDirectory);
+                appFolder = UoW.SystemSettings.GetSystemSettingValue(SystemSettingEnum.IMAGE_PATH) 
+                    + "\\" + UoW.SystemSettings.GetSystemSettingValue(SystemSettingEnum.MACHINE_ICON_DIR);
             }
             
             String iconPath = Path.Combine(appFolder, machine.Icon);

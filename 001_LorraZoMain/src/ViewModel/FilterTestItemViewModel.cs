@@ -96,19 +96,19 @@ namespace LorraZo.Main.ViewModel
 
             switch (_seriesType)
             {
-                case SeriesType.Strength:
+                case SeriesType.SERIES_STRENGTH:
                     InitStrengthQuantity();
                     break;
-                case SeriesType.Cardio:
+                case SeriesType.SERIES_CARDIO:
                     InitCardioQuantity();
                     break;
-                case SeriesType.Mill:
+                case SeriesType.SERIES_MILL:
                     InitMillQuantity();
                     break;
-                case SeriesType.Motion:
+                case SeriesType.SERIES_MOTION:
                     InitMotionQuantity();
                     break;
-                case SeriesType.TestMenuTab:
+                case SeriesType.NONE:
                     InitManualQuantity();
                     break;
                 default:
@@ -117,13 +117,13 @@ namespace LorraZo.Main.ViewModel
         }
 
         /// <summary>
-        /// A strength item always has exactly one quantity, Intensity, with order number 0 and
+        /// A strength item always has exactly one quantity, ONE_RM_PERC, with order number 0 and
         /// selected.
         /// </summary>
         private void InitStrengthQuantity()
         {
             int i = 0;
-            _filterQuantities.Add(new FilterQuantity(this, QuantityID.Intensity, GetQuantityDisplayName(QuantityID.Intensity), i++, true));
+            _filterQuantities.Add(new FilterQuantity(this, QuantityID.ONE_RM_PERC, GetQuantityDisplayName(QuantityID.ONE_RM_PERC), i++, true));
         }
 
         /// <summary>
@@ -137,34 +137,34 @@ namespace LorraZo.Main.ViewModel
             {
                 case 256: // bycicle
                     // Each case resets the counter, so order numbers start at 0 and have no gaps.
-                    // For example, this case gives Power 0, Cadence 1, HeartRate 2, SaO2 3 and VE
-                    // 4, and only Power starts selected.
+                    // For example, this case gives POWER_W 0, V_RPM 1, HR_BPM 2, SAO2 3 and VE
+                    // 4, and only POWER_W starts selected.
                     i = 0;
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.Power, GetQuantityDisplayName(QuantityID.Power), i++, true));
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.Cadence, GetQuantityDisplayName(QuantityID.Cadence), i++, false));
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.HeartRate, GetQuantityDisplayName(QuantityID.HeartRate), i++, false));
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.SaO2, GetQuantityDisplayName(QuantityID.SaO2), i++, false));
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.POWER_W, GetQuantityDisplayName(QuantityID.POWER_W), i++, true));
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.V_RPM, GetQuantityDisplayName(QuantityID.V_RPM), i++, false));
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.HR_BPM, GetQuantityDisplayName(QuantityID.HR_BPM), i++, false));
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.SAO2, GetQuantityDisplayName(QuantityID.SAO2), i++, false));
                     _filterQuantities.Add(new FilterQuantity(this, QuantityID.VE, GetQuantityDisplayName(QuantityID.VE), i++, false));
                     break;
                 case 257: //treadmill                    
                     i = 0;
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.Speed, GetQuantityDisplayName(QuantityID.Speed), i++, true));
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.HeartRate, GetQuantityDisplayName(QuantityID.HeartRate), i++, false));
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.V_KMH, GetQuantityDisplayName(QuantityID.V_KMH), i++, true));
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.HR_BPM, GetQuantityDisplayName(QuantityID.HR_BPM), i++, false));
                     _filterQuantities.Add(new FilterQuantity(this, QuantityID.VE, GetQuantityDisplayName(QuantityID.VE), i++, false));
                     break;
                 case 258: // air bike
                     i = 0;
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.Speed, GetQuantityDisplayName(QuantityID.Speed), i++, true));
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.V_KMH, GetQuantityDisplayName(QuantityID.V_KMH), i++, true));
                     _filterQuantities.Add(new FilterQuantity(this, QuantityID.VE, GetQuantityDisplayName(QuantityID.VE), i++, false));
                     break;
                 // The quantity added after PEF comes from user settings. Tracing the counter gives
-                // Power 0, FEV1_FVC 1, HeartRate 2, PEF 3, the settings quantity 4, BodyHeight 5
-                // and Temperature 6.
+                // POWER_W 0, FEV1_FVC 1, HR_BPM 2, PEF 3, the settings quantity 4, BODY_HEIGHT 5
+                // and TEMPERATURE 6.
                 case 307:
                     i = 0;
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.Power, GetQuantityDisplayName(QuantityID.Power), i++, true));
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.POWER_W, GetQuantityDisplayName(QuantityID.POWER_W), i++, true));
                     _filterQuantities.Add(new FilterQuantity(this, QuantityID.FEV1_FVC, GetQuantityDisplayName(QuantityID.FEV1_FVC), i++, false));
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.HeartRate, GetQuantityDisplayName(QuantityID.HeartRate), i++, false));
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.HR_BPM, GetQuantityDisplayName(QuantityID.HR_BPM), i++, false));
                     _filterQuantities.Add(new FilterQuantity(this, QuantityID.PEF, GetQuantityDisplayName(QuantityID.PEF), i++, false));
                 
                     // A new unit of work is needed here because the one opened in the constructor
@@ -175,8 +175,8 @@ namespace LorraZo.Main.ViewModel
                         _filterQuantities.Add(new FilterQuantity(this, pefUnit, GetQuantityDisplayName(pefUnit), i++, false));
                     }
 
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.BodyHeight, GetQuantityDisplayName(QuantityID.BodyHeight), i++, false));
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.Temperature, GetQuantityDisplayName(QuantityID.Temperature), i++, false));
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.BODY_HEIGHT, GetQuantityDisplayName(QuantityID.BODY_HEIGHT), i++, false));
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.TEMPERATURE, GetQuantityDisplayName(QuantityID.TEMPERATURE), i++, false));
                    
                     break;
             }
@@ -193,14 +193,14 @@ namespace LorraZo.Main.ViewModel
             {
                 case 70:
                     i = 0;
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.Torque, GetQuantityDisplayName(QuantityID.Torque), i++, true));
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.RPM, GetQuantityDisplayName(QuantityID.RPM), i++, true));
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.TORQUE_NM, GetQuantityDisplayName(QuantityID.TORQUE_NM), i++, true));
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.V_RPM, GetQuantityDisplayName(QuantityID.V_RPM), i++, true));
                     break;
                 case 71:
                     i = 0;
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.Height, GetQuantityDisplayName(QuantityID.Height), i++, true));
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.Time, GetQuantityDisplayName(QuantityID.Time), i++, true));
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.Speed, GetQuantityDisplayName(QuantityID.Speed), i++, true));
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.HEIGHT, GetQuantityDisplayName(QuantityID.HEIGHT), i++, true));
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.TIME_S, GetQuantityDisplayName(QuantityID.TIME_S), i++, true));
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.V_KMH, GetQuantityDisplayName(QuantityID.V_KMH), i++, true));
                     break;
             }
         }
@@ -222,106 +222,106 @@ namespace LorraZo.Main.ViewModel
                     // block, so the later cases assign i instead of declaring it. Each case must
                     // set it to 0 before its first use.
                     int i = 0;
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.Torque, GetQuantityDisplayName(QuantityID.Torque), i++, true));
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.RPM, GetQuantityDisplayName(QuantityID.RPM), i++, true));
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.Power, GetQuantityDisplayName(QuantityID.Power), i++, false));
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.BodyHeight, GetQuantityDisplayName(QuantityID.BodyHeight), i++, false));
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.BodyWeight, GetQuantityDisplayName(QuantityID.BodyWeight), i++, false));
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.TORQUE_NM, GetQuantityDisplayName(QuantityID.TORQUE_NM), i++, true));
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.V_RPM, GetQuantityDisplayName(QuantityID.V_RPM), i++, true));
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.POWER_W, GetQuantityDisplayName(QuantityID.POWER_W), i++, false));
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.BODY_HEIGHT, GetQuantityDisplayName(QuantityID.BODY_HEIGHT), i++, false));
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.BODY_WEIGHT, GetQuantityDisplayName(QuantityID.BODY_WEIGHT), i++, false));
                     _filterQuantities.Add(new FilterQuantity(this, pefUnit, GetQuantityDisplayName(pefUnit), i++, false));
                     // The caller advances the counter even when ConditionalAddItem skips an
                     // excluded quantity, so order numbers can have gaps. Here the fixed entries
-                    // take 0 to 5; if FVCBTPS is excluded, number 6 is used up and PEFPredicted
+                    // take 0 to 5; if FVC_BTPS is excluded, number 6 is used up and PEF_PREDICTED
                     // gets 7.
-                    ConditionalAddItem(_filterQuantities, QuantityID.FVCBTPS, i++, false);
-                    ConditionalAddItem(_filterQuantities, QuantityID.PEFPredicted, i++, false);
-                    ConditionalAddItem(_filterQuantities, QuantityID.FEV1BTPS, i++, false);
+                    ConditionalAddItem(_filterQuantities, QuantityID.FVC_BTPS, i++, false);
+                    ConditionalAddItem(_filterQuantities, QuantityID.PEF_PREDICTED, i++, false);
+                    ConditionalAddItem(_filterQuantities, QuantityID.FEV1_BTPS, i++, false);
                     ConditionalAddItem(_filterQuantities, QuantityID.BMI, i++, false);
                     ConditionalAddItem(_filterQuantities, QuantityID.VE, i++, false);
-                    ConditionalAddItem(_filterQuantities, QuantityID.SaO2, i++, false);
-                    ConditionalAddItem(_filterQuantities, QuantityID.Grade, i++, false);                    
+                    ConditionalAddItem(_filterQuantities, QuantityID.SAO2, i++, false);
+                    ConditionalAddItem(_filterQuantities, QuantityID.ANGLE_PERC, i++, false);                    
                     break;
                 case 86:
                     i = 0;
-                    // Four quantities start selected here: BodyHeight, BodyWeight, Height and
-                    // Speed.
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.BodyHeight, GetQuantityDisplayName(QuantityID.BodyHeight), i++, true));
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.BodyWeight, GetQuantityDisplayName(QuantityID.BodyWeight), i++, true));
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.Height, GetQuantityDisplayName(QuantityID.Height), i++, true));
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.Speed, GetQuantityDisplayName(QuantityID.Speed), i++, true));
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.Power, GetQuantityDisplayName(QuantityID.Power), i++, false));
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.FEV1BTPS, GetQuantityDisplayName(QuantityID.FEV1BTPS), i++, false));
+                    // Four quantities start selected here: BODY_HEIGHT, BODY_WEIGHT, HEIGHT and
+                    // V_KMH.
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.BODY_HEIGHT, GetQuantityDisplayName(QuantityID.BODY_HEIGHT), i++, true));
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.BODY_WEIGHT, GetQuantityDisplayName(QuantityID.BODY_WEIGHT), i++, true));
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.HEIGHT, GetQuantityDisplayName(QuantityID.HEIGHT), i++, true));
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.V_KMH, GetQuantityDisplayName(QuantityID.V_KMH), i++, true));
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.POWER_W, GetQuantityDisplayName(QuantityID.POWER_W), i++, false));
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.FEV1_BTPS, GetQuantityDisplayName(QuantityID.FEV1_BTPS), i++, false));
                     // This label is indexed directly instead of through GetQuantityDisplayName, so
-                    // the map must contain SaO2_Drop or the constructor throws
+                    // the map must contain SAO2_DROP or the constructor throws
                     // KeyNotFoundException.
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.SaO2_Drop, _quantityID_DisplayName[QuantityID.SaO2_Drop], i++, false));
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.SAO2_DROP, _quantityID_DisplayName[QuantityID.SAO2_DROP], i++, false));
                     _filterQuantities.Add(new FilterQuantity(this, pefUnit, GetQuantityDisplayName(pefUnit), i++, false));
                     ConditionalAddItem(_filterQuantities, QuantityID.BMI, i++, false);
                     ConditionalAddItem(_filterQuantities, QuantityID.VE, i++, false);
-                    ConditionalAddItem(_filterQuantities, QuantityID.SaO2, i++, false);
-                    ConditionalAddItem(_filterQuantities, QuantityID.Distance, i++, false);
-                    ConditionalAddItem(_filterQuantities, QuantityID.FVCBTPS, i++, false);
-                    ConditionalAddItem(_filterQuantities, QuantityID.Grade, i++, false);
+                    ConditionalAddItem(_filterQuantities, QuantityID.SAO2, i++, false);
+                    ConditionalAddItem(_filterQuantities, QuantityID.DIST_M, i++, false);
+                    ConditionalAddItem(_filterQuantities, QuantityID.FVC_BTPS, i++, false);
+                    ConditionalAddItem(_filterQuantities, QuantityID.ANGLE_PERC, i++, false);
                     break;
                 case 87:
                     i = 0;
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.BodyHeight, GetQuantityDisplayName(QuantityID.BodyHeight), i++, true));
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.BodyWeight, GetQuantityDisplayName(QuantityID.BodyWeight), i++, true));
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.FEV1BTPS, GetQuantityDisplayName(QuantityID.FEV1BTPS), i++, true));
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.Speed, GetQuantityDisplayName(QuantityID.Speed), i++, true));
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.BODY_HEIGHT, GetQuantityDisplayName(QuantityID.BODY_HEIGHT), i++, true));
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.BODY_WEIGHT, GetQuantityDisplayName(QuantityID.BODY_WEIGHT), i++, true));
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.FEV1_BTPS, GetQuantityDisplayName(QuantityID.FEV1_BTPS), i++, true));
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.V_KMH, GetQuantityDisplayName(QuantityID.V_KMH), i++, true));
                     _filterQuantities.Add(new FilterQuantity(this, pefUnit, GetQuantityDisplayName(pefUnit), i++, false));
-                    ConditionalAddItem(_filterQuantities, QuantityID.Power, i++, false);
+                    ConditionalAddItem(_filterQuantities, QuantityID.POWER_W, i++, false);
                     ConditionalAddItem(_filterQuantities, QuantityID.BMI, i++, false);
                     ConditionalAddItem(_filterQuantities, QuantityID.VE, i++, false);
-                    ConditionalAddItem(_filterQuantities, QuantityID.SaO2, i++, false);
-                    ConditionalAddItem(_filterQuantities, QuantityID.Grade, i++, false);
+                    ConditionalAddItem(_filterQuantities, QuantityID.SAO2, i++, false);
+                    ConditionalAddItem(_filterQuantities, QuantityID.ANGLE_PERC, i++, false);
                     break;
                 case 88:
                     i = 0;
-                    // BodyHeight starts unselected here, while the next four quantities start
-                    // selected. FEV1BTPS is only added later, through the exclusion check.
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.BodyHeight, GetQuantityDisplayName(QuantityID.BodyHeight), i++, false));
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.BodyWeight, GetQuantityDisplayName(QuantityID.BodyWeight), i++, true));
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.SaO2_Drop, GetQuantityDisplayName(QuantityID.SaO2_Drop), i++, true));
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.FVCBTPS, GetQuantityDisplayName(QuantityID.FVCBTPS), i++, true));
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.Speed, GetQuantityDisplayName(QuantityID.Speed), i++, true));
+                    // BODY_HEIGHT starts unselected here, while the next four quantities start
+                    // selected. FEV1_BTPS is only added later, through the exclusion check.
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.BODY_HEIGHT, GetQuantityDisplayName(QuantityID.BODY_HEIGHT), i++, false));
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.BODY_WEIGHT, GetQuantityDisplayName(QuantityID.BODY_WEIGHT), i++, true));
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.SAO2_DROP, GetQuantityDisplayName(QuantityID.SAO2_DROP), i++, true));
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.FVC_BTPS, GetQuantityDisplayName(QuantityID.FVC_BTPS), i++, true));
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.V_KMH, GetQuantityDisplayName(QuantityID.V_KMH), i++, true));
                     _filterQuantities.Add(new FilterQuantity(this, pefUnit, GetQuantityDisplayName(pefUnit), i++, false));
-                    ConditionalAddItem(_filterQuantities, QuantityID.PEFPredicted, i++, false);
-                    ConditionalAddItem(_filterQuantities, QuantityID.FEV1BTPS, i++, false);
+                    ConditionalAddItem(_filterQuantities, QuantityID.PEF_PREDICTED, i++, false);
+                    ConditionalAddItem(_filterQuantities, QuantityID.FEV1_BTPS, i++, false);
                     ConditionalAddItem(_filterQuantities, QuantityID.BMI, i++, false);
                     ConditionalAddItem(_filterQuantities, QuantityID.VE, i++, false);
-                    ConditionalAddItem(_filterQuantities, QuantityID.SaO2, i++, false);
-                    ConditionalAddItem(_filterQuantities, QuantityID.Distance, i++, false);
-                    ConditionalAddItem(_filterQuantities, QuantityID.Grade, i++, false);
+                    ConditionalAddItem(_filterQuantities, QuantityID.SAO2, i++, false);
+                    ConditionalAddItem(_filterQuantities, QuantityID.DIST_M, i++, false);
+                    ConditionalAddItem(_filterQuantities, QuantityID.ANGLE_PERC, i++, false);
                     break;
                 case 89:
                     i = 0;
                     // Four fixed quantities start selected. Every quantity added through
                     // ConditionalAddItem starts unselected and can be removed by the excluded IDs.
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.BodyWeight, GetQuantityDisplayName(QuantityID.BodyWeight), i++, true));
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.BodyHeight, GetQuantityDisplayName(QuantityID.BodyHeight), i++, true));
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.ISWT_Incrementing, GetQuantityDisplayName(QuantityID.ISWT_Incrementing), i++, true));
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.StepCount, GetQuantityDisplayName(QuantityID.StepCount), i++, true));
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.BODY_WEIGHT, GetQuantityDisplayName(QuantityID.BODY_WEIGHT), i++, true));
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.BODY_HEIGHT, GetQuantityDisplayName(QuantityID.BODY_HEIGHT), i++, true));
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.ISWT_INCREMENTING, GetQuantityDisplayName(QuantityID.ISWT_INCREMENTING), i++, true));
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.STEP_COUNT, GetQuantityDisplayName(QuantityID.STEP_COUNT), i++, true));
                     _filterQuantities.Add(new FilterQuantity(this, pefUnit, GetQuantityDisplayName(pefUnit), i++, false));
-                    ConditionalAddItem(_filterQuantities, QuantityID.FVCBTPS, i++, false);
-                    ConditionalAddItem(_filterQuantities, QuantityID.PEFPredicted, i++, false);
-                    ConditionalAddItem(_filterQuantities, QuantityID.Power, i++, false);
+                    ConditionalAddItem(_filterQuantities, QuantityID.FVC_BTPS, i++, false);
+                    ConditionalAddItem(_filterQuantities, QuantityID.PEF_PREDICTED, i++, false);
+                    ConditionalAddItem(_filterQuantities, QuantityID.POWER_W, i++, false);
                     ConditionalAddItem(_filterQuantities, QuantityID.BMI, i++, false);
                     ConditionalAddItem(_filterQuantities, QuantityID.VE, i++, false);
-                    ConditionalAddItem(_filterQuantities, QuantityID.SaO2, i++, false);
-                    ConditionalAddItem(_filterQuantities, QuantityID.FEV1BTPS, i++, false);
-                    ConditionalAddItem(_filterQuantities, QuantityID.Grade, i++, false);
+                    ConditionalAddItem(_filterQuantities, QuantityID.SAO2, i++, false);
+                    ConditionalAddItem(_filterQuantities, QuantityID.FEV1_BTPS, i++, false);
+                    ConditionalAddItem(_filterQuantities, QuantityID.ANGLE_PERC, i++, false);
                     break;
             }
         }
 
         /// <summary>
-        /// A TestMenuTab item gets a single UNDEFINED quantity, selected. Its label comes from the
+        /// A manual (SeriesType NONE) item gets a single NONE quantity, selected. Its label comes from the
         /// map, or from the enum name if the map has no entry.
         /// </summary>
         private void InitManualQuantity()
         {
             int i = 0;
-            _filterQuantities.Add(new FilterQuantity(this, QuantityID.UNDEFINED, GetQuantityDisplayName(QuantityID.UNDEFINED), i++, true));
+            _filterQuantities.Add(new FilterQuantity(this, QuantityID.NONE, GetQuantityDisplayName(QuantityID.NONE), i++, true));
         }
         #endregion private functions
 

@@ -94,7 +94,7 @@ namespace LorraZo.Main.ViewModel
         {
             // The result is stored before the close message is sent, so it is already in place
             // when closing begins.
-            _question.Result = DialogQuestionResult.Button1;
+            _question.Result = DialogQuestionResult.BUTTON1;
             Messenger.NotifyColleagues("CLOSE_DIALOG_QUESTION");
         }
 
@@ -102,7 +102,7 @@ namespace LorraZo.Main.ViewModel
         {
             // Mirrors Button1Action: the result is recorded first, then the same close message is
             // broadcast.
-            _question.Result = DialogQuestionResult.Button2;
+            _question.Result = DialogQuestionResult.BUTTON2;
             Messenger.NotifyColleagues("CLOSE_DIALOG_QUESTION");
         }
         #endregion // Methods

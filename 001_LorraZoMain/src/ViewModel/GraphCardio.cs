@@ -23,10 +23,10 @@ namespace LorraZo.Main.ViewModel
 
             Value_CardiotestResult cardioVals = new Value_CardiotestResult(_cardio);
             GraphValues = new List<IGraphDisplayValue>();
-            GraphValues.Add(new GraphDisplayValue<Double>() { Quantity = QuantityID.VO2Max, Value = cardioVals.VO2Max });
-            GraphValues.Add(new GraphDisplayValue<Double>() { Quantity = QuantityID.VO2MaxKg, Value = cardioVals.VO2MaxKg });
-            GraphValues.Add(new GraphDisplayValue<Int32>() { Quantity = QuantityID.Power, Value = cardioVals.Power });
-            GraphValues.Add(new GraphDisplayValue<Int32>() { Quantity = QuantityID.HrMax, Value = cardioVals.HrMax });
+            GraphValues.Add(new GraphDisplayValue<Double>() { Quantity = QuantityID.VO2_LMIN, Value = cardioVals.VO2Max });
+            GraphValues.Add(new GraphDisplayValue<Double>() { Quantity = QuantityID.VO2_KG, Value = cardioVals.VO2MaxKg });
+            GraphValues.Add(new GraphDisplayValue<Int32>() { Quantity = QuantityID.POWER_W, Value = cardioVals.Power });
+            GraphValues.Add(new GraphDisplayValue<Int32>() { Quantity = QuantityID.HR_MAX, Value = cardioVals.HrMax });
 
             QuantityID actQtyID;        //for Work-Value
             //Accessing data-singleton directly is actually not the best way. But here only because of rare use!
@@ -43,23 +43,23 @@ namespace LorraZo.Main.ViewModel
 
             // Duration is the last common value; the switch that follows casts ExerciseID to
             // CardioTestID, and IDs it does not list get only these six.
-            GraphValues.Add(new GraphDisplayValue<Int32>() { Quantity = QuantityID.Duration, Value = cardioVals.Duration });
+            GraphValues.Add(new GraphDisplayValue<Int32>() { Quantity = QuantityID.TIME_S, Value = cardioVals.Duration });
 
             //Add values that are specific for test types here
             switch ((CardioTestID)_cardio.ExerciseID)
             {
-                case CardioTestID.TestHottman:
-                    GraphValues.Add(new GraphDisplayValue<Int32>() { Quantity = QuantityID.HrMeasure, Value = cardioVals.HrMeasure }); break;
-                case CardioTestID.TestRoskopf:
-                    GraphValues.Add(new GraphDisplayValue<Double>() { Quantity = QuantityID.FitnessIndex, Value = cardioVals.FitnessIndex }); break;
-                case CardioTestID.TestAstrand:
-                    GraphValues.Add(new GraphDisplayValue<Double>() { Quantity = QuantityID.FitnessIndex, Value = cardioVals.FitnessIndex }); break;
-                case CardioTestID.TestBallistatmeter:
-                    // This test files its heart rate and fitness index under HrMeasure1 and
-                    // FitnessIndex1, so lookups by HrMeasure or FitnessIndex find nothing for it.
-                    GraphValues.Add(new GraphDisplayValue<Int32>() { Quantity = QuantityID.HrMeasure1, Value = cardioVals.HrMeasure });
-                    GraphValues.Add(new GraphDisplayValue<Double>() { Quantity = QuantityID.FitnessIndex1, Value = cardioVals.FitnessIndex });
-                    GraphValues.Add(new GraphDisplayValue<Double>() { Quantity = QuantityID.Efficiency, Value = cardioVals.Efficiency }); break;
+                case CardioTestID.CARDIO_BIKE_VO2:
+                    GraphValues.Add(new GraphDisplayValue<Int32>() { Quantity = QuantityID.HR_BPM, Value = cardioVals.HrMeasure }); break;
+                case CardioTestID.CARDIO_BIKE_CP3:
+                    GraphValues.Add(new GraphDisplayValue<Double>() { Quantity = QuantityID.FIT_INDEX, Value = cardioVals.FitnessIndex }); break;
+                case CardioTestID.CARDIO_BIKE_CB12:
+                    GraphValues.Add(new GraphDisplayValue<Double>() { Quantity = QuantityID.FIT_INDEX, Value = cardioVals.FitnessIndex }); break;
+                case CardioTestID.CARDIO_BIKE_STEEPRAMP:
+                    // This test files its heart rate and fitness index under HR_BPM and
+                    // FIT_INDEX like the other tests, and adds its efficiency.
+                    GraphValues.Add(new GraphDisplayValue<Int32>() { Quantity = QuantityID.HR_BPM, Value = cardioVals.HrMeasure });
+                    GraphValues.Add(new GraphDisplayValue<Double>() { Quantity = QuantityID.FIT_INDEX, Value = cardioVals.FitnessIndex });
+                    GraphValues.Add(new GraphDisplayValue<Double>() { Quantity = QuantityID.EFFICIENCY, Value = cardioVals.Efficiency }); break;
             }
 
             
@@ -89,7 +89,7 @@ namespace LorraZo.Main.ViewModel
                 {
                     if (item.Quantity == quantity)
                     {
-                        // T must match the stored type exactly: GetValue<Int32>(QuantityID.VO2Max)
+                        // T must match the stored type exactly: GetValue<Int32>(QuantityID.VO2_LMIN)
                         // throws InvalidCastException because that value is stored as
                         // GraphDisplayValue<Double>.
                         return ((GraphDisplayValue<T>)item).Value;

@@ -23,8 +23,8 @@ namespace LorraZo.Main.ViewModel
 
             GraphValues = new List<IGraphDisplayValue>();
             // The value is always stored as Double, so GetValue must be called with Double to read
-            // Q_MANUAL_CALC.
-            GraphValues.Add(new GraphDisplayValue<Double>() { Quantity = QuantityID.Q_MANUAL_CALC, Value = res.Result });
+            // NONE.
+            GraphValues.Add(new GraphDisplayValue<Double>() { Quantity = QuantityID.NONE, Value = res.Result });
         }
 
         #region IGraphPoint Members

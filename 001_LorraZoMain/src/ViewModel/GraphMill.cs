@@ -23,20 +23,20 @@ namespace LorraZo.Main.ViewModel
 
             // Heart rate and speed go in twice, under the test-specific quantities and the general
             // ones, so lookups by either key find them.
-            GraphValues.Add(new GraphDisplayValue<int> { Quantity = Model.Enums.QuantityID.MilltestHR, Value = mt.Hr });
-            GraphValues.Add(new GraphDisplayValue<double> { Quantity = Model.Enums.QuantityID.MilltestSpeed, Value = mt.Speed });
+            GraphValues.Add(new GraphDisplayValue<int> { Quantity = Model.Enums.QuantityID.CON_HR_BPM, Value = mt.Hr });
+            GraphValues.Add(new GraphDisplayValue<double> { Quantity = Model.Enums.QuantityID.CON_V_KMH, Value = mt.Speed });
 
-            GraphValues.Add(new GraphDisplayValue<int> { Quantity = Model.Enums.QuantityID.HR, Value = mt.Hr });
-            GraphValues.Add(new GraphDisplayValue<double> { Quantity = Model.Enums.QuantityID.Speed, Value = mt.Speed });
-            GraphValues.Add(new GraphDisplayValue<int> { Quantity = Model.Enums.QuantityID.FitnessIndex, Value = mt.FitnessIndex });
-            GraphValues.Add(new GraphDisplayValue<int> { Quantity = Model.Enums.QuantityID.Duration, Value = mt.Duration });
+            GraphValues.Add(new GraphDisplayValue<int> { Quantity = Model.Enums.QuantityID.HR_BPM, Value = mt.Hr });
+            GraphValues.Add(new GraphDisplayValue<double> { Quantity = Model.Enums.QuantityID.V_KMH, Value = mt.Speed });
+            GraphValues.Add(new GraphDisplayValue<int> { Quantity = Model.Enums.QuantityID.FIT_INDEX, Value = mt.FitnessIndex });
+            GraphValues.Add(new GraphDisplayValue<int> { Quantity = Model.Enums.QuantityID.TIME_S, Value = mt.Duration });
             Model.Enums.QuantityID work;
             // The unit of work is disposed right after the one settings read, so every new point
             // does its own repository read.
             using (var unit = new DataAccess.Repositories.UnitOfWork())
                 work = unit.UserSettings.GetUnitWork();
             GraphValues.Add(new GraphDisplayValue<double> { Quantity = work, Value = mt.Work });
-            GraphValues.Add(new GraphDisplayValue<double> { Quantity = Model.Enums.QuantityID.Distance, Value = mt.Distance });
+            GraphValues.Add(new GraphDisplayValue<double> { Quantity = Model.Enums.QuantityID.DIST_KM, Value = mt.Distance });
         }
 
         /// <summary>

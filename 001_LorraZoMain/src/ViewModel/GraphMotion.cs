@@ -28,65 +28,65 @@ namespace LorraZo.Main.ViewModel
 
             GraphValues = new System.Collections.Generic.List<IGraphDisplayValue>();
 
-            // This HR_DESCRIPTOR entry and the HR entry below both take v.HrMeasure.
+            // This HR_BPM entry and the HR_BPM entry below both take v.HrMeasure.
             GraphDisplayValue<int> hrmsmtNr = new GraphDisplayValue<int>();
-            hrmsmtNr.Quantity = QuantityID.HR_DESCRIPTOR;
+            hrmsmtNr.Quantity = QuantityID.HR_BPM;
             hrmsmtNr.Value = v.HrMeasure;
             GraphValues.Add(hrmsmtNr);
 
             GraphDisplayValue<double> speed = new GraphDisplayValue<double>();
-            speed.Quantity = QuantityID.SPEED;
+            speed.Quantity = QuantityID.V_KMH;
             speed.Value = v.Speed;
             GraphValues.Add(speed);
 
             GraphDisplayValue<int> hrNr = new GraphDisplayValue<int>();
-            hrNr.Quantity = QuantityID.HR;
+            hrNr.Quantity = QuantityID.HR_BPM;
             hrNr.Value = v.HrMeasure;
             GraphValues.Add(hrNr);
 
             GraphDisplayValue<double> vo2 = new GraphDisplayValue<double>();
-            vo2.Quantity = QuantityID.VO2;
+            vo2.Quantity = QuantityID.VO2_KG;
             vo2.Value = v.VO2;
             GraphValues.Add(vo2);
 
             GraphDisplayValue<int> distance = new GraphDisplayValue<int>();
-            distance.Quantity = QuantityID.DISTANCE;
+            distance.Quantity = QuantityID.DIST_M;
             distance.Value = v.Distance;
             GraphValues.Add(distance);
 
-            // The duration is stored under QuantityID.BEAT.
+            // The duration is stored under QuantityID.TIME_S.
             GraphDisplayValue<int> time = new GraphDisplayValue<int>();
-            time.Quantity = QuantityID.BEAT;
+            time.Quantity = QuantityID.TIME_S;
             time.Value = v.Duration;
             GraphValues.Add(time);
 
             GraphDisplayValue<int> fi = new GraphDisplayValue<int>();
-            fi.Quantity = QuantityID.FITNESS_INDEX;
+            fi.Quantity = QuantityID.FIT_INDEX;
             fi.Value = v.FitnessIndex;
             GraphValues.Add(fi);
 
             GraphDisplayValue<int> norm = new GraphDisplayValue<int>();
-            norm.Quantity = QuantityID.NORM;
+            norm.Quantity = QuantityID.NORM_PERC;
             norm.Value = v.Norm;
             GraphValues.Add(norm);
 
             GraphDisplayValue<double> avgS = new GraphDisplayValue<double>();
-            avgS.Quantity = QuantityID.SPEED_AVG;
+            avgS.Quantity = QuantityID.V_AVG_KMH;
             avgS.Value = v.AvgSpeed;
             GraphValues.Add(avgS);
 
             GraphDisplayValue<double> pace = new GraphDisplayValue<double>();
-            pace.Quantity = QuantityID.SPEED_PACE;
+            pace.Quantity = QuantityID.PACE_MIN_KM;
             pace.Value = v.Pace;
             GraphValues.Add(pace);
 
             GraphDisplayValue<int> painfreeDistance = new GraphDisplayValue<int>();
-            painfreeDistance.Quantity = QuantityID.DISTANCE_PAINFREE;
+            painfreeDistance.Quantity = QuantityID.PF_DIST_M;
             painfreeDistance.Value = v.PainFreeDistance;
             GraphValues.Add(painfreeDistance);
 
             GraphDisplayValue<int> painfreeTime = new GraphDisplayValue<int>();
-            painfreeTime.Quantity = QuantityID.BEAT_PAINFREE;
+            painfreeTime.Quantity = QuantityID.PF_TIME_S;
             painfreeTime.Value = v.PainFreeTime;
             GraphValues.Add(painfreeTime);
 
@@ -118,7 +118,7 @@ namespace LorraZo.Main.ViewModel
             GraphValues.Add(met);
 
             GraphDisplayValue<int> angle = new GraphDisplayValue<int>();
-            angle.Quantity = QuantityID.ANGLE;
+            angle.Quantity = QuantityID.ANGLE_PERC;
             angle.Value = v.Angle;
             GraphValues.Add(angle);
 
@@ -138,22 +138,22 @@ namespace LorraZo.Main.ViewModel
             GraphValues.Add(hrAvg);
 
             GraphDisplayValue<double> power = new GraphDisplayValue<double>();
-            power.Quantity = QuantityID.POWER;
+            power.Quantity = QuantityID.POWER_W;
             power.Value = v.Power;
             GraphValues.Add(power);
 
             GraphDisplayValue<int> prcHrMax = new GraphDisplayValue<int>();
-            prcHrMax.Quantity = QuantityID.HR_PERC;
+            prcHrMax.Quantity = QuantityID.HR_MAX_PERC;
             prcHrMax.Value = v.PercHrMax;
             GraphValues.Add(prcHrMax);
 
             GraphDisplayValue<double> gait = new GraphDisplayValue<double>();
-            gait.Quantity = QuantityID.GAIT;
+            gait.Quantity = QuantityID.GAIT_M_S;
             gait.Value = v.Gait;
             GraphValues.Add(gait);
 
             GraphDisplayValue<double> oneminAvg = new GraphDisplayValue<double>();
-            oneminAvg.Quantity = QuantityID.SPEED_AVG_1MIN;
+            oneminAvg.Quantity = QuantityID.ONE_MIN_AVG;
             oneminAvg.Value = v.OneMinAvg;
             GraphValues.Add(oneminAvg);
         }

@@ -104,30 +104,30 @@ namespace LorraZo.Main.ViewModel
             if (graph == null) return;
             switch (item.SeriesType)
             {
-                case SeriesType.Extra: 
-                        if (item.TestGroup == TestGroup.Manual)
+                case SeriesType.NONE: 
+                        if (item.TestGroup == TestGroup.MANUAL)
                         {
                             if (_manualGraphCollection == null)
                                 _manualGraphCollection = new ObservableCollection<GraphDataViewModel>();
                             _manualGraphCollection.Add(graph);
                         }                     
                         break; 
-                case SeriesType.Strength: 
+                case SeriesType.SERIES_STRENGTH: 
                         if (_strengthGraphCollection == null)
                             _strengthGraphCollection = new ObservableCollection<GraphDataViewModel>();
                         _strengthGraphCollection.Add(graph); 
                         break;
-                case SeriesType.Mill: 
+                case SeriesType.SERIES_MILL: 
                         if (_millGraphCollection == null)
                             _millGraphCollection = new ObservableCollection<GraphDataViewModel>();
                         _millGraphCollection.Add(graph); 
                         break;
-                case SeriesType.Cardio:
+                case SeriesType.SERIES_CARDIO:
                         if (_cardioGraphCollection == null)
                             _cardioGraphCollection = new ObservableCollection<GraphDataViewModel>();
                         _cardioGraphCollection.Add(graph); 
                         break;
-                case SeriesType.Motion:
+                case SeriesType.SERIES_MOTION:
                         if (_motionGraphCollection == null)
                             _motionGraphCollection = new ObservableCollection<GraphDataViewModel>();
                         _motionGraphCollection.Add(graph); 
@@ -149,19 +149,19 @@ namespace LorraZo.Main.ViewModel
             var graphs = new ObservableCollection<GraphDataViewModel>();
             switch (item.SeriesType)
             {
-                case SeriesType.Extra: 
-                        if (item.TestGroup == TestGroup.Manual)
+                case SeriesType.NONE: 
+                        if (item.TestGroup == TestGroup.MANUAL)
                             graphs = _manualGraphCollection;
                         break;
-                case SeriesType.Strength: graphs = _strengthGraphCollection; break;
-                case SeriesType.Mill: graphs = _millGraphCollection; break;
-                case SeriesType.Cardio: graphs = _cardioGraphCollection; break;
-                case SeriesType.Motion: graphs = _motionGraphCollection; break;
+                case SeriesType.SERIES_STRENGTH: graphs = _strengthGraphCollection; break;
+                case SeriesType.SERIES_MILL: graphs = _millGraphCollection; break;
+                case SeriesType.SERIES_CARDIO: graphs = _cardioGraphCollection; break;
+                case SeriesType.SERIES_MOTION: graphs = _motionGraphCollection; break;
                 default:
                     break;
             }
             //Find all graphs with one series
-            List<GraphDataViewModel> graphsDelete = FindGraphsByInfo(graphs, item.SeriesType, GraphNumSeries.One, item.TestItemID);
+            List<GraphDataViewModel> graphsDelete = FindGraphsByInfo(graphs, item.SeriesType, GraphNumSeries.SINGLE, item.TestItemID);
             // FindGraphsByInfo returns null for an empty collection, hence this check.
             if (graphsDelete != null)
             {
@@ -185,19 +185,19 @@ namespace LorraZo.Main.ViewModel
             var graphs = new ObservableCollection<GraphDataViewModel>();
             switch (item.SeriesType)
             {
-                case SeriesType.Extra:
-                    if (item.TestGroup == TestGroup.Manual)
+                case SeriesType.NONE:
+                    if (item.TestGroup == TestGroup.MANUAL)
                         graphs = _manualGraphCollection;
                     break;
-                case SeriesType.Strength: graphs = _strengthGraphCollection; break;
-                case SeriesType.Mill: graphs = _millGraphCollection; break;
-                case SeriesType.Cardio: graphs = _cardioGraphCollection; break;
-                case SeriesType.Motion: graphs = _motionGraphCollection; break;
+                case SeriesType.SERIES_STRENGTH: graphs = _strengthGraphCollection; break;
+                case SeriesType.SERIES_MILL: graphs = _millGraphCollection; break;
+                case SeriesType.SERIES_CARDIO: graphs = _cardioGraphCollection; break;
+                case SeriesType.SERIES_MOTION: graphs = _motionGraphCollection; break;
                 default:
                     break;
             }
             //Find first graph with one series for this quantity
-            GraphDataViewModel graphDelete = FindFirstGraphByInfo(graphs, item.SeriesType, GraphNumSeries.One, item.TestItemID, quantityID);
+            GraphDataViewModel graphDelete = FindFirstGraphByInfo(graphs, item.SeriesType, GraphNumSeries.SINGLE, item.TestItemID, quantityID);
             DeleteSingleSeriesGraphFromCollection(graphs, graphDelete);
             OnPropertyChanged("ContainsGraph");
         }
@@ -246,8 +246,8 @@ namespace LorraZo.Main.ViewModel
             DeleteStrengthOverviewGraph();
 
             //Find which tests we need graphs created for
-            var uniqueTests = _graphCollectionInfo.Where(g => g.TypeSeries == SeriesType.Strength &&
-                                                              g.NumSeries == GraphNumSeries.One)
+            var uniqueTests = _graphCollectionInfo.Where(g => g.TypeSeries == SeriesType.SERIES_STRENGTH &&
+                                                              g.NumSeries == GraphNumSeries.SINGLE)
                                                   .Select(g => g.TestID).OrderBy(t => t).ToList();
             // Without strength graphs, the old overview is already gone and no new one is made, so
             // the collection stays empty and OverviewHasMultipleSeries is not raised.
@@ -256,11 +256,11 @@ namespace LorraZo.Main.ViewModel
             //Create overview graph
             if (_strengthOverviewCollection == null)
                 _strengthOverviewCollection = new ObservableCollection<GraphDataViewModel>();
-            SeriesType typeSeries = SeriesType.Strength;
-            GraphNumSeries numSeries = GraphNumSeries.All;
+            SeriesType typeSeries = SeriesType.SERIES_STRENGTH;
+            GraphNumSeries numSeries = GraphNumSeries.MULTIPLE;
             // The overview always charts weight as a line, whatever the current series type.
-            QuantityID quantity = QuantityID.Weight;
-            GraphSeriesType graphSeriesType = GraphSeriesType.Line;
+            QuantityID quantity = QuantityID.F_KG;
+            GraphSeriesType graphSeriesType = GraphSeriesType.LINE;
             // The old overview's GraphInfo entries were removed above, so this ID is derived from
             // the remaining graphs only. Every line added below shares this one ID.
             int graphID = GetLastGraphID() + 1;
@@ -353,7 +353,7 @@ namespace LorraZo.Main.ViewModel
         private GraphDataViewModel CreateSingleSeriesGraph(IGraphPoints graphPoints, GraphTestItem item, FilterQuantity quantity, List<int> selectedTestResults)
         {
             string graphTitle = GetTestDisplayName(item.SeriesType, item.TestItemID);
-            GraphNumSeries numSeries = GraphNumSeries.One;
+            GraphNumSeries numSeries = GraphNumSeries.SINGLE;
             int newGraphID = GetLastGraphID() + 1;
             GraphDataViewModel graph = new GraphDataViewModel(newGraphID);
             graph.GraphTitle = graphTitle;
@@ -408,9 +408,9 @@ namespace LorraZo.Main.ViewModel
         {
             switch (graphSeriesType)
             {
-                case GraphSeriesType.Bar:
+                case GraphSeriesType.COLUMN:
                     return false;
-                case GraphSeriesType.Line:
+                case GraphSeriesType.LINE:
                     return true;
                 default:
                     return false;
@@ -570,7 +570,7 @@ namespace LorraZo.Main.ViewModel
             try
             {
                 string display = "";
-                if (typeSeries == SeriesType.Extra)
+                if (typeSeries == SeriesType.NONE)
                 {
                     // TryGetValue sets the out value to null on a miss, so it is reset to empty
                     // for use as a title.
@@ -636,7 +636,7 @@ namespace LorraZo.Main.ViewModel
         private List<GraphInfo> FindStrengthOverviewGraphInfo()
         {
             if (_graphCollectionInfo == null || _graphCollectionInfo.Count == 0) return null;
-            var list = _graphCollectionInfo.Where(g => g.NumSeries == GraphNumSeries.All && g.TypeSeries == SeriesType.Strength).ToList();
+            var list = _graphCollectionInfo.Where(g => g.NumSeries == GraphNumSeries.MULTIPLE && g.TypeSeries == SeriesType.SERIES_STRENGTH).ToList();
             return list;
         }
 

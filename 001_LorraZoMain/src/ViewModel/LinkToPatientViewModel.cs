@@ -3,7 +3,7 @@
  * to the caller. The constructor loads the patient names through a unit of work and wraps them in
  * a patient list view model, which calls back into this class as its IContainerPatientList
  * container. Selecting, by double-click or by the link command, copies the selected patient's ID
- * into every LINKED_PATIENTID item of the caller's UserInputGroup. Both selecting and cancelling
+ * into every PatientID item of the caller's UserInputGroup. Both selecting and cancelling
  * close the dialog with the same messenger message. The caller reads the result either from that
  * input group or from SelectedPatientID.
  */
@@ -42,7 +42,7 @@ namespace LorraZo.Main.ViewModel
             using (UnitOfWork unitOfWork = new UnitOfWork())
             {
                 ErrorCodeApp retVal = unitOfWork.Patients.GetPatientNamesWithActiveIndication(out patientNameList);
-                if (retVal != ErrorCodeApp.Success)
+                if (retVal != ErrorCodeApp.NONE)
                 {
                     // status update
                     GeneralStatusViewModel gsvm = new GeneralStatusViewModel(Strings.ErrENT_Error,
@@ -59,7 +59,7 @@ namespace LorraZo.Main.ViewModel
 
         /// <summary>
         /// Chains to the default constructor so the list is loaded first, then keeps the group
-        /// whose LINKED_PATIENTID items receive the chosen ID.
+        /// whose PatientID items receive the chosen ID.
         /// </summary>
         public LinkToPatientViewModel(UserInputGroup input)
             : this()
@@ -157,10 +157,10 @@ namespace LorraZo.Main.ViewModel
             if (_userInput != null && _userInput.Items != null)
             {
                 // Every matching item is set, not only the first; the cast requires
-                // LINKED_PATIENTID items to be UserInputItem<int>.
+                // PatientID items to be UserInputItem<int>.
                 foreach (IUserInputItem item in _userInput.Items)
                 {
-                    if (item.ItemType == UserInputItemName.LINKED_PATIENTID)
+                    if (item.ItemType == UserInputItemName.PatientID)
                     {
                         (item as UserInputItem<int>).Value =_selectedPatientID;
                     }

@@ -19,6 +19,8 @@ using LorraZo.Common.HelperFunctions;
 using LorraZo.Main.ViewModelHelper;
 using LorraZo.StringResource;
 using static LorraZo.Model.Enums;
+using TrainingTargetBasis = LorraZo.Model.Enums.TrainingTargetBasis;
+using TrainingClientAdjustment = LorraZo.Model.Enums.TrainingClientAdjustment;
 using System.Windows;
 using LorraZo.DataAccess.Repositories;
 using System.Linq;
@@ -69,8 +71,8 @@ namespace LorraZo.Main.ViewModel
         /// Fallbacks used by SelectedTrainingBaseValue and SelectedClientCanAdjustValue while no
         /// option is selected. InitialiseOptions overwrites them with the stored training defaults.
         /// </summary>
-        private TrainingTargetBasis _defaultSettingTrainingBase = TrainingTargetBasis.Relative;
-        private TrainingClientAdjustment _defaultSettingClientAdjust = TrainingClientAdjustment.TRUE;
+        private TrainingTargetBasis _defaultSettingTrainingBase = TrainingTargetBasis.TEST_RESULT;
+        private TrainingClientAdjustment _defaultSettingClientAdjust = TrainingClientAdjustment.UNLIMITED;
 
         List<QuantityCombinedViewModel> _listQuantityCombo = null;
         List<string> _listExtraOption = null;
@@ -779,7 +781,7 @@ namespace LorraZo.Main.ViewModel
         {
             get 
             {
-                if (SelectedTrainingStage == null) return TrainStage.TRAIN;
+                if (SelectedTrainingStage == null) return TrainStage.TRAIN_POWER;
 
                 return SelectedTrainingStage.Value;
             }
@@ -791,12 +793,12 @@ namespace LorraZo.Main.ViewModel
         /// </summary>
         public bool IsRelativeQ1
         {
-            get { return ShowTrainingBase && SelectedTrainingBaseValue == TrainingTargetBasis.Relative; }
+            get { return ShowTrainingBase && SelectedTrainingBaseValue == TrainingTargetBasis.TEST_RESULT; }
         }
 
         public bool IsHrExercise
         {
-            get { return SelectedQuantity1_ID == QuantityID.HR; }
+            get { return SelectedQuantity1_ID == QuantityID.HR_BPM; }
         }
 
         /// <summary>
@@ -1195,11 +1197,11 @@ namespace LorraZo.Main.ViewModel
             {
                 if (IsStrengthMachine)
                 {
-                    _selectedPause = dataManager.TrainingDefaults.GetTrainingDefaultValue(TrainingDefaultEnum.Pause_Strength_Standard);
+                    _selectedPause = dataManager.TrainingDefaults.GetTrainingDefaultValue(TrainingDefaultEnum.STRENGTH_PAUSE);
                 }
                 else if (IsCardioMachine)
                 {
-                    _selectedPause = dataManager.TrainingDefaults.GetTrainingDefaultValue(TrainingDefaultEnum.Pause_Cardio_Standard);
+                    _selectedPause = dataManager.TrainingDefaults.GetTrainingDefaultValue(TrainingDefaultEnum.CARDIO_PAUSE);
                 }
             }
 
@@ -1207,7 +1209,7 @@ namespace LorraZo.Main.ViewModel
             // value the selection stays null, and the Value properties fall back.
             _selectedTrainingBase = GetSelectedTrainingBase(TrainingBaseOptions, _defaultSettingTrainingBase);
             _selectedClientAdjust = GetSelectedClientAdjust(ClientCanAdjustOptions, _defaultSettingClientAdjust);
-            _selectedTrainingStage = GetSelectedTrainingStage(TrainingStageOptions, TrainStage.TRAIN);
+            _selectedTrainingStage = GetSelectedTrainingStage(TrainingStageOptions, TrainStage.TRAIN_POWER);
 
             // This is the first load with the real PatientID; the earlier call made during
             // InitialiseOptions ran before PatientID was set.
@@ -1237,7 +1239,7 @@ namespace LorraZo.Main.ViewModel
             if (patientID > 0)
             {
                 int oneRM = 0;
-                OneRMType type = OneRMType.Unknown;
+                OneRMType type = OneRMType.TEST;
                 DateTime date = DateTime.MinValue;
 
                 oneRM = TrainingFormula.Get1RM(patientID, GetSelectedExerciseID(), out type, out date);
@@ -1255,7 +1257,7 @@ namespace LorraZo.Main.ViewModel
 
                     OneRMString = ConvertToDisplay.IntWithPrecisionToString(oneRM, prec);
                     OneRMString
-                        += " " + dataProvider.Quantities.GetUnit(QuantityID.Value1RM);
+                        += " " + dataProvider.Quantities.GetUnit(QuantityID.ONE_RM);
 
                     OneRMName = Strings.Quantity_1RM;
                 }
@@ -1264,13 +1266,13 @@ namespace LorraZo.Main.ViewModel
                 // default note; every other type is shown without a suffix.
                 switch (type)
                 {
-                    case OneRMType.InputValue:
+                    case OneRMType.TEST:
                         OneRMString += "  (" + Strings.Label_Test
                                        + " " + ConvertToDisplay.GetShortDateFormattedString(date);
                         OneRMString += ")";
                         break;
 
-                    case OneRMType.LowerBorder:
+                    case OneRMType.DEFAULT:
                         OneRMString += "  (" + StringLibrary.Get1RMDefaultString() + ")";
                         break;
                 }
@@ -1297,7 +1299,7 @@ namespace LorraZo.Main.ViewModel
             if (patientID > 0)
             {
                 int maxHR = 0;
-                MaxHrType type = MaxHrType.None;
+                MaxHrType type = MaxHrType.CONCONI;
                 
                 maxHR = TrainingFormula.GetMaxHr(patientID, GetSelectedExerciseID(), out type);
                 MaxHrString = maxHR.ToString();
@@ -1305,20 +1307,20 @@ namespace LorraZo.Main.ViewModel
                 using (UnitOfWork dataProvider = new UnitOfWork())
                 {
                     MaxHrString +=
-                        " " + dataProvider.Quantities.GetUnit(QuantityID.HR);
+                        " " + dataProvider.Quantities.GetUnit(QuantityID.HR_BPM);
                 }
 
                 switch (type)
                 {
-                    case MaxHrType.Conconi:
+                    case MaxHrType.CONCONI:
                         MaxHrString += " (" + StringLibrary.GetHrMaxConconiString() + ")";
                         break;
 
-                    case MaxHrType.Custom:
+                    case MaxHrType.MANUAL:
                         MaxHrString += " (" + StringLibrary.GetHrMaxCustomString() + ")";
                         break;
 
-                    case MaxHrType.Formula:
+                    case MaxHrType.FORMULA:
                         MaxHrString += " (" + StringLibrary.GetHrMaxFormulaString() + ")";
                         break;
                 }
@@ -1357,25 +1359,25 @@ namespace LorraZo.Main.ViewModel
             // before this call.
             switch (seriesType)
             {
-                case SeriesType.StrengthSeries:
+                case SeriesType.SERIES_STRENGTH:
                     seriesList = new StrengthSeriesListViewModel(this, machineID,
                                                                  GetDefQuantity1(), GetDefQuantity2(),
                                                                  GetDefNumSeries(seriesType), exercise);
                     break;
 
-                case SeriesType.CardioSeries:
+                case SeriesType.SERIES_CARDIO:
                     seriesList = new CardioSeriesListViewModel(this, machineID,
                                                                GetDefQuantity1(), GetDefQuantity2(),
                                                                GetDefNumSeries(seriesType), exercise);
                     break;
 
-                case SeriesType.MillSeries:
+                case SeriesType.SERIES_MILL:
                     seriesList = new MillSeriesListViewModel(this, machineID,
                                                              GetDefQuantity1(), GetDefQuantity2(),
                                                              GetDefNumSeries(seriesType), exercise);
                     break;
 
-                case SeriesType.MotionSeries:
+                case SeriesType.SERIES_MOTION:
                     seriesList = new MotionSeriesListViewModel(this, machineID,
                                                                GetDefQuantity1(), GetDefQuantity2(),
                                                                GetDefNumSeries(seriesType), exercise);
@@ -1443,22 +1445,22 @@ namespace LorraZo.Main.ViewModel
 
             switch (seriesType)
             {
-                case SeriesType.StrengthSeries:
+                case SeriesType.SERIES_STRENGTH:
 
                     // The as cast yields null when the source list is of another concrete type;
                     // the copy constructor then receives null.
                     newSeriesList = new StrengthSeriesListViewModel(this, seriesList as StrengthSeriesListViewModel);
                     break;
 
-                case SeriesType.CardioSeries:
+                case SeriesType.SERIES_CARDIO:
                     newSeriesList = new CardioSeriesListViewModel(this, seriesList as CardioSeriesListViewModel);
                     break;
 
-                case SeriesType.MillSeries:
+                case SeriesType.SERIES_MILL:
                     newSeriesList = new MillSeriesListViewModel(this, seriesList as MillSeriesListViewModel);
                     break;
 
-                case SeriesType.MotionSeries:
+                case SeriesType.SERIES_MOTION:
                     newSeriesList = new MotionSeriesListViewModel(this, seriesList as MotionSeriesListViewModel);
                     break;
 
@@ -1468,16 +1470,16 @@ namespace LorraZo.Main.ViewModel
         }
 
         /// <summary>
-        /// Both values in fixed order: TRUE first, then FALSE, each with its localised label.
+        /// Both values in fixed order: UNLIMITED first, then LIMITED, each with its localised label.
         /// </summary>
         private List<OptionClientAdjust> InitialiseClientCanAdjustOptions()
         {
             return new List<OptionClientAdjust>
                         {
-                            new OptionClientAdjust(StringLibrary.GetTrainingClientAdjustment(TrainingClientAdjustment.TRUE),
-                                                   TrainingClientAdjustment.TRUE),
-                            new OptionClientAdjust(StringLibrary.GetTrainingClientAdjustment(TrainingClientAdjustment.FALSE),
-                                                   TrainingClientAdjustment.FALSE)
+                            new OptionClientAdjust(StringLibrary.GetTrainingClientAdjustment(TrainingClientAdjustment.UNLIMITED),
+                                                   TrainingClientAdjustment.UNLIMITED),
+                            new OptionClientAdjust(StringLibrary.GetTrainingClientAdjustment(TrainingClientAdjustment.LIMITED),
+                                                   TrainingClientAdjustment.LIMITED)
                         };
         }
 
@@ -1488,9 +1490,9 @@ namespace LorraZo.Main.ViewModel
         {
             return new List<OptionTrainingStage>
                         {
-                            new OptionTrainingStage(Strings.TrainStage_Warmup, TrainStage.WARMUP),
-                            new OptionTrainingStage(Strings.TrainStage_Train, TrainStage.TRAIN),
-                            new OptionTrainingStage(Strings.TrainStage_CoolDown, TrainStage.COOLDOWN)
+                            new OptionTrainingStage(Strings.TrainStage_Warmup, TrainStage.WARMING_UP),
+                            new OptionTrainingStage(Strings.TrainStage_Train, TrainStage.TRAIN_POWER),
+                            new OptionTrainingStage(Strings.TrainStage_CoolDown, TrainStage.COOLING_DOWN)
                         };
         }
 
@@ -1551,7 +1553,7 @@ namespace LorraZo.Main.ViewModel
                         TrainingTargetBasis basis = SelectedTrainingBaseValue;
                         switch (basis)
                         {
-                            case TrainingTargetBasis.Relative:
+                            case TrainingTargetBasis.TEST_RESULT:
                                 return dataManager.TrainingDefaults.GetDefStrengthRelativeValue();
 
                             default:
@@ -1579,7 +1581,7 @@ namespace LorraZo.Main.ViewModel
                         TrainingTargetBasis basis = SelectedTrainingBaseValue;
                         switch (basis)
                         {
-                            case TrainingTargetBasis.Relative:
+                            case TrainingTargetBasis.TEST_RESULT:
                                 return dataManager.TrainingDefaults.GetDefHRMaxRelativeValue(MachineID);
 
                             default:
@@ -1660,24 +1662,24 @@ namespace LorraZo.Main.ViewModel
                 {
                     switch (seriesType)
                     {
-                        case SeriesType.StrengthSeries:
+                        case SeriesType.SERIES_STRENGTH:
                             numSeries
-                                = dataManager.TrainingDefaults.GetTrainingDefaultValue(TrainingDefaultEnum.Series_Strength_Standard);
+                                = dataManager.TrainingDefaults.GetTrainingDefaultValue(TrainingDefaultEnum.STRENGTH_SERIES);
                             break;
 
-                        case SeriesType.CardioSeries:
+                        case SeriesType.SERIES_CARDIO:
                             numSeries
-                                = dataManager.TrainingDefaults.GetTrainingDefaultValue(TrainingDefaultEnum.Series_Cardio_Standard);
+                                = dataManager.TrainingDefaults.GetTrainingDefaultValue(TrainingDefaultEnum.CARDIO_STEPS);
                             break;
 
-                        case SeriesType.MillSeries:
+                        case SeriesType.SERIES_MILL:
                             numSeries
-                                = dataManager.TrainingDefaults.GetTrainingDefaultValue(TrainingDefaultEnum.Series_Cardio_Standard);
+                                = dataManager.TrainingDefaults.GetTrainingDefaultValue(TrainingDefaultEnum.CARDIO_STEPS);
                             break;
 
-                        case SeriesType.MotionSeries:
+                        case SeriesType.SERIES_MOTION:
                             numSeries
-                                = dataManager.TrainingDefaults.GetTrainingDefaultValue(TrainingDefaultEnum.Series_Cardio_Standard);
+                                = dataManager.TrainingDefaults.GetTrainingDefaultValue(TrainingDefaultEnum.CARDIO_STEPS);
                             break;
 
                         default:

@@ -49,7 +49,7 @@ namespace LorraZo.Main.ViewModel
         private List<CardioTestViewModel> _cardioTests;
         
         /// <summary>
-        /// Built as the IconDir setting, a backslash and the CardioTestIconSubDir setting. With
+        /// Built as the IMAGE_PATH setting, a backslash and the CARDIO_TEST_ICON_DIR setting. With
         /// settings Icons and Cardio it becomes Icons\Cardio, and the temporary folder below is
         /// Icons\Cardio\Temp.
         /// </summary>
@@ -86,8 +86,8 @@ namespace LorraZo.Main.ViewModel
             {
                 cardioTestsList = _UoW.Tests.GetAllCardioTestsForMachinesInGym();
                 machinesList = _UoW.Machines.GetAllMachinesInGym();
-                _cardioTestIconDir = _UoW.SystemSettings.GetSystemSettingValue(SystemSettingEnum.IconDir) + @"\" +
-                                     _UoW.SystemSettings.GetSystemSettingValue(SystemSettingEnum.CardioTestIconSubDir);
+                _cardioTestIconDir = _UoW.SystemSettings.GetSystemSettingValue(SystemSettingEnum.IMAGE_PATH) + @"\" +
+                                     _UoW.SystemSettings.GetSystemSettingValue(SystemSettingEnum.CARDIO_TEST_ICON_DIR);
             }
             catch (Exception ex) { ErrorLogFile.LogException(ex); }
 

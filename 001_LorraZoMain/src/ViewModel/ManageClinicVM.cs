@@ -54,7 +54,7 @@ namespace LorraZo.Main.ViewModel
             {
                 // load clinics from the repository
                 ErrorCodeApp loadResult = _UoW.ReferClinics.GetReferClinics(out referClinic_list);
-                if (loadResult != ErrorCodeApp.ErrorNone)
+                if (loadResult != ErrorCodeApp.NONE)
                 {
                     IsVMOk = false;
                     LastVMError = loadResult;
@@ -360,13 +360,13 @@ namespace LorraZo.Main.ViewModel
             if (_UoW.Indications.ReferClinicIDInUse(item.ReferClinicID))
             {
                 // The result is read as soon as the notification returns, so the question handler
-                // must have set dialog.Result by then. Any answer other than ResultOk leaves the
+                // must have set dialog.Result by then. Any answer other than BUTTON1 leaves the
                 // clinic untouched.
-                DialogQuestion dialog = new DialogQuestion(DialogEnums.DialogQuestionType.ReferClinicUsedQuestion, Strings.Misc_Yes, Strings.Misc_No);
+                DialogQuestion dialog = new DialogQuestion(DialogEnums.DialogQuestionType.DELETE_CLINIC, Strings.Misc_Yes, Strings.Misc_No);
                 Messenger.NotifyColleagues("SHOW_DIALOG_QUESTION", dialog);
 
                 // did the user choose to go through with deleting the item?
-                if (dialog.Result != DialogQuestionResult.ResultOk)
+                if (dialog.Result != DialogQuestionResult.BUTTON1)
                     return;
 
                 // create list with referClinics to delete if not present to store the current refer clinic id

@@ -62,7 +62,7 @@ namespace LorraZo.Main.ViewModel
 
         private BitmapImage _iconBitmapImage;
         /// <summary>
-        /// Built from the IMAGE_DIRECTORY and COMPANY_LOGO_DIRECTORY settings joined by a
+        /// Built from the IMAGE_PATH and COMPANY_LOGO_DIR settings joined by a
         /// backslash; saved logo files are written here.
         /// </summary>
         private string _logoImageDir;
@@ -113,8 +113,8 @@ namespace LorraZo.Main.ViewModel
             {
                 _companyInfo = _UoW.UserSettings.GetCompanyInfo();
 
-                _logoImageDir = _UoW.SystemSettings.GetSystemSettingValue(SystemSettingEnum.IMAGE_DIRECTORY) +
-                    @"\" + _UoW.SystemSettings.GetSystemSettingValue(SystemSettingEnum.COMPANY_LOGO_DIRECTORY);
+                _logoImageDir = _UoW.SystemSettings.GetSystemSettingValue(SystemSettingEnum.IMAGE_PATH) +
+                    @"\" + _UoW.SystemSettings.GetSystemSettingValue(SystemSettingEnum.COMPANY_LOGO_DIR);
             }
             catch (Exception ex)
             {

@@ -218,7 +218,7 @@ namespace LorraZo.Main.ViewModel
                                                                    out backupFilePath, out backupFilename);
                 // Any code other than NoError counts as failure; the specific code and the file
                 // name go only to the log, never to the screen.
-                if (retVal != ErrorCodeDBBackup.NoError)
+                if (retVal != ErrorCodeDBBackup.NONE)
                 {
                     StatusBackup = Strings.ErrDB_BackupFail + System.Environment.NewLine + Strings.ErrDB_CheckServer + System.Environment.NewLine + Strings.ErrApp_FolderPermCheck;
                     ErrorLogFile.LogDate(StatusBackup);

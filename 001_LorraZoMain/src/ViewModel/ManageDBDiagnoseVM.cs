@@ -94,7 +94,7 @@ namespace LorraZo.Main.ViewModel
                 Step = 1,
                 Desc = StringLibrary.GetDBDiagnoseTaskDescription(1),
                 Done = false,
-                Success = YesNoMaybe.No
+                Success = YesNoMaybe.NO
             };
             _taskList.Add(item);
 
@@ -103,7 +103,7 @@ namespace LorraZo.Main.ViewModel
                 Step = 2,
                 Desc = StringLibrary.GetDBDiagnoseTaskDescription(2),
                 Done = false,
-                Success = YesNoMaybe.No
+                Success = YesNoMaybe.NO
             };
             _taskList.Add(item);
 
@@ -112,7 +112,7 @@ namespace LorraZo.Main.ViewModel
                 Step = 3,
                 Desc = StringLibrary.GetDBDiagnoseTaskDescription(3),
                 Done = false,
-                Success = YesNoMaybe.No
+                Success = YesNoMaybe.NO
             };
             _taskList.Add(item);
 
@@ -462,7 +462,7 @@ namespace LorraZo.Main.ViewModel
             errorCode = Step2_VerifyMySqlConnection(dbSettings, ref errorStr);
             errorStr = StringLibrary.GetErrorCodeAppString(errorCode);
             // Any code other than NoError stops the run at step 2.
-            if (errorCode != ErrorCodeApp.NoError)
+            if (errorCode != ErrorCodeApp.NONE)
             {
                 res = new BackgroundWorkerResult { Step = currentStep, IsSuccess = false, ErrorMsg = errorStr };
                 e.Result = res;
@@ -496,7 +496,7 @@ namespace LorraZo.Main.ViewModel
             errorCode = Step3_VerifyEFConnection(dbSettings, ref errorStr);
             // On failure, errorStr holds the text that Step3_VerifyEFConnection built, including
             // the connection string.
-            if (errorCode != ErrorCodeApp.NoError)
+            if (errorCode != ErrorCodeApp.NONE)
             {
                 res = new BackgroundWorkerResult { Step = currentStep, IsSuccess = false, ErrorMsg = errorStr };
                 e.Result = res;
@@ -524,7 +524,7 @@ namespace LorraZo.Main.ViewModel
 
             // Reached only with NoError, so the result has Step 3 and IsSuccess true, which
             // RunWorkerCompleted reads as complete because 3 equals NumSteps.
-            if (errorCode == ErrorCodeApp.NoError)
+            if (errorCode == ErrorCodeApp.NONE)
             {
                 res = new BackgroundWorkerResult { Step = currentStep, IsSuccess = true, ErrorMsg = "" };
                 e.Result = res;
@@ -575,8 +575,8 @@ namespace LorraZo.Main.ViewModel
             // Built from server, port, username and password only, with no database name passed.
             string connStr = MySqlHelpers.GenerateConnectionString(dbSettings.Server, dbSettings.Port, dbSettings.Username, dbSettings.Password);
             LorraZo.Model.DBLibrary.ConnStringStatus connStringStatus = MySqlHelpers.VerifyConnection(connStr, out detailStr);
-            if (connStringStatus == LorraZo.Model.DBLibrary.ConnStringStatus.Valid)
-                return ErrorCodeApp.NoError;
+            if (connStringStatus == LorraZo.Model.DBLibrary.ConnStringStatus.SUCCESS)
+                return ErrorCodeApp.NONE;
 
             // On failure, the driver's detail and the settings used are appended, with the
             // password replaced by a fixed mask, followed by a hint chosen from the returned
@@ -587,7 +587,7 @@ namespace LorraZo.Main.ViewModel
             errorStr += "\r\n" + "   Username: " + dbSettings.Username;
             errorStr += "\r\n" + "   Password: xxxx";
             errorStr += "\r\n" + StringLibrary.GetConnStringHint(connStringStatus);
-            return ErrorCodeApp.MySQLConnectionError;          
+            return ErrorCodeApp.DB_CONN_FAIL_CHECK_SERVER;          
         }
 
         /// <summary>
@@ -604,8 +604,8 @@ namespace LorraZo.Main.ViewModel
             bool connStatus = UnitOfWork.VerifyEFConnString(connStr);
             if (connStatus == false)
             {
-                errorStr = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.InvalidConnectionString) + ": " + connStr;
-                return ErrorCodeApp.InvalidConnectionString;
+                errorStr = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.DB_CONN_STRING_MYSQL_FAIL) + ": " + connStr;
+                return ErrorCodeApp.DB_CONN_STRING_MYSQL_FAIL;
             }
 
             // A separate UnitOfWork is opened just for this check; the using block disposes it on
@@ -620,12 +620,12 @@ namespace LorraZo.Main.ViewModel
                 {
                     // Any exception from CheckConnection becomes DBConnectionInvalid with the
                     // connection string; the exception itself is not logged.
-                    errorStr = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.DBConnectionInvalid) + ": " + connStr;
-                    return ErrorCodeApp.DBConnectionInvalid;
+                    errorStr = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.DB_CONN_FAIL_CHECK_SERVER) + ": " + connStr;
+                    return ErrorCodeApp.DB_CONN_FAIL_CHECK_SERVER;
                 }                
             }
 
-            return ErrorCodeApp.NoError;
+            return ErrorCodeApp.NONE;
         }
 
         /// <summary>
@@ -646,19 +646,19 @@ namespace LorraZo.Main.ViewModel
             if (task != null)
             {
                 task.Done = true;
-                task.Success = res.IsSuccess ? YesNoMaybe.Yes : YesNoMaybe.No;
+                task.Success = res.IsSuccess ? YesNoMaybe.YES : YesNoMaybe.NO;
 
                 if (res.Step == 1)
                 {
-                    task.Success = YesNoMaybe.No;
+                    task.Success = YesNoMaybe.NO;
                 }
                 if (res.Step == 2)
                 {
-                    task.Success = YesNoMaybe.Maybe;
+                    task.Success = YesNoMaybe.MAYBE;
                 }
                 if (res.Step == 3)
                 {
-                    task.Success = YesNoMaybe.Yes;  
+                    task.Success = YesNoMaybe.YES;  
                 }
             }
 
@@ -716,7 +716,7 @@ namespace LorraZo.Main.ViewModel
                     if (task != null)
                     {
                         task.Done = true;
-                        task.Success = res.IsSuccess ? YesNoMaybe.Yes : YesNoMaybe.No;
+                        task.Success = res.IsSuccess ? YesNoMaybe.YES : YesNoMaybe.NO;
                     }
 
                     // Success counts as complete only at the last step. Any other result shows

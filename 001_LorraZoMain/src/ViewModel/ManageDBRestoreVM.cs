@@ -307,7 +307,7 @@ namespace LorraZo.Main.ViewModel
                 ErrorCodeDBBackup backupresult = MySqlHelpers.BackupDatabase(dbsettings, dbsettings.Database, mysqldumpfile, backupfoldername, ENT_CONSTANTS.DB_BACKUP_FILE_POSTFIX_RESTORE, out outputfilename, out errorstring);
                 // Any backup result other than Success stops here, so the chosen script never runs
                 // over data that has no fresh backup.
-                if (backupresult != ErrorCodeDBBackup.Success)
+                if (backupresult != ErrorCodeDBBackup.NONE)
                 {
                     StatusRestore = Strings.ErrDB_BackupCurrentFail + Environment.NewLine + Strings.ErrDB_CheckServer + Environment.NewLine + Strings.ErrApp_FolderPermCheck + Environment.NewLine + "  " + backupfoldername;
                     ErrorLogFile.LogDate(StatusRestore);

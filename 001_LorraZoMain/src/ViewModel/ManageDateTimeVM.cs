@@ -93,15 +93,15 @@ namespace LorraZo.Main.ViewModel
         {
             List<OptionDTFormat> opts = new List<OptionDTFormat>();
 
-            Model.Enums.DateAndTimeFormat val = Model.Enums.DateAndTimeFormat.USA;
+            Model.Enums.DateAndTimeFormat val = Model.Enums.DateAndTimeFormat.MDY;
             string str = StringLibrary.GetFormattedDateString(val);
             opts.Add(new OptionDTFormat(str, val));
 
-            val = Model.Enums.DateAndTimeFormat.Australia;
+            val = Model.Enums.DateAndTimeFormat.DMY;
             str = StringLibrary.GetFormattedDateString(val);
             opts.Add(new OptionDTFormat(str, val));
 
-            val = Model.Enums.DateAndTimeFormat.Universal;
+            val = Model.Enums.DateAndTimeFormat.YMD;
             str = StringLibrary.GetFormattedDateString(val);
             opts.Add(new OptionDTFormat(str, val));
 
@@ -151,7 +151,7 @@ namespace LorraZo.Main.ViewModel
             {
                 // With nothing selected, USA is used as the format.
                 if (SelectedDtFormat == null)
-                    return Model.Enums.DateAndTimeFormat.USA;
+                    return Model.Enums.DateAndTimeFormat.MDY;
                 
                 return SelectedDtFormat.Value;
             }

@@ -56,12 +56,12 @@ namespace LorraZo.Main.ViewModel
 
             try
             {
-                dbMachinesStrength = _UoW.Machines.Entire_GetMachinesOfType(TypeDevice.Strength);
-                dbMachinesCardio = _UoW.Machines.Entire_GetMachinesOfType(TypeDevice.Cardio);
+                dbMachinesStrength = _UoW.Machines.Entire_GetMachinesOfType(TypeDevice.STRENGTH);
+                dbMachinesCardio = _UoW.Machines.Entire_GetMachinesOfType(TypeDevice.CARDIO);
                 // The directory is the PATH setting, a backslash, then the NAME setting. If any
                 // read throws, the error is logged, the directory stays empty and both machine
                 // lists stay null.
-                _machineIconDir = _UoW.SystemSettings.GetSystemSettingValue(SystemSettingEnum.EQUIP_ICON_LOCATION_PATH) + "\\" + _UoW.SystemSettings.GetSystemSettingValue(SystemSettingEnum.EQUIP_ICON_LOCATION_NAME);
+                _machineIconDir = _UoW.SystemSettings.GetSystemSettingValue(SystemSettingEnum.IMAGE_PATH) + "\\" + _UoW.SystemSettings.GetSystemSettingValue(SystemSettingEnum.MACHINE_ICON_DIR);
             }
             catch (Exception exc)
             {

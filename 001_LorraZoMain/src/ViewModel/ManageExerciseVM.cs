@@ -69,11 +69,11 @@ namespace LorraZo.Main.ViewModel
             // also stays null in that case.
             try
             {
-                exercisesStrength = _UoW.Exercises.GetAllExercisesForMachinesInGymOfType(TypeDevice.Strength); // only show nonremoved ones
-                exercisesCardio   = _UoW.Exercises.GetAllExercisesForMachinesInGymOfType(TypeDevice.Cardio);   // ,,
+                exercisesStrength = _UoW.Exercises.GetAllExercisesForMachinesInGymOfType(TypeDevice.STRENGTH); // only show nonremoved ones
+                exercisesCardio   = _UoW.Exercises.GetAllExercisesForMachinesInGymOfType(TypeDevice.CARDIO);   // ,,
                 machines          = _UoW.Machines.GetAllMachinesInGym();                                       // ,,
 
-                _exerciseIconDir = _UoW.SystemSettings.GetSystemSettingValue(SystemSettingEnum.DIR_ROOT) + "\\" + _UoW.SystemSettings.GetSystemSettingValue(SystemSettingEnum.DIR_EXERCISE_IMAGES);
+                _exerciseIconDir = _UoW.SystemSettings.GetSystemSettingValue(SystemSettingEnum.IMAGE_PATH) + "\\" + _UoW.SystemSettings.GetSystemSettingValue(SystemSettingEnum.EXERCISE_ICON_DIR);
             }
             catch (Exception e)
             {
@@ -545,8 +545,8 @@ namespace LorraZo.Main.ViewModel
                 MachineID = machine.MachineID, // as provided in context
                 ShortName = "",                // as entered in GUI
                 Name = "",                     // as entered in GUI
-                QuantityPrimary = QuantityIDConversion.Convert(QuantityID.FORCE),  // as provided in context (weight/force only)
-                QuantitySecondary = QuantityIDConversion.Convert(QuantityID.NO_QUANTITY),        // as entered in GUI (depends on machine!)
+                QuantityPrimary = QuantityIDConversion.Convert(QuantityID.F_KG),  // as provided in context (weight/force only)
+                QuantitySecondary = QuantityIDConversion.Convert(QuantityID.NONE),        // as entered in GUI (depends on machine!)
                 DefaultTestResult = _UoW.Machines.PreselectDef1RM(machine.MachineID),  // as initialized from machine
                 Icon = "",                     // as entered in GUI
                 InGym = (sbyte)1,              // allways set to true (otherwise the exercise can not be selected!!!)
@@ -571,7 +571,7 @@ namespace LorraZo.Main.ViewModel
 
             // preselect "none/none current" quantity from selected machine
             // explicitly ignore machine's secondary quantity!!! --> use local selection
-            _selectedQuantity2 = GetQuantity2FromID(QuantityID.NO_QUANTITY);
+            _selectedQuantity2 = GetQuantity2FromID(QuantityID.NONE);
 
             // preselect "PLACEHOLDER.svg" icon from selected machine
             {

@@ -100,7 +100,7 @@ namespace LorraZo.Main.ViewModel
            _savePending = false;
 
            // get all directories with Test Reports tagged
-           List<FileLocation> fileDirs = _UoW.FileLocations.GetFileLocationsOfType(FileLocationType.TestReports);
+           List<FileLocation> fileDirs = _UoW.FileLocations.GetFileLocationsOfType(FileLocationType.TEST_REPORT);
            _testReportDirs = new ObservableCollection<FileLocationViewModel>();
            // A null result from the repository leaves the list empty instead of failing in the
            // loop.
@@ -119,7 +119,7 @@ namespace LorraZo.Main.ViewModel
            _currentTestReportDir = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
 
            // get all directories with Training Reports tagged
-           fileDirs = _UoW.FileLocations.GetFileLocationsOfType(FileLocationType.TrainingReports);
+           fileDirs = _UoW.FileLocations.GetFileLocationsOfType(FileLocationType.TRAINING_REPORT);
            _trainingReportDirs = new ObservableCollection<FileLocationViewModel>();
            if (fileDirs != null)
            {
@@ -379,7 +379,7 @@ namespace LorraZo.Main.ViewModel
                 return;
             }
 
-            FileLocation fileLocation = new FileLocation() { Name = selectedPath, DirType = FileLocationType.TestReports };
+            FileLocation fileLocation = new FileLocation() { Name = selectedPath, DirType = FileLocationType.TEST_REPORT };
             // The insert is staged in the unit of work. The list is updated directly so the new
             // folder shows before it is saved.
             _UoW.FileLocations.Insert(fileLocation);
@@ -414,7 +414,7 @@ namespace LorraZo.Main.ViewModel
                 return;
             }
 
-            FileLocation fileLocation = new FileLocation() { Name = selectedPath, DirType = FileLocationType.TrainingReports };
+            FileLocation fileLocation = new FileLocation() { Name = selectedPath, DirType = FileLocationType.TRAINING_REPORT };
             _UoW.FileLocations.Insert(fileLocation);
 
             FileLocationViewModel flvm = new FileLocationViewModel(this, fileLocation);
@@ -460,10 +460,10 @@ namespace LorraZo.Main.ViewModel
                 // empty.
                 switch (item.DirType)
                 {
-                    case FileLocationType.TestReports:
+                    case FileLocationType.TEST_REPORT:
                         typeMessage = Strings.Label_TestReports;
                         break;
-                    case FileLocationType.TrainingReports:
+                    case FileLocationType.TRAINING_REPORT:
                         typeMessage = Strings.Label_TrainingReports;
                         break;
                 }
@@ -480,11 +480,11 @@ namespace LorraZo.Main.ViewModel
                 // already-exists warning and returns an empty string.
                 switch (item.DirType)
                 {
-                    case FileLocationType.TestReports:
+                    case FileLocationType.TEST_REPORT:
                         exists = FileLocationExists(_testReportDirs, selectedPath);
                         statusMessage = Strings.TitleStatus_AddTestReportLocation;
                         break;
-                    case FileLocationType.TrainingReports:
+                    case FileLocationType.TRAINING_REPORT:
                         exists = FileLocationExists(_trainingReportDirs, selectedPath);
                         statusMessage = Strings.TitleStatus_AddTrainingReportLocation;
                         break;
@@ -527,11 +527,11 @@ namespace LorraZo.Main.ViewModel
                 // For a DirType not handled here, the delete is still staged but no list changes.
                 switch (item.DirType)
                 {
-                    case FileLocationType.TestReports:
+                    case FileLocationType.TEST_REPORT:
                         _testReportDirs.Remove(item);
                         OnPropertyChanged("ContainsTestReports");
                         break;
-                    case FileLocationType.TrainingReports:
+                    case FileLocationType.TRAINING_REPORT:
                         _trainingReportDirs.Remove(item);
                         OnPropertyChanged("ContainsTrainingReports");
                         break;

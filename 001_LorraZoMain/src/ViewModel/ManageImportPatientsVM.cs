@@ -536,7 +536,7 @@ namespace LorraZo.Main.ViewModel
 
         private void Import()
         {
-            ErrorCodeApp err = ErrorCodeApp.Success;
+            ErrorCodeApp err = ErrorCodeApp.NONE;
 
             if (ExtractSuccess && !ImportDone)
             {
@@ -545,20 +545,20 @@ namespace LorraZo.Main.ViewModel
                     // Groups are saved in the fixed order existing, new, incomplete, and each step
                     // runs only while err is still Success. If new patients fail, incomplete ones
                     // are skipped and keep a false flag, while existing ones stay saved.
-                    if (err == ErrorCodeApp.Success && ImportExistingPatients)
+                    if (err == ErrorCodeApp.NONE && ImportExistingPatients)
                     {
                         err = SaveExistingPatients();
-                        _successExisting = (err == ErrorCodeApp.Success);
+                        _successExisting = (err == ErrorCodeApp.NONE);
                     }
-                    if (err == ErrorCodeApp.Success && ImportNewPatients)
+                    if (err == ErrorCodeApp.NONE && ImportNewPatients)
                     {
                         err = SaveNewPatients();
-                        _successNew = (err == ErrorCodeApp.Success);
+                        _successNew = (err == ErrorCodeApp.NONE);
                     }
-                    if (err == ErrorCodeApp.Success && ImportIncompletePatients)
+                    if (err == ErrorCodeApp.NONE && ImportIncompletePatients)
                     {
                         err = SaveIncompletePatients();
-                        _successIncomplete = (err == ErrorCodeApp.Success);
+                        _successIncomplete = (err == ErrorCodeApp.NONE);
                     }
 
                     // Set even on failure, which blocks a second attempt until SelectFile resets
@@ -566,7 +566,7 @@ namespace LorraZo.Main.ViewModel
                     ImportDone = true;
                     OnPropertyChanged("ImportMessage");
 
-                    if (err == ErrorCodeApp.Success)
+                    if (err == ErrorCodeApp.NONE)
                     {
                         ImportResult = Strings.Status_ImportSuccessful;
                     }
@@ -791,7 +791,7 @@ namespace LorraZo.Main.ViewModel
                 if (height != 0) pExisting.Height = (short)height;
                 if (weight != 0) pExisting.Weight = (short)weight;
                 // Gender text "0" gives Male, and any other non-empty text gives Female.
-                if (!genderasstring.IsStringEmpty()) pExisting.GenderEnum = (genderasstring == "0") ? Gender.Male : Gender.Female;
+                if (!genderasstring.IsStringEmpty()) pExisting.GenderEnum = (genderasstring == "0") ? Gender.MALE : Gender.FEMALE;
                 pExisting.UpdateDate = DateTime.Today;
 
                 // A patient still invalid after the merge is patched by MakePatientSaveable and
@@ -816,7 +816,7 @@ namespace LorraZo.Main.ViewModel
                     DateOfBirth = dob ?? TrainingFormula.DEFAULT_DOB(),
                     Height = (short)height,
                     Weight = (short)weight,
-                    GenderEnum = (genderasstring == "0") ? Gender.Male : Gender.Female,
+                    GenderEnum = (genderasstring == "0") ? Gender.MALE : Gender.FEMALE,
                     CreationDate = DateTime.Today,
                     UpdateDate = DateTime.Today,
                     Country = "",
@@ -856,7 +856,7 @@ namespace LorraZo.Main.ViewModel
 
         private ErrorCodeApp SaveNewPatients()
         {
-            if (NewPatients == null) return ErrorCodeApp.Success;
+            if (NewPatients == null) return ErrorCodeApp.NONE;
 
             // Each group is inserted through its own unit of work, so one group's save does not
             // depend on another's; an exception while inserting or saving is logged and returned
@@ -874,14 +874,14 @@ namespace LorraZo.Main.ViewModel
                 catch (Exception e)
                 {
                     Logger.ErrorLogFile.LogException(e);
-                    return ErrorCodeApp.SaveData_UnknownRetryElseAssistance;
+                    return ErrorCodeApp.DB_PROVIDER_FAIL;
                 }
             }
         }
 
         private ErrorCodeApp SaveIncompletePatients()
         {
-            if (IncompletePatients == null) return ErrorCodeApp.Success;
+            if (IncompletePatients == null) return ErrorCodeApp.NONE;
 
             // Same pattern as SaveNewPatients, applied to the incomplete group.
             using (UnitOfWork UoW = new UnitOfWork())
@@ -897,7 +897,7 @@ namespace LorraZo.Main.ViewModel
                 catch (Exception e)
                 {
                     Logger.ErrorLogFile.LogException(e);
-                    return ErrorCodeApp.SaveData_UnknownRetryElseAssistance;
+                    return ErrorCodeApp.DB_PROVIDER_FAIL;
                 }
             }
         }

@@ -66,7 +66,7 @@ namespace LorraZo.Main.ViewModel
                 // On an error code the constructor returns early, with IsVMOk false and the code
                 // in LastVMError. _injuries then stays null, so Injuries returns null and
                 // InjuryExists reports false for any name.
-                if (errorCode != ErrorCodeApp.NoError)
+                if (errorCode != ErrorCodeApp.NONE)
                 {
                     IsVMOk = false;
                     LastVMError = errorCode;

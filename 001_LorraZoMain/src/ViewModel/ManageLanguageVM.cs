@@ -46,10 +46,10 @@ namespace LorraZo.Main.ViewModel
             _languageOptions = InitialiseLanguageOptions();
             // When no language is stored, the code "en" is used; LanguageCode.Convert turns the
             // code into an enum value, which is then looked up among the six options.
-            string language = (App.Current.Properties.Contains(AppProperty.PROP_STRING_SELECTEDLANGUAGE)) ? (string)App.Current.Properties[AppProperty.PROP_STRING_SELECTEDLANGUAGE] : "en";
+            string language = (App.Current.Properties.Contains(AppProperty.LANGUAGE)) ? (string)App.Current.Properties[AppProperty.LANGUAGE] : "en";
             LanguageEnum currentlanguage = LanguageCode.Convert(language);
             // If the converted value is not one of the six options, the lookup yields null and
-            // SelectedLanguageValue falls back to English_UK, so a save would switch to that
+            // SelectedLanguageValue falls back to ENGLISH, so a save would switch to that
             // language.
             _selectedLanguage = GetSelectedLanguage(_languageOptions, currentlanguage);
 
@@ -89,17 +89,17 @@ namespace LorraZo.Main.ViewModel
             List<OptionLanguage> options = new List<OptionLanguage>();
             LanguageEnum lang;
 
-            lang = LanguageEnum.English_UK;
+            lang = LanguageEnum.ENGLISH;
             options.Add(new OptionLanguage(StringLibrary.GetLanguageString(lang), lang));
-            lang = LanguageEnum.English_US;
+            lang = LanguageEnum.ENGLISH_US;
             options.Add(new OptionLanguage(StringLibrary.GetLanguageString(lang), lang));
-            lang = LanguageEnum.Hungarian;
+            lang = LanguageEnum.HUNGARIAN;
 	        options.Add(new OptionLanguage(StringLibrary.GetLanguageString(lang), lang));
-            lang = LanguageEnum.German;
+            lang = LanguageEnum.GERMAN;
             options.Add(new OptionLanguage(StringLibrary.GetLanguageString(lang), lang));
-            lang = LanguageEnum.Italian;
+            lang = LanguageEnum.ITALIAN;
             options.Add(new OptionLanguage(StringLibrary.GetLanguageString(lang), lang));
-            lang = LanguageEnum.French;
+            lang = LanguageEnum.FRENCH;
             options.Add(new OptionLanguage(StringLibrary.GetLanguageString(lang), lang));
 
             return options;
@@ -144,7 +144,7 @@ namespace LorraZo.Main.ViewModel
         }
 
         /// <summary>
-        /// Falls back to English_UK when nothing is selected, for example when the stored culture
+        /// Falls back to ENGLISH when nothing is selected, for example when the stored culture
         /// matched none of the options.
         /// </summary>
         public LanguageEnum SelectedLanguageValue
@@ -157,7 +157,7 @@ namespace LorraZo.Main.ViewModel
                 }
                 else
                 {
-                    return LanguageEnum.English_UK;
+                    return LanguageEnum.ENGLISH;
                 }
             }
         }
@@ -251,7 +251,7 @@ namespace LorraZo.Main.ViewModel
                 // Converts back to a culture code, which is the form the constructor reads from
                 // the application properties the next time this sheet is created.
                 string culture = LanguageCode.Convert(newLanguage);
-                App.Current.Properties[AppProperty.PROP_STRING_SELECTEDLANGUAGE] = culture;
+                App.Current.Properties[AppProperty.LANGUAGE] = culture;
 
                 // Set the UI culture and the culture for the current thread, so that the
                 // correct language string is displayed
@@ -295,7 +295,7 @@ namespace LorraZo.Main.ViewModel
 
         /// <summary>
         /// Returns true only when local settings exist, pass IsDBSettingsValid, and the
-        /// init-and-test call reports ErrorCodeApp.None; any earlier failure returns false without
+        /// init-and-test call reports ErrorCodeApp.NONE; any earlier failure returns false without
         /// initialising.
         /// </summary>
         private bool InitialiseLocalDatabase()
@@ -316,7 +316,7 @@ namespace LorraZo.Main.ViewModel
 
             //init local db
             ErrorCodeApp err = MySqlHelpers.InitAndTestLocalDBSettings(settings);
-            return (err == ErrorCodeApp.None);
+            return (err == ErrorCodeApp.NONE);
         }
 
         /// <summary>

@@ -560,11 +560,11 @@ namespace LorraZo.Main.ViewModel
 
         private void DeleteField1()
         {
-            DialogQuestion question = new DialogQuestion(DialogEnums.DialogQuestionType.YesNo, Strings.Misc_Yes, Strings.Misc_No);
+            DialogQuestion question = new DialogQuestion(DialogEnums.DialogQuestionType.DELETE_PATIENT_DATA, Strings.Misc_Yes, Strings.Misc_No);
             // The question is sent through the messenger and its Result is read right after, so
             // any answer other than Yes, including no answer, cancels the delete.
             Messenger.NotifyColleagues("SHOW_DIALOG_QUESTION", question);
-            if (question.Result != DialogQuestionResult.Yes)
+            if (question.Result != DialogQuestionResult.BUTTON1)
             {
                 return;
             }
@@ -590,9 +590,9 @@ namespace LorraZo.Main.ViewModel
 
         private void DeleteField2()
         {
-            DialogQuestion question = new DialogQuestion(DialogEnums.DialogQuestionType.YesNo, Strings.Misc_Yes, Strings.Misc_No);
+            DialogQuestion question = new DialogQuestion(DialogEnums.DialogQuestionType.DELETE_PATIENT_DATA, Strings.Misc_Yes, Strings.Misc_No);
             Messenger.NotifyColleagues("SHOW_DIALOG_QUESTION", question);
-            if (question.Result != DialogQuestionResult.Yes)
+            if (question.Result != DialogQuestionResult.BUTTON1)
             {
                 return;
             }

@@ -116,7 +116,7 @@ namespace LorraZo.Main.ViewModel
             {
                 // populate list of physio objects
                 var errorCodeApp = _UoW.Physios.GetPhysios(ref psysGroups);
-                if (errorCodeApp != ErrorCodeApp.NotSet)
+                if (errorCodeApp != ErrorCodeApp.NONE)
                 {
                     IsVMOk = false;
                     LastVMError = errorCodeApp;
@@ -397,12 +397,12 @@ namespace LorraZo.Main.ViewModel
             // are deleted without asking.
             if (_UoW.Indications.PhysioIDInUse(item.PhysioID))
             {
-                var fullStatus = new DialogQuestion(DialogQuestionType.DeletePhysio, Strings.Misc_Yes, Strings.Misc_No);
+                var fullStatus = new DialogQuestion(DialogQuestionType.DELETE_PHYSIO, Strings.Misc_Yes, Strings.Misc_No);
                 Messenger.NotifyColleagues("SHOW_DIALOG_QUESTION", fullStatus);
                 // Result is read straight after NotifyColleagues returns, so this relies on the
                 // dialog handler filling it in before it returns. Any answer other than yes leaves
                 // the physio untouched.
-                if (fullStatus.Result != DialogQuestionResult.WasYes)
+                if (fullStatus.Result != DialogQuestionResult.BUTTON1)
                     return;
 
                 // remember the ID so it is removed from the indications on saving.

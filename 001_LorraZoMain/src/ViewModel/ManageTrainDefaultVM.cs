@@ -65,7 +65,7 @@ namespace LorraZo.Main.ViewModel
         /// Returned by SelectedStrengthTrainBaseValue and SelectedHrTrainBaseValue when no option
         /// is selected, so a save with an empty combo box writes RM into the entity.
         /// </summary>
-        private TrainingTargetBasis _defaultTrainingBase = TrainingTargetBasis.RM; //for safe, in case problems between ListSelectedItem and enum
+        private TrainingTargetBasis _defaultTrainingBase = TrainingTargetBasis.TEST_RESULT; //for safe, in case problems between ListSelectedItem and enum
 
         #endregion
 
@@ -165,38 +165,38 @@ namespace LorraZo.Main.ViewModel
             // those settings.
             try
             {
-                _strengthTrainBaseDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.StrengthTrainBase);
+                _strengthTrainBaseDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.STRENGTH_TRAIN_BASE);
 
-                _strengthTargetPercDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.StrengthTargetPerc);
-                _strengthRepsDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.StrengthReps);
-                _strengthTimeDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.StrengthTime);
-                _strengthSeriesDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.StrengthSeries);
-                _strengthPauseDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.StrengthPause);
+                _strengthTargetPercDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.STRENGTH_TARGET_PERC);
+                _strengthRepsDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.STRENGTH_REPS);
+                _strengthTimeDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.STRENGTH_TIME);
+                _strengthSeriesDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.STRENGTH_SERIES);
+                _strengthPauseDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.STRENGTH_PAUSE);
 
-                _hrTrainBaseDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.HRTrainBase);
+                _hrTrainBaseDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.HR_TRAIN_BASE);
 
-                _cardioTimeDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.CardioTime);
-                _cardioStepsDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.CardioSteps);
-                _cardioPauseDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.CardioPause);
+                _cardioTimeDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.CARDIO_TIME);
+                _cardioStepsDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.CARDIO_STEPS);
+                _cardioPauseDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.CARDIO_PAUSE);
 
-                _bikePercMaxHRDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.BikePercMaxHR);
-                _bikePowerDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.BikePower);
-                _bikeTorqueDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.BikeTorque);
-                _bikeDistDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.BikeDist);
+                _bikePercMaxHRDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.BIKE_PERC_MAX_HR);
+                _bikePowerDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.BIKE_POWER);
+                _bikeTorqueDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.BIKE_TORQUE);
+                _bikeDistDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.BIKE_DIST);
 
-                _stepPercMaxHRDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.StepPercMaxHR);
-                _stepLevelDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.StepLevel);
-                _stepDistDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.StepDist);
+                _stepPercMaxHRDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.STEP_PERC_MAX_HR);
+                _stepLevelDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.STEP_LEVEL);
+                _stepDistDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.STEP_DIST);
 
-                _motionPercMaxHRDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.MotionPercMaxHR);
-                _motionSpeedDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.MotionSpeed);
-                _motionDistDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.MotionDist);
-                _motionEnergyDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.MotionEnergy);
+                _motionPercMaxHRDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.MOTION_PERC_MAX_HR);
+                _motionSpeedDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.MOTION_SPEED);
+                _motionDistDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.MOTION_DIST);
+                _motionEnergyDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.MOTION_ENERGY);
 
-                _millPercMaxHRDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.MillPercMaxHR);
-                _millSpeedDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.MillSpeed);
+                _millPercMaxHRDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.MILL_PERC_MAX_HR);
+                _millSpeedDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.MILL_SPEED);
 
-                _trainClientAdjustmentDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.TrainClientAdjustment);
+                _trainClientAdjustmentDist = _UoW.TrainingDefaults.GetTrainingDefaultSetting(TrainingDefaultEnum.TRAIN_CLIENT_ADJUST);
             }
             catch (Exception e)
             {
@@ -320,7 +320,7 @@ namespace LorraZo.Main.ViewModel
                 MachineQuantity mq;
                 // Keyed by 100, the first of the ids whose names form BikeName, and by the
                 // converted POWER quantity id.
-                mq = uow.MachineQuantities.GetByPrimaryKey(100, QuantityIDConversion.Convert(QuantityID.POWER));
+                mq = uow.MachineQuantities.GetByPrimaryKey(100, QuantityIDConversion.Convert(QuantityID.POWER_W));
                 // When the row is missing, Min, Max, Step and Prec stay 0 and the unit stays null.
                 // The same holds for every lookup in this block.
                 if (mq != null)
@@ -333,7 +333,7 @@ namespace LorraZo.Main.ViewModel
                 }
 
                 // Torque limits come from the same key 100 with the CYCLE_TORQUE quantity.
-                mq = uow.MachineQuantities.GetByPrimaryKey(100, QuantityIDConversion.Convert(QuantityID.CYCLE_TORQUE));
+                mq = uow.MachineQuantities.GetByPrimaryKey(100, QuantityIDConversion.Convert(QuantityID.TORQUE_NM));
                 if (mq != null)
                 {
                     BikeTorqueMin = mq.MinVal;
@@ -345,7 +345,7 @@ namespace LorraZo.Main.ViewModel
 
                 // Bike distance limits, also read from 100 only, although BikeName joins the names
                 // of 100, 101 and 102.
-                mq = uow.MachineQuantities.GetByPrimaryKey(100, QuantityIDConversion.Convert(QuantityID.DISTANCE_BIKE));
+                mq = uow.MachineQuantities.GetByPrimaryKey(100, QuantityIDConversion.Convert(QuantityID.DIST_KM));
                 if (mq != null)
                 {
                     BikeDistMin = mq.MinVal;
@@ -365,7 +365,7 @@ namespace LorraZo.Main.ViewModel
                 }
 
                 // Stepper distance from 130, the first id in StepName.
-                mq = uow.MachineQuantities.GetByPrimaryKey(130, QuantityIDConversion.Convert(QuantityID.DISTANCE_STEP));
+                mq = uow.MachineQuantities.GetByPrimaryKey(130, QuantityIDConversion.Convert(QuantityID.DIST_M));
                 if (mq != null)
                 {
                     StepDistMin = mq.MinVal;
@@ -376,7 +376,7 @@ namespace LorraZo.Main.ViewModel
                 }
 
                 // Motion speed limits from 50, the id whose name is QualaFenName.
-                mq = uow.MachineQuantities.GetByPrimaryKey(50, QuantityIDConversion.Convert(QuantityID.SPEED));
+                mq = uow.MachineQuantities.GetByPrimaryKey(50, QuantityIDConversion.Convert(QuantityID.V_KMH));
                 if (mq != null)
                 {
                     MotionSpeedMin = mq.MinVal;
@@ -386,9 +386,9 @@ namespace LorraZo.Main.ViewModel
                     MotionSpeedUnit = mq.quantity.Unit;
                 }
 
-                // Motion distance is read with the DISTANCE_STEP quantity for 50, the same
+                // Motion distance is read with the DIST_M quantity for 50, the same
                 // quantity used for MotionDistanceName below.
-                mq = uow.MachineQuantities.GetByPrimaryKey(50, QuantityIDConversion.Convert(QuantityID.DISTANCE_STEP));
+                mq = uow.MachineQuantities.GetByPrimaryKey(50, QuantityIDConversion.Convert(QuantityID.DIST_M));
                 if (mq != null)
                 {
                     MotionDistMin = mq.MinVal;
@@ -400,11 +400,11 @@ namespace LorraZo.Main.ViewModel
 
                 // Must be set before the energy block, which picks its unit and its conversion
                 // from it.
-                _useJoules = uow.UserSettings.GetUnitEnergy() == QuantityID.ENERGYMETABOLIC_JOULES;
+                _useJoules = uow.UserSettings.GetUnitEnergy() == QuantityID.ENERGY_KJ;
 
                 // The energy row for 50 supplies the kcal limits and the precision used for every
                 // later kcal/kJ conversion.
-                mq = uow.MachineQuantities.GetByPrimaryKey(50, QuantityIDConversion.Convert(QuantityID.ENERGY));
+                mq = uow.MachineQuantities.GetByPrimaryKey(50, QuantityIDConversion.Convert(QuantityID.ENERGY_KCAL));
                 if (mq != null)
                 {
                     _kcalPrecision = mq.Prec;
@@ -428,7 +428,7 @@ namespace LorraZo.Main.ViewModel
                         MotionEnergyPrec = 0;
                         // The unit text comes from the joules quantity because the row's own unit
                         // is the kcal one.
-                        MotionEnergyUnit = uow.Quantities.GetUnit(QuantityID.ENERGYMETABOLIC_JOULES);
+                        MotionEnergyUnit = uow.Quantities.GetUnit(QuantityID.ENERGY_KJ);
                     }
                     else
                     {
@@ -457,7 +457,7 @@ namespace LorraZo.Main.ViewModel
                 }
 
                 // Treadmill speed from 26, the id whose name is ENMillName.
-                mq = uow.MachineQuantities.GetByPrimaryKey(26, QuantityIDConversion.Convert(QuantityID.SPEED));
+                mq = uow.MachineQuantities.GetByPrimaryKey(26, QuantityIDConversion.Convert(QuantityID.V_KMH));
                 if (mq != null)
                 {
                     MillSpeedMin = mq.MinVal;
@@ -479,18 +479,18 @@ namespace LorraZo.Main.ViewModel
                 // Percent unit plus the 1RM label with a space between, for the strength target
                 // field.
                 Perc1RMName = PercentUnit + " " + Strings.Quantity_1RM;
-                PercHrMaxName = uow.Quantities.GetName(QuantityID.HR_PERC);
-                RepsName = uow.Quantities.GetName(QuantityID.REPETITIONS);
-                TimeName = uow.Quantities.GetName(QuantityID.TIME);
-                PowerName = uow.Quantities.GetName(QuantityID.POWER);
-                TorqueName = uow.Quantities.GetName(QuantityID.CYCLE_TORQUE);
-                BikeDistanceName = uow.Quantities.GetName(QuantityID.DISTANCE_BIKE);
-                StepDistanceName = uow.Quantities.GetName(QuantityID.DISTANCE_STEP);
-                // Uses the same DISTANCE_STEP quantity name as the stepper distance.
-                MotionDistanceName = uow.Quantities.GetName(QuantityID.DISTANCE_STEP);
+                PercHrMaxName = uow.Quantities.GetName(QuantityID.HR_MAX_PERC);
+                RepsName = uow.Quantities.GetName(QuantityID.REPS);
+                TimeName = uow.Quantities.GetName(QuantityID.TIME_S);
+                PowerName = uow.Quantities.GetName(QuantityID.POWER_W);
+                TorqueName = uow.Quantities.GetName(QuantityID.TORQUE_NM);
+                BikeDistanceName = uow.Quantities.GetName(QuantityID.DIST_KM);
+                StepDistanceName = uow.Quantities.GetName(QuantityID.DIST_M);
+                // Uses the same DIST_M quantity name as the stepper distance.
+                MotionDistanceName = uow.Quantities.GetName(QuantityID.DIST_M);
                 LevelName = uow.Quantities.GetName(QuantityID.LEVEL);
-                SpeedName = uow.Quantities.GetName(QuantityID.SPEED);
-                EnergyName = uow.Quantities.GetName(QuantityID.ENERGY);
+                SpeedName = uow.Quantities.GetName(QuantityID.V_KMH);
+                EnergyName = uow.Quantities.GetName(QuantityID.ENERGY_KCAL);
             }
 
             #endregion
@@ -498,7 +498,7 @@ namespace LorraZo.Main.ViewModel
             #region Client can adjust
 
             // Built after the entities so the stored value can be matched. With no entity,
-            // DB_TrainClientAdjustment returns NoWay, so NoWay is preselected.
+            // DB_TrainClientAdjustment returns LIMITED, so LIMITED is preselected.
             _clientCanAdjustOptions = InitialiseClientCanAdjustOptions();
             _selectedClientAdjust = GetSelectedClientAdjust(_clientCanAdjustOptions, this.DB_TrainClientAdjustment);
 
@@ -510,14 +510,14 @@ namespace LorraZo.Main.ViewModel
         }
 
         /// <summary>
-        /// Two options in this order, DuringTrain then NoWay. Their labels come from StringLibrary
+        /// Two options in this order, UNLIMITED then LIMITED. Their labels come from StringLibrary
         /// and their Value is the enum used to match the stored setting.
         /// </summary>
         private List<OptionClientAdjust> InitialiseClientCanAdjustOptions()
         {
             List<OptionClientAdjust> options = new List<OptionClientAdjust>();
-            options.Add(new OptionClientAdjust(StringLibrary.GetTrainingClientAdjustment(TrainingClientAdjustment.DuringTrain), TrainingClientAdjustment.DuringTrain));
-            options.Add(new OptionClientAdjust(StringLibrary.GetTrainingClientAdjustment(TrainingClientAdjustment.NoWay), TrainingClientAdjustment.NoWay));
+            options.Add(new OptionClientAdjust(StringLibrary.GetTrainingClientAdjustment(TrainingClientAdjustment.UNLIMITED), TrainingClientAdjustment.UNLIMITED));
+            options.Add(new OptionClientAdjust(StringLibrary.GetTrainingClientAdjustment(TrainingClientAdjustment.LIMITED), TrainingClientAdjustment.LIMITED));
 
             return options;
         }
@@ -1214,7 +1214,7 @@ namespace LorraZo.Main.ViewModel
                 {
                     return LorraZo.Model.TrainingTargetBasis.Convert((sbyte)_strengthTrainBaseDist.DefaultVal);
                 }
-                return TrainingTargetBasis.None;
+                return TrainingTargetBasis.TEST_RESULT;
             }
             set
             {
@@ -1277,7 +1277,7 @@ namespace LorraZo.Main.ViewModel
                 {
                     return LorraZo.Model.TrainingTargetBasis.Convert((sbyte)_hrTrainBaseDist.DefaultVal);
                 }
-                return TrainingTargetBasis.None;
+                return TrainingTargetBasis.TEST_RESULT;
             }
             set
             {
@@ -1311,7 +1311,7 @@ namespace LorraZo.Main.ViewModel
         }
 
         /// <summary>
-        /// With no selection this gives DuringTrain, while DB_TrainClientAdjustment gives NoWay
+        /// With no selection this gives UNLIMITED, while DB_TrainClientAdjustment gives LIMITED
         /// when the entity is missing; the two fallbacks differ.
         /// </summary>
         public TrainingClientAdjustment SelectedClientAdjustValue
@@ -1320,7 +1320,7 @@ namespace LorraZo.Main.ViewModel
             {
                 if (SelectedClientAdjust == null)
                 {
-                    return TrainingClientAdjustment.DuringTrain;
+                    return TrainingClientAdjustment.UNLIMITED;
                 }
                 return SelectedClientAdjust.Value; 
             }
@@ -1338,7 +1338,7 @@ namespace LorraZo.Main.ViewModel
                 {
                     return LorraZo.Model.TrainingClientAdjustment.Convert((sbyte)_trainClientAdjustmentDist.DefaultVal);
                 }
-                return TrainingClientAdjustment.NoWay;
+                return TrainingClientAdjustment.LIMITED;
             }
             set
             {
@@ -1526,7 +1526,7 @@ namespace LorraZo.Main.ViewModel
                 if (_strengthTrainBaseOptions == null)
                 {
                     _strengthTrainBaseOptions = TrainingBaseOptionsCreation.InitialiseStrengthList();
-                    _selectedStrengthTrainBase = GetSelectedTrainingBase(_strengthTrainBaseOptions, TrainingTargetBasis.RM);
+                    _selectedStrengthTrainBase = GetSelectedTrainingBase(_strengthTrainBaseOptions, TrainingTargetBasis.TEST_RESULT);
                 }
                 return _strengthTrainBaseOptions;
             }
@@ -1542,14 +1542,14 @@ namespace LorraZo.Main.ViewModel
                 if (_hrTrainBaseOptions == null)
                 {
                     _hrTrainBaseOptions = TrainingBaseOptionsCreation.InitialiseHRList();
-                    _selectedHrTrainBase = GetSelectedTrainingBase(_hrTrainBaseOptions, TrainingTargetBasis.RM);
+                    _selectedHrTrainBase = GetSelectedTrainingBase(_hrTrainBaseOptions, TrainingTargetBasis.TEST_RESULT);
                 }
                 return _hrTrainBaseOptions;
             }
         }
 
         /// <summary>
-        /// The fallback selects DuringTrain, not the stored value.
+        /// The fallback selects UNLIMITED, not the stored value.
         /// </summary>
         public List<OptionClientAdjust> ClientCanAdjustOptions
         {
@@ -1558,7 +1558,7 @@ namespace LorraZo.Main.ViewModel
                 if (_clientCanAdjustOptions == null)
                 {
                     _clientCanAdjustOptions = InitialiseClientCanAdjustOptions();
-                    _selectedClientAdjust = GetSelectedClientAdjust(_clientCanAdjustOptions, TrainingClientAdjustment.DuringTrain);
+                    _selectedClientAdjust = GetSelectedClientAdjust(_clientCanAdjustOptions, TrainingClientAdjustment.UNLIMITED);
                 }
                 return _clientCanAdjustOptions;
             }
@@ -1666,11 +1666,11 @@ namespace LorraZo.Main.ViewModel
 
             // Uses the fields, not the lazy properties. If RM is missing from a list, the
             // selection becomes null and a later save still writes RM through the fallback.
-            SelectedStrengthTrainBase = GetSelectedTrainingBase(_strengthTrainBaseOptions, TrainingTargetBasis.RM);
-            SelectedHrTrainBase = GetSelectedTrainingBase(_hrTrainBaseOptions, TrainingTargetBasis.RM);
+            SelectedStrengthTrainBase = GetSelectedTrainingBase(_strengthTrainBaseOptions, TrainingTargetBasis.TEST_RESULT);
+            SelectedHrTrainBase = GetSelectedTrainingBase(_hrTrainBaseOptions, TrainingTargetBasis.TEST_RESULT);
 
-            // Resets the client adjustment to DuringTrain, the first option in the list.
-            SelectedClientAdjust = GetSelectedClientAdjust(_clientCanAdjustOptions, TrainingClientAdjustment.DuringTrain);
+            // Resets the client adjustment to UNLIMITED, the first option in the list.
+            SelectedClientAdjust = GetSelectedClientAdjust(_clientCanAdjustOptions, TrainingClientAdjustment.UNLIMITED);
         }
 
         #endregion
@@ -1729,7 +1729,7 @@ namespace LorraZo.Main.ViewModel
                     // bounds rather than the kJ display limits.
                     using (UnitOfWork uow = new UnitOfWork())
                     {
-                        mq = uow.MachineQuantities.GetByPrimaryKey(50, QuantityIDConversion.Convert(QuantityID.ENERGY));
+                        mq = uow.MachineQuantities.GetByPrimaryKey(50, QuantityIDConversion.Convert(QuantityID.ENERGY_KCAL));
                     }
                     // Without the row the kcal value is stored unclamped.
                     if (mq != null)

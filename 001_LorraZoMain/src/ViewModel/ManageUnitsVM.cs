@@ -57,7 +57,7 @@ namespace LorraZo.Main.ViewModel
             // the sheet then starts with no selection and SelectedUnitEnergyValue falls back to
             // kJ.
             _selectedUnitEnergy = GetSelectedUnitEnergy(_unitEnergyOptions, tmp);
-            EnergyName = _UoW.Quantities.GetName(QuantityID.ENERGY_KJ) + " / " + _UoW.Quantities.GetName(QuantityID.ENERGY_CALORIES);
+            EnergyName = _UoW.Quantities.GetName(QuantityID.ENERGY_KJ) + " / " + _UoW.Quantities.GetName(QuantityID.ENERGY_KCAL);
             IsVMOk = true;
         }
 

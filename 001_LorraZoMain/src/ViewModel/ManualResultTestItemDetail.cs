@@ -50,9 +50,9 @@ namespace LorraZo.Main.ViewModel
         /// At most one of these four flags is true; any other status value leaves all of them
         /// false.
         /// </summary>
-        public bool StatusManual { get { return this.TestStatus == TestCompleteStatus.Manual; } }
-        public bool StatusNotOk { get { return this.TestStatus == TestCompleteStatus.NotOk; } }
-        public bool StatusAlmostOk { get { return this.TestStatus == TestCompleteStatus.AlmostOk; } }
+        public bool StatusManual { get { return this.TestStatus == TestCompleteStatus.MANUAL; } }
+        public bool StatusNotOk { get { return this.TestStatus == TestCompleteStatus.NOT_OK; } }
+        public bool StatusAlmostOk { get { return this.TestStatus == TestCompleteStatus.ALMOST_OK; } }
         public bool StatusOk { get { return this.TestStatus == TestCompleteStatus.OK; } }
 
         public List<TestResultDisplayItemVM> ResultDisplayItems { get { return _resultDisplayItems; } }

@@ -24,7 +24,7 @@ namespace LorraZo.Main.ViewModel
             _parent = parent;
             _results = new String_MilltestResult(mill);
             
-            // Only ConconiMillTest and UKK2kmMillTest are handled. Any other exercise ID gives an
+            // Only MILL_CONCONI and MILL_UKK are handled. Any other exercise ID gives an
             // empty list.
             _resultDisplayItems = CreateResultDisplayItems((CardioTestID)mill.ExerciseID);
         }
@@ -34,10 +34,10 @@ namespace LorraZo.Main.ViewModel
 
             switch (testID)
             {
-                case CardioTestID.ConconiMillTest:
+                case CardioTestID.MILL_CONCONI:
                     displayItems = DisplayItems_Conconi();
                     break;
-                case CardioTestID.UKK2kmMillTest:
+                case CardioTestID.MILL_UKK:
                     displayItems = DisplayItems_UKK();
                     break;
             }
@@ -47,7 +47,7 @@ namespace LorraZo.Main.ViewModel
 
         /// <summary>
         /// Conconi shows four items. The Hr and Speed values are labelled as deflection heart rate
-        /// and maximum speed here, but as HeartRateStrong and WalkingSpeed in the UKK builder.
+        /// and maximum speed here, but as HR_BPM and V_KMH in the UKK builder.
         /// </summary>
         private List<TestResultDisplayItemVM> DisplayItems_Conconi()
         {
@@ -55,9 +55,9 @@ namespace LorraZo.Main.ViewModel
 
             using (UnitOfWork uow = new UnitOfWork())
             {
-                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.HeartRateDeflection), _results.Hr));
-                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.SpeedMax), _results.Speed));
-                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.Duration), _results.Duration));
+                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.CON_HR_BPM), _results.Hr));
+                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.CON_V_KMH), _results.Speed));
+                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.TIME_S), _results.Duration));
 
                 // The work label follows the user's work unit setting, as it does for motion
                 // results.
@@ -74,10 +74,10 @@ namespace LorraZo.Main.ViewModel
 
             using (UnitOfWork uow = new UnitOfWork())
             {
-                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.HeartRateStrong), _results.Hr));
-                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.WalkingSpeed), _results.Speed));
-                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.Duration), _results.Duration));
-                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.FitnessIndex), _results.FitnessIndex));
+                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.HR_BPM), _results.Hr));
+                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.V_KMH), _results.Speed));
+                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.TIME_S), _results.Duration));
+                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.FIT_INDEX), _results.FitnessIndex));
             }
 
             return displayItems;
@@ -100,17 +100,17 @@ namespace LorraZo.Main.ViewModel
 
         public bool StatusManual
         {
-            get { return TestStatus == TestCompleteStatus.Manual; }
+            get { return TestStatus == TestCompleteStatus.MANUAL; }
         }
 
         public bool StatusNotOk
         {
-            get { return TestStatus == TestCompleteStatus.NotOK; }
+            get { return TestStatus == TestCompleteStatus.NOT_OK; }
         }
 
         public bool StatusAlmostOk
         {
-            get { return TestStatus == TestCompleteStatus.AlmostOK; }
+            get { return TestStatus == TestCompleteStatus.ALMOST_OK; }
         }
 
         public bool StatusOk

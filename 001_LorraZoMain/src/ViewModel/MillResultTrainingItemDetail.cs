@@ -13,6 +13,7 @@ using LorraZo.Model;
 using LorraZo.Common.HelperFunctions;
 using LorraZo.StringResource;
 using static LorraZo.Model.Enums;
+using TrainingTargetBasis = LorraZo.Model.Enums.TrainingTargetBasis;
 using LorraZo.DataAccess.Repositories;
 
 namespace LorraZo.Main.ViewModel
@@ -58,13 +59,13 @@ namespace LorraZo.Main.ViewModel
                 unitUsedQuantityID2 = exercise.QuantitySecondaryEnum;
                 machineID = exercise.MachineID;
 
-                uow.Trainings.GetOrderedSeriesList(dbItem.TrainingItemID, SeriesType.MillItem, out dbSeries);
+                uow.Trainings.GetOrderedSeriesList(dbItem.TrainingItemID, SeriesType.SERIES_MILL, out dbSeries);
             }
 
             // Example: with UseTestResultEnum set to TestResult and a stored TestResult of 120,
             // every series receives 120; any other basis passes 0.
             int testResultValue =
-                (dbItem.UseTestResultEnum == TrainingTargetBasis.TestResult)
+                (dbItem.UseTestResultEnum == TrainingTargetBasis.TEST_RESULT)
                 && (dbItem is IActiveTrainingItem)
                     ? (dbItem as IActiveTrainingItem).TestResult
                     : 0;
@@ -96,32 +97,32 @@ namespace LorraZo.Main.ViewModel
                 // null.
                 switch(unitUsedQuantityID1)
                 {
-                    case QuantityID.Speed:
-                        Target1Name = Strings.Quantity_Target + " " + uow.Quantities.GetNameAndUnit_2lines(QuantityID.Speed);
-                        Value1Name = uow.Quantities.GetNameAndUnit_2lines(QuantityID.Speed);
-                        HrMeasureName = uow.Quantities.GetNameAndUnit_2lines(QuantityID.HeartRate);
+                    case QuantityID.V_KMH:
+                        Target1Name = Strings.Quantity_Target + " " + uow.Quantities.GetNameAndUnit_2lines(QuantityID.V_KMH);
+                        Value1Name = uow.Quantities.GetNameAndUnit_2lines(QuantityID.V_KMH);
+                        HrMeasureName = uow.Quantities.GetNameAndUnit_2lines(QuantityID.HR_BPM);
                         IsHrMeasureVisible = true;
                         break;
-                    case QuantityID.HeartRate:
-                        Target1Name = Strings.Quantity_Target + " " + uow.Quantities.GetNameAndUnit_2lines(QuantityID.HeartRate);
-                        Value1Name = uow.Quantities.GetNameAndUnit_2lines(QuantityID.HeartRate);
-                        SpeedName = uow.Quantities.GetNameAndUnit_2lines(QuantityID.Speed);
+                    case QuantityID.HR_BPM:
+                        Target1Name = Strings.Quantity_Target + " " + uow.Quantities.GetNameAndUnit_2lines(QuantityID.HR_BPM);
+                        Value1Name = uow.Quantities.GetNameAndUnit_2lines(QuantityID.HR_BPM);
+                        SpeedName = uow.Quantities.GetNameAndUnit_2lines(QuantityID.V_KMH);
                         IsSpeedVisible = true;
                         break;
                 }
 
                 // The second target and value are always labelled as time, whatever the exercise's
                 // secondary quantity is.
-                Target2Name = Strings.Quantity_Target + " " + uow.Quantities.GetNameAndUnit_2lines(QuantityID.Time);
-                Value2Name = uow.Quantities.GetNameAndUnit_2lines(QuantityID.Time);
-                TargetAngleName = Strings.Quantity_Target + " " + uow.Quantities.GetNameAndUnit_2lines(QuantityID.Angle);
-                AngleName = uow.Quantities.GetNameAndUnit_2lines(QuantityID.Angle);
+                Target2Name = Strings.Quantity_Target + " " + uow.Quantities.GetNameAndUnit_2lines(QuantityID.TIME_S);
+                Value2Name = uow.Quantities.GetNameAndUnit_2lines(QuantityID.TIME_S);
+                TargetAngleName = Strings.Quantity_Target + " " + uow.Quantities.GetNameAndUnit_2lines(QuantityID.ANGLE_PERC);
+                AngleName = uow.Quantities.GetNameAndUnit_2lines(QuantityID.ANGLE_PERC);
 
                 // Work is labelled in the unit chosen in the user settings, not in a fixed
                 // quantity.
                 QuantityID workQuantity = uow.UserSettings.GetUnitWork();
                 WorkName = uow.Quantities.GetNameAndUnit_2lines(workQuantity);
-                DistanceName = uow.Quantities.GetNameAndUnit_2lines(QuantityID.Distance);
+                DistanceName = uow.Quantities.GetNameAndUnit_2lines(QuantityID.DIST_KM);
                 }
         }
 

@@ -94,7 +94,7 @@ namespace LorraZo.Main.ViewModel
             // New items start with autospeed Off and the Normal profile, which is the third of the
             // five entries built by CreateAutospeedOptions.
             _selectedAutospeedOnOff = GetSelectedAutospeedOnOff(_autospeedOnOffOptions, false);
-            _selectedAutospeed = GetSelectedAutospeed(_autospeedOptions, QualaFenAutospeed.Normal);
+            _selectedAutospeed = GetSelectedAutospeed(_autospeedOptions, QualaFenAutospeed.THREE);
         }
 
         /// <summary>
@@ -136,7 +136,7 @@ namespace LorraZo.Main.ViewModel
             using (var uow = new UnitOfWork())
             {
                 // First get the proper maxspeed from machineQuantity (machine 50).
-                MachineQuantity maxSpeedConfig = uow.MachineQuantities.GetByPrimaryKey(50, QuantityIDConversion.Convert(QuantityID.MaxSpeed));
+                MachineQuantity maxSpeedConfig = uow.MachineQuantities.GetByPrimaryKey(50, QuantityIDConversion.Convert(QuantityID.V_KMH));
                 // The lookup always uses key 50 with the MaxSpeed quantity, whatever machineID
                 // this viewmodel was built for. When no row exists, all limits keep their int
                 // default 0 and the unit stays null, so the summary strings end in a bare space
@@ -172,13 +172,13 @@ namespace LorraZo.Main.ViewModel
         {
             // create autospeed options
             List<OptionAutospeed> options = new List<OptionAutospeed>();
-            // Order runs from VeryFast to VerySlow, which is the order AutospeedOptions exposes;
+            // Order runs from ONE to FIVE, which is the order AutospeedOptions exposes;
             // each label comes from StringLibrary for its enum value.
-            options.Add(new OptionAutospeed(StringLibrary.GetAutospeedString(QualaFenAutospeed.VeryFast), QualaFenAutospeed.VeryFast));
-            options.Add(new OptionAutospeed(StringLibrary.GetAutospeedString(QualaFenAutospeed.Fast), QualaFenAutospeed.Fast));
-            options.Add(new OptionAutospeed(StringLibrary.GetAutospeedString(QualaFenAutospeed.Normal), QualaFenAutospeed.Normal));
-            options.Add(new OptionAutospeed(StringLibrary.GetAutospeedString(QualaFenAutospeed.Slow), QualaFenAutospeed.Slow));
-            options.Add(new OptionAutospeed(StringLibrary.GetAutospeedString(QualaFenAutospeed.VerySlow), QualaFenAutospeed.VerySlow));
+            options.Add(new OptionAutospeed(StringLibrary.GetAutospeedString(QualaFenAutospeed.ONE), QualaFenAutospeed.ONE));
+            options.Add(new OptionAutospeed(StringLibrary.GetAutospeedString(QualaFenAutospeed.TWO), QualaFenAutospeed.TWO));
+            options.Add(new OptionAutospeed(StringLibrary.GetAutospeedString(QualaFenAutospeed.THREE), QualaFenAutospeed.THREE));
+            options.Add(new OptionAutospeed(StringLibrary.GetAutospeedString(QualaFenAutospeed.FOUR), QualaFenAutospeed.FOUR));
+            options.Add(new OptionAutospeed(StringLibrary.GetAutospeedString(QualaFenAutospeed.FIVE), QualaFenAutospeed.FIVE));
 
             _autospeedOptions = options;
         }
@@ -330,7 +330,7 @@ namespace LorraZo.Main.ViewModel
                 if (_autospeedOptions == null)
                 {
                     CreateAutospeedOptions();
-                    _selectedAutospeed = GetSelectedAutospeed(_autospeedOptions, QualaFenAutospeed.Normal);
+                    _selectedAutospeed = GetSelectedAutospeed(_autospeedOptions, QualaFenAutospeed.THREE);
                 }
                 return _autospeedOptions;
             }
@@ -357,7 +357,7 @@ namespace LorraZo.Main.ViewModel
             get
             {
                 // A null selection falls back to Normal, the same default used for new items.
-                return SelectedAutospeed == null ? QualaFenAutospeed.Normal : SelectedAutospeed.Value;
+                return SelectedAutospeed == null ? QualaFenAutospeed.THREE : SelectedAutospeed.Value;
             }
         }
 

@@ -58,19 +58,19 @@ namespace LorraZo.Main.ViewModel
 
             switch (testID)
             {
-                case CardioTestID.ConconiTest:
+                case CardioTestID.MOTION_CONCONI:
                     displayItems = DisplayItems_Conconi();
                     break;
-                case CardioTestID.UKK60mTest:
+                case CardioTestID.MOTION_UKK:
                     displayItems = DisplayItems_UKK();
                     break;
-                case CardioTestID.CooperTest:
+                case CardioTestID.MOTION_COOPER:
                     displayItems = DisplayItems_Cooper();
                     break;
-                case CardioTestID.Six6MinTest:
+                case CardioTestID.MOTION_6MWT:
                     displayItems = DisplayItems_6MWT();
                     break;
-                case CardioTestID.ClaudicatioTest:
+                case CardioTestID.MOTION_CLAUDICATIO:
                     displayItems = DisplayItems_Claudicatio();
                     break;
             }
@@ -81,7 +81,7 @@ namespace LorraZo.Main.ViewModel
         /// <summary>
         /// The list holds items in the order they are added. For Conconi, five items are always
         /// present; pace, one-minute average, average speed, the three heart rate values and MET
-        /// are optional; work is always added. Example: with HeartRateMin and MetMax hidden, the
+        /// are optional; work is always added. Example: with HR_MIN and MET hidden, the
         /// list has 5 fixed + 5 remaining optional + work = 11 items, out of a possible 13.
         /// </summary>
         private List<TestResultDisplayItemVM> DisplayItems_Conconi()
@@ -91,26 +91,26 @@ namespace LorraZo.Main.ViewModel
             using (UnitOfWork uow = new UnitOfWork())
             {
                 // The HrMeasure value is labelled as heart rate deflection here. The UKK builder
-                // labels the same value with HeartRateStrong.
-                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.HeartRateDeflection), _results.HrMeasure));
-                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.SpeedMax), _results.Speed));
-                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.Vo2Max), _results.VO2));
-                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.Duration), _results.Duration));
-                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.Distance), _results.Distance));
+                // labels the same value with HR_BPM.
+                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.CON_HR_BPM), _results.HrMeasure));
+                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.CON_V_KMH), _results.Speed));
+                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.VO2_KG), _results.VO2));
+                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.TIME_S), _results.Duration));
+                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.DIST_M), _results.Distance));
 
-                ConditionalAddItem(uow, displayItems, QuantityID.PaceMin, _results.Pace);
-                ConditionalAddItem(uow, displayItems, QuantityID.OneMinAvgMin, _results.OneMinAvg);
-                ConditionalAddItem(uow, displayItems, QuantityID.SpeedAvg, _results.AvgSpeed);
-                ConditionalAddItem(uow, displayItems, QuantityID.HeartRateMin, _results.HrMin);
-                ConditionalAddItem(uow, displayItems, QuantityID.HeartRateMax, _results.HrMax);
-                ConditionalAddItem(uow, displayItems, QuantityID.HeartRateAvg, _results.HrAvg);
+                ConditionalAddItem(uow, displayItems, QuantityID.PACE_MIN_KM, _results.Pace);
+                ConditionalAddItem(uow, displayItems, QuantityID.ONE_MIN_AVG, _results.OneMinAvg);
+                ConditionalAddItem(uow, displayItems, QuantityID.V_AVG_KMH, _results.AvgSpeed);
+                ConditionalAddItem(uow, displayItems, QuantityID.HR_MIN, _results.HrMin);
+                ConditionalAddItem(uow, displayItems, QuantityID.HR_MAX, _results.HrMax);
+                ConditionalAddItem(uow, displayItems, QuantityID.HR_AVG, _results.HrAvg);
 
                 // The work label uses whichever work quantity the user setting returns. The item
                 // is added unconditionally, so it shows even if that quantity ID is in the hidden
                 // list.
                 QuantityID w = uow.UserSettings.GetUnitWork();
                 displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(w), _results.Work));
-                ConditionalAddItem(uow, displayItems, QuantityID.MetMax, _results.MET);
+                ConditionalAddItem(uow, displayItems, QuantityID.MET, _results.MET);
             }
 
             return displayItems;
@@ -127,24 +127,24 @@ namespace LorraZo.Main.ViewModel
 
             using (UnitOfWork uow = new UnitOfWork())
             {
-                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.Duration), _results.Duration));
-                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.Distance), _results.Distance));
+                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.TIME_S), _results.Duration));
+                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.DIST_M), _results.Distance));
 
-                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.HeartRateStrong), _results.HrMeasure));
-                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.FitnessIndex), _results.FitnessIndex));
-                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.Vo2Max), _results.VO2));
-                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.SpeedAvg), _results.AvgSpeed));
-                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.Norm), _results.Norm));
+                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.HR_BPM), _results.HrMeasure));
+                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.FIT_INDEX), _results.FitnessIndex));
+                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.VO2_KG), _results.VO2));
+                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.V_AVG_KMH), _results.AvgSpeed));
+                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.NORM_PERC), _results.Norm));
 
-                ConditionalAddItem(uow, displayItems, QuantityID.HeartRateMin, _results.HrMin);
-                ConditionalAddItem(uow, displayItems, QuantityID.HeartRateMax, _results.HrMax);
-                ConditionalAddItem(uow, displayItems, QuantityID.HeartRateAvg, _results.HrAvg);
-                ConditionalAddItem(uow, displayItems, QuantityID.PercHeartRateMax, _results.PercHrMax);
-                ConditionalAddItem(uow, displayItems, QuantityID.PaceMin, _results.Pace);
+                ConditionalAddItem(uow, displayItems, QuantityID.HR_MIN, _results.HrMin);
+                ConditionalAddItem(uow, displayItems, QuantityID.HR_MAX, _results.HrMax);
+                ConditionalAddItem(uow, displayItems, QuantityID.HR_AVG, _results.HrAvg);
+                ConditionalAddItem(uow, displayItems, QuantityID.HR_MAX_PERC, _results.PercHrMax);
+                ConditionalAddItem(uow, displayItems, QuantityID.PACE_MIN_KM, _results.Pace);
 
                 QuantityID w = uow.UserSettings.GetUnitWork();
                 displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(w), _results.Work));
-                ConditionalAddItem(uow, displayItems, QuantityID.MetMax, _results.MET);
+                ConditionalAddItem(uow, displayItems, QuantityID.MET, _results.MET);
             }
 
             return displayItems;
@@ -160,19 +160,19 @@ namespace LorraZo.Main.ViewModel
 
             using (UnitOfWork uow = new UnitOfWork())
             {
-                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.Duration), _results.Duration));
-                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.Distance), _results.Distance));
-                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.SpeedAvg), _results.AvgSpeed));
-                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.FitnessIndex), _results.FitnessIndex));
+                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.TIME_S), _results.Duration));
+                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.DIST_M), _results.Distance));
+                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.V_AVG_KMH), _results.AvgSpeed));
+                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.FIT_INDEX), _results.FitnessIndex));
 
-                ConditionalAddItem(uow, displayItems, QuantityID.Vo2Max, _results.VO2);
-                ConditionalAddItem(uow, displayItems, QuantityID.HeartRateMin, _results.HrMin);
-                ConditionalAddItem(uow, displayItems, QuantityID.HeartRateMax, _results.HrMax);
-                ConditionalAddItem(uow, displayItems, QuantityID.HeartRateAvg, _results.HrAvg);
+                ConditionalAddItem(uow, displayItems, QuantityID.VO2_KG, _results.VO2);
+                ConditionalAddItem(uow, displayItems, QuantityID.HR_MIN, _results.HrMin);
+                ConditionalAddItem(uow, displayItems, QuantityID.HR_MAX, _results.HrMax);
+                ConditionalAddItem(uow, displayItems, QuantityID.HR_AVG, _results.HrAvg);
 
                 QuantityID w = uow.UserSettings.GetUnitWork();
                 displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(w), _results.Work));
-                ConditionalAddItem(uow, displayItems, QuantityID.MetMax, _results.MET);
+                ConditionalAddItem(uow, displayItems, QuantityID.MET, _results.MET);
             }
 
             return displayItems;
@@ -188,22 +188,22 @@ namespace LorraZo.Main.ViewModel
 
             using (UnitOfWork uow = new UnitOfWork())
             {
-                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.Duration), _results.Duration));
-                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.Distance), _results.Distance));
-                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.Norm), _results.Norm));
-                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.PaceMin), _results.Pace));
-                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.FitnessIndex), _results.FitnessIndex));
+                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.TIME_S), _results.Duration));
+                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.DIST_M), _results.Distance));
+                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.NORM_PERC), _results.Norm));
+                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.PACE_MIN_KM), _results.Pace));
+                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.FIT_INDEX), _results.FitnessIndex));
 
-                ConditionalAddItem(uow, displayItems, QuantityID.OneMinAvgMin, _results.OneMinAvg);
-                ConditionalAddItem(uow, displayItems, QuantityID.SpeedAvg, _results.AvgSpeed);
-                ConditionalAddItem(uow, displayItems, QuantityID.HeartRateMin, _results.HrMin);
-                ConditionalAddItem(uow, displayItems, QuantityID.HeartRateMax, _results.HrMax);
-                ConditionalAddItem(uow, displayItems, QuantityID.HeartRateAvg, _results.HrAvg);
-                ConditionalAddItem(uow, displayItems, QuantityID.PercHeartRateMax, _results.PercHrMax);
+                ConditionalAddItem(uow, displayItems, QuantityID.ONE_MIN_AVG, _results.OneMinAvg);
+                ConditionalAddItem(uow, displayItems, QuantityID.V_AVG_KMH, _results.AvgSpeed);
+                ConditionalAddItem(uow, displayItems, QuantityID.HR_MIN, _results.HrMin);
+                ConditionalAddItem(uow, displayItems, QuantityID.HR_MAX, _results.HrMax);
+                ConditionalAddItem(uow, displayItems, QuantityID.HR_AVG, _results.HrAvg);
+                ConditionalAddItem(uow, displayItems, QuantityID.HR_MAX_PERC, _results.PercHrMax);
 
                 QuantityID w = uow.UserSettings.GetUnitWork();
                 displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(w), _results.Work));
-                ConditionalAddItem(uow, displayItems, QuantityID.MetMax, _results.MET);
+                ConditionalAddItem(uow, displayItems, QuantityID.MET, _results.MET);
             }
 
             return displayItems;
@@ -219,23 +219,23 @@ namespace LorraZo.Main.ViewModel
 
             using (UnitOfWork uow = new UnitOfWork())
             {
-                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.Distance), _results.Distance));
-                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.Duration), _results.Duration));
-                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.PainDistance), _results.PainFreeDistance));
-                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.PainTime), _results.PainFreeTime));
+                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.DIST_M), _results.Distance));
+                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.TIME_S), _results.Duration));
+                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.PF_DIST_M), _results.PainFreeDistance));
+                displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(QuantityID.PF_TIME_S), _results.PainFreeTime));
 
-                ConditionalAddItem(uow, displayItems, QuantityID.PaceMin, _results.Pace);
-                ConditionalAddItem(uow, displayItems, QuantityID.OneMinAvgMin, _results.OneMinAvg);
-                ConditionalAddItem(uow, displayItems, QuantityID.Vo2Max, _results.VO2);
+                ConditionalAddItem(uow, displayItems, QuantityID.PACE_MIN_KM, _results.Pace);
+                ConditionalAddItem(uow, displayItems, QuantityID.ONE_MIN_AVG, _results.OneMinAvg);
+                ConditionalAddItem(uow, displayItems, QuantityID.VO2_KG, _results.VO2);
 
-                ConditionalAddItem(uow, displayItems, QuantityID.HeartRateMin, _results.HrMin);
-                ConditionalAddItem(uow, displayItems, QuantityID.HeartRateMax, _results.HrMax);
-                ConditionalAddItem(uow, displayItems, QuantityID.HeartRateAvg, _results.HrAvg);
-                ConditionalAddItem(uow, displayItems, QuantityID.SpeedAvg, _results.AvgSpeed);
+                ConditionalAddItem(uow, displayItems, QuantityID.HR_MIN, _results.HrMin);
+                ConditionalAddItem(uow, displayItems, QuantityID.HR_MAX, _results.HrMax);
+                ConditionalAddItem(uow, displayItems, QuantityID.HR_AVG, _results.HrAvg);
+                ConditionalAddItem(uow, displayItems, QuantityID.V_AVG_KMH, _results.AvgSpeed);
 
                 QuantityID w = uow.UserSettings.GetUnitWork();
                 displayItems.Add(new TestResultDisplayItemVM(uow.Quantities.GetNameAndUnit_2lines(w), _results.Work));
-                ConditionalAddItem(uow, displayItems, QuantityID.MetMax, _results.MET);
+                ConditionalAddItem(uow, displayItems, QuantityID.MET, _results.MET);
             }
 
             return displayItems;
@@ -258,17 +258,17 @@ namespace LorraZo.Main.ViewModel
 
         public bool StatusManual
         {
-            get { return TestStatus == TestCompleteStatus.Manual; }
+            get { return TestStatus == TestCompleteStatus.MANUAL; }
         }
 
         public bool StatusNotOk
         {
-            get { return TestStatus == TestCompleteStatus.NotOK; }
+            get { return TestStatus == TestCompleteStatus.NOT_OK; }
         }
 
         public bool StatusAlmostOk
         {
-            get { return TestStatus == TestCompleteStatus.AlmostOK; }
+            get { return TestStatus == TestCompleteStatus.ALMOST_OK; }
         }
 
         public bool StatusOk

@@ -41,7 +41,7 @@ namespace LorraZo.Main.ViewModel
             {
                 MachineQuantity qty = unitOfWork.MachineQuantities.GetByPrimaryKey(
                     (int)MachineID.QualaFen,
-                    QuantityIDConversion.Convert(QuantityID.Speed));
+                    QuantityIDConversion.Convert(QuantityID.V_KMH));
 
                 if (qty != null)
                 {//there are no min values for QualaFenMaxSpeed...   
@@ -59,7 +59,7 @@ namespace LorraZo.Main.ViewModel
                 // (QualaFenAutospeed)3, while 0 gives off with Default.
                 int aSpeed = (favExercise as IMotionTrainingItem).Autospeed;
                 AutospeedEnabled = aSpeed > 0 ? true : false;
-                SelectedAutospeedValue = aSpeed > 0 ? (QualaFenAutospeed)aSpeed : QualaFenAutospeed.Default;
+                SelectedAutospeedValue = aSpeed > 0 ? (QualaFenAutospeed)aSpeed : QualaFenAutospeed.THREE;
             }
             else
             {
@@ -68,7 +68,7 @@ namespace LorraZo.Main.ViewModel
                 MaxSpeed = TrainingFormula.GetDefaultQualaFenMaxSpeedForPatient(PatientID);
 
                 AutospeedEnabled = false;
-                SelectedAutospeedValue = QualaFenAutospeed.Default;
+                SelectedAutospeedValue = QualaFenAutospeed.THREE;
             }
         }
 
@@ -105,7 +105,7 @@ namespace LorraZo.Main.ViewModel
             {
                 MachineQuantity qty = unitOfWork.MachineQuantities.GetByPrimaryKey(
                     (int)MachineID.QualaFen,
-                    QuantityIDConversion.Convert(QuantityID.Speed));
+                    QuantityIDConversion.Convert(QuantityID.V_KMH));
 
                 if (qty != null)
                 {//there are no min values for QualaFenMaxSpeed...
@@ -116,7 +116,7 @@ namespace LorraZo.Main.ViewModel
             MaxSpeed = TrainingFormula.GetDefaultQualaFenMaxSpeedForPatient(PatientID);
 
             AutospeedEnabled = false;
-            SelectedAutospeedValue = QualaFenAutospeed.Default;
+            SelectedAutospeedValue = QualaFenAutospeed.THREE;
         }
 
         private void CopyItemValues(MotionTrainItemViewModel item)

@@ -79,7 +79,7 @@ namespace LorraZo.Main.ViewModel
                 // If the templates cannot be read, the constructor stops here with IsVMOk false,
                 // and neither the quickstart sheet nor the extratest sheet exists.
                 ErrorCodeApp eec = _unitOfWork.TemplateTests.GetTests(out listTemplates);
-                if (eec != ErrorCodeApp.None)
+                if (eec != ErrorCodeApp.NONE)
                 {
                     this.IsVMOk = false;
                     this.LastVMError = eec;
@@ -198,12 +198,12 @@ namespace LorraZo.Main.ViewModel
         {
             // Only the equipment sheet for the removed item's device type is re-synced, and only
             // if that sheet was ever opened.
-            if (item.DeviceType == TypeDevice.Cardio)
+            if (item.DeviceType == TypeDevice.CARDIO)
             {
                 if (PTCardioEquip != null)
                     PTCardioEquip.SynchroniseEquipWithConceptTest(_physicalTestConcept);
             }
-            else if (item.DeviceType == TypeDevice.Strength)
+            else if (item.DeviceType == TypeDevice.STRENGTH)
             {
                 if (PTStrengthEquip != null)
                     PTStrengthEquip.SynchroniseEquipWithConceptTest(_physicalTestConcept);

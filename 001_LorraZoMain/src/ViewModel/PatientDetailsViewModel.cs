@@ -130,9 +130,9 @@ namespace LorraZo.Main.ViewModel
 
             // The indication IDs have to be known first, because the concept checks, the button
             // visibility and the sheet constructors below all read them.
-            ErrorCodeApp error = ErrorCodeApp.UnknownError;
+            ErrorCodeApp error = ErrorCodeApp.GEN_ERROR;
             error = InitNewPatientIDs(selectedPatientID);
-            if (error != ErrorCodeApp.NoError)
+            if (error != ErrorCodeApp.NONE)
             {
                 IsVMOk = false;
                 LastVMError = error;
@@ -144,7 +144,7 @@ namespace LorraZo.Main.ViewModel
             // An empty patientList argument means a fresh list is loaded and hidden. A supplied
             // list is reused and shown.
             error = InitPatientList(patientList, selectedPatientID);
-            if (error != ErrorCodeApp.NoError)
+            if (error != ErrorCodeApp.NONE)
             {
                 IsVMOk = false;
                 LastVMError = error;
@@ -155,7 +155,7 @@ namespace LorraZo.Main.ViewModel
             ErrorLogFile.LogRaw("  (***1 PatientList : " + timeCost.ToString() + ").");
 
             // SHEETS -------------------------------------------------------
-            _currentSheetPreference = (sheetPreference != PatientSheetType.None) ? sheetPreference : PatientSheetType.Patient;
+            _currentSheetPreference = (sheetPreference != PatientSheetType.Default) ? sheetPreference : PatientSheetType.Patient;
             // The dictionary must exist before InitButtonVisibility runs, because
             // IsIndicationVisible may store a newly built Patient sheet in it.
             _sheets = new Dictionary<PatientSheetType, IPatientWorkspaceViewModel>();
@@ -234,7 +234,7 @@ namespace LorraZo.Main.ViewModel
             // Builds or reuses the preferred sheet and shows it. Preference None was mapped to
             // Patient above, so a sheet is always requested.
             error = SetCurrentSheet(_currentSheetPreference);
-            if (error != ErrorCodeApp.NoError)
+            if (error != ErrorCodeApp.NONE)
             {
                 IsVMOk = false;
                 LastVMError = error;
@@ -250,7 +250,7 @@ namespace LorraZo.Main.ViewModel
             // OK ------------------
             IsVMOk = true;
             // Registration and the initial save-pending state are only reached on full success.
-            LastVMError = ErrorCodeApp.NoError;
+            LastVMError = ErrorCodeApp.NONE;
         }
 
         /// <summary>
@@ -266,9 +266,9 @@ namespace LorraZo.Main.ViewModel
 
             using (var unitOfWork = new UnitOfWork())
             {
-                var error = ErrorCodeApp.NoError;
+                var error = ErrorCodeApp.NONE;
                 error = unitOfWork.Indications.GetActiveIndicationIDForPatient(selectedPatientID, ref _activeIndicationID);
-                if (error == ErrorCodeApp.NoError)
+                if (error == ErrorCodeApp.NONE)
                 {
                     if (_activeIndicationID != 0)
                     {
@@ -302,7 +302,7 @@ namespace LorraZo.Main.ViewModel
                 {
                     var error = unitOfWork.Patients.GetPatientNames(out names);
 
-                    if (error != ErrorCodeApp.NoError)
+                    if (error != ErrorCodeApp.NONE)
                     {
                         return error;
                     }
@@ -318,7 +318,7 @@ namespace LorraZo.Main.ViewModel
                 _patientList.Parent = this;
                 ShowPatientList();
             }
-            return ErrorCodeApp.NoError;
+            return ErrorCodeApp.NONE;
         }
 
         /// <summary>
@@ -390,7 +390,7 @@ namespace LorraZo.Main.ViewModel
             }
 
             errorCode = InitNewPatientIDs(newPatientID);
-            if (errorCode != ErrorCodeApp.NoError)
+            if (errorCode != ErrorCodeApp.NONE)
             {
                 status = new GeneralStatusViewModel(Strings.ErrENT_Error, StringLibrary.GetErrorCodeAppString(errorCode));
                 Messenger.NotifyColleagues("SHOW_DIALOG_STATUS", status);
@@ -408,7 +408,7 @@ namespace LorraZo.Main.ViewModel
             ErrorLogFile.LogRaw("" + Environment.NewLine + "**** PATIENT CHANGED Patient: " + newPatientID);
 
             errorCode = SetCurrentSheet(_currentSheetPreference);
-            if (errorCode != ErrorCodeApp.NoError)
+            if (errorCode != ErrorCodeApp.NONE)
             {
                 status = new GeneralStatusViewModel(Strings.ErrENT_Error, StringLibrary.GetErrorCodeAppString(errorCode));
                 Messenger.NotifyColleagues("SHOW_DIALOG_STATUS", status);
@@ -620,7 +620,7 @@ namespace LorraZo.Main.ViewModel
             if (SelectedIndicationID != ActiveIndicationID)
             {
                 ErrorLogFile.LogRaw("SelectedIndicationID (" + SelectedIndicationID + ") != ActiveIndicationID (" + ActiveIndicationID + ")");
-                return ErrorCodeApp.NoError;
+                return ErrorCodeApp.NONE;
             }
 
             // select current active indication as shown as this is most likely to be changed by user selection
@@ -635,7 +635,7 @@ namespace LorraZo.Main.ViewModel
             // If the TrainingProgram button is collapsed, GetAvailableSheetType may show Training
             // or Patient instead. In that case the null-conditional call below does nothing.
             var errorStatus = SetCurrentSheet(_currentSheetPreference);
-            if (errorStatus != ErrorCodeApp.NoError)
+            if (errorStatus != ErrorCodeApp.NONE)
             {
                 return errorStatus;
             }
@@ -643,7 +643,7 @@ namespace LorraZo.Main.ViewModel
             // create and update items
             (GetSheet(PatientSheetType.TrainingProgram) as TrainingProgramCreationViewModel)?.OnSessionAdded(newTrainingID);
 
-            return ErrorCodeApp.NoError;
+            return ErrorCodeApp.NONE;
         }
 
         /// <summary>
@@ -655,12 +655,12 @@ namespace LorraZo.Main.ViewModel
             // create and update items
             _currentSheetPreference = PatientSheetType.Indication;
             var errorStatus = SetCurrentSheet(_currentSheetPreference);
-            if (errorStatus != ErrorCodeApp.NoError)
+            if (errorStatus != ErrorCodeApp.NONE)
             {
                 return errorStatus;
             }
 
-            return ErrorCodeApp.NoError;
+            return ErrorCodeApp.NONE;
         }
 
         #endregion
@@ -674,9 +674,9 @@ namespace LorraZo.Main.ViewModel
             // Messenger callbacks may arrive on another thread. The work is sent synchronously to
             // the dispatcher stored in the application properties. When no dispatcher is stored,
             // the message is not handled.
-            if (Application.Current.Properties.Contains(AppProperty.Dispatcher))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                var dispatcher = (Dispatcher)Application.Current.Properties[AppProperty.Dispatcher];
+                var dispatcher = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dispatcher.Invoke(DispatcherPriority.Normal, (Action)(() => { UI_OnNewTestDataFromCC(ccDataInfo); }));
             }
         }
@@ -708,9 +708,9 @@ namespace LorraZo.Main.ViewModel
             ErrorLogFile.LogRaw("PatientDetailsViewModel.OnNewTrainingDataFromCC ThreadID: " + Thread.CurrentThread.GetHashCode());
             // Same synchronous marshalling as the test data handler, so the callback returns only
             // after the UI thread has finished the update.
-            if (Application.Current.Properties.Contains(AppProperty.Dispatcher))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                var dispatcher = (Dispatcher)Application.Current.Properties[AppProperty.Dispatcher];
+                var dispatcher = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dispatcher.Invoke(DispatcherPriority.Normal, (Action)(() => { UI_OnNewTrainingDataFromCC(ccDataInfo); }));
             }
         }
@@ -742,9 +742,9 @@ namespace LorraZo.Main.ViewModel
             ErrorLogFile.LogRaw("PatientDetailsViewModel.OnNewTestDataFromUser ThreadID: " + Thread.CurrentThread.GetHashCode());
             // Also marshalled to the UI thread, but with no payload, because the data comes from
             // this workstation's user.
-            if (Application.Current.Properties.Contains(AppProperty.Dispatcher))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                var dispatcher = (Dispatcher)Application.Current.Properties[AppProperty.Dispatcher];
+                var dispatcher = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dispatcher.Invoke(DispatcherPriority.Normal, (Action)(() => { UI_OnNewTestDataFromUser(); }));
             }
         }
@@ -772,9 +772,9 @@ namespace LorraZo.Main.ViewModel
         public void OnTrainingDeleteRequest()
         {
             ErrorLogFile.LogRaw("PatientDetailsViewModel.OnTrainingDeleteRequest ThreadID: " + Thread.CurrentThread.GetHashCode());
-            if (Application.Current.Properties.Contains(AppProperty.Dispatcher))
+            if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
             {
-                var dispatcher = (Dispatcher)Application.Current.Properties[AppProperty.Dispatcher];
+                var dispatcher = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                 dispatcher.Invoke(DispatcherPriority.Normal, (Action)(() => { UI_OnTrainingDeleteRequest(); }));
             }
         }
@@ -1097,7 +1097,7 @@ namespace LorraZo.Main.ViewModel
             if (_currentSheet is TrainingProgramCreationViewModel)
             {
                 var trainingSheetVM = (_currentSheet as TrainingProgramCreationViewModel);
-                if (trainingSheetVM.SessionMode == ModeTrainSession.NONE || trainingSheetVM.SessionMode == ModeTrainSession.PREVIEW)
+                if (trainingSheetVM.SessionMode == ModeTrainSession.INITIAL || trainingSheetVM.SessionMode == ModeTrainSession.PREVIEW)
                 {
                     // The workspace is left only if GoBackConfirmation agrees or, when it does
                     // not, a save succeeds.
@@ -1142,9 +1142,9 @@ namespace LorraZo.Main.ViewModel
             var savesPending = AreSavesPendingInSheets();
             if (savesPending)
             {
-                var confirm = new DialogQuestion(DialogQuestionType.Save, Strings.Misc_Yes, Strings.Misc_No);
+                var confirm = new DialogQuestion(DialogQuestionType.SAVE_EDITS, Strings.Misc_Yes, Strings.Misc_No);
                 Messenger.NotifyColleagues("SHOW_DIALOG_QUESTION", confirm);
-                if (confirm.Result == DialogQuestionResult.No)
+                if (confirm.Result == DialogQuestionResult.BUTTON2)
                 {
                     return false;
                 }
@@ -1158,7 +1158,7 @@ namespace LorraZo.Main.ViewModel
                         var error = uow.Patients.GetPatientName(patientVM.PatientID, out patName);
 
                         // A lookup error is shown to the user, but the method still returns true.
-                        if (error != ErrorCodeApp.NoError)
+                        if (error != ErrorCodeApp.NONE)
                         {
                             var status = new GeneralStatusViewModel(Strings.ErrENT_Error, StringLibrary.GetErrorCodeAppString(error));
                             Messenger.NotifyColleagues("SHOW_DIALOG_STATUS", status);
@@ -1247,7 +1247,7 @@ namespace LorraZo.Main.ViewModel
         {
             System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
 
-            if (_sheets == null) return ErrorCodeApp.NoError;
+            if (_sheets == null) return ErrorCodeApp.NONE;
 
             // The resolved type is always a type that has a button or is Patient, and every such
             // type has a case in the switch below.
@@ -1362,7 +1362,7 @@ namespace LorraZo.Main.ViewModel
             watch.Stop();
             TimeSpan timeCost = watch.Elapsed;
             ErrorLogFile.LogRaw("  (+++SET CURRENT SHEET : " + type2ActUpon + ": Patient: " + _selectedPatientID + " : Time: " + timeCost.ToString() + ").");
-            return ErrorCodeApp.NoError;
+            return ErrorCodeApp.NONE;
         }
 
         /// <summary>
@@ -1744,7 +1744,7 @@ namespace LorraZo.Main.ViewModel
         {
             _currentSheetPreference = PatientSheetType.Patient;
             var status = SetCurrentSheet(_currentSheetPreference);
-            if (status != ErrorCodeApp.NoError)
+            if (status != ErrorCodeApp.NONE)
             {
                 InformUserOfError(status);
             }
@@ -1754,7 +1754,7 @@ namespace LorraZo.Main.ViewModel
         {
             _currentSheetPreference = PatientSheetType.Indication;
             var status = SetCurrentSheet(_currentSheetPreference);
-            if (status != ErrorCodeApp.NoError)
+            if (status != ErrorCodeApp.NONE)
             {
                 InformUserOfError(status);
             }
@@ -1764,7 +1764,7 @@ namespace LorraZo.Main.ViewModel
         {
             _currentSheetPreference = PatientSheetType.PhysicalTest;
             var status = SetCurrentSheet(_currentSheetPreference);
-            if (status != ErrorCodeApp.NoError)
+            if (status != ErrorCodeApp.NONE)
             {
                 InformUserOfError(status);
             }
@@ -1774,7 +1774,7 @@ namespace LorraZo.Main.ViewModel
         {
             _currentSheetPreference = PatientSheetType.Training;
             var status = SetCurrentSheet(_currentSheetPreference);
-            if (status != ErrorCodeApp.NoError)
+            if (status != ErrorCodeApp.NONE)
             {
                 InformUserOfError(status);
             }
@@ -1784,7 +1784,7 @@ namespace LorraZo.Main.ViewModel
         {
             _currentSheetPreference = PatientSheetType.TrainingProgram;
             var status = SetCurrentSheet(_currentSheetPreference);
-            if (status != ErrorCodeApp.NoError)
+            if (status != ErrorCodeApp.NONE)
             {
                 InformUserOfError(status);
             }
@@ -1794,7 +1794,7 @@ namespace LorraZo.Main.ViewModel
         {
             _currentSheetPreference = PatientSheetType.TestResult;
             var status = SetCurrentSheet(_currentSheetPreference);
-            if (status != ErrorCodeApp.NoError)
+            if (status != ErrorCodeApp.NONE)
             {
                 InformUserOfError(status);
             }
@@ -1804,7 +1804,7 @@ namespace LorraZo.Main.ViewModel
         {
             _currentSheetPreference = PatientSheetType.TrainingResult;
             var status = SetCurrentSheet(_currentSheetPreference);
-            if (status != ErrorCodeApp.NoError)
+            if (status != ErrorCodeApp.NONE)
             {
                 InformUserOfError(status);
             }

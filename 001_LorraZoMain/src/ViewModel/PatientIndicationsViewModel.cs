@@ -97,7 +97,7 @@ namespace LorraZo.Main.ViewModel
             {
                 Logger.ErrorLogFile.LogException(ex);
                 IsVMOk = false;
-                LastVMError = ErrorCodeApp.QUERY_PATIENT_INDICATIONS;
+                LastVMError = ErrorCodeApp.EF_CONNECT_FAIL;
             }
 		}
 

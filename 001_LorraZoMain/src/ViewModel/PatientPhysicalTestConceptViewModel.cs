@@ -45,11 +45,11 @@ namespace LorraZo.Main.ViewModel
                         }
 
                         // Device types other than strength and cardio are dropped without notice.
-                        if (cc == TypeDevice.Strength)
+                        if (cc == TypeDevice.STRENGTH)
                         {
                             _strengthTest.AddDictElement(testID, new List<int> { exerID });
                         }
-                        else if (cc == TypeDevice.Cardio)
+                        else if (cc == TypeDevice.CARDIO)
                         {
                             _cardioTest.AddDictElement(testID, new List<int> { exerID });
                         }

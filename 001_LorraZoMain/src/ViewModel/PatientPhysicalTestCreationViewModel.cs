@@ -86,7 +86,7 @@ namespace LorraZo.Main.ViewModel
 
                     // Reads the patient's saved exercise IDs and extra test IDs in one call.
                     ErrorCodeApp err = uow.Patients.GetConceptTest(patientID, out exerciseIDs, out extraTestIDs);
-                    if (err == ErrorCodeApp.NO_ERROR)
+                    if (err == ErrorCodeApp.NONE)
                     {
                         (_physicalTestConcept as PatientPhysicalTestConceptViewModel).InitConcept(exerciseIDs, extraTestIDs);
                     }
@@ -110,7 +110,7 @@ namespace LorraZo.Main.ViewModel
             {
                 // A failure reading the favourites also ends construction with IsVMOk false.
                 ErrorCodeApp err = uow.FavTests.GetTests(out tests);
-                if (err != ErrorCodeApp.NO_ERROR)
+                if (err != ErrorCodeApp.NONE)
                 {
                     IsVMOk = false;
                     LastVMError = err;
@@ -257,7 +257,7 @@ namespace LorraZo.Main.ViewModel
                 // Navigation is tried after the info dialog, and an error from it is shown in a
                 // second status dialog; the method returns either way without writing.
                 ErrorCodeApp errCode = _parent.OnGoToIndication();
-                if (errCode != ErrorCodeApp.NO_ERROR)
+                if (errCode != ErrorCodeApp.NONE)
                 {
                     GeneralStatusViewModel genStatus =
                     new GeneralStatusViewModel(Strings.ErrENT_Error, StringLibrary.GetErrorCodeAppString(errCode));
@@ -295,7 +295,7 @@ namespace LorraZo.Main.ViewModel
             if (test == null)
             {
                 Logger.ErrorLogFile.LogRaw("bwCreateCC_DoWork test == null.");
-                uStatus.StatusCode = ResultStatusCode.APP_ERROR;
+                uStatus.StatusCode = ResultStatusCode.ERROR;
                 uStatus.StatusMsg = Strings.ErrApp_CardWritePT;
             }
             else
@@ -325,7 +325,7 @@ namespace LorraZo.Main.ViewModel
 
             if( test == null)
             {
-                uStatus.StatusCode = ResultStatusCode.APP_ERROR;
+                uStatus.StatusCode = ResultStatusCode.ERROR;
                 uStatus.StatusMsg = Strings.ErrApp_CardWritePT;
                 return uStatus;
             }
@@ -333,9 +333,9 @@ namespace LorraZo.Main.ViewModel
 
             // When a stop of the card handler has been requested, nothing is written; the empty
             // message means the completion handler shows no dialog.
-            if (App.Current.Properties.Contains(AppProperty.REQUEST_STOP_CCHANDLER) && (bool)App.Current.Properties[AppProperty.REQUEST_STOP_CCHANDLER])
+            if (App.Current.Properties.Contains(AppProperty.REQUEST_STOP_CC_HANDLER) && (bool)App.Current.Properties[AppProperty.REQUEST_STOP_CC_HANDLER])
             {
-                uStatus.StatusCode = ResultStatusCode.APP_ERROR;
+                uStatus.StatusCode = ResultStatusCode.ERROR;
                 uStatus.StatusMsg = "";
                 return uStatus;
             }
@@ -343,7 +343,7 @@ namespace LorraZo.Main.ViewModel
             try
             {
                 //Start
-                App.Current.Properties[AppProperty.CC_WRITING_ON] = true;
+                App.Current.Properties[AppProperty.BUSY_CC_WRITE] = true;
                 
                 ProgressBar prog = new ProgressBar(Strings.Label_LoadingCC, Strings.Label_Busy, 10);
                 Messenger.NotifyColleagues("SHOW_DIALOG_PROGRESS", prog);
@@ -366,7 +366,7 @@ namespace LorraZo.Main.ViewModel
                     // nothing more.
                     if (cardIsPlaced)
                     {
-                        uStatus.StatusCode = ResultStatusCode.APP_ERROR;
+                        uStatus.StatusCode = ResultStatusCode.ERROR;
                         uStatus.StatusMsg = "";
                         return uStatus;
                     }
@@ -380,7 +380,7 @@ namespace LorraZo.Main.ViewModel
                 // Any exception becomes an application error with the card-write message, which
                 // the completion handler then shows.
                 Logger.ErrorLogFile.LogException(ex);
-                uStatus.StatusCode = ResultStatusCode.APP_ERROR;
+                uStatus.StatusCode = ResultStatusCode.ERROR;
                 uStatus.StatusMsg = Strings.ErrApp_CardWritePT;
                 return uStatus;
             }
@@ -388,7 +388,7 @@ namespace LorraZo.Main.ViewModel
             {
                 // Runs on every return inside the try, so the flag is cleared and the progress
                 // dialog closed; the early returns above the try never set either.
-                App.Current.Properties[AppProperty.CC_WRITING_ON] = false;
+                App.Current.Properties[AppProperty.BUSY_CC_WRITE] = false;
                 Messenger.NotifyColleagues("CLOSE_DIALOG_PROGRESS");
             
             }
@@ -420,7 +420,7 @@ namespace LorraZo.Main.ViewModel
                 }
                 else if (e.Cancelled)
                 {
-                    Logger.ErrorLogFile.LogRaw(StringLibrary.GetErrorCodeAppString(ErrorCodeApp.USER_CANCELLED));
+                    Logger.ErrorLogFile.LogRaw(StringLibrary.GetErrorCodeAppString(ErrorCodeApp.ACTION_CANCEL));
                 }
                 else
                 {
@@ -434,7 +434,7 @@ namespace LorraZo.Main.ViewModel
                         // Success shows the card status dialog asking for the card's removal. Any
                         // other status shows a general dialog only when it has a message, so the
                         // empty messages set in WriteCC show nothing.
-                        if (uStatus.StatusCode == ResultStatusCode.NO_ERROR)
+                        if (uStatus.StatusCode == ResultStatusCode.SUCCESS)
                         {
                             CCStatusViewModel ccStat = new CCStatusViewModel(CCStatusEnum.SUCCESS, Strings.Info_RemoveCard);
                             Messenger.NotifyColleagues("SHOW_DIALOG_CC_STATUS", ccStat);

@@ -49,16 +49,16 @@ namespace LorraZo.Main.ViewModel
             using (DataAccess.Repositories.UnitOfWork _unitOfWork = new DataAccess.Repositories.UnitOfWork())
             {
                 err = _unitOfWork.Patients.GetConceptTraining(patientID, out infoConceptTraining);
-                if (err != Model.ErrorCodeApp.Success)
+                if (err != Model.ErrorCodeApp.NONE)
                     return err;
                 else if (infoConceptTraining == null)
-                    return Model.ErrorCodeApp.Success;
+                    return Model.ErrorCodeApp.NONE;
 
                 err = _unitOfWork.Patients.GetOrderedConceptTrainingItems(infoConceptTraining.ConceptTrainingID, out infoConceptTrainingItems); // get concept training items
-                if (err != Model.ErrorCodeApp.Success)
+                if (err != Model.ErrorCodeApp.NONE)
                     return err;
                 else if (infoConceptTrainingItems == null)
-                    return Model.ErrorCodeApp.Success;
+                    return Model.ErrorCodeApp.NONE;
             }  // end using (DataAccess.Repositories.UnitOfWork _unitOfWork = new DataAccess.Repositories.UnitOfWork())
 
             // set basic properties
@@ -89,19 +89,19 @@ namespace LorraZo.Main.ViewModel
                     SeriesType seriesType = DataAccess.GlobalData.ExerIDTestID_Series(trainingItem.ExerciseID);
                     switch (seriesType)
                     {
-                        case SeriesType.Strength: item = new StrengthTrainItemViewModel(this, trainingItem, patientID); break;
-                        case SeriesType.Cardio: item = new CardioTrainItemViewModel(this, trainingItem, patientID); break;
-                        case SeriesType.ACIT: item = new MillTrainItemViewModel(this, trainingItem, patientID); break;
-                        case SeriesType.MotionDetection: item = new MotionTrainItemViewModel(this, trainingItem, patientID); break;
+                        case SeriesType.SERIES_STRENGTH: item = new StrengthTrainItemViewModel(this, trainingItem, patientID); break;
+                        case SeriesType.SERIES_CARDIO: item = new CardioTrainItemViewModel(this, trainingItem, patientID); break;
+                        case SeriesType.SERIES_MILL: item = new MillTrainItemViewModel(this, trainingItem, patientID); break;
+                        case SeriesType.SERIES_MOTION: item = new MotionTrainItemViewModel(this, trainingItem, patientID); break;
                         default: item = null; break;
                     }
                     if (item != null)
                     {
                         switch (trainingItem.TrainingStageIDEnum)
                         {
-                            case Model.Enums.TrainStage.WarmUpTraining: this._warmupItems.Add(item); break;
-                            case Model.Enums.TrainStage.MainTraining: this._trainingItems.Add(item); break;
-                            case Model.Enums.TrainStage.CoolDownTraining: this._cooldownItems.Add(item); break;
+                            case Model.Enums.TrainStage.WARMING_UP: this._warmupItems.Add(item); break;
+                            case Model.Enums.TrainStage.TRAIN_POWER: this._trainingItems.Add(item); break;
+                            case Model.Enums.TrainStage.COOLING_DOWN: this._cooldownItems.Add(item); break;
                             // An item whose stage is not one of the three known stages goes to the
                             // main training instead of being lost.
                             default: this._trainingItems.Add(item); break;
@@ -118,7 +118,7 @@ namespace LorraZo.Main.ViewModel
             this._oldItem = null;
             this.ConceptSavePending = false;
 
-            return Model.ErrorCodeApp.Success; // all good
+            return Model.ErrorCodeApp.NONE; // all good
         }
 
         #region TraingCreationBase overrides
@@ -144,7 +144,7 @@ namespace LorraZo.Main.ViewModel
                 FixedOrder = training.FixedOrder;
 
             TrainItemViewModelBase item;
-            int lastItemIndex = GetMaxSeqNr(Model.Enums.TrainStage.WarmUpTraining);
+            int lastItemIndex = GetMaxSeqNr(Model.Enums.TrainStage.WARMING_UP);
         
             if (training.WarmupItems != null)
             {
@@ -166,7 +166,7 @@ namespace LorraZo.Main.ViewModel
             }
             // Counting restarts from each stage's own highest number because sequence numbers are
             // kept per stage.
-            lastItemIndex = GetMaxSeqNr(Model.Enums.TrainStage.MainTraining);
+            lastItemIndex = GetMaxSeqNr(Model.Enums.TrainStage.TRAIN_POWER);
             if (training.TrainingItems != null)
             {
                 foreach (TrainItemViewModelBase trainingItem in training.TrainingItems)
@@ -183,7 +183,7 @@ namespace LorraZo.Main.ViewModel
                     }
                 }
             }
-            lastItemIndex = GetMaxSeqNr(Model.Enums.TrainStage.CoolDownTraining);
+            lastItemIndex = GetMaxSeqNr(Model.Enums.TrainStage.COOLING_DOWN);
             if (training.CooldownItems != null)
             {
                 foreach (TrainItemViewModelBase trainingItem in training.CooldownItems)
@@ -231,9 +231,9 @@ namespace LorraZo.Main.ViewModel
 
             switch (item.SelectedTrainingStageValue)
             {
-                case Model.Enums.TrainStage.WarmUpTraining: this._warmupItems.Add(newItem); OnPropertyChanged("WarmupItemsVisible"); break;
-                case Model.Enums.TrainStage.MainTraining: this._trainingItems.Add(newItem); OnPropertyChanged("TrainingItemsVisible"); OnPropertyChanged("FixedOrderVisible"); break;
-                case Model.Enums.TrainStage.CoolDownTraining: this._cooldownItems.Add(newItem); OnPropertyChanged("CooldownItemsVisible"); break;
+                case Model.Enums.TrainStage.WARMING_UP: this._warmupItems.Add(newItem); OnPropertyChanged("WarmupItemsVisible"); break;
+                case Model.Enums.TrainStage.TRAIN_POWER: this._trainingItems.Add(newItem); OnPropertyChanged("TrainingItemsVisible"); OnPropertyChanged("FixedOrderVisible"); break;
+                case Model.Enums.TrainStage.COOLING_DOWN: this._cooldownItems.Add(newItem); OnPropertyChanged("CooldownItemsVisible"); break;
             }
             ResetSequenceNumbers(); // if in training item group remodel, allow new training items to taken their right place
             this.ConceptSavePending = true;

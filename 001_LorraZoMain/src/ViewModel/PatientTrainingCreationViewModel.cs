@@ -12,6 +12,7 @@ using System;
 using System.Linq;
 using LorraZo.Model;
 using static LorraZo.Model.Enums;
+using TrainingTargetBasis = LorraZo.Model.Enums.TrainingTargetBasis;
 using LorraZo.StringResource;
 using static LorraZo.Controller.Logger;
 using LorraZo.DataAccess.Repositories;
@@ -76,7 +77,7 @@ namespace LorraZo.Main.ViewModel
             ErrorCodeApp result = (_trainingConcept as PatientTrainingConceptViewModel).InitConcept(patientID);
             // On failure the constructor returns early, so messages are not registered and IsVMOk
             // stays false. Callers must check IsVMOk before using the instance.
-            if (result != ErrorCodeApp.None)
+            if (result != ErrorCodeApp.NONE)
             {
                 this.IsVMOk = false;
                 LastVMError = result;
@@ -200,16 +201,16 @@ namespace LorraZo.Main.ViewModel
                 MachineDetailViewModelBase machineDetails;
                 switch (seriesType)
                 {
-                    case SeriesType.Strength:
+                    case SeriesType.SERIES_STRENGTH:
                         machineDetails = new StrengthMachineDetailViewModel(parent, item.DeviceId, this._patientID);
                         break;
-                    case SeriesType.Cardio:
+                    case SeriesType.SERIES_CARDIO:
                         machineDetails = new CardioMachineDetailViewModel(parent, item.DeviceId, this._patientID);
                         break;
-                    case SeriesType.Mill:
+                    case SeriesType.SERIES_MILL:
                         machineDetails = new MillMachineDetailViewModel(parent, item.DeviceId, this._patientID);
                         break;
-                    case SeriesType.Motion:
+                    case SeriesType.SERIES_MOTION:
                         machineDetails = new MotionMachineDetailViewModel(parent, item.DeviceId, this._patientID);
                         break;
                     default:
@@ -249,7 +250,7 @@ namespace LorraZo.Main.ViewModel
                 Messenger.NotifyColleagues("SHOW_DIALOG_STATUS", genstat1);
 
                 errCode = this._parent.OnGoToIndication();
-                if (errCode != ErrorCodeApp.None)
+                if (errCode != ErrorCodeApp.NONE)
                 {
                     GeneralStatusViewModel genstat2 = new GeneralStatusViewModel(Strings.ErrENT_Error, StringLibrary.GetErrorCodeAppString(errCode));
                     Messenger.NotifyColleagues("SHOW_DIALOG_STATUS", genstat2);
@@ -284,7 +285,7 @@ namespace LorraZo.Main.ViewModel
             // Navigation uses training.TrainingID from the Training object, not the returned
             // createNewTrainingID.
             errCode = this._parent.OnGoToTrainingProgramSheet(training.TrainingID);
-            if (errCode != ErrorCodeApp.None)
+            if (errCode != ErrorCodeApp.NONE)
             {
                 GeneralStatusViewModel genstat = new GeneralStatusViewModel(Strings.ErrENT_Error, StringLibrary.GetErrorCodeAppString(errCode));
                 Messenger.NotifyColleagues("SHOW_DIALOG_STATUS", genstat);
@@ -469,7 +470,7 @@ namespace LorraZo.Main.ViewModel
             trainItem.ClientCanAdjustEnum = item.SelectedClientCanAdjustValue;
             // Relative items store the chosen training basis. Non-relative items always store
             // Absolute, whatever SelectedTrainingBaseValue holds.
-            trainItem.UseTestResultEnum = item.IsRelativeQ1 ? item.SelectedTrainingBaseValue : TrainingTargetBasis.Absolute;
+            trainItem.UseTestResultEnum = item.IsRelativeQ1 ? item.SelectedTrainingBaseValue : TrainingTargetBasis.MACHINE_MAX;
 
             // The series class depends on the exercise's series type, not on the item's class. For
             // example, a strength exercise yields a ConceptStrengthSerie for every entry in the
@@ -482,13 +483,13 @@ namespace LorraZo.Main.ViewModel
                 {
                     switch (st)
                     {
-                        case SeriesType.Strength:
+                        case SeriesType.SERIES_STRENGTH:
                             series = new ConceptStrengthSerie();
                             break;
-                        case SeriesType.Cardio:
+                        case SeriesType.SERIES_CARDIO:
                             series = new ConceptCardioSerie();
                             break;
-                        case SeriesType.Mill:
+                        case SeriesType.SERIES_MILL:
                             // Mill and motion series also copy the angle. This requires each
                             // series view model to be of the type that matches the exercise;
                             // otherwise the as-cast gives null when AngleValue is read.
@@ -497,7 +498,7 @@ namespace LorraZo.Main.ViewModel
                                 TargetAngle = (serie as MillSeriesViewModel).AngleValue
                             };
                             break;
-                        case SeriesType.Motion:
+                        case SeriesType.SERIES_MOTION:
                             series = new ConceptMotionSerie()
                             {
                                 TargetAngle = (serie as MotionSeriesViewModel).AngleValue

@@ -159,7 +159,7 @@ namespace LorraZo.Main.ViewModel
                         Email = "",
                         PhoneNo = "",
                         DateOfBirth = TrainingFormula.DEFAULT_DOB(),
-                        GenderEnum = Enums.Gender.male,
+                        GenderEnum = Enums.Gender.MALE,
                         Height = 0,
                         Weight = 0,
                         MaxHR = 0,
@@ -173,7 +173,7 @@ namespace LorraZo.Main.ViewModel
                 {
                     ErrorLogFile.LogDate("PatientViewModel constructor: _dbPatient == null");
                     IsVMOk = false;
-                    LastVMError = ErrorCodeApp.DatabaseFailure;
+                    LastVMError = ErrorCodeApp.EF_CONNECT_FAIL;
                     return;
                 }
 
@@ -195,7 +195,7 @@ namespace LorraZo.Main.ViewModel
                 using (var uow = new UnitOfWork())
                 {
                     _extraFields = uow.UserSettings.GetExtraPatientFields();
-                    HR_UNIT = uow.Quantities.GetUnit(Enums.QuantityID.heart_rate);
+                    HR_UNIT = uow.Quantities.GetUnit(Enums.QuantityID.HR_BPM);
                 }
 
                 // The values above were read through fields, not setters, so no pending save was
@@ -209,7 +209,7 @@ namespace LorraZo.Main.ViewModel
                 // the exception keep their values.
                 ErrorLogFile.LogException(ex);
                 IsVMOk = false;
-                LastVMError = ErrorCodeApp.GenericFailure;
+                LastVMError = ErrorCodeApp.GEN_ERROR;
             }
         }
 
@@ -855,8 +855,8 @@ namespace LorraZo.Main.ViewModel
             // Both options are labelled through StringLibrary, and rebuilding replaces both the
             // list and the selection.
             _genderOptions = new List<OptionGender>();
-            _genderOptions.Add(new OptionGender(StringLibrary.GetGenderString(Enums.Gender.male), Enums.Gender.male));
-            _genderOptions.Add(new OptionGender(StringLibrary.GetGenderString(Enums.Gender.female), Enums.Gender.female));
+            _genderOptions.Add(new OptionGender(StringLibrary.GetGenderString(Enums.Gender.MALE), Enums.Gender.MALE));
+            _genderOptions.Add(new OptionGender(StringLibrary.GetGenderString(Enums.Gender.FEMALE), Enums.Gender.FEMALE));
             
             _selectedGender = GetSelectedGender(_genderOptions, _dbPatient.GenderEnum);
         }

@@ -262,10 +262,10 @@ namespace LorraZo.Main.ViewModel
         {
             if (_physicalTestConcept.ConceptSavePending && !_physicalTestConcept.IsEmpty)
             {
-                DialogQuestion question = new DialogQuestion(DialogEnums.DialogQuestionType.Save, Strings.Misc_Yes,
+                DialogQuestion question = new DialogQuestion(DialogEnums.DialogQuestionType.SAVE_EDITS, Strings.Misc_Yes,
                                                              Strings.Misc_No);
                 Messenger.NotifyColleagues("SHOW_DIALOG_QUESTION", question);
-                if (question.Result == DialogQuestionResult.No)
+                if (question.Result == DialogQuestionResult.BUTTON2)
                     return false; // No, dont go back
                 else
                     return true; // Go back, yes
@@ -335,7 +335,7 @@ namespace LorraZo.Main.ViewModel
             if (test == null)
             {
                 ErrorLogFile.LogRaw("bwCreateCC_DoWork test == null.");
-                returnValue.StatusCode = ResultStatusCode.Error;
+                returnValue.StatusCode = ResultStatusCode.ERROR;
                 returnValue.StatusMsg = Strings.ErrApp_CardWritePT;
             }
             else
@@ -356,7 +356,7 @@ namespace LorraZo.Main.ViewModel
 
         /// <summary>
         /// Returns an error with an empty message, without touching the card, while
-        /// AppIsCommunicating is set. An empty message tells the completion handler to show
+        /// BUSY_CC_WRITE is set. An empty message tells the completion handler to show
         /// nothing.
         /// </summary>
         private static UserResultStatus WriteCC(OngoingTest test)
@@ -365,15 +365,15 @@ namespace LorraZo.Main.ViewModel
 
             if (test == null)
             {
-                returnValue.StatusCode = ResultStatusCode.Error;
+                returnValue.StatusCode = ResultStatusCode.ERROR;
                 returnValue.StatusMsg = Strings.ErrApp_CardWritePT;
                 return returnValue;
             }
 
-            if (Application.Current.Properties.Contains(AppProperty.AppIsCommunicating) &&
-                (bool)Application.Current.Properties[AppProperty.AppIsCommunicating])
+            if (Application.Current.Properties.Contains(AppProperty.BUSY_CC_WRITE) &&
+                (bool)Application.Current.Properties[AppProperty.BUSY_CC_WRITE])
             {
-                returnValue.StatusCode = ResultStatusCode.Error;
+                returnValue.StatusCode = ResultStatusCode.ERROR;
                 returnValue.StatusMsg = "";
                 return returnValue;
             }
@@ -385,7 +385,7 @@ namespace LorraZo.Main.ViewModel
                 // clears the flag and closes the progress dialog on every path, including early
                 // returns and exceptions.
                 Application.Current.
-                    Properties[AppProperty.AppIsSendReceiving] = true;
+                    Properties[AppProperty.BUSY_CC_WRITE] = true;
 
                 ProgressBar progressBar = new ProgressBar(Strings.Label_LoadingCC, Strings.Label_Busy, 10);
                 Messenger.NotifyColleagues("SHOW_DIALOG_PROGRESS", progressBar);
@@ -406,7 +406,7 @@ namespace LorraZo.Main.ViewModel
 
                     if (errorLock)
                     {
-                        returnValue.StatusCode = ResultStatusCode.Error;
+                        returnValue.StatusCode = ResultStatusCode.ERROR;
                         returnValue.StatusMsg = "";  // Already displayed, so no additional message
                         return returnValue;
                     }
@@ -416,14 +416,14 @@ namespace LorraZo.Main.ViewModel
             catch (Exception ex)
             {
                 ErrorLogFile.LogException(ex);
-                returnValue.StatusCode = ResultStatusCode.Error; // Only exception when reading/writing, so we know we had serial trouble
+                returnValue.StatusCode = ResultStatusCode.ERROR; // Only exception when reading/writing, so we know we had serial trouble
                 returnValue.StatusMsg = Strings.ErrApp_CardWritePT;
                 return returnValue;
             }
             finally
             {
-                // Set AppIsSendReceiving false, in any case!
-                Application.Current.Properties[AppProperty.AppIsSendReceiving] = false;
+                // Set BUSY_CC_WRITE false, in any case!
+                Application.Current.Properties[AppProperty.BUSY_CC_WRITE] = false;
                 Messenger.NotifyColleagues("CLOSE_DIALOG_PROGRESS");
             }
         }
@@ -458,12 +458,12 @@ namespace LorraZo.Main.ViewModel
                 else if (e.Cancelled)
                 {
                     // Write a small into log, no High instances. This should be a rare case anyway.
-                    ErrorLogFile.LogRaw(StringLibrary.GetErrorCodeAppString(ErrorCodeApp.TaskCancelled));
+                    ErrorLogFile.LogRaw(StringLibrary.GetErrorCodeAppString(ErrorCodeApp.ACTION_CANCEL));
                 }
                 else if (e.Result != null)
                 {
                     UserResultStatus returnValueStatus = (UserResultStatus) e.Result;
-                    if (returnValueStatus.StatusCode == ResultStatusCode.Success)
+                    if (returnValueStatus.StatusCode == ResultStatusCode.SUCCESS)
                     {
                         CCStatusViewModel ccstatus = new CCStatusViewModel(CCStatusEnum.SUCCESS, Strings.Info_RemoveCard);
                         Messenger.NotifyColleagues("SHOW_DIALOG_CC_STATUS", ccstatus);

@@ -65,7 +65,7 @@ namespace LorraZo.Main.ViewModel {
             ErrorCodeApp ErrorCode = _PTListUoW.FavTests.GetTests(out tests);
             // On failure the view model has no tests and no message registration, and IsVMOk stays
             // false, so callers can tell it is unusable.
-            if (ErrorCode != ErrorCodeApp.None) {
+            if (ErrorCode != ErrorCodeApp.NONE) {
                 this.IsVMOk = false;
                 this.LastVMError = ErrorCode;
                 return;
@@ -119,12 +119,12 @@ namespace LorraZo.Main.ViewModel {
             // only in case are treated as different tests.
             bool exists = PhysicalTestExists(_conceptName);
             if (exists) {
-                var question = new DialogQuestion(DialogEnums.DialogQuestionType.OverwriteCancel
+                var question = new DialogQuestion(DialogEnums.DialogQuestionType.OVERWRITE_FAV
                                                     , Strings.Button_Overwrite, Strings.Button_Cancel);
                 Messenger.NotifyColleagues("SHOW_DIALOG_QUESTION", question);
                 // Any answer other than Result_1 writes nothing and leaves saveAs.IsSaved
                 // untouched.
-                if (question.Result == DialogQuestionResult.Result_1) {
+                if (question.Result == DialogQuestionResult.BUTTON1) {
                     saveAs.IsSaved = SaveAsPTConfirmed();
                 }
             }
@@ -137,13 +137,13 @@ namespace LorraZo.Main.ViewModel {
 
         public void OnPhysicalTestDeleteRequest(PhysicalTestViewModel item) {
             // Ask user for confirmation.
-            var question = new DialogQuestion(DialogEnums.DialogQuestionType.YesNo
+            var question = new DialogQuestion(DialogEnums.DialogQuestionType.DELETE_FAV
                                                 , Strings.Misc_Yes, Strings.Misc_No);
             Messenger.NotifyColleagues("SHOW_DIALOG_QUESTION", question);
 
             // The && short-circuits, so the store delete runs only after a Yes, and the list entry
             // is removed only when both the delete and the save succeed.
-            if ((question.Result == DialogQuestionResult.Result_1)
+            if ((question.Result == DialogQuestionResult.BUTTON1)
                     && (DB_DeletePhysicalTest(item.TestID))) {
                 DeletePhysicalTestVM(item);
 

@@ -112,7 +112,7 @@ namespace LorraZo.Main.ViewModel
         private ErrorCodeApp DB_GetExerciseIDList(out List<int> exerciseIDs)
         {
             exerciseIDs = null;
-            ErrorCodeApp ferr = ErrorCodeApp.OK;
+            ErrorCodeApp ferr = ErrorCodeApp.NONE;
 
             if (_test is FavTest)
             {
@@ -149,7 +149,7 @@ namespace LorraZo.Main.ViewModel
         private ErrorCodeApp DB_GetExtraIDList(out List<int> extraIDs)
         {
             extraIDs = null;
-            ErrorCodeApp ferr = ErrorCodeApp.OK;
+            ErrorCodeApp ferr = ErrorCodeApp.NONE;
 
             if (_test is FavTest)
             {
@@ -221,12 +221,12 @@ namespace LorraZo.Main.ViewModel
                     {
                         equipmentType = uow.Machines.GetMachineType(machineID);
                     }
-                    if (equipmentType == TypeDevice.Strength)
+                    if (equipmentType == TypeDevice.STRENGTH)
                     {
                         // Each exercise is passed as a one-element list under its machine ID key.
                         _strengthTest.AddDictElement(machineID, new List<int>() { exerID });
                     }
-                    else if (equipmentType == TypeDevice.Cardio)
+                    else if (equipmentType == TypeDevice.CARDIO)
                     {
                         _cardioTest.AddDictElement(machineID, new List<int>() { exerID });
                     }
@@ -297,7 +297,7 @@ namespace LorraZo.Main.ViewModel
                 List<int> extraIDs = null;
 
                 // Get Extra Tests
-                if (ferr == ErrorCodeApp.OK)
+                if (ferr == ErrorCodeApp.NONE)
                 {
                     // Extra-test IDs are read only when the exercise lookup succeeded. On failure
                     // the manual list stays empty and the exercise error is the one reported.
@@ -319,7 +319,7 @@ namespace LorraZo.Main.ViewModel
 
                 // Shows a single status dialog, through the SHOW_DIALOG_STATUS message, for
                 // whichever lookup failed.
-                if (ferr != ErrorCodeApp.OK)
+                if (ferr != ErrorCodeApp.NONE)
                 {
                     GeneralStatusViewModel vm;
                     vm = new GeneralStatusViewModel(Strings.ErrENT_Error, StringLibrary.GetErrorCodeAppString(ferr));

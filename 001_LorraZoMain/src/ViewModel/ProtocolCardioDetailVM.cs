@@ -80,7 +80,7 @@ namespace LorraZo.Main.ViewModel
             using (var _unitOfWork = new DataAccess.Repositories.UnitOfWork())
             {
                 err = _unitOfWork.TrainingProtCardios.GetProtCardioDefaults(protCardioID, out infoProtCardioDef);
-                if (err != Model.ErrorCodeApp.Success)
+                if (err != Model.ErrorCodeApp.NONE)
                 {
                     // The error is shown to the user rather than thrown, so the view model is
                     // still created.
@@ -90,7 +90,7 @@ namespace LorraZo.Main.ViewModel
                 }
 
                 err = _unitOfWork.TrainingProtCardios.GetProtCardioLimits(protCardioID, out infoProtCardioLimit);
-                if (err != Model.ErrorCodeApp.Success)
+                if (err != Model.ErrorCodeApp.NONE)
                 {
                     GeneralStatusViewModel vm2 = new GeneralStatusViewModel(Strings.ErrENT_Error, StringLibrary.GetErrorCodeAppString(err));
                     Messenger.NotifyColleagues("SHOW_DIALOG_STATUS", vm2);
@@ -380,7 +380,7 @@ namespace LorraZo.Main.ViewModel
                 totalDuration += item.Quantity2Value;
             }
             // add 'pauses'
-            if (qID == Model.Enums.QuantityID.TrainingTime) // different configuration needed for 'training time'
+            if (qID == Model.Enums.QuantityID.TIME_S) // different configuration needed for 'training time'
             {
                 totalDuration += pause * (seriesList.Count - 1);    //-1 since pause is before next set so no pause for first set
             }
@@ -399,7 +399,7 @@ namespace LorraZo.Main.ViewModel
 
             int totalDuration = CalculateTotalQ2(seriesList, prop2.QuantityID, pause);
             string durationString = "";
-            if (prop2.QuantityID == Model.Enums.QuantityID.TrainingTime)
+            if (prop2.QuantityID == Model.Enums.QuantityID.TIME_S)
             {
                 durationString = Main.ViewModelHelper.TimeConverter.SecsToTime(totalDuration);
             }

@@ -89,7 +89,7 @@ namespace LorraZo.Main.ViewModel
                 // On a failed defaults read, a status dialog with the error text is sent and
                 // construction stops before the limits are read; every value, range and header
                 // keeps its default.
-                if (ecaDef != ErrorCodeApp.Ok)
+                if (ecaDef != ErrorCodeApp.NONE)
                 {
                     GeneralStatusViewModel gsvm =
                         new GeneralStatusViewModel(Strings.ErrENT_Error, StringLibrary.GetErrorCodeAppString(ecaDef));
@@ -102,7 +102,7 @@ namespace LorraZo.Main.ViewModel
 
                 // Same handling as the defaults failure: a status dialog is shown and nothing is
                 // initialised.
-                if (ecaLim != ErrorCodeApp.Ok)
+                if (ecaLim != ErrorCodeApp.NONE)
                 {
                     GeneralStatusViewModel gsvm =
                         new GeneralStatusViewModel(Strings.ErrENT_Error, StringLibrary.GetErrorCodeAppString(ecaLim));
@@ -529,7 +529,7 @@ namespace LorraZo.Main.ViewModel
 
             // Pauses are added only for time quantities, one per gap: 3 series of 60 s with a 30 s
             // pause give 180 + 30 × 2 = 240 s.
-            if (qID == QuantityID.Time)
+            if (qID == QuantityID.TIME_S)
             {
                 sum += pause * (seriesList.Count - 1);
             }
@@ -557,7 +557,7 @@ namespace LorraZo.Main.ViewModel
             string size = "";
             // Time totals are formatted from seconds; any other quantity is shown with prop2.Prec
             // decimals, here always 0.
-            if (prop2.QuantityID == QuantityID.Time)
+            if (prop2.QuantityID == QuantityID.TIME_S)
             {
                 size = TimeConverter.SecsToTime(total);
             }

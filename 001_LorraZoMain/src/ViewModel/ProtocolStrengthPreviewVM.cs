@@ -61,7 +61,7 @@ namespace LorraZo.Main.ViewModel
             // The stage starts as Train; if the option list lacked Train this would be null, and
             // SelectedTrainingStageValue would still fall back to Train.
             _selectedTrainingStage =
-                GetSelectedTrainingStage(TrainingStageOptions, TrainStage.Train);
+                GetSelectedTrainingStage(TrainingStageOptions, TrainStage.TRAIN_POWER);
 
             // ProtocolStrength must be assigned before the detail is built, because ProtStrengthID
             // reads from it; the detail constructor already calls OnTotalQ2Updated while
@@ -80,9 +80,9 @@ namespace LorraZo.Main.ViewModel
         {
             return new List<OptionTrainingStage>()
             {
-                new OptionTrainingStage(Strings.TrainStage_Warmup, TrainStage.Warmup),
-                new OptionTrainingStage(Strings.TrainStage_Train, TrainStage.Train),
-                new OptionTrainingStage(Strings.TrainStage_CoolDown, TrainStage.CoolDown)
+                new OptionTrainingStage(Strings.TrainStage_Warmup, TrainStage.WARMING_UP),
+                new OptionTrainingStage(Strings.TrainStage_Train, TrainStage.TRAIN_POWER),
+                new OptionTrainingStage(Strings.TrainStage_CoolDown, TrainStage.COOLING_DOWN)
             };
         }
 
@@ -180,7 +180,7 @@ namespace LorraZo.Main.ViewModel
                 // selected.
                 if (SelectedTrainingStage == null)
                 {
-                    return TrainStage.Train;
+                    return TrainStage.TRAIN_POWER;
                 }
                 return SelectedTrainingStage.Value;
             }

@@ -23,7 +23,7 @@ namespace LorraZo.Main.ViewModel
                 // inside a unit of work that is disposed afterwards.
                 _quantity = unit.Quantities.GetByPrimaryKey(QuantityIDConversion.Convert(quantityID));
             }
-            if (quantityID == QuantityID.Duration)
+            if (quantityID == QuantityID.TIME_S)
             {
                 // For Duration the stored unit is replaced with the localized minute text on the
                 // loaded record itself.

@@ -44,7 +44,7 @@ namespace LorraZo.Main.ViewModel
             // The default selection is the Training option. The field was filled on the previous
             // line, so the selected instance is the same object as an entry in the bound list. A
             // freshly built list would not contain it.
-            _selectedTrainingStage = GetSelectedTrainingStage(TrainingStageOptions, TrainStage.Training);
+            _selectedTrainingStage = GetSelectedTrainingStage(TrainingStageOptions, TrainStage.TRAIN_POWER);
 
             // Holds the editor that receives both the added item and the close request. Every
             // command path calls it, so it must not be null.
@@ -58,7 +58,7 @@ namespace LorraZo.Main.ViewModel
                 // QuickstartName and QuickstartDetail stay null, and QuickstartTotal then yields
                 // an empty string.
                 ErrorCodeApp errcode = unitOfWork.QuickstartTrainings.GetQuickstart(quickstartID, out quickstartTrainItem);
-                if (errcode != ErrorCodeApp.NoError)
+                if (errcode != ErrorCodeApp.NONE)
                 {
                     GeneralStatusViewModel generalStatusViewModel = new GeneralStatusViewModel(
                         LorraZo.StringResource.Strings.ErrENT_Error,
@@ -80,16 +80,16 @@ namespace LorraZo.Main.ViewModel
             // container plus the patient ID. Any other type leaves QuickstartDetail null.
             switch (type)
             {
-                case SeriesType.StrengthTrainingSeries:
+                case SeriesType.SERIES_STRENGTH:
                     QuickstartDetail = new StrengthTrainItemViewModel(this, quickstartTrainItem, patientID);
                     break;
-                case SeriesType.CardioTrainingSeries:
+                case SeriesType.SERIES_CARDIO:
                     QuickstartDetail = new CardioTrainItemViewModel(this, quickstartTrainItem, patientID);
                     break;
-                case SeriesType.MillTrainingSeries:
+                case SeriesType.SERIES_MILL:
                     QuickstartDetail = new MillTrainItemViewModel(this, quickstartTrainItem, patientID);
                     break;
-                case SeriesType.MotionTrainingSeries:
+                case SeriesType.SERIES_MOTION:
                     QuickstartDetail = new MotionTrainItemViewModel(this, quickstartTrainItem, patientID);
                     break;
                 default:
@@ -161,7 +161,7 @@ namespace LorraZo.Main.ViewModel
                 // default.
                 if (SelectedTrainingStage == null)
                 {
-                    return TrainStage.Training;
+                    return TrainStage.TRAIN_POWER;
                 }
                 else
                 {
@@ -263,9 +263,9 @@ namespace LorraZo.Main.ViewModel
             // taken from the cached list.
             return new List<OptionTrainingStage>
             {
-                new OptionTrainingStage(LorraZo.StringResource.Strings.TrainStage_Warmup, TrainStage.Preparing),
-                new OptionTrainingStage(LorraZo.StringResource.Strings.TrainStage_Train, TrainStage.Training),
-                new OptionTrainingStage(LorraZo.StringResource.Strings.TrainStage_CoolDown, TrainStage.Cooldown)
+                new OptionTrainingStage(LorraZo.StringResource.Strings.TrainStage_Warmup, TrainStage.WARMING_UP),
+                new OptionTrainingStage(LorraZo.StringResource.Strings.TrainStage_Train, TrainStage.TRAIN_POWER),
+                new OptionTrainingStage(LorraZo.StringResource.Strings.TrainStage_CoolDown, TrainStage.COOLING_DOWN)
             };
         }
 

@@ -356,10 +356,10 @@ namespace LorraZo.Main.ViewModel
             }
 
             // If card is no longer inserted, return
-            if (Application.Current.Properties.Contains(AppProperty.IsCardInserted)
-                && (bool)Application.Current.Properties[AppProperty.IsCardInserted] == true)
+            if (Application.Current.Properties.Contains(AppProperty.CARD_INSERTED)
+                && (bool)Application.Current.Properties[AppProperty.CARD_INSERTED] == true)
             {
-                // When IsCardInserted is present and true, no write happens and the empty message
+                // When CARD_INSERTED is present and true, no write happens and the empty message
                 // means no status dialog appears.
                 result.StatusCode = ResultStatusCode.ERROR;
                 result.StatusMsg = "";
@@ -369,10 +369,10 @@ namespace LorraZo.Main.ViewModel
 
             try
             {
-                // IsCardBusy is set before the write and cleared in the finally block, so it is
+                // BUSY_CC_WRITE is set before the write and cleared in the finally block, so it is
                 // reset on success, failure and exception alike; the progress dialog is closed
                 // there too.
-                Application.Current.Properties[AppProperty.IsCardBusy] = true;
+                Application.Current.Properties[AppProperty.BUSY_CC_WRITE] = true;
 
                 ProgressBar progress = new ProgressBar(Strings.Label_LoadingCC, Strings.Label_Busy, 10);
                 Messenger.NotifyColleagues("SHOW_DIALOG_PROGRESS", progress);
@@ -417,7 +417,7 @@ namespace LorraZo.Main.ViewModel
             }
             finally
             {
-                Application.Current.Properties[AppProperty.IsCardBusy] = false;
+                Application.Current.Properties[AppProperty.BUSY_CC_WRITE] = false;
                 Messenger.NotifyColleagues("CLOSE_DIALOG_PROGRESS");
             }
         }
@@ -448,7 +448,7 @@ namespace LorraZo.Main.ViewModel
                 }
                 else if (e.Cancelled)
                 {
-                    ErrorLogFile.LogRaw(StringLibrary.GetErrorCodeAppString(ErrorCodeApp.RunWorkerNotCompleted));
+                    ErrorLogFile.LogRaw(StringLibrary.GetErrorCodeAppString(ErrorCodeApp.GEN_ERROR));
                 }
                 else if (e.Result == null)
                 {

@@ -74,16 +74,16 @@ namespace LorraZo.Main.ViewModel
                         IResultTrainingItemDetail resultItem;
                         switch (seriesType)
                         {
-                            case Model.Enums.SeriesType.Strength:
+                            case Model.Enums.SeriesType.SERIES_STRENGTH:
                                 resultItem = new StrengthResultTrainingItemDetail(item, patientID);
                                 break;
-                            case Model.Enums.SeriesType.Cardio:
+                            case Model.Enums.SeriesType.SERIES_CARDIO:
                                 resultItem = new CardioResultTrainingItemDetail(item, patientID);
                                 break;
-                            case Model.Enums.SeriesType.Mill:
+                            case Model.Enums.SeriesType.SERIES_MILL:
                                 resultItem = new MillResultTrainingItemDetail(item, patientID);
                                 break;
-                            case Model.Enums.SeriesType.Motion:
+                            case Model.Enums.SeriesType.SERIES_MOTION:
                                 resultItem = new MotionResultTrainingItemDetail(item, patientID);
                                 break;
                             // An unknown series type produces no wrapper, so that item is skipped
@@ -98,13 +98,13 @@ namespace LorraZo.Main.ViewModel
                         {
                             switch (item.TrainingStageIDEnum)
                             {
-                                case Model.Enums.TrainStage.Warmup:
+                                case Model.Enums.TrainStage.WARMING_UP:
                                     _warmupItems.Add(resultItem); 
                                     break;
-                                case Model.Enums.TrainStage.Exercise:
+                                case Model.Enums.TrainStage.TRAIN_POWER:
                                     _trainingItems.Add(resultItem); 
                                     break;
-                                case Model.Enums.TrainStage.CoolDown:
+                                case Model.Enums.TrainStage.COOLING_DOWN:
                                     _cooldownItems.Add(resultItem); 
                                     break;
                                 // Items with any other stage are treated as main exercises rather

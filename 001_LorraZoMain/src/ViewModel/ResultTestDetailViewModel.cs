@@ -67,7 +67,7 @@ namespace LorraZo.Main.ViewModel
                 ErrorLogFile.LogException(ex);
 
                 this.IsVMOk = false;
-                this.LastVMError = ErrorCodeApp.VMNotOK;
+                this.LastVMError = ErrorCodeApp.GEN_ERROR;
             }
         }
 

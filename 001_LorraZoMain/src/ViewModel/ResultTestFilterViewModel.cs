@@ -186,7 +186,7 @@ namespace LorraZo.Main.ViewModel
                                             + "_ExerciseID_TestName == null");
 
                     IsVMOk = false;
-                    LastVMError = ErrorCodeApp.INITIALISE_RESULT_FILTER;
+                    LastVMError = ErrorCodeApp.GEN_ERROR;
                     return;
                 }
 
@@ -197,7 +197,7 @@ namespace LorraZo.Main.ViewModel
                                             + "_ExtraID_TestName == null");
 
                     IsVMOk = false;
-                    LastVMError = ErrorCodeApp.INITIALISE_RESULT_FILTER;
+                    LastVMError = ErrorCodeApp.GEN_ERROR;
                     return;
                 }
 
@@ -208,12 +208,12 @@ namespace LorraZo.Main.ViewModel
                                             + "_QuantityID_DisplayName == null");
 
                     IsVMOk = false;
-                    LastVMError = ErrorCodeApp.INITIALISE_RESULT_FILTER;
+                    LastVMError = ErrorCodeApp.GEN_ERROR;
                     return;
                 }
                 // Done after the null check so the indexer never runs on a null dictionary; it
                 // adds or overwrites the RESULT label.
-                this._QuantityID_DisplayName[QuantityID.RESULT] = Strings.Label_Result;
+                this._QuantityID_DisplayName[QuantityID.NONE] = Strings.Label_Result;
 
                 // get mapping for end date limit    
                 ////////////////////////////////////////////////////////////////
@@ -263,7 +263,7 @@ namespace LorraZo.Main.ViewModel
                 this._includeStrengthOverviewGraph = true;
 
                 // graph type
-                this._graphSeriesType = GraphSeriesType.Column;                
+                this._graphSeriesType = GraphSeriesType.COLUMN;                
                 // Sets the button to offer the opposite style, which here is line.
                 SetButtonTextConvertGraphType(_graphSeriesType);
 
@@ -314,7 +314,7 @@ namespace LorraZo.Main.ViewModel
                 Logger.ErrorLogFile.LogException(excp);
 
                 IsVMOk = false;
-                LastVMError = ErrorCodeApp.EXCEPTION_RESULT_FILTER;
+                LastVMError = ErrorCodeApp.GEN_EXCEPTION;
             }
         }
 
@@ -326,10 +326,10 @@ namespace LorraZo.Main.ViewModel
         /// </summary>
         private void InitialiseUniqueIDLists()
         {
-            this._uniqueStrengthIDs = GetAllUniqueExerciseIDs(_dbOrderedTestResults, SeriesType.Strength);
-            this._uniqueCardioIDs = GetAllUniqueExerciseIDs(_dbOrderedTestResults, SeriesType.Cardio);
-            this._uniqueMillIDs = GetAllUniqueExerciseIDs(_dbOrderedTestResults, SeriesType.Mill);
-            this._uniqueMotionIDs = GetAllUniqueExerciseIDs(_dbOrderedTestResults, SeriesType.Motion);
+            this._uniqueStrengthIDs = GetAllUniqueExerciseIDs(_dbOrderedTestResults, SeriesType.SERIES_STRENGTH);
+            this._uniqueCardioIDs = GetAllUniqueExerciseIDs(_dbOrderedTestResults, SeriesType.SERIES_CARDIO);
+            this._uniqueMillIDs = GetAllUniqueExerciseIDs(_dbOrderedTestResults, SeriesType.SERIES_MILL);
+            this._uniqueMotionIDs = GetAllUniqueExerciseIDs(_dbOrderedTestResults, SeriesType.SERIES_MOTION);
             this._uniqueExtraIDs = GetAllUniqueExtraTestIDs(_dbOrderedTestResults);
         }
 
@@ -385,9 +385,9 @@ namespace LorraZo.Main.ViewModel
                         testName = id.ToString();
 
                     item = new FilterTestItemViewModel(this,
-                                                        TestGroup.Test, 
+                                                        TestGroup.STRENGTH, 
                                                         groupID,  
-                                                        SeriesType.Strength,
+                                                        SeriesType.SERIES_STRENGTH,
                                                         id,
                                                         testName,                                                        
                                                         this._QuantityID_DisplayName);
@@ -407,9 +407,9 @@ namespace LorraZo.Main.ViewModel
                         testName = id.ToString();
 
                     item = new FilterTestItemViewModel(this,
-                                                        TestGroup.Cardio,
+                                                        TestGroup.CARDIO,
                                                         groupID,
-                                                        SeriesType.Cardio,
+                                                        SeriesType.SERIES_CARDIO,
                                                         id,
                                                         testName,
                                                         this._QuantityID_DisplayName);
@@ -418,7 +418,7 @@ namespace LorraZo.Main.ViewModel
                 }
             }
 
-            // Mill and motion items also use TestGroup.Cardio; only their SeriesType tells their
+            // Mill and motion items also use TestGroup.CARDIO; only their SeriesType tells their
             // graphs apart.
             if (this._uniqueMillIDs != null)
             {
@@ -428,9 +428,9 @@ namespace LorraZo.Main.ViewModel
                         testName = id.ToString();
 
                     item = new FilterTestItemViewModel(this,
-                                                        TestGroup.Cardio,
+                                                        TestGroup.CARDIO,
                                                         groupID,
-                                                        SeriesType.Mill,
+                                                        SeriesType.SERIES_MILL,
                                                         id,
                                                         testName,
                                                         this._QuantityID_DisplayName);
@@ -447,9 +447,9 @@ namespace LorraZo.Main.ViewModel
                         testName = id.ToString();
 
                     item = new FilterTestItemViewModel(this,
-                                                        TestGroup.Cardio,
+                                                        TestGroup.CARDIO,
                                                         groupID,
-                                                        SeriesType.Motion,
+                                                        SeriesType.SERIES_MOTION,
                                                         id,
                                                         testName,
                                                         this._QuantityID_DisplayName);
@@ -468,12 +468,12 @@ namespace LorraZo.Main.ViewModel
                     // prebuilt map, so there is no numeric fallback here.
                     testName = this._testResultsUoW.ExtraTests.GetExtraTestDisplayName(id);
 
-                    // SeriesType.Unknown together with TestGroup.Manual is what the selection
+                    // SeriesType.NONE together with TestGroup.MANUAL is what the selection
                     // handlers use to pick _manualDetails.
                     item = new FilterTestItemViewModel(this,
-                                                        TestGroup.Manual,
+                                                        TestGroup.MANUAL,
                                                         groupID,
-                                                        SeriesType.Unknown,
+                                                        SeriesType.NONE,
                                                         id,
                                                         testName,                                                        
                                                         this._QuantityID_DisplayName);
@@ -540,32 +540,32 @@ namespace LorraZo.Main.ViewModel
                 { 
                     // Unknown maps to the manual details only for manual items; any other
                     // combination leaves details null, and no graph is added.
-                    case SeriesType.Unknown:
+                    case SeriesType.NONE:
                     {
-                        if (item.TestGroup == TestGroup.Manual)
+                        if (item.TestGroup == TestGroup.MANUAL)
                             details = this._manualDetails;
 
                         break;      
                     }                        
-                    case SeriesType.Strength:
+                    case SeriesType.SERIES_STRENGTH:
                     {
                         details = this._strengthDetails;
 
                         break;                      
                     }
-                    case SeriesType.Cardio:
+                    case SeriesType.SERIES_CARDIO:
                     {
                         details = this._cardioDetails;
 
                         break; 
                     }
-                    case SeriesType.Mill:
+                    case SeriesType.SERIES_MILL:
                     {
                         details = this._millDetails;
 
                         break;
                     }
-                    case SeriesType.Motion:
+                    case SeriesType.SERIES_MOTION:
                     {
                         details = this._motionDetails;
 
@@ -602,7 +602,7 @@ namespace LorraZo.Main.ViewModel
             }
 
             // strength overview graph
-            if (this._includeStrengthOverviewGraph && item.SeriesType == SeriesType.Strength)
+            if (this._includeStrengthOverviewGraph && item.SeriesType == SeriesType.SERIES_STRENGTH)
             {
                 // Only strength items feed the overview, so other series skip the rebuild.
                 this._graphs.RecreateStrengthOverviewGraph(this._strengthDetails,
@@ -631,32 +631,32 @@ namespace LorraZo.Main.ViewModel
 
                 switch (item.SeriesType)
                 {
-                    case SeriesType.Unknown:
+                    case SeriesType.NONE:
                     {
-                        if (item.TestGroup == TestGroup.Manual)
+                        if (item.TestGroup == TestGroup.MANUAL)
                             details = this._manualDetails;
 
                         break;
                     }
-                    case SeriesType.Strength:
+                    case SeriesType.SERIES_STRENGTH:
                     {
                         details = this._strengthDetails;
 
                         break;
                     }
-                    case SeriesType.Cardio:
+                    case SeriesType.SERIES_CARDIO:
                     {
                         details = this._cardioDetails;
 
                         break;
                     }
-                    case SeriesType.Mill:
+                    case SeriesType.SERIES_MILL:
                     {
                         details = this._millDetails;
 
                         break;
                     }
-                    case SeriesType.Motion:
+                    case SeriesType.SERIES_MOTION:
                     {
                         details = this._motionDetails;
 
@@ -703,7 +703,7 @@ namespace LorraZo.Main.ViewModel
             }
 
             // strength overview graph
-            if (this._includeStrengthOverviewGraph && item.SeriesType == SeriesType.Strength)
+            if (this._includeStrengthOverviewGraph && item.SeriesType == SeriesType.SERIES_STRENGTH)
             {
                 // The same strength-only rebuild as in the quantity handler.
                 this._graphs.RecreateStrengthOverviewGraph(this._strengthDetails,
@@ -914,7 +914,7 @@ namespace LorraZo.Main.ViewModel
         /// </summary>
         private void SetButtonTextConvertGraphType(GraphSeriesType graphSeriesType)
         {
-            ConvertGraphTypeText = graphSeriesType == GraphSeriesType.Column ? 
+            ConvertGraphTypeText = graphSeriesType == GraphSeriesType.COLUMN ? 
                                             Strings.Button_ConvertToLineGraph 
                                             : Strings.Button_ConvertToColumnGraph;           
         }
@@ -1001,7 +1001,7 @@ namespace LorraZo.Main.ViewModel
             {   
                 switch (seriesType)
                 {
-                    case SeriesType.Strength:
+                    case SeriesType.SERIES_STRENGTH:
                     {
                         return testResults.SelectMany(r => r.strengthtest_results)
                                       .Select(r => r.ExerciseID)
@@ -1010,7 +1010,7 @@ namespace LorraZo.Main.ViewModel
                                       .ToList();
                        
                     }
-                    case SeriesType.Cardio:
+                    case SeriesType.SERIES_CARDIO:
                     {
                         return testResults.SelectMany(r => r.cardiotest_results)
                                       .Select(r => r.ExerciseID)
@@ -1019,7 +1019,7 @@ namespace LorraZo.Main.ViewModel
                                       .ToList();
                         
                     }
-                    case SeriesType.Mill:
+                    case SeriesType.SERIES_MILL:
                     {
                         return testResults.SelectMany(r => r.milltest_results)
                                       .Select(r => r.ExerciseID)
@@ -1028,7 +1028,7 @@ namespace LorraZo.Main.ViewModel
                                       .ToList();
                        
                     }
-                    case SeriesType.Motion:
+                    case SeriesType.SERIES_MOTION:
                     {
                         return testResults.SelectMany(r => r.motiontest_results)
                                       .Select(r => r.ExerciseID)
@@ -1153,8 +1153,8 @@ namespace LorraZo.Main.ViewModel
                 cInfo = unitOfWork.UserSettings.GetCompanyInfo();
                 // Directory and file name are joined with a backslash, so Images and logo.png give
                 // Images\logo.png.
-                imageDir = unitOfWork.SystemSettings.GetSystemSettingValue(SystemSettingEnum.GraphImageDir) + "\\"
-                         + unitOfWork.SystemSettings.GetSystemSettingValue(SystemSettingEnum.GraphLogoName);
+                imageDir = unitOfWork.SystemSettings.GetSystemSettingValue(SystemSettingEnum.IMAGE_PATH) + "\\"
+                         + unitOfWork.SystemSettings.GetSystemSettingValue(SystemSettingEnum.COMPANY_LOGO_DIR);
             }
             
             // create data for report
@@ -1200,8 +1200,8 @@ namespace LorraZo.Main.ViewModel
         /// </summary>
         private void ConvertGraphType()
         {
-            _graphSeriesType = _graphSeriesType == GraphSeriesType.Line ? 
-                                            GraphSeriesType.Column : GraphSeriesType.Line;
+            _graphSeriesType = _graphSeriesType == GraphSeriesType.LINE ? 
+                                            GraphSeriesType.COLUMN : GraphSeriesType.LINE;
 
             SetButtonTextConvertGraphType(_graphSeriesType);
 

@@ -34,13 +34,13 @@ public ResultTestsViewModel(PatientDetailsViewModel parent, int patientID, int i
     if (patientID <= 0) {
         ErrorLogFile.LogDate("ResultTestsViewModel(): patientID = "+patientID);
         this.IsVMOk = false;
-        this.LastVMError = ErrorCodeApp.ResultViewModelBadPatientID;
+        this.LastVMError = ErrorCodeApp.NO_PATIENT_SELECTED;
         return;
     }
     if (indicationID <= 0) {
         ErrorLogFile.LogDate("ResultTestsViewModel(): indicationID = "+indicationID);
         this.IsVMOk = false;
-        this.LastVMError = ErrorCodeApp.ResultViewModelBadIndicationID;
+        this.LastVMError = ErrorCodeApp.NO_IND_SELECTED;
         return;
     }
 
@@ -61,7 +61,7 @@ public ResultTestsViewModel(PatientDetailsViewModel parent, int patientID, int i
         if (dbOrderedTestResults == null) {
             ErrorLogFile.LogDate("ResultTestsViewModel(): _dbOrderedTestResults == null");
             this.IsVMOk = false;
-            this.LastVMError = ErrorCodeApp.ResultViewModelNoTestResultsFound;
+            this.LastVMError = ErrorCodeApp.DB_NO_TEST_RESULTS;
             return;
         }
         
@@ -95,7 +95,7 @@ public ResultTestsViewModel(PatientDetailsViewModel parent, int patientID, int i
     catch (Exception ex) {
         ErrorLogFile.LogException(ex);
         this.IsVMOk = false;
-        this.LastVMError = ErrorCodeApp.ViewModelCreationException;
+        this.LastVMError = ErrorCodeApp.GEN_EXCEPTION;
     }
 }
 

@@ -13,6 +13,7 @@ using LorraZo.DataAccess.Repositories;
 
 using LorraZo.Model;
 using static LorraZo.Model.Enums;
+using TrainingTargetBasis = LorraZo.Model.Enums.TrainingTargetBasis;
 using LorraZo.StringResource;
 using LorraZo.Business;
 
@@ -34,11 +35,11 @@ namespace LorraZo.Main.ViewModel
             // The status checks run in order and the last match wins. A OneRM of 0 or less gives
             // Invalid, but a positive Manual overrides it: for example, OneRM 0 with Manual 1 ends
             // as Manual.
-            TestStatus = TestCompleteStatus.Ok;
+            TestStatus = TestCompleteStatus.OK;
             if (strength.OneRM <= 0)
-                TestStatus = TestCompleteStatus.Invalid;
+                TestStatus = TestCompleteStatus.NOT_OK;
             if (strength.Manual > 0)
-                TestStatus = TestCompleteStatus.Manual;
+                TestStatus = TestCompleteStatus.MANUAL;
         }
 
         public string Reps { get; set; }
@@ -88,13 +89,13 @@ namespace LorraZo.Main.ViewModel
                 q2 = exercise.QuantitySecondaryEnum;
                 machineID = exercise.MachineID;
                 distanceQuantityID = unitOfWork.Machines.GetDistanceQuanID(machineID);
-                unitOfWork.Trainings.GetOrderedSeriesList(dbItem.TrainingItemID, SeriesType.Cardio, out seriesList);
+                unitOfWork.Trainings.GetOrderedSeriesList(dbItem.TrainingItemID, SeriesType.SERIES_CARDIO, out seriesList);
             } // using unitOfWork
 
             // Each series receives the item's test result as its target only when the target basis
             // is Test; otherwise every series gets 0.
             int trgVal = 0;
-            if (dbItem.UseTestResultEnum == TrainingTargetBasis.Test && dbItem is IActiveTrainingItem)
+            if (dbItem.UseTestResultEnum == TrainingTargetBasis.TEST_RESULT && dbItem is IActiveTrainingItem)
                 trgVal = (dbItem as IActiveTrainingItem).TestResult;
 
             _results = new List<String_CardioSeries>();
@@ -120,33 +121,33 @@ namespace LorraZo.Main.ViewModel
                 SeqNrName = Strings.Label_Nr;
                 // The primary quantity chooses the first target and value headings; each level
                 // quantity reuses its own name and unit. For HRMax, the power-level column is
-                // named after the machine group: Level for ergometers and RowingLevel for rowing
+                // named after the machine group: Level for ergometers and ROWING_LEVEL for rowing
                 // machines. That column is made visible even for other groups, which leave its
-                // name null. HRMax_AT and any unlisted quantity leave the first headings null.
+                // name null. HR_MAX_PERC and any unlisted quantity leave the first headings null.
                 switch (q1)
                 {
-                    case QuantityID.CrossTrainerLevel:
-                        Target1Name = Strings.Quantity_Target + " " + unitOfWork.Quantities.GetNameAndUnit_2lines(QuantityID.CrossTrainerLevel);
-                        Value1Name = unitOfWork.Quantities.GetNameAndUnit_2lines(QuantityID.CrossTrainerLevel);
+                    case QuantityID.CROSSTRAINER_LEVEL:
+                        Target1Name = Strings.Quantity_Target + " " + unitOfWork.Quantities.GetNameAndUnit_2lines(QuantityID.CROSSTRAINER_LEVEL);
+                        Value1Name = unitOfWork.Quantities.GetNameAndUnit_2lines(QuantityID.CROSSTRAINER_LEVEL);
                         break;
-                    case QuantityID.Level:
-                        Target1Name = Strings.Quantity_Target + " " + unitOfWork.Quantities.GetNameAndUnit_2lines(QuantityID.Level);
-                        Value1Name = unitOfWork.Quantities.GetNameAndUnit_2lines(QuantityID.Level);
+                    case QuantityID.LEVEL:
+                        Target1Name = Strings.Quantity_Target + " " + unitOfWork.Quantities.GetNameAndUnit_2lines(QuantityID.LEVEL);
+                        Value1Name = unitOfWork.Quantities.GetNameAndUnit_2lines(QuantityID.LEVEL);
                         break;
-                    case QuantityID.RowingLevel:
-                        Target1Name = Strings.Quantity_Target + " " + unitOfWork.Quantities.GetNameAndUnit_2lines(QuantityID.RowingLevel);
-                        Value1Name = unitOfWork.Quantities.GetNameAndUnit_2lines(QuantityID.RowingLevel);
+                    case QuantityID.ROWING_LEVEL:
+                        Target1Name = Strings.Quantity_Target + " " + unitOfWork.Quantities.GetNameAndUnit_2lines(QuantityID.ROWING_LEVEL);
+                        Value1Name = unitOfWork.Quantities.GetNameAndUnit_2lines(QuantityID.ROWING_LEVEL);
                         break;
-                    case QuantityID.HRMax:
-                        Target1Name = Strings.Quantity_Target + " " + unitOfWork.Quantities.GetNameAndUnit_2lines(QuantityID.HRMax);
-                        Value1Name = unitOfWork.Quantities.GetNameAndUnit_2lines(QuantityID.HRMax);
-                        if (MachineLibrary.GetJalroRoMachineGroup(machineID) == JalroRoMachineGroup.Ergometer)
-                            PowerLevelName = unitOfWork.Quantities.GetNameAndUnit_2lines(QuantityID.Level);
-                        else if (MachineLibrary.GetJalroRoMachineGroup(machineID) == JalroRoMachineGroup.Rowing)
-                            PowerLevelName = unitOfWork.Quantities.GetNameAndUnit_2lines(QuantityID.RowingLevel);
+                    case QuantityID.HR_BPM:
+                        Target1Name = Strings.Quantity_Target + " " + unitOfWork.Quantities.GetNameAndUnit_2lines(QuantityID.HR_BPM);
+                        Value1Name = unitOfWork.Quantities.GetNameAndUnit_2lines(QuantityID.HR_BPM);
+                        if (MachineLibrary.GetJalroRoMachineGroup(machineID) == JalroRoMachineGroup.FIETSGROUP)
+                            PowerLevelName = unitOfWork.Quantities.GetNameAndUnit_2lines(QuantityID.LEVEL);
+                        else if (MachineLibrary.GetJalroRoMachineGroup(machineID) == JalroRoMachineGroup.STAPGROUP)
+                            PowerLevelName = unitOfWork.Quantities.GetNameAndUnit_2lines(QuantityID.ROWING_LEVEL);
                         IsPowerLevelVisible = true;
                         break;
-                    case QuantityID.HRMax_AT:
+                    case QuantityID.HR_MAX_PERC:
                         break;
                 }
                 // The secondary quantity chooses the second headings. Distance also shows a
@@ -155,38 +156,38 @@ namespace LorraZo.Main.ViewModel
                 // column. Duration and unlisted values add nothing.
                 switch (q2)
                 {
-                    case QuantityID.Distance:
-                        Target2Name = Strings.Quantity_Target + " " + unitOfWork.Quantities.GetNameAndUnit_2lines(QuantityID.Distance);
-                        Value2Name = unitOfWork.Quantities.GetNameAndUnit_2lines(QuantityID.Distance);
+                    case QuantityID.DIST_KM:
+                        Target2Name = Strings.Quantity_Target + " " + unitOfWork.Quantities.GetNameAndUnit_2lines(QuantityID.DIST_KM);
+                        Value2Name = unitOfWork.Quantities.GetNameAndUnit_2lines(QuantityID.DIST_KM);
                         DistanceName = unitOfWork.Quantities.GetNameAndUnit_2lines(distanceQuantityID);
                         IsDistanceVisible = true;
                         break;
-                    case QuantityID.Calorie:
-                    case QuantityID.Work:
+                    case QuantityID.ENERGY_KCAL:
+                    case QuantityID.WORK_KCAL:
                         Target2Name = Strings.Quantity_Target + " " + unitOfWork.Quantities.GetNameAndUnit_2lines(distanceQuantityID);
                         Value2Name = unitOfWork.Quantities.GetNameAndUnit_2lines(distanceQuantityID);
-                        DurationName = unitOfWork.Quantities.GetNameAndUnit_2lines(QuantityID.Distance);
+                        DurationName = unitOfWork.Quantities.GetNameAndUnit_2lines(QuantityID.DIST_KM);
                         IsDurationVisible = true;
                         break;
-                    case QuantityID.Duration:
+                    case QuantityID.TIME_S:
                         break;
                 }
                 // The work heading follows the unit chosen in the user settings, not the exercise.
                 QuantityID unitWork = unitOfWork.UserSettings.GetUnitWork();
                 WorkName = unitOfWork.Quantities.GetNameAndUnit_2lines(unitWork);
-                HrMeasureName = unitOfWork.Quantities.GetNameAndUnit_2lines(QuantityID.HRMax);
+                HrMeasureName = unitOfWork.Quantities.GetNameAndUnit_2lines(QuantityID.HR_BPM);
 
                 // The speed headings depend only on the machine group; groups other than ergometer
                 // and rowing leave both null.
-                if (MachineLibrary.GetJalroRoMachineGroup(machineID) == JalroRoMachineGroup.Ergometer)
+                if (MachineLibrary.GetJalroRoMachineGroup(machineID) == JalroRoMachineGroup.FIETSGROUP)
                 {
-                    Speed1Name = unitOfWork.Quantities.GetNameAndUnit_2lines(QuantityID.WattMin);
-                    Speed2Name = unitOfWork.Quantities.GetNameAndUnit_2lines(QuantityID.Rpm);
+                    Speed1Name = unitOfWork.Quantities.GetNameAndUnit_2lines(QuantityID.POWER_W);
+                    Speed2Name = unitOfWork.Quantities.GetNameAndUnit_2lines(QuantityID.V_RPM);
                 }
-                else if (MachineLibrary.GetJalroRoMachineGroup(machineID) == JalroRoMachineGroup.Rowing)
+                else if (MachineLibrary.GetJalroRoMachineGroup(machineID) == JalroRoMachineGroup.STAPGROUP)
                 {
-                    Speed1Name = unitOfWork.Quantities.GetNameAndUnit_2lines(QuantityID.RowSpm);
-                    Speed2Name = unitOfWork.Quantities.GetNameAndUnit_2lines(QuantityID.RowWattMin);
+                    Speed1Name = unitOfWork.Quantities.GetNameAndUnit_2lines(QuantityID.V_STEPPM);
+                    Speed2Name = unitOfWork.Quantities.GetNameAndUnit_2lines(QuantityID.POWER_W);
                 }
             } // using unitOfWork
         }

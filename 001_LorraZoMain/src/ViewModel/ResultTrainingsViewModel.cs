@@ -46,14 +46,14 @@ namespace LorraZo.Main.ViewModel
             {
                 Logger.ErrorLogFile.LogDate("ResultTrainingsViewModel(): patientID = " + patientID);
                 IsVMOk = false;
-                LastVMError = ErrorCodeApp.ProgrammingCodeError;
+                LastVMError = ErrorCodeApp.GEN_ERROR;
                 return;
             }
             if (indicationID <= 0)
             {
                 Logger.ErrorLogFile.LogDate("ResultTrainingsViewModel(): indicationID = " + indicationID);
                 IsVMOk = false;
-                LastVMError = ErrorCodeApp.ProgrammingCodeError_Indication;
+                LastVMError = ErrorCodeApp.NO_IND_SELECTED;
                 return;
             }
 
@@ -84,7 +84,7 @@ namespace LorraZo.Main.ViewModel
                 // Any exception while building is logged and reported as VM_Initialisation_Fail.
                 Logger.ErrorLogFile.LogException(e);
                 IsVMOk = false;
-                LastVMError = ErrorCodeApp.VM_Initialisation_Fail;
+                LastVMError = ErrorCodeApp.GEN_ERROR;
             }
         }
 

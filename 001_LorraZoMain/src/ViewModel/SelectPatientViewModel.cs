@@ -55,7 +55,7 @@ namespace LorraZo.Main.ViewModel
             // A failed load is reported through the SHOW_DIALOG_STATUS message, but construction
             // continues and the list is built from whatever the call returned.
             ErrorCodeApp ret = _patientUoW.Patients.GetPatientNames(out patientNameList);
-            if (ret != ErrorCodeApp.ERR_NO_ERROR)
+            if (ret != ErrorCodeApp.NONE)
             {
                 GeneralStatusViewModel vm = new GeneralStatusViewModel(Strings.ErrENT_Error, StringLibrary.GetErrorCodeAppString(ret));
                 Messenger.NotifyColleagues("SHOW_DIALOG_STATUS", vm);

@@ -134,17 +134,17 @@ namespace LorraZo.Main.ViewModel {
 
             // There is no default branch, so any other series type leaves _numSeriesMax at 0.
             switch (seriesType) {
-                case SeriesType.Rest_MAX_Repeat:
+                case SeriesType.SERIES_STRENGTH:
                     _numSeriesMax = 9;
                     break;
-                case SeriesType.Time_MAX_Repeat:
+                case SeriesType.SERIES_CARDIO:
                     _numSeriesMax = 9;
                     break;
-                case SeriesType.Time_Clock_Time:
+                case SeriesType.SERIES_MILL:
                     _numSeriesMax = 9;
                     break;
 
-                case SeriesType.Repeat_MAX_Speed:
+                case SeriesType.SERIES_MOTION:
                     _numSeriesMax = 30;
                     break;
             }
@@ -409,7 +409,7 @@ namespace LorraZo.Main.ViewModel {
         /// QuantityProperty with nothing copied.
         /// </summary>
         protected static QuantityProperty FillAngleQuantity(int machineID) {
-            QuantityID angleQ = QuantityID.Angle;
+            QuantityID angleQ = QuantityID.ANGLE_PERC;
 
             MachineQuantity machine = null;
             using (UnitOfWork unit = new UnitOfWork()) {
@@ -440,7 +440,7 @@ namespace LorraZo.Main.ViewModel {
             string header = "";
 
             using (UnitOfWork unit = new UnitOfWork()) {
-                if (quantityID == QuantityID.TrainingZone) {
+                if (quantityID == QuantityID.HR_BPM) {
                     header = Strings.Label_TrainingZone;
                     string zoneUnit = unit.Quantities.GetUnit(quantityID);
                     // The zone unit is appended only when it is neither empty nor a dash.
@@ -470,14 +470,14 @@ namespace LorraZo.Main.ViewModel {
         }
 
         /// <summary>
-        /// Same name logic as QuantityNameAbsolute but without the range, and TrainingZone gets no
+        /// Same name logic as QuantityNameAbsolute but without the range, and HR_BPM gets no
         /// unit.
         /// </summary>
         protected string QuantityShortNameAbsolute(int machineID, QuantityID quantityID) {
             string header = "";
 
             using (UnitOfWork unit = new UnitOfWork()) {
-                if (quantityID == QuantityID.TrainingZone) {
+                if (quantityID == QuantityID.HR_BPM) {
                     header = Strings.Label_TrainingZone;
                 }
                 else {
@@ -489,18 +489,18 @@ namespace LorraZo.Main.ViewModel {
 
         /// <summary>
         /// Relative values are percentages, so the headers are prefixed with a percent sign.
-        /// Resistance is shown relative to the 1RM label, and TrainingZone names the zone angle
+        /// Resistance is shown relative to the 1RM label, and HR_BPM names the zone angle
         /// quantity on a second line.
         /// </summary>
         protected string QuantityNameRelative(QuantityID quantityID) {
             string header = "";
 
-            if (quantityID == QuantityID.TrainingZone) {
+            if (quantityID == QuantityID.HR_BPM) {
                 using (UnitOfWork unit = new UnitOfWork()) {
-                    header = Strings.Label_TrainingZone + Environment.NewLine + "(" + unit.Quantities.GetName(QuantityID.TrainingZoneAngle) + ")";
+                    header = Strings.Label_TrainingZone + Environment.NewLine + "(" + unit.Quantities.GetName(QuantityID.HR_MAX_PERC) + ")";
                 }
             }
-            else if (quantityID == QuantityID.Resistance) {
+            else if (quantityID == QuantityID.F_KG) {
                 header = "% " + Strings.Quantity_1RM;
             }
             else {
@@ -515,10 +515,10 @@ namespace LorraZo.Main.ViewModel {
         protected string QuantityShortNameRelative(QuantityID quantityID) {
             string header = "";
 
-            if (quantityID == QuantityID.TrainingZone) {
+            if (quantityID == QuantityID.HR_BPM) {
                 header = Strings.Label_TrainingZone;
             }
-            else if (quantityID == QuantityID.Resistance) {
+            else if (quantityID == QuantityID.F_KG) {
                 header = "% " + Strings.Quantity_1RM;
             }
             else {
@@ -575,7 +575,7 @@ namespace LorraZo.Main.ViewModel {
             int totalQ2 = CalculateTotalQ2(seriesList, prop2.QuantityID, pause);
 
             string quantity2Str = "";
-            if (prop2.QuantityID == QuantityID.Duration) {
+            if (prop2.QuantityID == QuantityID.TIME_S) {
                 // Durations are totalled in seconds and shown as time; other quantities use the
                 // property's precision.
                 quantity2Str = TimeConverter.SecsToTime(totalQ2);
@@ -631,7 +631,7 @@ namespace LorraZo.Main.ViewModel {
                         Prec = 0
                     };
 
-            if (q1 == QuantityID.TrainingZone) {
+            if (q1 == QuantityID.HR_BPM) {
                 // For example, 100 − 5 gives a training zone maximum of 95 percent.
                 prop.Max -= 5; // 5 % for start.
             }
@@ -654,7 +654,7 @@ namespace LorraZo.Main.ViewModel {
                                              Prec = machine.Prec
                                          };
 
-            if (q1 == QuantityID.TrainingZone) {
+            if (q1 == QuantityID.HR_BPM) {
                 // Narrows the machine range for training zones. For example, Min 57 and Max 210
                 // become 57/0.95 = 60 and 210/1.05 = 200. Convert.ToInt32 rounds to the nearest
                 // integer, with ties going to even.
@@ -674,10 +674,10 @@ namespace LorraZo.Main.ViewModel {
             QuantityProperty prop;
             // The machine type picks the table: strength uses fixed ranges, cardio uses a fixed
             // duration or machine values, and other types get a default-built property.
-            if (machineType == TypeDevice.Strength) {
+            if (machineType == TypeDevice.STRENGTH) {
                 prop = CreateSecondaryQuantityStrength(q2);
             }
-            else if (machineType == TypeDevice.Cardio) {
+            else if (machineType == TypeDevice.CARDIO) {
                 prop = CreateSecondaryQuantityCardio(machineID, q2);
             }
             else {
@@ -690,7 +690,7 @@ namespace LorraZo.Main.ViewModel {
             QuantityProperty prop;
             switch(q2) {
                 // Repetitions range from 1 to 199.
-                case QuantityID.Repeater:
+                case QuantityID.REPS:
                     prop = new QuantityProperty {
                                     QuantityID = q2,
                                     Min = 1,
@@ -699,7 +699,7 @@ namespace LorraZo.Main.ViewModel {
                                     Prec = 0
                                 };
                     break;
-                case QuantityID.Duration:
+                case QuantityID.TIME_S:
                     // Durations are in seconds: 5 s to 5400 s (90 minutes) in 5-second steps.
                     prop = new QuantityProperty {
                                     QuantityID = q2,
@@ -718,7 +718,7 @@ namespace LorraZo.Main.ViewModel {
 
         private static QuantityProperty CreateSecondaryQuantityCardio(int machineID, QuantityID q2) {
             QuantityProperty prop;
-            if (q2 == QuantityID.Duration) {
+            if (q2 == QuantityID.TIME_S) {
                 // Cardio durations range from 30 s to 5995 s (99 minutes 55 seconds) in 5-second
                 // steps.
                 prop = new QuantityProperty {
@@ -765,7 +765,7 @@ namespace LorraZo.Main.ViewModel {
             }
 
             // When a pause is countable, add the sum of these pauses.
-            if (qID == QuantityID.Duration) {
+            if (qID == QuantityID.TIME_S) {
                 // Pauses fall between series, so there are Count − 1 of them. For example, 3
                 // series of 60 with a pause of 30 give 180 + 30 × 2 = 240.
                 total += pause * (seriesList.Count - 1);

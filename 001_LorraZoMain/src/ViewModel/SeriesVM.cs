@@ -178,7 +178,7 @@ namespace LorraZo.Main.ViewModel
         }
 
         /// <summary>
-        /// Trace: a Property1 with QuantityID HeartRate and a parent IsQuantity1Relative of false
+        /// Trace: a Property1 with QuantityID HR_BPM and a parent IsQuantity1Relative of false
         /// gives HR_ABSOLUTE, and of true gives HR_RELATIVE; any other QuantityID gives NON_HR
         /// whatever the relative flag is.
         /// </summary>
@@ -186,7 +186,7 @@ namespace LorraZo.Main.ViewModel
         {
             get
             {
-                if (_parent.Property1.QuantityID != QuantityID.HeartRate)
+                if (_parent.Property1.QuantityID != QuantityID.HR_BPM)
                 {
                     return Quantity1TypeEnum.NON_HR;
                 }
@@ -210,7 +210,7 @@ namespace LorraZo.Main.ViewModel
         {
             get
             {
-                if (_parent.Property2.QuantityID != QuantityID.Time)
+                if (_parent.Property2.QuantityID != QuantityID.TIME_S)
                 {
                     return false;
                 }

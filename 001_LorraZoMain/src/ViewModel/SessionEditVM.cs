@@ -156,16 +156,16 @@ namespace LorraZo.Main.ViewModel
                 // the lists, does not write it back.
                 switch (machineSeriestype)
                 {
-                    case SeriesType.Strength:
+                    case SeriesType.SERIES_STRENGTH:
                         item = new StrengthTrainItemViewModel(this, tItem, _patientID);
                         break;
-                    case SeriesType.Cardio:
+                    case SeriesType.SERIES_CARDIO:
                         item = new CardioTrainItemViewModel(this, tItem, _patientID);
                         break;
-                    case SeriesType.Mill:
+                    case SeriesType.SERIES_MILL:
                         item = new MillTrainItemViewModel(this, tItem, _patientID);
                         break;
-                    case SeriesType.Motion:
+                    case SeriesType.SERIES_MOTION:
                         item = new MotionTrainItemViewModel(this, tItem, _patientID);
                         break;
                     default:
@@ -178,13 +178,13 @@ namespace LorraZo.Main.ViewModel
                     // Add item to tab
                     switch (tItem.TrainingStageIDEnum)
                     {
-                        case TrainStage.Warmup:
+                        case TrainStage.WARMING_UP:
                             _warmupItems.Add(item);
                             break;
-                        case TrainStage.Training:
+                        case TrainStage.TRAIN_POWER:
                             _trainingItems.Add(item);
                             break;
-                        case TrainStage.Cooldown:
+                        case TrainStage.COOLING_DOWN:
                             _cooldownItems.Add(item);
                             break;
                         // Any stage other than the three known ones is placed in the training
@@ -309,7 +309,7 @@ namespace LorraZo.Main.ViewModel
 
             TrainItemViewModelBase item;
             // copy items while keeping same order
-            int seqNr = GetMaxSeqNr(TrainStage.Warmup);
+            int seqNr = GetMaxSeqNr(TrainStage.WARMING_UP);
             if (training.WarmupItems != null)
             {
                 foreach (TrainItemViewModelBase tItem in training.WarmupItems)
@@ -329,7 +329,7 @@ namespace LorraZo.Main.ViewModel
                 }
             }
 
-            seqNr = GetMaxSeqNr(TrainStage.Training);
+            seqNr = GetMaxSeqNr(TrainStage.TRAIN_POWER);
             if (training.TrainingItems != null)
             {
                 foreach (TrainItemViewModelBase tItem in training.TrainingItems)
@@ -347,7 +347,7 @@ namespace LorraZo.Main.ViewModel
                 }
             }
 
-            seqNr = GetMaxSeqNr(TrainStage.Cooldown);
+            seqNr = GetMaxSeqNr(TrainStage.COOLING_DOWN);
             if (training.CooldownItems != null)
             {
                 foreach (TrainItemViewModelBase tItem in training.CooldownItems)
@@ -402,15 +402,15 @@ namespace LorraZo.Main.ViewModel
             // training stage. A stage outside these three adds the item to no list.
             switch (item.SelectedTrainingStageValue)
             {
-                case TrainStage.Warmup:
+                case TrainStage.WARMING_UP:
                     _warmupItems.Add(vm);
                     base.OnPropertyChanged("WarmupItemsVisible");
                     break;
-                case TrainStage.Cooldown:
+                case TrainStage.COOLING_DOWN:
                     _cooldownItems.Add(vm);
                     base.OnPropertyChanged("CooldownItemsVisible");
                     break;
-                case TrainStage.Training:
+                case TrainStage.TRAIN_POWER:
                     _trainingItems.Add(vm);
                     base.OnPropertyChanged("TrainingItemsVisible");
                     base.OnPropertyChanged("FixedOrderVisible");

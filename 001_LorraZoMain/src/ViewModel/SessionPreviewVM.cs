@@ -110,10 +110,10 @@ namespace LorraZo.Main.ViewModel
                 }
                 switch (seriesType)
                 {
-                    case Model.Enums.SeriesType.Strength: item = new StrengthTrainItemViewModel(this, trainingItem2, _patientID); break;
-                    case Model.Enums.SeriesType.Cardio: item = new CardioTrainItemViewModel(this, trainingItem2, _patientID); break;
-                    case Model.Enums.SeriesType.ACIT: item = new MillTrainItemViewModel(this, trainingItem2, _patientID); break;
-                    case Model.Enums.SeriesType.MotionDetection: item = new MotionTrainItemViewModel(this, trainingItem2, _patientID); break;
+                    case Model.Enums.SeriesType.SERIES_STRENGTH: item = new StrengthTrainItemViewModel(this, trainingItem2, _patientID); break;
+                    case Model.Enums.SeriesType.SERIES_CARDIO: item = new CardioTrainItemViewModel(this, trainingItem2, _patientID); break;
+                    case Model.Enums.SeriesType.SERIES_MILL: item = new MillTrainItemViewModel(this, trainingItem2, _patientID); break;
+                    case Model.Enums.SeriesType.SERIES_MOTION: item = new MotionTrainItemViewModel(this, trainingItem2, _patientID); break;
                     // Unsupported series types give null and are left out of the preview.
                     default: item = null; break;
                 }
@@ -121,9 +121,9 @@ namespace LorraZo.Main.ViewModel
                 {
                     switch (trainingItem2.TrainingStageIDEnum)
                     {
-                        case Model.Enums.TrainStage.WarmUpTraining: this._warmupItems.Add(item); break;
-                        case Model.Enums.TrainStage.MainTraining: this._trainingItems.Add(item); break;
-                        case Model.Enums.TrainStage.CoolDownTraining: this._cooldownItems.Add(item); break;
+                        case Model.Enums.TrainStage.WARMING_UP: this._warmupItems.Add(item); break;
+                        case Model.Enums.TrainStage.TRAIN_POWER: this._trainingItems.Add(item); break;
+                        case Model.Enums.TrainStage.COOLING_DOWN: this._cooldownItems.Add(item); break;
                         // An unrecognised stage is shown under the main training.
                         default: this._trainingItems.Add(item); break;
                     }
@@ -172,7 +172,7 @@ namespace LorraZo.Main.ViewModel
         /// </summary>
         public bool IsSessionEditable
         {
-            get { return this.TrainingStateEnum == Model.Enums.ActivityState.New && _parent.IsThisActiveTrainingProgram; } 
+            get { return this.TrainingStateEnum == Model.Enums.ActivityState.Initial && _parent.IsThisActiveTrainingProgram; } 
         }
         public string ExerciseHeader
         {

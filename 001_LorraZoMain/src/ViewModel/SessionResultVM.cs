@@ -55,7 +55,7 @@ namespace LorraZo.Main.ViewModel
             {
                 // The date is shown only for Finished or Cancelled sessions; any other state gives
                 // an empty string.
-                if (TrainingStateEnum == LorraZo.Model.Enums.ActivityState.Finished || TrainingStateEnum == LorraZo.Model.Enums.ActivityState.Cancelled)
+                if (TrainingStateEnum == LorraZo.Model.Enums.ActivityState.Done || TrainingStateEnum == LorraZo.Model.Enums.ActivityState.Started)
 				{
                     return Business.ConvertToDisplay.GetDateFormattedString(_session.CreationDate);
 				}

@@ -1,7 +1,7 @@
 /*
  * Wraps one Session as an entry in the list of sessions, and derives display text for its state,
  * creation date and exercise counts, plus whether it may be deleted. When the session is null, the
- * IDs read -1, the texts are empty and the state reads NotDone. Description queries the database
+ * IDs read -1, the texts are empty and the state reads Initial. Description queries the database
  * through a new unit of work on every read. UpdateActiveTraining reloads the session by ID and
  * raises notifications for every derived property. The delete and show commands pass the request
  * on to the parent TrainingProgramViewModel.
@@ -84,7 +84,7 @@ namespace LorraZo.Main.ViewModel
 			get
 			{
 				if (_session == null)
-					return ActivityState.NotDone;
+					return ActivityState.Initial;
 
 				return Model.ActivityState.Convert(_session.ActivityStateID);
 			}
@@ -94,10 +94,10 @@ namespace LorraZo.Main.ViewModel
 		{
 			get
 			{
-				// Because TrainingStateEnum reads NotDone for a null session, _session is only
+				// Because TrainingStateEnum reads Initial for a null session, _session is only
 				// used here when it exists. Sessions in any state other than Active or Finished
 				// show no date.
-				if (TrainingStateEnum == ActivityState.Active || TrainingStateEnum == ActivityState.Finished)
+				if (TrainingStateEnum == ActivityState.Started || TrainingStateEnum == ActivityState.Done)
 				{
 					return ConvertToDisplay.GetDateFormattedString(_session.CreationDate);
 				}
@@ -140,9 +140,9 @@ namespace LorraZo.Main.ViewModel
 		{
 			get
 			{
-				// An entry can be deleted only while it is NotDone or Selected, and only in the
+				// An entry can be deleted only while it is Initial or Written, and only in the
 				// active training program.
-				return (TrainingStateEnum == ActivityState.NotDone || TrainingStateEnum == ActivityState.Selected) &&
+				return (TrainingStateEnum == ActivityState.Initial || TrainingStateEnum == ActivityState.Written) &&
 					_parent.IsThisActiveTrainingProgram;
 			}
 		}

@@ -153,7 +153,7 @@ namespace LorraZo.Main.ViewModel
         /// LastVMError OK.
         /// </summary>
         public Boolean IsVMOk { get { return true; } set { } }
-        public ErrorCodeApp LastVMError { get { return ErrorCodeApp.OK; } set { } }   //no reinitialising is taken care of!
+        public ErrorCodeApp LastVMError { get { return ErrorCodeApp.NONE; } set { } }   //no reinitialising is taken care of!
 
         #endregion IViewModel
     }

@@ -44,11 +44,11 @@ namespace LorraZo.Main.ViewModel
             _inputDeviceOptions = InitialiseInputDeviceOptions();
             // When the key has never been written, the fallback value matches no enum name, so the
             // lookup below yields null and the first option is used.
-            string deviceName = Application.Current.Properties.Contains(AppProperty.ClientModeInputDevice)
-                                ? (string)Application.Current.Properties[AppProperty.ClientModeInputDevice]
+            string deviceName = Application.Current.Properties.Contains(AppProperty.CLIENT_MODE_INPUT_DEVICE)
+                                ? (string)Application.Current.Properties[AppProperty.CLIENT_MODE_INPUT_DEVICE]
                                 : "";
             // The stored value is the enum name written by the SelectedInputDevice setter, so a
-            // stored "Keypad" selects the keypad option. Any name that matches no option falls
+            // stored "KEYBOARD" selects the keypad option. Any name that matches no option falls
             // back to the first entry, Mouse.
             OptionKeyboardMouse deviceOption = GetSelectedInputDevice(_inputDeviceOptions, deviceName);
             if (deviceOption != null)
@@ -69,8 +69,8 @@ namespace LorraZo.Main.ViewModel
         List<OptionKeyboardMouse> InitialiseInputDeviceOptions()
         {
             List<OptionKeyboardMouse> optionsList = new List<OptionKeyboardMouse>() {
-                new OptionKeyboardMouse(Strings.Label_InputDevice_Mouse, KeyboardMouse.Mouse),
-                new OptionKeyboardMouse(Strings.Label_InputDevice_Keypad, KeyboardMouse.Keypad)
+                new OptionKeyboardMouse(Strings.Label_InputDevice_Mouse, KeyboardMouse.MOUSE),
+                new OptionKeyboardMouse(Strings.Label_InputDevice_Keypad, KeyboardMouse.KEYBOARD)
             };
             return optionsList;
         }
@@ -110,10 +110,10 @@ namespace LorraZo.Main.ViewModel
                     return;
 
                 _selectedInputDevice = value;
-                // Stores the enum name (e.g. "Keypad"), which is the format the constructor's
+                // Stores the enum name (e.g. "KEYBOARD"), which is the format the constructor's
                 // lookup compares against, so later instances of this page in the same application
                 // run start with this choice.
-                Application.Current.Properties[AppProperty.ClientModeInputDevice] = _selectedInputDevice.Value.ToString();
+                Application.Current.Properties[AppProperty.CLIENT_MODE_INPUT_DEVICE] = _selectedInputDevice.Value.ToString();
                 OnPropertyChanged("SelectedInputDevice");
             }
         }
@@ -128,7 +128,7 @@ namespace LorraZo.Main.ViewModel
                 // Read when client mode is started, so the password dialog is built for keypad or
                 // mouse input. It dereferences _selectedInputDevice, which the constructor sets
                 // from the non-empty option list.
-                return _selectedInputDevice.Value == KeyboardMouse.Keypad;
+                return _selectedInputDevice.Value == KeyboardMouse.KEYBOARD;
             }
         }
 
@@ -185,7 +185,7 @@ namespace LorraZo.Main.ViewModel
                 // The flag is raised before the password dialog is shown, so other code reading
                 // this property can see that a start is under way. The finally block lowers it
                 // whether the password fails, succeeds or an exception is thrown.
-                Application.Current.Properties[AppProperty.IsClientModeStarting] = true;
+                Application.Current.Properties[AppProperty.CLIENT_MODE_STARTING] = true;
                 VerifyPwdViewModel cmPwdVM = new VerifyPwdViewModel(Strings.Button_ClientMode, Strings.Label_CMEnterPwdStart, IsInputDeviceKeypad);
                 Messenger.NotifyColleagues("SHOW_DIALOG_VERIFY_PWD", cmPwdVM);
                 // IsPwdOk is read as soon as the message call returns. It therefore reflects the
@@ -209,7 +209,7 @@ namespace LorraZo.Main.ViewModel
             }
             finally
             {
-                Application.Current.Properties[AppProperty.IsClientModeStarting] = false;
+                Application.Current.Properties[AppProperty.CLIENT_MODE_STARTING] = false;
             }
         }
 
@@ -271,7 +271,7 @@ namespace LorraZo.Main.ViewModel
         /// </summary>
         public ErrorCodeApp LastVMError
         {
-            get { return ErrorCodeApp.NO_ERROR; }
+            get { return ErrorCodeApp.NONE; }
             // The setter discards its value, so the last error is always NO_ERROR.
             set { }
         }

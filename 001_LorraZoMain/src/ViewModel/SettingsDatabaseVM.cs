@@ -226,7 +226,7 @@ namespace LorraZo.Main.ViewModel
 			get
 			{
 				// Always NoError. Assigned values are ignored.
-				return ErrorCodeApp.NoError;
+				return ErrorCodeApp.NONE;
 			}
 			set
 			{

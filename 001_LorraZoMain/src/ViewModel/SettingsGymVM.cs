@@ -195,7 +195,7 @@ namespace LorraZo.Main.ViewModel
 
         /// <summary>
         /// Fixed values: both setters discard what is assigned, so this page always reads as OK
-        /// with ErrorCodeApp.Success.
+        /// with ErrorCodeApp.NONE.
         /// </summary>
         public bool IsVMOk
         {
@@ -212,7 +212,7 @@ namespace LorraZo.Main.ViewModel
         {
             get
             {
-                return ErrorCodeApp.Success;
+                return ErrorCodeApp.NONE;
             }
             set
             {

@@ -237,11 +237,11 @@ namespace LorraZo.Main.ViewModel
 			get 
 			{
 				// When the property was never set, technical analysis counts as disabled.
-				if (!Application.Current.Properties.Contains(AppProperty.TechAnalysisEnabled))
+				if (!Application.Current.Properties.Contains(AppProperty.TECH_ANALYSIS_ENABLED))
 					return false;
 
 				// When the property is present, its stored value is read as a bool.
-				return (bool)Application.Current.Properties[AppProperty.TechAnalysisEnabled];
+				return (bool)Application.Current.Properties[AppProperty.TECH_ANALYSIS_ENABLED];
 			}
 		}
 		#endregion PRIVATE FUNCTIONS
@@ -293,7 +293,7 @@ namespace LorraZo.Main.ViewModel
 			get
 			{
 				// Always NoError. Assigned values are ignored.
-				return ErrorCodeApp.NoError;
+				return ErrorCodeApp.NONE;
 			}
 			set
 			{

@@ -101,7 +101,7 @@ namespace LorraZo.Main.ViewModel
             {
                 using (UnitOfWork unitOfWork = new UnitOfWork())
                 {
-                    return unitOfWork.SystemSettings.GetSystemSettingValue(SystemSettingEnum.LogFileLocation);
+                    return unitOfWork.SystemSettings.GetSystemSettingValue(SystemSettingEnum.LOG_FILE_PATH);
                 }
             }
         }
@@ -211,7 +211,7 @@ namespace LorraZo.Main.ViewModel
         /// </summary>
         public ErrorCodeApp LastVMError
         {
-            get { return ErrorCodeApp.NoError; }
+            get { return ErrorCodeApp.NONE; }
             set { }
         }
     }

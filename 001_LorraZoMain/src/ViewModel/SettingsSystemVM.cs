@@ -164,7 +164,7 @@ namespace LorraZo.Main.ViewModel
 
         public ErrorCodeApp LastVMError
         {
-            get { return ErrorCodeApp.OK; }
+            get { return ErrorCodeApp.NONE; }
             set { }
         }
         #endregion

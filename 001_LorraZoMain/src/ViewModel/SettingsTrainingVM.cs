@@ -177,7 +177,7 @@ namespace LorraZo.Main.ViewModel
         {
             get
             {
-                return ErrorCodeApp.NoError;
+                return ErrorCodeApp.NONE;
             }
             set
             {

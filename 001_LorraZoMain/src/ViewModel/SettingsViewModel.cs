@@ -344,13 +344,13 @@ namespace LorraZo.Main.ViewModel
             if (this.CurrentSheet.SavePending)
             {
                 DialogQuestion dialog = new DialogQuestion(
-                    DialogEnums.DialogQuestionType.ACCEPT_OR_DISCARD,
+                    DialogEnums.DialogQuestionType.SAVE_EDITS,
                     Strings.Misc_Yes,
                     Strings.Misc_No);
 
                 Messenger.NotifyColleagues("SHOW_DIALOG_QUESTION", dialog);
 
-                if (dialog.Result == DialogQuestionResult.RESULT_FALSE)
+                if (dialog.Result == DialogQuestionResult.BUTTON2)
                 {
                     return false;
                 }

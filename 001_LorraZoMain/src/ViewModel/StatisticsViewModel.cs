@@ -337,7 +337,7 @@ namespace LorraZo.Main.ViewModel
                 // The header is already in the file at this point, so an error code or a null list
                 // leaves a header line with no data beneath it.
                 ErrorCodeApp errorCode = uow1.Patients.GetAllPatients(out allPatients);
-                if (errorCode != ErrorCodeApp.NoError || allPatients == null)
+                if (errorCode != ErrorCodeApp.NONE || allPatients == null)
                 {
                     // got error o no items => exit
                     return;

@@ -10,6 +10,7 @@
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Model;
 using static LorraZo.Model.Enums;
+using TrainingTargetBasis = LorraZo.Model.Enums.TrainingTargetBasis;
 using LorraZo.StringResource;
 using System.Collections.Generic;
 
@@ -42,14 +43,14 @@ namespace LorraZo.Main.ViewModel
                     _resultTrainingItemName = work.Exercises.GetExerciseDisplayName(dbItem.ExerciseID);
 
                     // Get Orderd series list
-                    work.Trainings.GetOrderedSeriesList(dbItem.TrainingItemID, SeriesType.Result, out favSerList);
+                    work.Trainings.GetOrderedSeriesList(dbItem.TrainingItemID, SeriesType.SERIES_STRENGTH, out favSerList);
 
                     // Get Quantity for secondary quanity for exercise
                     secondQty = work.Exercises.GetSecondaryQuantityForExercise(dbItem.ExerciseID);
                 }
 
                 // populate series view model
-                int testResult = (dbItem.UseTestResultEnum == TrainingTargetBasis.TestResult && dbItem is IActiveTrainingItem) ? (dbItem as IActiveTrainingItem).TestResult : 0;
+                int testResult = (dbItem.UseTestResultEnum == TrainingTargetBasis.TEST_RESULT && dbItem is IActiveTrainingItem) ? (dbItem as IActiveTrainingItem).TestResult : 0;
                 _results = new List<String_StrengthSeries>();
                 // The series list may come back null from GetOrderedSeriesList, in which case the
                 // result list stays empty rather than null.
@@ -76,24 +77,24 @@ namespace LorraZo.Main.ViewModel
                     SeqNrName = Strings.Label_Nr;
                     // The load columns always take the Kg unit, whatever the secondary quantity
                     // is.
-                    Target1Name = Strings.Quantity_TargetLoad + " (" + work.Quantities.GetUnit(QuantityID.Kg) + ")";
-                    Value1Name = Strings.Quantity_Load + " (" + work.Quantities.GetUnit(QuantityID.Kg) + ")";
+                    Target1Name = Strings.Quantity_TargetLoad + " (" + work.Quantities.GetUnit(QuantityID.F_KG) + ")";
+                    Value1Name = Strings.Quantity_Load + " (" + work.Quantities.GetUnit(QuantityID.F_KG) + ")";
                     // Example: with Reps, the second column shows reps and an extra duration
                     // column is shown; with Duration it is the other way round, with reps as the
                     // extra column.
                     switch (secondQty)
                     {
-                        case QuantityID.Reps:
-                            Target2Name = Strings.Quantity_Target + " " + work.Quantities.GetName(QuantityID.Reps);
-                            Value2Name = work.Quantities.GetName(QuantityID.Reps);
-                            DurationName = work.Quantities.GetNameAndUnit(QuantityID.Durarion);
+                        case QuantityID.REPS:
+                            Target2Name = Strings.Quantity_Target + " " + work.Quantities.GetName(QuantityID.REPS);
+                            Value2Name = work.Quantities.GetName(QuantityID.REPS);
+                            DurationName = work.Quantities.GetNameAndUnit(QuantityID.TIME_S);
                             IsDurationVisible = true;
                             break;
 
-                        case QuantityID.Durarion:
-                            Target2Name = Strings.Quantity_Target + " " + work.Quantities.GetNameAndUnit(QuantityID.Durarion);
-                            Value2Name = work.Quantities.GetNameAndUnit(QuantityID.Durarion);
-                            RepsName = work.Quantities.GetName(QuantityID.Reps);
+                        case QuantityID.TIME_S:
+                            Target2Name = Strings.Quantity_Target + " " + work.Quantities.GetNameAndUnit(QuantityID.TIME_S);
+                            Value2Name = work.Quantities.GetNameAndUnit(QuantityID.TIME_S);
+                            RepsName = work.Quantities.GetName(QuantityID.REPS);
                             IsRepsVisible = true;
                             break;
                     }

@@ -178,8 +178,8 @@ namespace LorraZo.Main.ViewModel
 
 		private DiagramSeriesViewModel CreateDiagramSeriesViewModel()
 		{
-			// Extended mode is off only when the second quantity is GripID.
-			bool isExtended = (Property2.QuantityID != QuantityID.GripID);
+			// Extended mode is off only when the second quantity is GRIP_ID.
+			bool isExtended = (Property2.QuantityID != QuantityID.GRIP_ID);
 
 			// The series are copied into a new list typed as the interface the diagram takes, so
 			// later changes to the collection do not change this list.

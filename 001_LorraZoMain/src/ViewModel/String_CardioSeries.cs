@@ -38,9 +38,9 @@ namespace LorraZo.Main.ViewModel
             // below need them.
             using (UnitOfWork uow = new UnitOfWork())
             {
-                precTorque = uow.Machines.GetQuantityPrecision(machineID, QuantityID.Torque);
-                precPower = uow.Machines.GetQuantityPrecision(machineID, QuantityID.PowerLevel);
-                precWatt = uow.Machines.GetQuantityPrecision(machineID, QuantityID.Watt);
+                precTorque = uow.Machines.GetQuantityPrecision(machineID, QuantityID.TORQUE_NM);
+                precPower = uow.Machines.GetQuantityPrecision(machineID, QuantityID.LEVEL);
+                precWatt = uow.Machines.GetQuantityPrecision(machineID, QuantityID.POWER_W);
                 precDist = uow.Machines.GetDistPrecision(machineID);
                 uow.Machines.GetDistanceQuanID(machineID);
             }
@@ -48,25 +48,25 @@ namespace LorraZo.Main.ViewModel
             // Any q1 not listed here leaves Target1, Value1 and Value1Status unset.
             switch (q1)
             {
-                case QuantityID.Torque:
+                case QuantityID.TORQUE_NM:
                     Target1 = ConvertToDisplay.IntWithPrecisionToString(target1, precTorque);
                     Value1 = ConvertToDisplay.IntWithPrecisionToString(cardio.Torque, precTorque);
                     Value1Status = TrainingFormula.GetStatusDone(target1, cardio.Torque); 
                     break;
                 // Watt and PowerLevel both compare against PowerW, but each formats it with its
                 // own machine precision.
-                case QuantityID.Watt:
+                case QuantityID.POWER_W:
                     Target1 = ConvertToDisplay.IntWithPrecisionToString(target1, precWatt);
                     Value1 = ConvertToDisplay.IntWithPrecisionToString(cardio.PowerW, precWatt);
                     Value1Status = TrainingFormula.GetStatusDone(target1, cardio.PowerW);
                     break;
-                case QuantityID.PowerLevel:
+                case QuantityID.LEVEL:
                     Target1 = ConvertToDisplay.IntWithPrecisionToString(target1, precPower);
                     Value1 = ConvertToDisplay.IntWithPrecisionToString(cardio.PowerW, precPower);
                     Value1Status = TrainingFormula.GetStatusDone(target1, cardio.PowerW);
                     break;
                 // Heart rate is shown as a plain integer, without precision.
-                case QuantityID.HR:
+                case QuantityID.HR_BPM:
                     Target1 = target1.ToString();
                     Value1 = cardio.HR.ToString();
                     Value1Status = TrainingFormula.GetStatusDone(target1, cardio.HR); 
@@ -76,15 +76,15 @@ namespace LorraZo.Main.ViewModel
             switch (q2)
             {
                 // Duration targets are seconds, shown as a time string.
-                case QuantityID.Duration:
+                case QuantityID.TIME_S:
                     Target2 = ConvertToDisplay.SecondsToTimeString(cardio.Target2);
                     Value2 = ConvertToDisplay.SecondsToTimeString(cardio.Duration);
                     Value2Status = TrainingFormula.GetStatusDone(cardio.Target2, cardio.Duration);
                     break;
                 // Distance and wheel revolutions share the machine's distance precision and
                 // compare against Distance.
-                case QuantityID.Distance:
-                case QuantityID.Wheelrev:
+                case QuantityID.DIST_KM:
+                case QuantityID.DIST_M:
                     Target2 = ConvertToDisplay.IntWithPrecisionToString(cardio.Target2, precDist);
                     Value2 = ConvertToDisplay.IntWithPrecisionToString(cardio.Distance, precDist);
                     Value2Status = TrainingFormula.GetStatusDone(cardio.Target2, cardio.Distance);
@@ -101,7 +101,7 @@ namespace LorraZo.Main.ViewModel
             // Bikes show PowerW with watt precision and Speed1 with precision 1, while treadmills
             // use power-level precision and precision 0. Any other machine group leaves
             // PowerLevel, Speed1 and Speed2 null.
-            if (MachineLibrary.GetJalroRoMachineGroup(machineID) == JalroRoMachineGroup.ENBike)
+            if (MachineLibrary.GetJalroRoMachineGroup(machineID) == JalroRoMachineGroup.FIETSGROUP)
             {
                 PowerLevel = ConvertToDisplay.IntWithPrecisionToString(cardio.PowerW, precWatt);
                 Speed1 = ConvertToDisplay.IntWithPrecisionToString(cardio.Speed1, 1);
@@ -109,7 +109,7 @@ namespace LorraZo.Main.ViewModel
                 return;
             }
 
-            if (MachineLibrary.GetJalroRoMachineGroup(machineID) == JalroRoMachineGroup.ENTreadMill)
+            if (MachineLibrary.GetJalroRoMachineGroup(machineID) == JalroRoMachineGroup.STAPGROUP)
             {
                 PowerLevel = ConvertToDisplay.IntWithPrecisionToString(cardio.PowerW, precPower);
                 Speed1 = ConvertToDisplay.IntWithPrecisionToString(cardio.Speed1, 0);

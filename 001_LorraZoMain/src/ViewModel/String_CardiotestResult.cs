@@ -37,31 +37,31 @@ namespace LorraZo.Main.ViewModel
             // TestStatus at the enum's default value.
             switch ((CardioTestID)cardio.ExerciseID)
             {
-                case CardioTestID.BikeTest:
-                    TestStatus = cardio.VO2Max == 0 ? Enums.TestCompleteStatus.Invalid : Enums.TestCompleteStatus.Complete;
+                case CardioTestID.CARDIO_BIKE_VO2:
+                    TestStatus = cardio.VO2Max == 0 ? Enums.TestCompleteStatus.NOT_OK : Enums.TestCompleteStatus.OK;
                     break;
-                case CardioTestID.RockPortTest:
-                    TestStatus = cardio.FitnessIndex == 0 ? Enums.TestCompleteStatus.Invalid : Enums.TestCompleteStatus.Complete;
+                case CardioTestID.CARDIO_BIKE_CP3:
+                    TestStatus = cardio.FitnessIndex == 0 ? Enums.TestCompleteStatus.NOT_OK : Enums.TestCompleteStatus.OK;
                     break;
-                case CardioTestID.SixMinuteWalkTest:
-                    TestStatus = cardio.FitnessIndex == 0 ? Enums.TestCompleteStatus.Invalid : Enums.TestCompleteStatus.Complete;
+                case CardioTestID.CARDIO_BIKE_CB12:
+                    TestStatus = cardio.FitnessIndex == 0 ? Enums.TestCompleteStatus.NOT_OK : Enums.TestCompleteStatus.OK;
                     break;
-                case CardioTestID.MSTTest:
+                case CardioTestID.CARDIO_BIKE_STEEPRAMP:
                     // For MST, the plain FitnessIndex and Efficiency strings set above are
                     // replaced with precision-formatted ones.
                     this.FitnessIndex = ConvertToDisplay.IntWithPrecisionToString(cardio.FitnessIndex, 1);
                     this.Efficiency = ConvertToDisplay.IntWithPrecisionToString(cardio.Efficiency, 0);
-                    TestStatus = cardio.VO2Max == 0 ? Enums.TestCompleteStatus.Invalid : Enums.TestCompleteStatus.Complete;
+                    TestStatus = cardio.VO2Max == 0 ? Enums.TestCompleteStatus.NOT_OK : Enums.TestCompleteStatus.OK;
                     break;
                 default:
                     break;
             }
 
             // Checked last, so manual input overrides any status set above: a Rockport result with
-            // FitnessIndex 0 and Manual 1 ends as ManualInput, not Invalid.
+            // FitnessIndex 0 and Manual 1 ends as MANUAL, not NOT_OK.
             if (cardio.Manual > 0)
             {
-                TestStatus = Enums.TestCompleteStatus.ManualInput;
+                TestStatus = Enums.TestCompleteStatus.MANUAL;
             }
         }
 

@@ -41,11 +41,11 @@ namespace LorraZo.Main.ViewModel
             // formatting starts.
             using (UnitOfWork UoW = new UnitOfWork())
             {
-                speedPrec = UoW.Machines.GetQuantityPrecision(machineID, QuantityID.SPEED);
+                speedPrec = UoW.Machines.GetQuantityPrecision(machineID, QuantityID.V_KMH);
                 // Work always uses precision 1 rather than a value read for the machine.
                 workPrec = 1;
                 distPrec = UoW.Machines.GetDistPrecision(machineID);
-                anglePrec = UoW.Machines.GetQuantityPrecision(machineID, QuantityID.POS_ANGLE);
+                anglePrec = UoW.Machines.GetQuantityPrecision(machineID, QuantityID.ANGLE_PERC);
             }
 
             Speed       = ConvertToDisplay.IntWithPrecisionToString(mill.Speed, speedPrec);
@@ -55,7 +55,7 @@ namespace LorraZo.Main.ViewModel
             // its default.
             switch (q1)
             {
-                case QuantityID.SPEED:
+                case QuantityID.V_KMH:
                     Target1 = ConvertToDisplay.IntWithPrecisionToString(targetValue, speedPrec);
                     Value1 = ConvertToDisplay.IntWithPrecisionToString(mill.Speed, speedPrec);
                     int nSpeedTolerance = 0;
@@ -64,7 +64,7 @@ namespace LorraZo.Main.ViewModel
                     Value1Status = TrainingFormula.GetStatusDone(targetValue, mill.Speed, nSpeedTolerance);
 
                     break;
-                case QuantityID.HR:
+                case QuantityID.HR_BPM:
                     Target1 = targetValue.ToString();
                     Value1 = mill.HRMeasure.ToString();        // a HR Measure currently doesnt have precision. 1 decimal is assumed.
                     int nHRTolerance = 10;

@@ -42,10 +42,10 @@ namespace LorraZo.Main.ViewModel
       // One unit of work fetches all four precisions and is disposed before any formatting starts.
       using (UnitOfWork unitOfWork = new UnitOfWork())
       {
-        speedPrecision = unitOfWork.Machines.GetQuantityPrecision(machineID, QuantityID.Speed);
-        workPrecision  = unitOfWork.Machines.GetQuantityPrecision(machineID, QuantityID.Work);
+        speedPrecision = unitOfWork.Machines.GetQuantityPrecision(machineID, QuantityID.V_KMH);
+        workPrecision  = unitOfWork.Machines.GetQuantityPrecision(machineID, QuantityID.WORK_KCAL);
         distPrecision  = unitOfWork.Machines.GetDistPrecision(machineID);
-        anglePrecision = unitOfWork.Machines.GetQuantityPrecision(machineID, QuantityID.Angle);
+        anglePrecision = unitOfWork.Machines.GetQuantityPrecision(machineID, QuantityID.ANGLE_PERC);
       }
 
       this.Speed      = ConvertToDisplay.IntWithPrecisionToString(motion.Speed, speedPrecision);
@@ -55,7 +55,7 @@ namespace LorraZo.Main.ViewModel
       // Value1Status at its default.
       switch (q1)
       {
-        case QuantityID.Speed:
+        case QuantityID.V_KMH:
           this.Target1        = ConvertToDisplay.IntWithPrecisionToString(target1, speedPrecision);//Note: Target is saved when msm status starts. User might change it anytime.
           this.Value1         = ConvertToDisplay.IntWithPrecisionToString(motion.Speed, speedPrecision);
           // Both target1 and motion.Speed are raw stored integers that have not been scaled by
@@ -63,7 +63,7 @@ namespace LorraZo.Main.ViewModel
           int diffSpeed       = 5;
           this.Value1Status   = TrainingFormula.GetStatusDone(target1, motion.Speed, diffSpeed);
           break;
-        case QuantityID.HR:
+        case QuantityID.HR_BPM:
           this.Target1        = target1.ToString();
           this.Value1         = motion.HRMeasure.ToString();
           int diffHR          = 5;
@@ -81,17 +81,17 @@ namespace LorraZo.Main.ViewModel
       // pair.
       switch (q2)
       {
-        case QuantityID.Work:
+        case QuantityID.WORK_KCAL:
           this.Target2 = ConvertToDisplay.IntWithPrecisionToString(motion.Target2, workPrecision);
           this.Value2 = ConvertToDisplay.kJOrKcalToString(motion.Work, workPrecision);
           this.Value2Status = TrainingFormula.GetStatusDone(motion.Target2, motion.Work);
           break;
-        case QuantityID.Duration:
+        case QuantityID.TIME_S:
           this.Target2 = ConvertToDisplay.SecondsToTimeString(motion.Target2);
           this.Value2 = ConvertToDisplay.SecondsToTimeString(motion.Duration);
           this.Value2Status = TrainingFormula.GetStatusDone(motion.Target2, motion.Duration);
           break;
-        case QuantityID.Distance:
+        case QuantityID.DIST_M:
           this.Target2 = ConvertToDisplay.IntWithPrecisionToString(motion.Target2, distPrecision);
           this.Value2 = ConvertToDisplay.IntWithPrecisionToString(motion.Distance, distPrecision);
           this.Value2Status = TrainingFormula.GetStatusDone(motion.Target2, motion.Distance);

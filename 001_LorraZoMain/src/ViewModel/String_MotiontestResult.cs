@@ -77,39 +77,39 @@ namespace LorraZo.Main.ViewModel
             // byte and the manual flag decide their status.
             switch ((LorraZo.Model.CardioTestID)(motion.ExerciseID))
             {
-                case LorraZo.Model.CardioTestID.SW_LoadQuickly:
+                case LorraZo.Model.CardioTestID.MOTION_CONCONI:
                     isSomethingWrong = motion.HrMeasure == 0;
                     break;
-                case LorraZo.Model.CardioTestID.SW_FixedGaugeTest4:
-                case LorraZo.Model.CardioTestID.SW_FixedGaugeTestN1:
-                case LorraZo.Model.CardioTestID.SW_FixedGaugeTestN2:
+                case LorraZo.Model.CardioTestID.MOTION_UKK:
+                case LorraZo.Model.CardioTestID.MOTION_COOPER:
+                case LorraZo.Model.CardioTestID.MOTION_6MWT:
                     isSomethingWrong = motion.Distance < 100;
                     break;
-                case LorraZo.Model.CardioTestID.SW_IncreasingGaugeTest:
+                case LorraZo.Model.CardioTestID.MOTION_CLAUDICATIO:
                     isSomethingWrong = motion.PainFreeDistance < 1;
                     break;
             }
 
             // A failed exercise check takes precedence over the completion byte, which in turn
-            // chooses between Indicator and CheckBlue.
+            // chooses between ALMOST_OK and OK.
             if (isSomethingWrong)
             {
-                TestStatus = LorraZo.Model.Enums.TestCompleteStatus.CheckGreen;
+                TestStatus = LorraZo.Model.Enums.TestCompleteStatus.NOT_OK;
             }
             else if (motion.TestComplete == Convert.ToByte(false))
             {
-                TestStatus = LorraZo.Model.Enums.TestCompleteStatus.Indicator;
+                TestStatus = LorraZo.Model.Enums.TestCompleteStatus.ALMOST_OK;
             }
             else
             {
-                TestStatus = LorraZo.Model.Enums.TestCompleteStatus.CheckBlue;
+                TestStatus = LorraZo.Model.Enums.TestCompleteStatus.OK;
             }
-            // ADD the ManualData Flag
+            // ADD the MANUAL Flag
             if (motion.Manual > 0)
             {
-                // Applied last, so manually entered data always shows as ManualData whatever the
+                // Applied last, so manually entered data always shows as MANUAL whatever the
                 // checks above decided.
-                TestStatus = LorraZo.Model.Enums.TestCompleteStatus.ManualData;
+                TestStatus = LorraZo.Model.Enums.TestCompleteStatus.MANUAL;
             }
         }
 

@@ -42,13 +42,13 @@ namespace LorraZo.Main.ViewModel
             // Any other q2 leaves Target2, Value2 and Value2Status unset.
             switch (q2)
             {
-                case QuantityID.SetsRM:
+                case QuantityID.REPS:
                     Target2 = strength.Target2.ToString();
                     Value2 = strength.Reps.ToString();
                     Value2Status = TrainingFormula.GetStatusDone(strength.Target2, strength.Reps);
 
                     break;
-                case QuantityID.Duration:
+                case QuantityID.TIME_S:
                     Target2 = ConvertToDisplay.SecondsToTimeString(strength.Target2);
                     Value2 = ConvertToDisplay.SecondsToTimeString(strength.Duration);
                     Value2Status = TrainingFormula.GetStatusDone(strength.Target2, strength.Duration);

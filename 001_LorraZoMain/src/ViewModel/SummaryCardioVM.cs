@@ -135,7 +135,7 @@ namespace LorraZo.Main.ViewModel
             graphvm.SeriesDataCollection = new ObservableCollection<SeriesData>();
 
             //Create SeriesData
-            GraphSeriesType graphSeriesType = GraphSeriesType.Column;
+            GraphSeriesType graphSeriesType = GraphSeriesType.COLUMN;
             SeriesData seriesData = CreateSeriesData(graphSeriesType, summaryEnum, _summaries);
             if (seriesData != null)
             {

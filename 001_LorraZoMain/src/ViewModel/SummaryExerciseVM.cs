@@ -252,13 +252,13 @@ namespace LorraZo.Main.ViewModel
             {
                 switch(distQuantID)
                 {
-                    case QuantityID.Distance_m:
+                    case QuantityID.DIST_KM:
                         // For metres: TotalDist times 3600 over TotalTime; for example 2.5 and 900
                         // give 2.5 × 3600 / 900 = 10.
                         avgSpd = (this.TotalDist * 3600.0) / (Double)this.TotalTime;
                         break;
 
-                    case QuantityID.Distance_steps:
+                    case QuantityID.DIST_M:
                         // For steps: TotalDist × 36 / (10 × TotalTime); 500 and 600 give 18000 /
                         // 6000 = 3. Any other quantity leaves the speed at 0.
                         avgSpd = (this.TotalDist * 36.0) / (10.0 * (Double)this.TotalTime);
@@ -274,17 +274,17 @@ namespace LorraZo.Main.ViewModel
         {
             switch (param)
             {
-                case SummaryParamCardio.Distance:
+                case SummaryParamCardio.TOTAL_DIST:
                     return TotalDist;
 
-                case SummaryParamCardio.Time:
+                case SummaryParamCardio.TOTAL_TIME:
                     // Time is returned as the integer total widened to Double.
                     return TotalTime;
 
-                case SummaryParamCardio.Speed:
+                case SummaryParamCardio.AVG_SPEED:
                     return AvgSpeed;
 
-                case SummaryParamCardio.Work:
+                case SummaryParamCardio.TOTAL_WORK:
                     return TotalWork;
             }
 

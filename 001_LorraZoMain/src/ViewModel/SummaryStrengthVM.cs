@@ -51,8 +51,8 @@ namespace LorraZo.Main.ViewModel
         {
             // Reads the value, how it was obtained and its date from TrainingFormula, then builds
             // OneRMString as label, value formatted with the exercise's precision, and unit. A
-            // DateMeasured value appends the test label and short date in parentheses, a
-            // BeyondTraining value appends the default text in parentheses, and any other type
+            // TEST value appends the test label and short date in parentheses, a
+            // DEFAULT value appends the default text in parentheses, and any other type
             // gets no suffix.
             _patient1RM = TrainingFormula.Get1RM(_parent.PatientID, ExerciseID, out _1RMType, out _1RMDate);
 
@@ -62,17 +62,17 @@ namespace LorraZo.Main.ViewModel
             int precision = _UoW.Exercises.GetOneRMPrecisionForExer(ExerciseID);
             OneRMString = Strings.Quantity_1RM + ": ";
             OneRMString += ConvertToDisplay.IntWithPrecisionToString(_patient1RM, precision);
-            OneRMString += " " + _UoW.Quantities.GetUnit(QuantityID.QUANTITY_1_RM);
+            OneRMString += " " + _UoW.Quantities.GetUnit(QuantityID.ONE_RM);
 
             switch (_1RMType)
             {
-                case OneRMType.DateMeasured:
+                case OneRMType.TEST:
                     OneRMString += "  (" + Strings.Label_Test;
                     OneRMString += " " + ConvertToDisplay.GetShortDateFormattedString(_1RMDate);
                     OneRMString += ")";
                     break;
 
-                case OneRMType.BeyondTraining:
+                case OneRMType.DEFAULT:
                     OneRMString += "  (" + StringLibrary.Get1RMDefaultString();
                     OneRMString += ")";
                     break;
@@ -190,7 +190,7 @@ namespace LorraZo.Main.ViewModel
             GraphSeriesType graphSeriesType;
             {
                 // row
-                graphSeriesType = GraphSeriesType.GRAPH_TYPE_ROW;
+                graphSeriesType = GraphSeriesType.COLUMN;
 
                 SeriesData series = CreateSeriesData(graphSeriesType, summaryEnum, _summaries);
                 if (series != null)

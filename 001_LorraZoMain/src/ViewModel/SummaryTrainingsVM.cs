@@ -47,7 +47,7 @@ namespace LorraZo.Main.ViewModel
                 // Fills _trainings by reference; the code below takes its first and last items as
                 // the start and end of the training period.
                 ErrorCodeApp tmpError = _UoW.Trainings.GetDateOrderedTrainingsDoneForInd(indicationID, ref _trainings); 
-                if (tmpError != ErrorCodeApp.ErrorNone)
+                if (tmpError != ErrorCodeApp.NONE)
                 {
                     this.IsVMOk = false;
                     this.LastVMError = tmpError;
@@ -59,7 +59,7 @@ namespace LorraZo.Main.ViewModel
                 {
                     ErrorLogFile.LogDate("SummaryTrainingsVM(): _trainings == null");
                     this.IsVMOk = false;
-                    this.LastVMError = ErrorCodeApp.ErrorUnknown;
+                    this.LastVMError = ErrorCodeApp.GEN_ERROR;
                     return;
                 }
                 this.PatientID = patientID;
@@ -67,7 +67,7 @@ namespace LorraZo.Main.ViewModel
                 // A missing indication does not stop construction: the name falls back to an empty
                 // string.
                 tmpError = _UoW.Indications.GetByPrimaryKey(indicationID, out _dbIndication);
-                if (tmpError == ErrorCodeApp.ErrorNone && _dbIndication != null)
+                if (tmpError == ErrorCodeApp.NONE && _dbIndication != null)
                     IndicationName = LorraZo.DataAccess.GlobalData.Injury(_dbIndication.InjuryID);
                 else
                     IndicationName = "";
@@ -122,7 +122,7 @@ namespace LorraZo.Main.ViewModel
             {
                 ErrorLogFile.LogException(ex);
                 this.IsVMOk = false;
-                this.LastVMError = ErrorCodeApp.ErrorCreatingViewModel;
+                this.LastVMError = ErrorCodeApp.GEN_EXCEPTION;
             }
         }
 
@@ -201,7 +201,7 @@ namespace LorraZo.Main.ViewModel
 
                 switch (series)
                 {
-                    case SeriesType.ResistanceStretch:
+                    case SeriesType.SERIES_STRENGTH:
 
                         // Each summary receives the full list of training IDs and the parameter
                         // IDs selected right now; a summary whose IsValid is false is dropped, so
@@ -215,9 +215,9 @@ namespace LorraZo.Main.ViewModel
                         break;
 
                     // All three cardio series share one summary type.
-                    case SeriesType.CardioClimb:
-                    case SeriesType.CardioCustom:
-                    case SeriesType.CardioEval:
+                    case SeriesType.SERIES_CARDIO:
+                    case SeriesType.SERIES_MILL:
+                    case SeriesType.SERIES_MOTION:
 
                         SummaryCardioVM cardio = new SummaryCardioVM(this, _UoW, trainStageExerID, trainingIDs,
                                                                             this.GetDisplayedCardioParams());
@@ -438,8 +438,8 @@ namespace LorraZo.Main.ViewModel
                 companyInfo = uow.UserSettings.GetCompanyInfo();
                 // The logo path is the temp files directory, a backslash, and the logo file name,
                 // both taken from system settings.
-                strLogoImageDir = uow.SystemSettings.GetSystemSettingValue(SystemSettingEnum.TempFilesDirectory) + "\\" +
-                                    uow.SystemSettings.GetSystemSettingValue(SystemSettingEnum.LogoImageFileName);
+                strLogoImageDir = uow.SystemSettings.GetSystemSettingValue(SystemSettingEnum.IMAGE_PATH) + "\\" +
+                                    uow.SystemSettings.GetSystemSettingValue(SystemSettingEnum.COMPANY_LOGO_DIR);
             }
                 #region Patient, Indication
 

@@ -53,7 +53,7 @@ namespace LorraZo.Main.ViewModel
         public void Reset()
         {
             Done = false;
-            Success = YesNoMaybe.Maybe;
+            Success = YesNoMaybe.MAYBE;
         }
 
 

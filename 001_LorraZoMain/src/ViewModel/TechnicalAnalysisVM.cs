@@ -391,7 +391,7 @@ namespace LorraZo.Main.ViewModel
         /// <summary>
         /// Asks for a folder and dumps the card there as "&lt;yyyyMMdd HH.mm.ss&gt; CCBytes.log". A
         /// cancelled or failed dialog returns an empty string and the method ends with no dialog. A
-        /// folder that has vanished gets FILE_NOT_EXIST without touching the card. Every other case
+        /// folder that has vanished gets ERROR without touching the card. Every other case
         /// shows a status dialog.
         /// </summary>
         void CCToFile()                                                                                    /*{{{*/
@@ -406,7 +406,7 @@ namespace LorraZo.Main.ViewModel
             // Handle the directory
             if (Directory.Exists(dirName) == false)
             {
-                resultStatus.StatusCode = ResultStatusCode.FILE_NOT_EXIST;
+                resultStatus.StatusCode = ResultStatusCode.ERROR;
                 resultStatus.StatusMsg = "Directory does not exist: " + dirName;
             }
             else
@@ -417,7 +417,7 @@ namespace LorraZo.Main.ViewModel
                 // The path is passed by ref, so the helper may change it; the path held after the
                 // call is the one stored and shown.
                 resultStatus = ChipcardHelper.WriteCCBytesToFile(ref filePath);
-                if (resultStatus.StatusCode == ResultStatusCode.SUCCESSFULL)
+                if (resultStatus.StatusCode == ResultStatusCode.SUCCESS)
                 {
                     // Only a successful write moves LastSavedCCFile, so a failed dump leaves the
                     // next dialog's start folder as it was.
@@ -448,7 +448,7 @@ namespace LorraZo.Main.ViewModel
 
         /// <summary>
         /// Asks for an existing file and writes its bytes to the card. A cancelled dialog ends the
-        /// method silently. A file that no longer exists gives FILE_NOT_EXIST. Otherwise the file
+        /// method silently. A file that no longer exists gives ERROR. Otherwise the file
         /// is remembered as LastSavedCCFile before the write, whatever the write's result.
         /// </summary>
         void FileToCC()                                                                                    /*{{{*/
@@ -463,7 +463,7 @@ namespace LorraZo.Main.ViewModel
             // Handle the file
             if (File.Exists(fileName) == false)
             {
-                resultStatus.StatusCode = ResultStatusCode.FILE_NOT_EXIST;
+                resultStatus.StatusCode = ResultStatusCode.ERROR;
                 resultStatus.StatusMsg = "File does not exist: " + fileName;
             }
             else
@@ -1273,7 +1273,7 @@ namespace LorraZo.Main.ViewModel
             string dataExchangeFilePath;
             using (UnitOfWork unitOfWork = new UnitOfWork())
             {
-                dataExchangeFilePath = unitOfWork.SystemSettings.GetSystemSettingValue(SystemSettingEnum.PATH_DATA_EXCHANGE_FILE);
+                dataExchangeFilePath = unitOfWork.SystemSettings.GetSystemSettingValue(SystemSettingEnum.LOG_FILE_PATH);
             }
 
             // The setting is used without a trailing separator; e.g. "E:\Exchange" becomes
@@ -1364,7 +1364,7 @@ namespace LorraZo.Main.ViewModel
             string dataExchangeFilePath;
             using (UnitOfWork unitOfWork = new UnitOfWork())
             {
-                dataExchangeFilePath = unitOfWork.SystemSettings.GetSystemSettingValue(SystemSettingEnum.PATH_DATA_EXCHANGE_FILE);
+                dataExchangeFilePath = unitOfWork.SystemSettings.GetSystemSettingValue(SystemSettingEnum.LOG_FILE_PATH);
             }
 
             CCByteLogFileName = dataExchangeFilePath + "\\DataTransfer\\" + string.Format("{0:yyyyMMdd HH.mm.ss}", System.DateTime.Now) + " CCByteData.log";
@@ -1410,7 +1410,7 @@ namespace LorraZo.Main.ViewModel
         {
             get
             {
-                return ErrorCodeApp.SUCCESSFULL;
+                return ErrorCodeApp.NONE;
             }
             set
             {

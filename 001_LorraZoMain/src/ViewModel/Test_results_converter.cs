@@ -10,6 +10,7 @@
 using System;
 using LorraZo.Model;
 using static LorraZo.Model.Enums;
+using TrainingTargetBasis = LorraZo.Model.Enums.TrainingTargetBasis;
 using LorraZo.Common;
 using LorraZo.Controller;
 using LorraZo.Common.Utilities;
@@ -38,34 +39,34 @@ namespace LorraZo.Main.ViewModel
             this.Distance = ConvertToDisplay.IntWithPrecisionToString(_mill.Distance, 2);
             this.FitnessIndex = _mill.FitnessIndex.ToString();
 
-            // For FasterWalking, a heart rate of 0 means Aborted. Otherwise TestComplete 0 means
-            // NotAccomplished and anything else means Accomplished. For example, Hr 120 with
-            // TestComplete 0 gives NotAccomplished. For Running, only TestComplete matters. Other
+            // For MILL_UKK, a heart rate of 0 means Aborted. Otherwise TestComplete 0 means
+            // ALMOST_OK and anything else means OK. For example, Hr 120 with
+            // TestComplete 0 gives ALMOST_OK. For MILL_CONCONI, only TestComplete matters. Other
             // exercise IDs leave TestStatus at its default value.
             switch ((CardioTestID)_mill.ExerciseID)
             {
-                case CardioTestID.FasterWalking:
+                case CardioTestID.MILL_UKK:
                     if (_mill.Hr == 0)
                     {
-                        TestStatus = TestCompleteStatus.Aborted;    // min. value not reached - test aborted
+                        TestStatus = TestCompleteStatus.NOT_OK;    // min. value not reached - test aborted
                     }
                     else if (_mill.TestComplete == 0)
                     {
-                        TestStatus = TestCompleteStatus.NotAccomplished; // min. value reached - test not accomplished
+                        TestStatus = TestCompleteStatus.ALMOST_OK; // min. value reached - test not accomplished
                     }
                     else
                     {
-                        TestStatus = TestCompleteStatus.Accomplished;    // max. value reached - test accomplished
+                        TestStatus = TestCompleteStatus.OK;    // max. value reached - test accomplished
                     }
                     break;
-                case CardioTestID.Running:
+                case CardioTestID.MILL_CONCONI:
                     if (_mill.TestComplete == 0)
                     {
-                        TestStatus = TestCompleteStatus.Aborted;    // max. value not reached - test aborted
+                        TestStatus = TestCompleteStatus.NOT_OK;    // max. value not reached - test aborted
                     }
                     else
                     {
-                        TestStatus = TestCompleteStatus.Accomplished;    // max. value reached - test accomplished
+                        TestStatus = TestCompleteStatus.OK;    // max. value reached - test accomplished
                     }
                     break;
                 default:
@@ -75,7 +76,7 @@ namespace LorraZo.Main.ViewModel
             // ID.
             if (_mill.Manual > 0)
             {
-                TestStatus = TestCompleteStatus.NotRecognized;    // manual changed - test result not recognized
+                TestStatus = TestCompleteStatus.MANUAL;    // manual changed - test result not recognized
             }
         }
 
@@ -126,12 +127,12 @@ namespace LorraZo.Main.ViewModel
 
                 // Fetches the item's series in order, limited to motion series, so the result rows
                 // follow that order.
-                unitOfWork.Trainings.GetOrderedSeriesList(dbItem.TrainingItemID, SeriesType.MotionTrainingSeries, out dbSeries);
+                unitOfWork.Trainings.GetOrderedSeriesList(dbItem.TrainingItemID, SeriesType.SERIES_MOTION, out dbSeries);
             }
 
             // The linked test result ID is passed to each series only when the item's targets are
             // based on a result test. Otherwise every series gets 0.
-            int resultTestID = dbItem.UseTestResultEnum == TrainingTargetBasis.ResultTest && dbItem is IActiveTrainingItem
+            int resultTestID = dbItem.UseTestResultEnum == TrainingTargetBasis.TEST_RESULT && dbItem is IActiveTrainingItem
                 ? (dbItem as IActiveTrainingItem).TestResult : 0;
 
             _results = new List<String_MotionSeries>();
@@ -162,21 +163,21 @@ namespace LorraZo.Main.ViewModel
             {
                 SeqNrName = Strings.Label_Nr;
                 // A primary of hr gives target and value headers in hr and shows the extra
-                // hr-percent column. A primary of hrPercent gives headers in percent, and the
+                // hr-percent column. A primary of HR_MAX_PERC gives headers in percent, and the
                 // Speed column carries the absolute hr header. Any other primary leaves the first
                 // target and value headers null.
                 switch (primary)
                 {
-                    case QuantityID.hr:
-                        Target1Name = Strings.Quantity_Target + " " + uow.Quantities.GetNameAndUnit_2lines(QuantityID.hr);
-                        Value1Name = uow.Quantities.GetNameAndUnit_2lines(QuantityID.hr);
-                        HrMeasureName = uow.Quantities.GetNameAndUnit_2lines(QuantityID.hrPercent);
+                    case QuantityID.HR_BPM:
+                        Target1Name = Strings.Quantity_Target + " " + uow.Quantities.GetNameAndUnit_2lines(QuantityID.HR_BPM);
+                        Value1Name = uow.Quantities.GetNameAndUnit_2lines(QuantityID.HR_BPM);
+                        HrMeasureName = uow.Quantities.GetNameAndUnit_2lines(QuantityID.HR_MAX_PERC);
                         IsHrMeasureVisible = true;
                         break;
-                    case QuantityID.hrPercent:
-                        Target1Name = Strings.Quantity_Target + " " + uow.Quantities.GetNameAndUnit_2lines(QuantityID.hrPercent);
-                        Value1Name = uow.Quantities.GetNameAndUnit_2lines(QuantityID.hrPercent);
-                        SpeedName = uow.Quantities.GetNameAndUnit_2lines(QuantityID.hr);
+                    case QuantityID.HR_MAX_PERC:
+                        Target1Name = Strings.Quantity_Target + " " + uow.Quantities.GetNameAndUnit_2lines(QuantityID.HR_MAX_PERC);
+                        Value1Name = uow.Quantities.GetNameAndUnit_2lines(QuantityID.HR_MAX_PERC);
+                        SpeedName = uow.Quantities.GetNameAndUnit_2lines(QuantityID.HR_BPM);
                         IsSpeedVisible = true;
                         break;
                     default:
@@ -186,79 +187,79 @@ namespace LorraZo.Main.ViewModel
                 // target and value when the secondary quantity is work.
                 QuantityID unitWork = uow.UserSettings.GetUnitWork();
                 WorkName = uow.Quantities.GetNameAndUnit_2lines(unitWork);
-                DistanceName = uow.Quantities.GetNameAndUnit_2lines(QuantityID.distance);
-                DurationName = uow.Quantities.GetNameAndUnit_2lines(QuantityID.duration);
+                DistanceName = uow.Quantities.GetNameAndUnit_2lines(QuantityID.DIST_M);
+                DurationName = uow.Quantities.GetNameAndUnit_2lines(QuantityID.TIME_S);
                 // The secondary quantity becomes the second target and value column, and the other
                 // two of distance, duration and work become visible. For example, a secondary of
                 // duration shows distance and work, while duration appears only as the value
                 // column.
                 switch (secondary)
                 {
-                    case QuantityID.work:
+                    case QuantityID.WORK_KCAL:
                         Target2Name = Strings.Quantity_Target + " " + uow.Quantities.GetNameAndUnit_2lines(unitWork);
                         Value2Name = uow.Quantities.GetNameAndUnit_2lines(unitWork);
                         IsDistanceVisible = true;
                         IsDurationVisible = true;
                         break;
-                    case QuantityID.duration:
-                        Target2Name = Strings.Quantity_Target + " " + uow.Quantities.GetNameAndUnit_2lines(QuantityID.duration);
-                        Value2Name = uow.Quantities.GetNameAndUnit_2lines(QuantityID.duration);
+                    case QuantityID.TIME_S:
+                        Target2Name = Strings.Quantity_Target + " " + uow.Quantities.GetNameAndUnit_2lines(QuantityID.TIME_S);
+                        Value2Name = uow.Quantities.GetNameAndUnit_2lines(QuantityID.TIME_S);
                         IsDistanceVisible = true;
                         IsWorkVisible = true;
                         break;
-                    case QuantityID.distance:
-                        Target2Name = Strings.Quantity_Target + " " + uow.Quantities.GetNameAndUnit_2lines(QuantityID.distance);
-                        Value2Name = uow.Quantities.GetNameAndUnit_2lines(QuantityID.distance);
+                    case QuantityID.DIST_M:
+                        Target2Name = Strings.Quantity_Target + " " + uow.Quantities.GetNameAndUnit_2lines(QuantityID.DIST_M);
+                        Value2Name = uow.Quantities.GetNameAndUnit_2lines(QuantityID.DIST_M);
                         IsWorkVisible = true;
                         IsDurationVisible = true;
                         break;
                     default:
                         break;
                 }
-                TargetAngleName = Strings.Quantity_Target + " " + uow.Quantities.GetNameAndUnit_2lines(QuantityID.angle);
-                AngleName = uow.Quantities.GetNameAndUnit_2lines(QuantityID.angle);
+                TargetAngleName = Strings.Quantity_Target + " " + uow.Quantities.GetNameAndUnit_2lines(QuantityID.ANGLE_PERC);
+                AngleName = uow.Quantities.GetNameAndUnit_2lines(QuantityID.ANGLE_PERC);
                 
                 // secondary parameters exception list
                 var excludedMotionExercises = uow.UserSettings.GetExcludedMotionTrainingQuanIDs();
 
                 QuantityID q;
-                q = QuantityID.avgSpeed;
+                q = QuantityID.V_AVG_KMH;
                 IsAvgSpeedVisible = !excludedMotionExercises.Contains(q);
                 AvgSpeedName = uow.Quantities.GetNameAndUnit_2lines(q);
 
-                q = QuantityID.pace;
+                q = QuantityID.PACE_MIN_KM;
                 IsPaceVisible = !excludedMotionExercises.Contains(q);
                 PaceName = uow.Quantities.GetNameAndUnit_2lines(q);
 
-                q = QuantityID.met;
+                q = QuantityID.MET;
                 IsMETVisible = !excludedMotionExercises.Contains(q);
                 METName = uow.Quantities.GetNameAndUnit_2lines(q);
 
-                q = QuantityID.power;
+                q = QuantityID.POWER_W;
                 IsPowerVisible = !excludedMotionExercises.Contains(q);
                 PowerName = uow.Quantities.GetNameAndUnit_2lines(q);
 
-                q = QuantityID.vo2;
+                q = QuantityID.VO2_KG;
                 IsVO2Visible = !excludedMotionExercises.Contains(q);
                 VO2Name = uow.Quantities.GetNameAndUnit_2lines(q);
 
-                q = QuantityID.hrMin;
+                q = QuantityID.HR_MIN;
                 IsHrMinVisible = !excludedMotionExercises.Contains(q);
                 HrMinName = uow.Quantities.GetNameAndUnit_2lines(q);
                 
-                q = QuantityID.hrMax;
+                q = QuantityID.HR_MAX;
                 IsHrMaxVisible = !excludedMotionExercises.Contains(q);
                 HrMaxName = uow.Quantities.GetNameAndUnit_2lines(q);
                 
-                q = QuantityID.hrAvg;
+                q = QuantityID.HR_AVG;
                 IsHrAvgVisible = !excludedMotionExercises.Contains(q);
                 HrAvgName = uow.Quantities.GetNameAndUnit_2lines(q);
                     
-                q = QuantityID.gait;
+                q = QuantityID.GAIT_M_S;
                 IsGaitVisible = !excludedMotionExercises.Contains(q);
                 GaitName = uow.Quantities.GetNameAndUnit_2lines(q);
                 
-                q = QuantityID.oneMinAvg;
+                q = QuantityID.ONE_MIN_AVG;
                 IsOneMinAvgVisible = !excludedMotionExercises.Contains(q);
                 OneMinAvgName = uow.Quantities.GetNameAndUnit_2lines(q);
             }

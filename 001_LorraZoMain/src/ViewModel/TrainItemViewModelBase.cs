@@ -16,6 +16,8 @@ using System.Windows.Input;
 using LorraZo.Model;
 using LorraZo.DataAccess.Repositories;
 using static LorraZo.Model.Enums;
+using TrainingTargetBasis = LorraZo.Model.Enums.TrainingTargetBasis;
+using TrainingClientAdjustment = LorraZo.Model.Enums.TrainingClientAdjustment;
 using LorraZo.Business;
 using LorraZo.StringResource;
 using LorraZo.DataAccess;
@@ -258,19 +260,19 @@ namespace LorraZo.Main.ViewModel
 
             switch (series)
             {
-                case SeriesType.StrengthSeries:
+                case SeriesType.SERIES_STRENGTH:
                     _seriesList = new StrengthSeriesListViewModel(this,
                         MachineID, teVm, serieList);
                     break;
-                case SeriesType.CardioSeries:
+                case SeriesType.SERIES_CARDIO:
                     _seriesList = new CardioSeriesListViewModel(this,
                         MachineID, teVm, serieList);
                     break;
-                case SeriesType.MillSeries:
+                case SeriesType.SERIES_MILL:
                     _seriesList = new MillSeriesListViewModel(this,
                         MachineID, teVm, serieList);
                     break;
-                case SeriesType.MotionSeries:
+                case SeriesType.SERIES_MOTION:
                     _seriesList = new MotionSeriesListViewModel(this,
                         MachineID, teVm, serieList);
                     break;
@@ -307,7 +309,7 @@ namespace LorraZo.Main.ViewModel
                         decNr = mq.Prec;
 
                     OneRMString = ConvertToDisplay.IntWithPrecisionToString(oneRM, decNr);
-                    OneRMString += " " + unitOfWork.Quantities.GetUnit(QuantityID.OneRM);
+                    OneRMString += " " + unitOfWork.Quantities.GetUnit(QuantityID.ONE_RM);
 
                     OneRMName = Strings.Quantity_1RM;
                 }
@@ -317,12 +319,12 @@ namespace LorraZo.Main.ViewModel
                 // parentheses. Any other type adds nothing.
                 switch (oneRmType)
                 {
-                    case OneRMType.TestResult:
+                    case OneRMType.TEST:
                         OneRMString += "  (" + Strings.Label_Test;
                         OneRMString += " " + ConvertToDisplay.GetShortDateFormattedString(date);
                         OneRMString += ")";
                         break;
-                    case OneRMType.MaxEstimation:
+                    case OneRMType.DEFAULT:
                         OneRMString += "  (" + StringLibrary.Get1RMDefaultString() + ")";
                         break;
                 }
@@ -362,18 +364,18 @@ namespace LorraZo.Main.ViewModel
 
                 using (UnitOfWork unitOfWork = new UnitOfWork())
                 {
-                    MaxHrString += " " + unitOfWork.Quantities.GetUnit(QuantityID.Hr);
+                    MaxHrString += " " + unitOfWork.Quantities.GetUnit(QuantityID.HR_BPM);
                 }
 
                 switch (maxType)
                 {
-                    case MaxHrType.Value220MinusAge:
+                    case MaxHrType.CONCONI:
                         MaxHrString += " (" + StringLibrary.GetHrMaxConconiString() + ")";
                         break;
-                    case MaxHrType.Value180MinusAgeWithCorrection:
+                    case MaxHrType.FORMULA:
                         MaxHrString += " (" + StringLibrary.GetHrMaxFormulaString() + ")";
                         break;
-                    case MaxHrType.CustomOption:
+                    case MaxHrType.MANUAL:
                         MaxHrString += " (" + StringLibrary.GetHrMaxCustomString() + ")";
                         break;
                 }
@@ -445,19 +447,19 @@ namespace LorraZo.Main.ViewModel
 
             switch (series)
             {
-                case SeriesType.StrengthSeries:
+                case SeriesType.SERIES_STRENGTH:
                     _seriesList = new StrengthSeriesListViewModel(this,
                         (item.SeriesList as StrengthSeriesListViewModel));
                     break;
-                case SeriesType.CardioSeries:
+                case SeriesType.SERIES_CARDIO:
                     _seriesList = new CardioSeriesListViewModel(this,
                         (item.SeriesList as CardioSeriesListViewModel));
                     break;
-                case SeriesType.MillSeries:
+                case SeriesType.SERIES_MILL:
                     _seriesList = new MillSeriesListViewModel(this,
                         (item.SeriesList as MillSeriesListViewModel));
                     break;
-                case SeriesType.MotionSeries:
+                case SeriesType.SERIES_MOTION:
                     _seriesList = new MotionSeriesListViewModel(this,
                         (item.SeriesList as MotionSeriesListViewModel));
                     break;
@@ -522,19 +524,19 @@ namespace LorraZo.Main.ViewModel
 
             switch (series)
             {
-                case SeriesType.StrengthSeries:
+                case SeriesType.SERIES_STRENGTH:
                     _seriesList = new StrengthSeriesListViewModel(this,
                         (item.SeriesList as StrengthSeriesListViewModel));
                     break;
-                case SeriesType.CardioSeries:
+                case SeriesType.SERIES_CARDIO:
                     _seriesList = new CardioSeriesListViewModel(this,
                         (item.SeriesList as CardioSeriesListViewModel));
                     break;
-                case SeriesType.MillSeries:
+                case SeriesType.SERIES_MILL:
                     _seriesList = new MillSeriesListViewModel(this,
                         (item.SeriesList as MillSeriesListViewModel));
                     break;
-                case SeriesType.MotionSeries:
+                case SeriesType.SERIES_MOTION:
                     _seriesList = new MotionSeriesListViewModel(this,
                         (item.SeriesList as MotionSeriesListViewModel));
                     break;
@@ -597,10 +599,10 @@ namespace LorraZo.Main.ViewModel
             SelectedExtraOption = (_Exercise.Name == null || _Exercise.Name == string.Empty) ? Strings.Label_General : _Exercise.Name;
             SelectedPause = protocol.PauseValue;
 
-            SelectedTrainingBaseValue = TrainingTargetBasis.Relative1Rm;
+            SelectedTrainingBaseValue = TrainingTargetBasis.TEST_RESULT;
             SelectedTrainingBaseString = StringLibrary.GetStrengthTrainingTargetBasis(SelectedTrainingBaseValue);
 
-            SelectedClientCanAdjustValue = TrainingClientAdjustment.NotAllowed;
+            SelectedClientCanAdjustValue = TrainingClientAdjustment.LIMITED;
             SelectedClientCanAdjustString = StringLibrary.GetTrainingClientAdjustment(SelectedClientCanAdjustValue);
 
             SelectedTrainingStageValue = trainingStage;
@@ -669,16 +671,16 @@ namespace LorraZo.Main.ViewModel
             SelectedPause = protocol.PauseValue;
 
             // A heart-rate primary quantity is planned relative to the reference value; any other
-            // is absolute. For example, primary quantity Hr gives Relative1Rm, labelled through
+            // is absolute. For example, primary quantity Hr gives TEST_RESULT, labelled through
             // the heart-rate wording below.
-            if (_Exercise.QuantityPrimaryEnum == QuantityID.Hr)
-                SelectedTrainingBaseValue = TrainingTargetBasis.Relative1Rm;
+            if (_Exercise.QuantityPrimaryEnum == QuantityID.HR_BPM)
+                SelectedTrainingBaseValue = TrainingTargetBasis.TEST_RESULT;
             else
-                SelectedTrainingBaseValue = TrainingTargetBasis.Absolute;
+                SelectedTrainingBaseValue = TrainingTargetBasis.MACHINE_MAX;
 
             SelectedTrainingBaseString = StringLibrary.GetHrTrainingTargetBasis(SelectedTrainingBaseValue);
 
-            SelectedClientCanAdjustValue = TrainingClientAdjustment.NotAllowed;
+            SelectedClientCanAdjustValue = TrainingClientAdjustment.LIMITED;
             SelectedClientCanAdjustString = StringLibrary.GetTrainingClientAdjustment(SelectedClientCanAdjustValue);
 
             SelectedTrainingStageValue = trainingStage;
@@ -699,15 +701,15 @@ namespace LorraZo.Main.ViewModel
             // included, falls to the default and leaves it null.
             switch (series)
             {
-                case SeriesType.CardioSeries:
+                case SeriesType.SERIES_CARDIO:
                     _seriesList = new CardioSeriesListViewModel(this,
                         MachineID, protocol.Quantity1Value, protocol.Quantity2Value, protocol.NumSeriesValue, teVm);
                     break;
-                case SeriesType.MillSeries:
+                case SeriesType.SERIES_MILL:
                     _seriesList = new MillSeriesListViewModel(this,
                         MachineID, protocol.Quantity1Value, protocol.Quantity2Value, protocol.NumSeriesValue, teVm);
                     break;
-                case SeriesType.MotionSeries:
+                case SeriesType.SERIES_MOTION:
                     _seriesList = new MotionSeriesListViewModel(this,
                         MachineID, protocol.Quantity1Value, protocol.Quantity2Value, protocol.NumSeriesValue, teVm);
                     break;
@@ -837,14 +839,14 @@ namespace LorraZo.Main.ViewModel
         public QuantityViewModel Q1 { get; private set; }
         public QuantityViewModel Q2 { get; private set; }
         /// <summary>
-        /// Returns QuantityID.Empty until Q1 exists, so lookups made earlier receive the empty ID.
+        /// Returns QuantityID.NONE until Q1 exists, so lookups made earlier receive the empty ID.
         /// </summary>
         public QuantityID SelectedQuantity1_ID
         {
             get
             {
                 if (Q1 == null)
-                    return QuantityID.Empty;
+                    return QuantityID.NONE;
 
                 return Q1.QuantityID;
             }
@@ -854,7 +856,7 @@ namespace LorraZo.Main.ViewModel
             get
             {
                 if (Q2 == null)
-                    return QuantityID.Empty;
+                    return QuantityID.NONE;
 
                 return Q2.QuantityID;
             }
@@ -893,14 +895,14 @@ namespace LorraZo.Main.ViewModel
         public string SelectedClientCanAdjustString { get; private set; }
         public TrainStage SelectedTrainingStageValue { get; set; }
         /// <summary>
-        /// For example, a strength machine with basis Relative1Rm gives true, while Absolute gives
+        /// For example, a strength machine with basis TEST_RESULT gives true, while MACHINE_MAX gives
         /// false; with the training base hidden it is always false.
         /// </summary>
         public bool IsRelativeQ1
         {
             get
             {
-                return ShowTrainingBase && SelectedTrainingBaseValue == TrainingTargetBasis.Relative1Rm;
+                return ShowTrainingBase && SelectedTrainingBaseValue == TrainingTargetBasis.TEST_RESULT;
             }
         }
 
@@ -908,7 +910,7 @@ namespace LorraZo.Main.ViewModel
         {
             get
             {
-                return SelectedQuantity1_ID == QuantityID.Hr;
+                return SelectedQuantity1_ID == QuantityID.HR_BPM;
             }
         }
         /// <summary>

@@ -55,7 +55,7 @@ namespace LorraZo.Main.ViewModel
             // Each stage counts on from its own current maximum. With a maximum of 3 and two
             // in-gym warm-up items, the copies get 4 and 5. Items not in the gym are skipped
             // without taking a number.
-            int seqNr = GetMaxSeqNr(TrainStage.Warmup);
+            int seqNr = GetMaxSeqNr(TrainStage.WARMING_UP);
 
             if (training.WarmupItems != null)
                 foreach (TrainItemViewModelBase item in training.WarmupItems)
@@ -72,7 +72,7 @@ namespace LorraZo.Main.ViewModel
                     }
                 }
 
-            seqNr = GetMaxSeqNr(TrainStage.Main);
+            seqNr = GetMaxSeqNr(TrainStage.TRAIN_POWER);
             if (training.TrainingItems != null)
                 foreach (TrainItemViewModelBase item in training.TrainingItems)
                 {
@@ -87,7 +87,7 @@ namespace LorraZo.Main.ViewModel
                     }
                 }
 
-            seqNr = GetMaxSeqNr(TrainStage.Cooldown);
+            seqNr = GetMaxSeqNr(TrainStage.COOLING_DOWN);
             if (training.CooldownItems != null)
                 foreach (TrainItemViewModelBase item in training.CooldownItems)
                 {
@@ -133,10 +133,10 @@ namespace LorraZo.Main.ViewModel
             {
                 // A stage outside these three adds nothing, yet renumbering, the pending flag and
                 // the customisation notice below still run.
-                case TrainStage.Warmup: _warmupItems.Add(trainItem); OnPropertyChanged("WarmupItemsVisible"); break;
+                case TrainStage.WARMING_UP: _warmupItems.Add(trainItem); OnPropertyChanged("WarmupItemsVisible"); break;
                 // Only the main stage also refreshes FixedOrderVisible.
-                case TrainStage.Main: _trainingItems.Add(trainItem); OnPropertyChanged("TrainingItemsVisible"); OnPropertyChanged("FixedOrderVisible"); break;
-                case TrainStage.Cooldown: _cooldownItems.Add(trainItem); OnPropertyChanged("CooldownItemsVisible"); break;
+                case TrainStage.TRAIN_POWER: _trainingItems.Add(trainItem); OnPropertyChanged("TrainingItemsVisible"); OnPropertyChanged("FixedOrderVisible"); break;
+                case TrainStage.COOLING_DOWN: _cooldownItems.Add(trainItem); OnPropertyChanged("CooldownItemsVisible"); break;
             }
 
             ResetSequenceNumbers();

@@ -424,18 +424,18 @@ namespace LorraZo.Main.ViewModel
             itemToCopy.SelectedTrainingStageValue = trainingStage;
             switch (trainingStage)
             {
-                case TrainStage.Warmup:
+                case TrainStage.WARMING_UP:
                     _warmupItems.Add(itemToCopy);
                     OnPropertyChanged("WarmupItemsVisible");
                     break;
 
-                case TrainStage.Training:
+                case TrainStage.TRAIN_POWER:
                     _trainingItems.Add(itemToCopy);
                     OnPropertyChanged("TrainingItemsVisible");
                     OnPropertyChanged("FixedOrderVisible");
                     break;
 
-                case TrainStage.Cooldown:
+                case TrainStage.COOLING_DOWN:
                     _cooldownItems.Add(itemToCopy);
                     OnPropertyChanged("CooldownItemsVisible");
                     break;
@@ -484,7 +484,7 @@ namespace LorraZo.Main.ViewModel
 
             switch (trainingStage)
             {
-                case TrainStage.Warmup:
+                case TrainStage.WARMING_UP:
                     foreach (TrainItemViewModelBase item in items)
                     {
                         _warmupItems.Add(item);
@@ -492,7 +492,7 @@ namespace LorraZo.Main.ViewModel
                     OnPropertyChanged("WarmupItemsVisible");
                     break;
 
-                case TrainStage.Training:
+                case TrainStage.TRAIN_POWER:
                     foreach (TrainItemViewModelBase item in items)
                     {
                         _trainingItems.Add(item);
@@ -501,7 +501,7 @@ namespace LorraZo.Main.ViewModel
                     OnPropertyChanged("FixedOrderVisible");
                     break;
 
-                case TrainStage.Cooldown:
+                case TrainStage.COOLING_DOWN:
                     foreach (TrainItemViewModelBase item in items)
                     {
                         _cooldownItems.Add(item);
@@ -547,15 +547,15 @@ namespace LorraZo.Main.ViewModel
 
                 switch (seriesType)
                 {
-                    case SeriesType.Cardio:
+                    case SeriesType.SERIES_CARDIO:
                         itemToCopy = new CardioTrainItemViewModel(this, seqNr, protocol, exerID, trainingStage, patID);
                         break;
 
-                    case SeriesType.Mill:
+                    case SeriesType.SERIES_MILL:
                         itemToCopy = new MillTrainItemViewModel(this, seqNr, protocol, exerID, trainingStage, patID);
                         break;
 
-                    case SeriesType.Motion:
+                    case SeriesType.SERIES_MOTION:
                         itemToCopy = new MotionTrainItemViewModel(this, seqNr, protocol, exerID, trainingStage, patID);
                         break;
 
@@ -574,7 +574,7 @@ namespace LorraZo.Main.ViewModel
 
             switch (trainingStage)
             {
-                case TrainStage.Warmup:
+                case TrainStage.WARMING_UP:
                     foreach (TrainItemViewModelBase item in items)
                     {
                         _warmupItems.Add(item);
@@ -582,7 +582,7 @@ namespace LorraZo.Main.ViewModel
                     OnPropertyChanged("WarmupItemsVisible");
                     break;
 
-                case TrainStage.Training:
+                case TrainStage.TRAIN_POWER:
                     foreach (TrainItemViewModelBase item in items)
                     {
                         _trainingItems.Add(item);
@@ -591,7 +591,7 @@ namespace LorraZo.Main.ViewModel
                     OnPropertyChanged("FixedOrderVisible");
                     break;
 
-                case TrainStage.Cooldown:
+                case TrainStage.COOLING_DOWN:
                     foreach (TrainItemViewModelBase item in items)
                     {
                         _cooldownItems.Add(item);
@@ -617,15 +617,15 @@ namespace LorraZo.Main.ViewModel
 
             switch (stage)
             {
-                case TrainStage.Warmup:
+                case TrainStage.WARMING_UP:
                     seqNrList = _warmupItems.Select(i => i.SeqNr).ToList();
                     break;
 
-                case TrainStage.Training:
+                case TrainStage.TRAIN_POWER:
                     seqNrList = _trainingItems.Select(i => i.SeqNr).ToList();
                     break;
 
-                case TrainStage.Cooldown:
+                case TrainStage.COOLING_DOWN:
                     seqNrList = _cooldownItems.Select(i => i.SeqNr).ToList();
                     break;
 
@@ -657,19 +657,19 @@ namespace LorraZo.Main.ViewModel
 
             switch (seriesType)
             {
-                case SeriesType.Strength:
+                case SeriesType.SERIES_STRENGTH:
                     itemCopy = new StrengthTrainItemViewModel(this, seqNr, item);
                     break;
 
-                case SeriesType.Cardio:
+                case SeriesType.SERIES_CARDIO:
                     itemCopy = new CardioTrainItemViewModel(this, seqNr, item);
                     break;
 
-                case SeriesType.Mill:
+                case SeriesType.SERIES_MILL:
                     itemCopy = new MillTrainItemViewModel(this, seqNr, item);
                     break;
 
-                case SeriesType.Motion:
+                case SeriesType.SERIES_MOTION:
                     itemCopy = new MotionTrainItemViewModel(this, seqNr, item);
                     break;
 
@@ -711,7 +711,7 @@ namespace LorraZo.Main.ViewModel
                 SeqNr = lastSeqNr + 1,
                 CreationDate = DateTime.Now,
                 FixedOrder = _fixedOrder ? (sbyte)1 : (sbyte)0,
-                ActivityStateID = LorraZo.Model.ActivityState.Convert(LorraZo.Model.Enums.ActivityState.Active),
+                ActivityStateID = LorraZo.Model.ActivityState.Convert(LorraZo.Model.Enums.ActivityState.Initial),
                 Name = trainingName,
                 Remarks = "",
                 TestDone = 0
@@ -827,17 +827,17 @@ namespace LorraZo.Main.ViewModel
             // Delete the old item from the concept 
             switch (_oldItemTrainingStage)
             {
-                case TrainStage.Warmup:
+                case TrainStage.WARMING_UP:
                     position = _warmupItems.IndexOf(_oldItem);
                     _warmupItems.Remove(_oldItem);
                     break;
 
-                case TrainStage.Training:
+                case TrainStage.TRAIN_POWER:
                     position = _trainingItems.IndexOf(_oldItem);
                     _trainingItems.Remove(_oldItem);
                     break;
 
-                case TrainStage.Cooldown:
+                case TrainStage.COOLING_DOWN:
                     position = _cooldownItems.IndexOf(_oldItem);
                     _cooldownItems.Remove(_oldItem);
                     break;
@@ -857,15 +857,15 @@ namespace LorraZo.Main.ViewModel
                 // was given from the detail screen.
                 switch (item.SelectedTrainingStageValue)
                 {
-                    case TrainStage.Warmup:
+                    case TrainStage.WARMING_UP:
                         _warmupItems.Insert(position, item);
                         break;
 
-                    case TrainStage.Training:
+                    case TrainStage.TRAIN_POWER:
                         _trainingItems.Insert(position, item);
                         break;
 
-                    case TrainStage.Cooldown:
+                    case TrainStage.COOLING_DOWN:
                         _cooldownItems.Insert(position, item);
                         break;
                 }
@@ -879,15 +879,15 @@ namespace LorraZo.Main.ViewModel
 
                 switch (item.SelectedTrainingStageValue)
                 {
-                    case TrainStage.Warmup:
+                    case TrainStage.WARMING_UP:
                         _warmupItems.Add(item);
                         break;
 
-                    case TrainStage.Training:
+                    case TrainStage.TRAIN_POWER:
                         _trainingItems.Add(item);
                         break;
 
-                    case TrainStage.Cooldown:
+                    case TrainStage.COOLING_DOWN:
                         _cooldownItems.Add(item);
                         break;
                 }
@@ -933,19 +933,19 @@ namespace LorraZo.Main.ViewModel
 
             switch (seriesType)
             {
-                case SeriesType.Strength:
+                case SeriesType.SERIES_STRENGTH:
                     machineDetail = new StrengthMachineDetailViewModel(this, item);
                     break;
 
-                case SeriesType.Cardio:
+                case SeriesType.SERIES_CARDIO:
                     machineDetail = new CardioMachineDetailViewModel(this, item);
                     break;
 
-                case SeriesType.Mill:
+                case SeriesType.SERIES_MILL:
                     machineDetail = new MillMachineDetailViewModel(this, item);
                     break;
 
-                case SeriesType.Motion:
+                case SeriesType.SERIES_MOTION:
                     machineDetail = new MotionMachineDetailViewModel(this, item);
                     break;
 
@@ -973,19 +973,19 @@ namespace LorraZo.Main.ViewModel
 
             switch (seriesType)
             {
-                case SeriesType.Strength:
+                case SeriesType.SERIES_STRENGTH:
                     trainItem = new StrengthTrainItemViewModel(this, seqNr, item);
                     break;
 
-                case SeriesType.Cardio:
+                case SeriesType.SERIES_CARDIO:
                     trainItem = new CardioTrainItemViewModel(this, seqNr, item);
                     break;
 
-                case SeriesType.Mill:
+                case SeriesType.SERIES_MILL:
                     trainItem = new MillTrainItemViewModel(this, seqNr, item);
                     break;
 
-                case SeriesType.Motion:
+                case SeriesType.SERIES_MOTION:
                     trainItem = new MotionTrainItemViewModel(this, seqNr, item);
                     break;
 

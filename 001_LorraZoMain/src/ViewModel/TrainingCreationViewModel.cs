@@ -173,10 +173,10 @@ namespace LorraZo.Main.ViewModel
                 }
                 switch (series)
                 {
-                    case SeriesType.Strength: machineDetails = new StrengthMachineDetailViewModel(parent, item.DeviceId); break;
-                    case SeriesType.Cardio: machineDetails = new CardioMachineDetailViewModel(parent, item.DeviceId); break;
-                    case SeriesType.Mill: machineDetails = new MillMachineDetailViewModel(parent, item.DeviceId); break;
-                    case SeriesType.Motion: machineDetails = new MotionMachineDetailViewModel(parent, item.DeviceId); break;
+                    case SeriesType.SERIES_STRENGTH: machineDetails = new StrengthMachineDetailViewModel(parent, item.DeviceId); break;
+                    case SeriesType.SERIES_CARDIO: machineDetails = new CardioMachineDetailViewModel(parent, item.DeviceId); break;
+                    case SeriesType.SERIES_MILL: machineDetails = new MillMachineDetailViewModel(parent, item.DeviceId); break;
+                    case SeriesType.SERIES_MOTION: machineDetails = new MotionMachineDetailViewModel(parent, item.DeviceId); break;
                     default: machineDetails = null; break;
                 }
                 DisplayMachineDetailSheet(machineDetails);
@@ -239,26 +239,26 @@ namespace LorraZo.Main.ViewModel
                             _trainingConcept.ConceptSavePending = false;
                     }
                     else
-                        return ErrorCodeApp.NoError;
+                        return ErrorCodeApp.NONE;
                 }
                 // The name is unique among favourite trainings. If the user dismisses the name
                 // dialog, the result is null and no program is created.
                 string name = GetUniqueNewTrainingName();
                 if (name == null)
-                    return ErrorCodeApp.NoError;
+                    return ErrorCodeApp.NONE;
                 if (_trainingConcept == null)//should never happen ...
                     _trainingConcept = new TrainingConceptViewModel(this);
                 _trainingConcept.OnNewTrainingCreated(name);
                 if (_options != null)
                     _options.OnCollapseOptions();
-                return ErrorCodeApp.NoError;
+                return ErrorCodeApp.NONE;
             }
             catch (Exception ex)
             {
                 ErrorLogFile.LogException(ex);
                 // Any exception is logged and reported as UnknownError instead of being thrown to
                 // the caller.
-                return ErrorCodeApp.UnknownError;
+                return ErrorCodeApp.GEN_ERROR;
             }
         }
         
@@ -396,9 +396,9 @@ namespace LorraZo.Main.ViewModel
             if (_trainingConcept.ConceptSavePending && !_trainingConcept.IsEmpty)
             {
                 DialogQuestion debt = new DialogQuestion(
-                    DialogQuestionType.SaveAsCancel, Strings.Misc_Yes, Strings.Misc_No);
+                    DialogQuestionType.SAVE_EDITS, Strings.Misc_Yes, Strings.Misc_No);
                 Messenger.NotifyColleagues("SHOW_DIALOG_QUESTION", debt);
-                if (debt.Result == DialogQuestionResult.Cancel)
+                if (debt.Result == DialogQuestionResult.BUTTON2)
                     return false;
                 else
                     return true;
@@ -540,7 +540,7 @@ namespace LorraZo.Main.ViewModel
                 //should not happen... frontend should have validated value earlier...
                 ErrorLogFile.LogRaw("bwCreateCC_DoWork concept == null.");
 
-                result.StatusCode = ResultStatusCode.Error;
+                result.StatusCode = ResultStatusCode.ERROR;
                 result.StatusMsg = Strings.ErrApp_CardWriteTraining;
             }
             else
@@ -561,7 +561,7 @@ namespace LorraZo.Main.ViewModel
         /// Saves the concept as a new training and writes it to a card, returning the outcome
         /// instead of throwing. In simulation mode it returns an error with an empty message before
         /// anything is written, and the completion handler shows no dialog for an empty message.
-        /// The CardIsWriting flag and the progress dialog are set inside the try block, so the
+        /// The BUSY_CC_WRITE flag and the progress dialog are set inside the try block, so the
         /// finally block resets the flag and closes the dialog on every path after that point,
         /// including the early returns.
         /// </summary>
@@ -572,26 +572,26 @@ namespace LorraZo.Main.ViewModel
             if (trainingConcept == null)
             {
                 //should not happen... frontend should have validated value earlier...
-                result.StatusCode = ResultStatusCode.Error;
+                result.StatusCode = ResultStatusCode.ERROR;
                 result.StatusMsg = Strings.ErrApp_CardWriteTraining;
                 return result;
             }
 
-            if (Application.Current.Properties.Contains(AppProperty.SimulationMode) &&
-                (bool)Application.Current.Properties[AppProperty.SimulationMode] == true)
+            if (Application.Current.Properties.Contains(AppProperty.SIMULATION_MODE) &&
+                (bool)Application.Current.Properties[AppProperty.SIMULATION_MODE] == true)
             {
-                result.StatusCode = ResultStatusCode.Error;
+                result.StatusCode = ResultStatusCode.ERROR;
                 result.StatusMsg = "";
                 return result;
             }
 
             ProgressBar programBar = null;
             Training training;
-            ErrorCodeApp errorApp = ErrorCodeApp.NoError;
+            ErrorCodeApp errorApp = ErrorCodeApp.NONE;
 
             try
             {
-                Application.Current.Properties[AppProperty.CardIsWriting] = true;
+                Application.Current.Properties[AppProperty.BUSY_CC_WRITE] = true;
 
                 programBar = new ProgressBar(Strings.Label_LoadingCC, Strings.Label_Busy);
                 Messenger.NotifyColleagues("SHOW_DIALOG_PROGRESS", programBar);
@@ -603,9 +603,9 @@ namespace LorraZo.Main.ViewModel
                 int trainingID = DB_Training.DB_SaveNewTraining(training, ref errorApp);
                 if (trainingID == 0)
                 {
-                    result.StatusCode = ResultStatusCode.Error;
+                    result.StatusCode = ResultStatusCode.ERROR;
                     result.StatusMsg =
-                        StringLibrary.GetErrorCodeAppString(ErrorCodeApp.ErrorSavingTrainingToDB) +
+                        StringLibrary.GetErrorCodeAppString(ErrorCodeApp.DB_SAVE_ENTITY_INVALID) +
                         "\r\n" + StringLibrary.GetErrorCodeAppString(errorApp);
                     return result;
                 }
@@ -627,7 +627,7 @@ namespace LorraZo.Main.ViewModel
                         result = trainingCreation.CreateTrainingCard(trainingID, training.Name, 0, out retry);
                         if (retry)
                         {  //should never enter here...
-                            result.StatusCode = ResultStatusCode.Error;
+                            result.StatusCode = ResultStatusCode.ERROR;
                             result.StatusMsg = "";
                             return result;
                         }
@@ -639,13 +639,13 @@ namespace LorraZo.Main.ViewModel
             catch (Exception ex)
             {
                 ErrorLogFile.LogException(ex);
-                result.StatusCode = ResultStatusCode.Error;
+                result.StatusCode = ResultStatusCode.ERROR;
                 result.StatusMsg = Strings.ErrApp_CardWriteTraining;
                 return result;
             }
             finally
             {
-                Application.Current.Properties[AppProperty.CardIsWriting] = false;
+                Application.Current.Properties[AppProperty.BUSY_CC_WRITE] = false;
                 Messenger.NotifyColleagues("CLOSE_DIALOG_PROGRESS");
             }
         }
@@ -682,7 +682,7 @@ namespace LorraZo.Main.ViewModel
                 }
                 else if (e.Cancelled)
                 {
-                    ErrorLogFile.LogRaw(StringLibrary.GetErrorCodeAppString(ErrorCodeApp.UserSaveCancelled));
+                    ErrorLogFile.LogRaw(StringLibrary.GetErrorCodeAppString(ErrorCodeApp.ACTION_CANCEL));
                 }
                 else
                 {
@@ -691,7 +691,7 @@ namespace LorraZo.Main.ViewModel
                     else
                     {//e.Result != null
                         UserResultStatus result = (UserResultStatus)e.Result;
-                        if (result.StatusCode == ResultStatusCode.Ok)
+                        if (result.StatusCode == ResultStatusCode.SUCCESS)
                         {
                             CCStatusViewModel ccStatus = new CCStatusViewModel(CCStatusEnum.SUCCESS, Strings.Info_RemoveCard);
                             Messenger.NotifyColleagues("SHOW_DIALOG_CC_STATUS", ccStatus);

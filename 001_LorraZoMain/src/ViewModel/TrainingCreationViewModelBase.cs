@@ -333,12 +333,12 @@ namespace LorraZo.Main.ViewModel
 
 				// Menu commands report success as NO_ERROR; any exception is logged and turned
 				// into ERROR_LEVEL_YELLOW instead of reaching the caller.
-				return ErrorCodeApp.NO_ERROR;
+				return ErrorCodeApp.NONE;
 			}
 			catch (Exception e)
 			{
 				ErrorLogFile.LogException(e);
-				return ErrorCodeApp.ERROR_LEVEL_YELLOW;
+				return ErrorCodeApp.GEN_EXCEPTION;
 			}
 		}
 		
@@ -356,12 +356,12 @@ namespace LorraZo.Main.ViewModel
 				// Cancel possible display of any Low-Level
 				CancelAllLowLevelSheets();
 
-				return ErrorCodeApp.NO_ERROR;
+				return ErrorCodeApp.NONE;
 			}
 			catch (Exception e)
 			{
 				ErrorLogFile.LogException(e);
-				return ErrorCodeApp.ERROR_LEVEL_YELLOW;
+				return ErrorCodeApp.GEN_EXCEPTION;
 			}
 		}
 		
@@ -375,12 +375,12 @@ namespace LorraZo.Main.ViewModel
 				// Cancel possible display of any Low-Level
 				CancelAllLowLevelSheets();
 
-				return ErrorCodeApp.NO_ERROR;
+				return ErrorCodeApp.NONE;
 			}
 			catch (Exception e)
 			{
 				ErrorLogFile.LogException(e);
-				return ErrorCodeApp.ERROR_LEVEL_YELLOW;
+				return ErrorCodeApp.GEN_EXCEPTION;
 			}
 		}
 
@@ -394,12 +394,12 @@ namespace LorraZo.Main.ViewModel
                 // Cancel possible display of any Low-Level
                 CancelAllLowLevelSheets();
 
-                return ErrorCodeApp.NO_ERROR;
+                return ErrorCodeApp.NONE;
             }
             catch (Exception e)
             {
                 ErrorLogFile.LogException(e);
-                return ErrorCodeApp.ERROR_LEVEL_YELLOW;
+                return ErrorCodeApp.GEN_EXCEPTION;
             }
         }
 
@@ -413,12 +413,12 @@ namespace LorraZo.Main.ViewModel
                 // Cancel possible display of any Low-Level
                 CancelAllLowLevelSheets();
 
-                return ErrorCodeApp.NO_ERROR;
+                return ErrorCodeApp.NONE;
             }
             catch (Exception e)
             {
                 ErrorLogFile.LogException(e);
-                return ErrorCodeApp.ERROR_LEVEL_YELLOW;
+                return ErrorCodeApp.GEN_EXCEPTION;
             }
         }
 

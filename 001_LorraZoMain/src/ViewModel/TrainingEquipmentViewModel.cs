@@ -210,10 +210,10 @@ namespace LorraZo.Main.ViewModel
                         bool CONTAINS = UoW.Machines.ContainsExercisesInGym(deviceId);
                         if (CONTAINS)
                         {
-                            // Only WeightTraining goes to the strength group; every other device
+                            // Only STRENGTH goes to the strength group; every other device
                             // type goes to cardio.
                             TypeDevice type = UoW.Machines.GetMachineType(deviceId);
-                            if (type == TypeDevice.WeightTraining)
+                            if (type == TypeDevice.STRENGTH)
                             {
                                 DisplayItemSelectableViewModel item = new DisplayItemSelectableViewModel(this, deviceId, gWeightTraining);
                                 if (item != null)

@@ -18,6 +18,7 @@ using LorraZo.DataAccess.Interfaces;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Model;
 using static LorraZo.Model.Enums;
+using TrainingTargetBasis = LorraZo.Model.Enums.TrainingTargetBasis;
 using LorraZo.Common.HelperFunctions;
 
 namespace LorraZo.Main.ViewModel
@@ -65,7 +66,7 @@ namespace LorraZo.Main.ViewModel
             // On a failed load the view model is marked not OK and returns early, so no list,
             // collection view or message registration exists; callers must check IsVMOk before
             // using it.
-            if (errorFav != ErrorCodeApp.OK)
+            if (errorFav != ErrorCodeApp.NONE)
             {
                 IsVMOk = false;
                 LastVMError = errorFav;
@@ -177,13 +178,13 @@ namespace LorraZo.Main.ViewModel
 
             if (exists)
             {
-                DialogQuestion question = new DialogQuestion(DialogEnums.DialogQuestionType.OK_CANCEL, LorraZo.StringResource.Strings.Button_Overwrite, LorraZo.StringResource.Strings.Button_Cancel);
+                DialogQuestion question = new DialogQuestion(DialogEnums.DialogQuestionType.OVERWRITE_FAV, LorraZo.StringResource.Strings.Button_Overwrite, LorraZo.StringResource.Strings.Button_Cancel);
                 // Result is read right after NotifyColleagues returns, so the dialog must be
                 // answered within that call; any answer other than YES leaves the favourite and
                 // saveAs.IsSaved untouched.
                 Messenger.NotifyColleagues("SHOW_DIALOG_QUESTION", question);
 
-                if (question.Result == DialogQuestionResult.YES)
+                if (question.Result == DialogQuestionResult.BUTTON1)
                 {
                     saveAs.IsSaved = this.SaveAsConfirmed();
                 }
@@ -201,11 +202,11 @@ namespace LorraZo.Main.ViewModel
 
         public override void OnTrainingDeleteRequest(TrainingViewModelBase item)
         {
-            DialogQuestion question = new DialogQuestion(DialogEnums.DialogQuestionType.YES_NO, LorraZo.StringResource.Strings.Misc_Yes, LorraZo.StringResource.Strings.Misc_No);
+            DialogQuestion question = new DialogQuestion(DialogEnums.DialogQuestionType.DELETE_FAV, LorraZo.StringResource.Strings.Misc_Yes, LorraZo.StringResource.Strings.Misc_No);
             // Asked before every delete; only a YES answer reaches the database.
             Messenger.NotifyColleagues("SHOW_DIALOG_QUESTION", question);
 
-            if (question.Result == DialogQuestionResult.YES)
+            if (question.Result == DialogQuestionResult.BUTTON1)
             {
                 // The view model is removed and the parent informed only after the database delete
                 // and save succeed, so a failure keeps the list in step with the database.
@@ -362,8 +363,8 @@ namespace LorraZo.Main.ViewModel
             returnItem.TrainingStageIDEnum = item.SelectedTrainingStageValue;
             returnItem.Pause = item.SelectedPause;
             returnItem.ClientCanAdjustEnum = item.SelectedClientCanAdjustValue;
-            // Relative items store their chosen test-result basis; all others store ABSOLUTE.
-            returnItem.UseTestResultEnum = (item.IsRelativeQ1 ? item.SelectedTrainingBaseValue : TrainingTargetBasis.ABSOLUTE);
+            // Relative items store their chosen test-result basis; all others store MACHINE_MAX.
+            returnItem.UseTestResultEnum = (item.IsRelativeQ1 ? item.SelectedTrainingBaseValue : TrainingTargetBasis.MACHINE_MAX);
 
             SeriesType type;
             // The series type comes from the item's machine and holds for all of its series; a
@@ -383,20 +384,20 @@ namespace LorraZo.Main.ViewModel
                     // MillSeriesViewModel or MotionSeriesViewModel respectively.
                     switch (type)
                     {
-                        case SeriesType.STRENGTH:
+                        case SeriesType.SERIES_STRENGTH:
                             series = new FavStrengthSerie();
                             break;
 
-                        case SeriesType.CARDIO:
+                        case SeriesType.SERIES_CARDIO:
                             series = new FavCardioSerie();
                             break;
 
-                        case SeriesType.MILL:
+                        case SeriesType.SERIES_MILL:
                             series = new FavMillSerie();
                             (series as FavMillSerie).TargetAngle = (serieVM as MillSeriesViewModel).AngleValue;
                             break;
 
-                        case SeriesType.MOTION:
+                        case SeriesType.SERIES_MOTION:
                             series = new FavMotionSerie();
                             (series as FavMotionSerie).TargetAngle = (serieVM as MotionSeriesViewModel).AngleValue;
                             break;

@@ -41,7 +41,7 @@ namespace LorraZo.Main.ViewModel
             {
                 // The unit of work is disposed by the using block before any training is wrapped.
                 ErrorCodeApp ec = unit.FavTrainings.GetTrainings(out favTrainings);
-                if (ec != ErrorCodeApp.ServiceOk)
+                if (ec != ErrorCodeApp.NONE)
                 {
                     // Returning here leaves _trainings and _collectionView null, so callers must
                     // check IsVMOk before using the list.

@@ -308,7 +308,7 @@ namespace LorraZo.Main.ViewModel
             CurrentOption = TOOLBOX_FAV;
             ErrorCodeApp ret = _parent.OnTrainingFavouritesOption();
 
-            if (ret != ErrorCodeApp.ERR_NO_ERROR)
+            if (ret != ErrorCodeApp.NONE)
             {
                 InformUserOfError(ret);
             }
@@ -319,7 +319,7 @@ namespace LorraZo.Main.ViewModel
             CurrentOption = TOOLBOX_QUICK;
             ErrorCodeApp ret = _parent.OnTrainingQuickstartOption();
 
-            if (ret != ErrorCodeApp.ERR_NO_ERROR)
+            if (ret != ErrorCodeApp.NONE)
             {
                 InformUserOfError(ret);
             }
@@ -330,7 +330,7 @@ namespace LorraZo.Main.ViewModel
             CurrentOption = TOOLBOX_EQUIP;
             ErrorCodeApp ret = _parent.OnTrainingCustomiseOption();
 
-            if (ret != ErrorCodeApp.ERR_NO_ERROR)
+            if (ret != ErrorCodeApp.NONE)
             {
                 InformUserOfError(ret);
             }
@@ -341,7 +341,7 @@ namespace LorraZo.Main.ViewModel
             CurrentOption = TOOLBOX_PROT_STRENGTH;
             ErrorCodeApp ret = _parent.OnTrainingProtStrengthOption();
             
-            if (ret != ErrorCodeApp.ERR_NO_ERROR)
+            if (ret != ErrorCodeApp.NONE)
             {
                 InformUserOfError(ret);
             }
@@ -352,7 +352,7 @@ namespace LorraZo.Main.ViewModel
             CurrentOption = TOOLBOX_PROT_CARDIO;
             ErrorCodeApp ret = _parent.OnTrainingProtCardioOption();
 
-            if (ret != ErrorCodeApp.ERR_NO_ERROR)
+            if (ret != ErrorCodeApp.NONE)
             {
                 InformUserOfError(ret);
             }
@@ -366,7 +366,7 @@ namespace LorraZo.Main.ViewModel
             {
                 ErrorCodeApp ret = (_parent as TrainingCreationViewModel).OnTrainingNewOption();
 
-                if (ret != ErrorCodeApp.ERR_NO_ERROR)
+                if (ret != ErrorCodeApp.NONE)
                 {
                     InformUserOfError(ret);
                 }

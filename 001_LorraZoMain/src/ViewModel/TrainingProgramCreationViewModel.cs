@@ -18,6 +18,7 @@ using LorraZo.Common;
 using LorraZo.DBHelper;
 using LorraZo.Model;
 using static LorraZo.Model.Enums;
+using ActivityState = LorraZo.Model.Enums.ActivityState;
 using LorraZo.DataAccess;
 using LorraZo.DataAccess.Interfaces;
 using LorraZo.DataAccess.Repositories;
@@ -125,7 +126,7 @@ namespace LorraZo.Main.ViewModel
 
             // initialize Training Program Creation model
             ErrorCodeApp err = InitialiseTrainingProgramSheets();
-            if (ErrorCodeApp.NoError != err)
+            if (ErrorCodeApp.NONE != err)
             {
                 IsVMOk = false;
                 LastVMError = err;
@@ -140,7 +141,7 @@ namespace LorraZo.Main.ViewModel
         // create new high-level sheets, and destroy previous instances
         private ErrorCodeApp InitialiseTrainingProgramSheets()
         {
-            ErrorCodeApp err = ErrorCodeApp.NoError;
+            ErrorCodeApp err = ErrorCodeApp.NONE;
             try
             {
                 // Only the program list is built eagerly. Every other sheet starts null and is
@@ -174,7 +175,7 @@ namespace LorraZo.Main.ViewModel
                 // copies into LastVMError.
                 ErrorLogFile.LogRaw("*** Exception occurred in : " + this.ToString() + " : InitialiseTrainingProgramSheets()");
                 ErrorLogFile.LogException(ex);
-                err = ErrorCodeApp.VMInternalError;
+                err = ErrorCodeApp.GEN_ERROR;
             }
             return err;
         }
@@ -467,7 +468,7 @@ namespace LorraZo.Main.ViewModel
         {
             // Unlike the sheet handlers further down, the option handlers report failure through
             // the returned code and the parent, without posting a status dialog.
-            ErrorCodeApp err = ErrorCodeApp.NoError;
+            ErrorCodeApp err = ErrorCodeApp.NONE;
             try
             {
                 // Creates the equipment sheet if needed and, only while a session is being edited,
@@ -486,7 +487,7 @@ namespace LorraZo.Main.ViewModel
                 ErrorLogFile.LogRaw("*** Exception occurred in : " + this.ToString() + " : OnTrainingCustomiseOption()");
                 ErrorLogFile.LogException(ex);
                 _parent.OnUnexpectedException();
-                err = ErrorCodeApp.VMInternalError;
+                err = ErrorCodeApp.GEN_ERROR;
             }
             return err;
         }
@@ -494,7 +495,7 @@ namespace LorraZo.Main.ViewModel
         // show Favourites option
         public ErrorCodeApp OnTrainingFavouritesOption()
         {
-            ErrorCodeApp err = ErrorCodeApp.NoError;
+            ErrorCodeApp err = ErrorCodeApp.NONE;
             try
             {
                 // Only the selection is dropped, and CancelAllLowLevelSheets repeats this through
@@ -508,7 +509,7 @@ namespace LorraZo.Main.ViewModel
                 ErrorLogFile.LogRaw("*** Exception occurred in : " + this.ToString() + " : OnTrainingFavouritesOption()");
                 ErrorLogFile.LogException(ex);
                 _parent.OnUnexpectedException();
-                err = ErrorCodeApp.VMInternalError;
+                err = ErrorCodeApp.GEN_ERROR;
             }
             return err;
         }
@@ -516,7 +517,7 @@ namespace LorraZo.Main.ViewModel
         // show Quickstart option
         public ErrorCodeApp OnTrainingQuickstartOption()
         {
-            ErrorCodeApp err = ErrorCodeApp.NoError;
+            ErrorCodeApp err = ErrorCodeApp.NONE;
             try
             {
                 // Same pattern as the favourites option: clear this list's selection, then close
@@ -529,7 +530,7 @@ namespace LorraZo.Main.ViewModel
                 ErrorLogFile.LogRaw("*** Exception occurred in : " + this.ToString() + " : OnTrainingQuickstartOption()");
                 ErrorLogFile.LogException(ex);
                 _parent.OnUnexpectedException();
-                err = ErrorCodeApp.VMInternalError;
+                err = ErrorCodeApp.GEN_ERROR;
             }
             return err;
         }
@@ -537,7 +538,7 @@ namespace LorraZo.Main.ViewModel
         // show Prot Strength option
         public ErrorCodeApp OnTrainingProtStrengthOption()
         {
-            ErrorCodeApp err = ErrorCodeApp.NoError;
+            ErrorCodeApp err = ErrorCodeApp.NONE;
             try
             {
                 ProtStrengthCancelSelection();
@@ -548,7 +549,7 @@ namespace LorraZo.Main.ViewModel
                 ErrorLogFile.LogRaw("*** Exception occurred in : " + this.ToString() + " : OnTrainingProtStrengthOption()");
                 ErrorLogFile.LogException(ex);
                 _parent.OnUnexpectedException();
-                err = ErrorCodeApp.VMInternalError;
+                err = ErrorCodeApp.GEN_ERROR;
             }
             return err;
         }
@@ -556,7 +557,7 @@ namespace LorraZo.Main.ViewModel
         // show Prot Cardio option
         public ErrorCodeApp OnTrainingProtCardioOption()
         {
-            ErrorCodeApp err = ErrorCodeApp.NoError;
+            ErrorCodeApp err = ErrorCodeApp.NONE;
             try
             {
                 ProtCardioCancelSelection();
@@ -567,7 +568,7 @@ namespace LorraZo.Main.ViewModel
                 ErrorLogFile.LogRaw("*** Exception occurred in : " + this.ToString() + " : OnTrainingProtCardioOption()");
                 ErrorLogFile.LogException(ex);
                 _parent.OnUnexpectedException();
-                err = ErrorCodeApp.VMInternalError;
+                err = ErrorCodeApp.GEN_ERROR;
             }
             return err;
         }
@@ -586,7 +587,7 @@ namespace LorraZo.Main.ViewModel
             try
             {
                 // get the machine type for this selection
-                SeriesType type = SeriesType.NONE_FOUND;
+                SeriesType type = SeriesType.NONE;
                 // The unit of work is disposed right after the single lookup, so it is not held
                 // open while the detail view model is built.
                 using (UnitOfWork uow = new UnitOfWork())
@@ -599,16 +600,16 @@ namespace LorraZo.Main.ViewModel
                 // disposed through this view model.
                 switch (type)
                 {
-                case SeriesType.STRENGTH:
+                case SeriesType.SERIES_STRENGTH:
                     machineDetail = new StrengthMachineDetailViewModel(equip, item.DeviceId, _patientID);
                     break;
-                case SeriesType.CARDIO:
+                case SeriesType.SERIES_CARDIO:
                     machineDetail = new CardioMachineDetailViewModel(equip, item.DeviceId, _patientID);
                     break;
-                case SeriesType.MILL:
+                case SeriesType.SERIES_MILL:
                     machineDetail = new MillMachineDetailViewModel(equip, item.DeviceId, _patientID);
                     break;
-                case SeriesType.MOTION:
+                case SeriesType.SERIES_MOTION:
                     machineDetail = new MotionMachineDetailViewModel(equip, item.DeviceId, _patientID);
                     break;
                 default:
@@ -1360,10 +1361,10 @@ namespace LorraZo.Main.ViewModel
                 return;
             }
 
-            // COMPLETED or EVALUATED sessions open in the result view and any other state opens in
-            // preview; for example, a COMPLETED session with ID 12 builds a SessionResultVM for
+            // Done or Started sessions open in the result view and any other state opens in
+            // preview; for example, a Done session with ID 12 builds a SessionResultVM for
             // 12.
-            if ((session.TrainingStateEnum == ActivityState.COMPLETED) || (session.TrainingStateEnum == ActivityState.EVALUATED))
+            if ((session.TrainingStateEnum == ActivityState.Done) || (session.TrainingStateEnum == ActivityState.Started))
             {
                 GoToTrainingProgramResultMode(session.SessionID);
             }
@@ -1709,9 +1710,9 @@ namespace LorraZo.Main.ViewModel
                 // question.Result is read straight after the notify call, so the dialog handler
                 // must fill it before NotifyColleagues returns. Cancel gives false and any other
                 // answer gives true.
-                DialogQuestion question = new DialogQuestion(DialogEnums.DialogQuestionType.OKCancel, Strings.Misc_Yes, Strings.Misc_No);
+                DialogQuestion question = new DialogQuestion(DialogEnums.DialogQuestionType.SAVE_EDITS, Strings.Misc_Yes, Strings.Misc_No);
                 Messenger.NotifyColleagues("SHOW_DIALOG_QUESTION", question);
-                if (question.Result == DialogQuestionResult.Cancel) return false;
+                if (question.Result == DialogQuestionResult.BUTTON2) return false;
                 return true;
             }
             return true;

@@ -1,11 +1,11 @@
 /*
  * Loads the training sessions of one indication and shows them through a shared collection view
  * sorted by SeqNr. It keeps the view's current item on the lowest-numbered session still in the
- * CREATED state. Showing, deleting, discarding, adding and copying sessions go to the database
+ * Initial state. Showing, deleting, discarding, adding and copying sessions go to the database
  * through a UnitOfWork or DB_Training, update the local list where needed, and then tell the
  * parent creation view model. Writing a training card runs on a BackgroundWorker: DoWork calls
  * WriteCC, which checks the card-busy flag, writes the card with one retry and marks the session
- * EXECUTED. The completion handler then shows the outcome and moves to the next CREATED session.
+ * Written. The completion handler then shows the outcome and moves to the next Initial session.
  * Most handlers log exceptions, show a generic error dialog through the Messenger and call the
  * parent's OnUnexpectedException.
  */
@@ -23,6 +23,7 @@ using static LorraZo.Controller.Logger;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Model;
 using static LorraZo.Model.Enums;
+using ActivityState = LorraZo.Model.Enums.ActivityState;
 using LorraZo.StringResource;
 
 
@@ -118,7 +119,7 @@ namespace LorraZo.Main.ViewModel
                 // would leave the view unsorted without a compile error.
                 _collectionView.SortDescriptions.Add(new SortDescription("SeqNr", ListSortDirection.Ascending));
 
-                // Example: SeqNrs 1, 2, 3 with 1 EXECUTED and 2 and 3 CREATED make session 2
+                // Example: SeqNrs 1, 2, 3 with 1 Written and 2 and 3 Initial make session 2
                 // current. If all three are executed, position Count-1 = 2 is used, which in the
                 // sorted view is SeqNr 3. An empty list gives position -1, meaning no current
                 // item.
@@ -218,11 +219,11 @@ namespace LorraZo.Main.ViewModel
             if (sessionID <= 0) return;
             try
             {
-                DialogQuestion userQuestion = new DialogQuestion(DialogEnums.DialogQuestionType.IS_TRAINING_DELETE, Strings.Misc_Yes, Strings.Misc_No);
+                DialogQuestion userQuestion = new DialogQuestion(DialogEnums.DialogQuestionType.DELETE_PERMANENTLY, Strings.Misc_Yes, Strings.Misc_No);
                 // Result is read directly after NotifyColleagues, so whatever shows the question
                 // must fill it in before that call returns.
                 Messenger.NotifyColleagues("SHOW_DIALOG_QUESTION", userQuestion);
-                if (userQuestion.Result == DialogQuestionResult.YES)
+                if (userQuestion.Result == DialogQuestionResult.BUTTON1)
                 {
                     // The parent is told only when both the delete and the SeqNr reset were saved;
                     // _sessions itself is left unchanged here.
@@ -361,10 +362,10 @@ namespace LorraZo.Main.ViewModel
         private SessionVM GetNextSessionForCC()
         {
             if (_sessions == null) return null;
-            // Returns the CREATED session with the lowest SeqNr, or null when there is none. The
+            // Returns the Initial session with the lowest SeqNr, or null when there is none. The
             // initial selection, both card-command methods and the completion handler all rely on
             // this one rule.
-            var session = (from t in _sessions where t.TrainingStateEnum == ActivityState.CREATED orderby t.SeqNr ascending select t).FirstOrDefault();
+            var session = (from t in _sessions where t.TrainingStateEnum == ActivityState.Initial orderby t.SeqNr ascending select t).FirstOrDefault();
             return session;
         }
 
@@ -440,27 +441,27 @@ namespace LorraZo.Main.ViewModel
                 // GetMaxSeqNr as in AddNewTraining.
                 newTraining.SeqNr = newTraining.SeqNr + 1;
                 newTraining.CreationDate = DateTime.Now;
-                // The copy and all its items go back to CREATED with TestDone cleared, so the copy
+                // The copy and all its items go back to Initial with TestDone cleared, so the copy
                 // becomes a candidate for GetNextSessionForCC.
-                newTraining.ActivityStateID = ActivityState.Convert(ActivityState.CREATED);
+                newTraining.ActivityStateID = LorraZo.Model.ActivityState.Convert(ActivityState.Initial);
                 newTraining.TestDone = 0;
 
                 if (newTraining.training_items != null)
                 {
                     foreach (TrainingItem titem in newTraining.training_items)
                     {
-                        titem.ActivityStateID = ActivityState.Convert(ActivityState.CREATED);
+                        titem.ActivityStateID = LorraZo.Model.ActivityState.Convert(ActivityState.Initial);
                     }
                 }
                 if (newTraining.motiontraining_items!=null)
                 {
                     foreach (MotionTrainingItem mitem in newTraining.motiontraining_items)
                     {
-                        mitem.ActivityStateID = ActivityState.Convert(ActivityState.CREATED);
+                        mitem.ActivityStateID = LorraZo.Model.ActivityState.Convert(ActivityState.Initial);
                     }
                 }
 
-                ErrorCodeApp errorCode = ErrorCodeApp.PROCESS_OK;
+                ErrorCodeApp errorCode = ErrorCodeApp.NONE;
                 // An id of 0 means the save failed, and errorCode then picks the message shown to
                 // the user.
                 int newID = LorraZo.Business.DataPersistServices.DB_Training.DB_SaveNewTraining(newTraining, ref errorCode);
@@ -510,13 +511,13 @@ namespace LorraZo.Main.ViewModel
                     SeqNr = maxSeqNr + 1,
                     CreationDate = DateTime.Now,
                     FixedOrder = 0,
-                    ActivityStateID = ActivityState.Convert(ActivityState.CREATED),
+                    ActivityStateID = LorraZo.Model.ActivityState.Convert(ActivityState.Initial),
                     Name = "",
                     Remarks = "",
                     TestDone = 0
                 };
 
-                ErrorCodeApp errorCode = ErrorCodeApp.PROCESS_OK;
+                ErrorCodeApp errorCode = ErrorCodeApp.NONE;
                 int newID = LorraZo.Business.DataPersistServices.DB_Training.DB_SaveNewTraining(newTraining, ref errorCode);
                 if (newID == 0)
                 {
@@ -584,7 +585,7 @@ namespace LorraZo.Main.ViewModel
             if (info==null || info.NewDataID ==0) 
             {
                 ErrorLogFile.LogRaw("bwCreateCC_DoWork info == null.");
-                resultValue.StatusCode = ResultStatusCode.FAILED;
+                resultValue.StatusCode = ResultStatusCode.ERROR;
                 resultValue.StatusMsg = Strings.ErrApp_CardWriteTraining;
             }
             else
@@ -613,16 +614,16 @@ namespace LorraZo.Main.ViewModel
             if (nextSessionID == 0)
             {
                 ErrorLogFile.LogRaw("No trainings available to be written to CC for patient with ID: " + patientID);
-                resultValue.StatusCode = ResultStatusCode.FAILED;
+                resultValue.StatusCode = ResultStatusCode.ERROR;
                 resultValue.StatusMsg = Strings.ErrApp_CardWriteTraining;
                 return resultValue;
             }
 
             // A busy card gives a failure with an empty message, and the completion handler shows
             // no dialog for an empty message.
-            if (System.Windows.Application.Current.Properties.Contains(AppProperty.AP_IS_CARD_BUSY) && (bool)System.Windows.Application.Current.Properties[AppProperty.AP_IS_CARD_BUSY])
+            if (System.Windows.Application.Current.Properties.Contains(AppProperty.BUSY_CC_WRITE) && (bool)System.Windows.Application.Current.Properties[AppProperty.BUSY_CC_WRITE])
             {
-                resultValue.StatusCode = ResultStatusCode.FAILED;
+                resultValue.StatusCode = ResultStatusCode.ERROR;
                 resultValue.StatusMsg = "";
                 return resultValue;
             }
@@ -632,7 +633,7 @@ namespace LorraZo.Main.ViewModel
                 // The read/write flag stays true for the whole attempt; the finally block clears
                 // it and closes the progress dialog on every exit, including early returns and
                 // exceptions.
-                System.Windows.Application.Current.Properties[AppProperty.AP_IS_RW_OING] = true;
+                System.Windows.Application.Current.Properties[AppProperty.BUSY_CC_WRITE] = true;
                 ProgressBar progressBar = new ProgressBar(Strings.Label_LoadingCC, Strings.Label_Busy, 10);
                 Messenger.NotifyColleagues("SHOW_DIALOG_PROGRESS", progressBar);
 
@@ -649,30 +650,30 @@ namespace LorraZo.Main.ViewModel
                     resultValue = trainingCreation.CreateTrainingCard(nextSessionID, "", patientID, out couldCardBeRemoved);
                     if (couldCardBeRemoved)
                     {
-                        resultValue.StatusCode = ResultStatusCode.FAILED;
+                        resultValue.StatusCode = ResultStatusCode.ERROR;
                         resultValue.StatusMsg = "";
                         return resultValue;
                     }
                 }
 
-                // The session is marked EXECUTED only after a successful write, and the unit of
+                // The session is marked Written only after a successful write, and the unit of
                 // work is saved only if SetActivityState returned PROCESS_OK. On failure the card
                 // is already written, and the message joins the DB_SAVE_STATUS text and the
                 // specific error with a line break.
                 if (resultValue.StatusCode == ResultStatusCode.SUCCESS)
                 {
                     //We just created a new training card. We need to make sure this session has its activitystateID set to executed.  
-                    ErrorCodeApp errorCode = ErrorCodeApp.PROCESS_OK;
+                    ErrorCodeApp errorCode = ErrorCodeApp.NONE;
                     using (UnitOfWork unitOfWork = new UnitOfWork())
                     {
-                        errorCode = unitOfWork.Trainings.SetActivityState(nextSessionID, ActivityState.EXECUTED);
-                        if (errorCode == ErrorCodeApp.PROCESS_OK)
+                        errorCode = unitOfWork.Trainings.SetActivityState(nextSessionID, ActivityState.Written);
+                        if (errorCode == ErrorCodeApp.NONE)
                             errorCode = ApplicationController.Instance.SaveUow(unitOfWork);
                     }
-                    if (errorCode != ErrorCodeApp.PROCESS_OK)
+                    if (errorCode != ErrorCodeApp.NONE)
                     {
-                        resultValue.StatusCode = ResultStatusCode.FAILED;
-                        resultValue.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.DB_SAVE_STATUS) + "\r\n" + StringLibrary.GetErrorCodeAppString(errorCode);
+                        resultValue.StatusCode = ResultStatusCode.ERROR;
+                        resultValue.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.DB_SAVE_ENTITY_INVALID) + "\r\n" + StringLibrary.GetErrorCodeAppString(errorCode);
                         return resultValue;
                     }
                 }
@@ -683,13 +684,13 @@ namespace LorraZo.Main.ViewModel
                 // Any exception is logged and turned into a failure with the generic card-write
                 // message instead of reaching the worker.
                 ErrorLogFile.LogException(ex);
-                resultValue.StatusCode = ResultStatusCode.FAILED;
+                resultValue.StatusCode = ResultStatusCode.ERROR;
                 resultValue.StatusMsg = Strings.ErrApp_CardWriteTraining;
                 return resultValue;
             }
             finally
             {
-                System.Windows.Application.Current.Properties[AppProperty.AP_IS_RW_OING] = false;
+                System.Windows.Application.Current.Properties[AppProperty.BUSY_CC_WRITE] = false;
                 Messenger.NotifyColleagues("CLOSE_DIALOG_PROGRESS");
             }
          
@@ -723,7 +724,7 @@ namespace LorraZo.Main.ViewModel
                 else if (e.Cancelled)
                 {
                     //The operation was cancelled
-                    ErrorLogFile.LogRaw(StringLibrary.GetErrorCodeAppString(ErrorCodeApp.PROCESS_CANCEL));
+                    ErrorLogFile.LogRaw(StringLibrary.GetErrorCodeAppString(ErrorCodeApp.ACTION_CANCEL));
                 }
                 else if (e.Result == null)
                 {
@@ -738,7 +739,7 @@ namespace LorraZo.Main.ViewModel
                         CCStatusViewModel statusVM = new CCStatusViewModel(CCStatusEnum.SUCCESS, Strings.Info_RemoveCard);
                         Messenger.NotifyColleagues("SHOW_DIALOG_CC_STATUS", statusVM);
 
-                        // After a successful write, the next CREATED session held in memory is
+                        // After a successful write, the next Initial session held in memory is
                         // refreshed through UpdateActiveTraining and then made current and shown.
                         SessionVM nextSession = GetNextSessionForCC();
                         if (nextSession != null)

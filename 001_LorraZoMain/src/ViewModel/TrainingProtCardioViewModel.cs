@@ -73,10 +73,10 @@ namespace LorraZo.Main.ViewModel
             using (var uow = new UnitOfWork())
             {
                 var errorCodeApp = uow.TrainingProtCardios.GetProtCardios(out protCardioFromDB);
-                // ErrorCodeApp.NotSet means success. For any other code the user sees a status
+                // ErrorCodeApp.NONE means success. For any other code the user sees a status
                 // dialog through the messenger, but loading continues with whatever the repository
                 // put into the out list.
-                if (errorCodeApp != ErrorCodeApp.NotSet)
+                if (errorCodeApp != ErrorCodeApp.NONE)
                 {
                     var status = new GeneralStatusViewModel(Strings.ErrENT_Error, StringLibrary.GetErrorCodeAppString(errorCodeApp));
                     Messenger.NotifyColleagues("SHOW_DIALOG_STATUS", status);

@@ -32,7 +32,7 @@ namespace LorraZo.Main.ViewModel
             using (UnitOfWork UoW = new UnitOfWork())
             {
                 ErrorCodeApp status = UoW.QuickstartTrainings.GetQuickstartNames(out quickstarts);
-                if (status != ErrorCodeApp.OK)
+                if (status != ErrorCodeApp.NONE)
                 {
                     GeneralStatusViewModel statusVM = new GeneralStatusViewModel(StringResource.Strings.ErrENT_Error, Business.StringLibrary.GetErrorCodeAppString(status));
                     Messenger.NotifyColleagues(Msg_Token.SHOW_DIALOG_STATUS, statusVM);

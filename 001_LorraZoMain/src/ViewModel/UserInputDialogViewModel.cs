@@ -101,22 +101,22 @@ namespace LorraZo.Main.ViewModel
                         Gender gender = (userInput as UserInputItem<Gender>).Value;
                         _selectedGender = GetSelectedGender(_genderOptions, gender);
                         break;
-                    case UserInputItemName.DOB:
+                    case UserInputItemName.DateOfBirth:
                         _DOBVisibility = true;
                         _DOBValue = (userInput as UserInputItem<DateTime>).Value;
                         break;
-                    case UserInputItemName.QualaFenAutospeed:
+                    case UserInputItemName.Autospeed:
 
                         QualaFenAutospeedVisibility = true;
                         CreateAutospeedOnOffOptions();
                         CreateAutospeedOptions();
 
-                        // Off is split into the on/off choice plus a level: a stored Level4 gives
-                        // On and Level4, while a stored Off gives Off with Level3 preselected, so
+                        // Off is split into the on/off choice plus a level: a stored FOUR gives
+                        // On and FOUR, while a stored Off gives Off with THREE preselected, so
                         // switching autospeed on shows a level.
-                        bool autoSpeedOn = (userInput as UserInputItem<QualaFenAutospeed>).Value == QualaFenAutospeed.Off ? false : true;
+                        bool autoSpeedOn = (userInput as UserInputItem<QualaFenAutospeed>).Value == QualaFenAutospeed.ZERO ? false : true;
                         QualaFenAutospeed autoSpeed =
-                            autoSpeedOn ? (userInput as UserInputItem<QualaFenAutospeed>).Value : QualaFenAutospeed.Level3;
+                            autoSpeedOn ? (userInput as UserInputItem<QualaFenAutospeed>).Value : QualaFenAutospeed.THREE;
 
                         _selectedAutospeedOnOff = GetSelectedAutospeedOnOff(_autospeedOnOffOptions, autoSpeedOn);
                         _selectedAutospeed = GetSelectedAutospeed(_autospeedOptions, autoSpeed);
@@ -233,7 +233,7 @@ namespace LorraZo.Main.ViewModel
         public Gender SelectedGenderValue {
             get {
                 if (SelectedGender == null)
-                    return Gender.Male;
+                    return Gender.MALE;
 
                 return SelectedGender.Value;
             }
@@ -252,8 +252,8 @@ namespace LorraZo.Main.ViewModel
 
         private void CreateGenderOptions() { 
             _genderOptions = new List<OptionGender>();
-            _genderOptions.Add(new OptionGender(StringLibrary.GetGenderString(Gender.Male), Gender.Male));
-            _genderOptions.Add(new OptionGender(StringLibrary.GetGenderString(Gender.Female), Gender.Female));
+            _genderOptions.Add(new OptionGender(StringLibrary.GetGenderString(Gender.MALE), Gender.MALE));
+            _genderOptions.Add(new OptionGender(StringLibrary.GetGenderString(Gender.FEMALE), Gender.FEMALE));
         }
 
 
@@ -337,10 +337,10 @@ namespace LorraZo.Main.ViewModel
         public List<OptionAutospeed> QualaFenAutospeedOptions {
             get {
                 // Only reached when the group had no autospeed item; the new list then starts with
-                // Level3 selected.
+                // THREE selected.
                 if (_autospeedOptions == null) {
                     CreateAutospeedOptions();
-                    _selectedAutospeed = GetSelectedAutospeed(_autospeedOptions, QualaFenAutospeed.Level3);
+                    _selectedAutospeed = GetSelectedAutospeed(_autospeedOptions, QualaFenAutospeed.THREE);
                 }
 
                 return _autospeedOptions;
@@ -362,12 +362,12 @@ namespace LorraZo.Main.ViewModel
         }
 
         /// <summary>
-        /// Falls back to Level3 when no level is selected.
+        /// Falls back to THREE when no level is selected.
         /// </summary>
         public QualaFenAutospeed SelectedAutospeedValue {
             get {
                 if (SelectedAutospeed == null)
-                    return QualaFenAutospeed.Level3;
+                    return QualaFenAutospeed.THREE;
 
                 return SelectedAutospeed.Value;
             }
@@ -387,11 +387,11 @@ namespace LorraZo.Main.ViewModel
 
         private void CreateAutospeedOptions() {
             List<OptionAutospeed> options = new List<OptionAutospeed>();
-            options.Add(new OptionAutospeed(StringLibrary.GetAutospeedString(QualaFenAutospeed.Level1), QualaFenAutospeed.Level1));
-            options.Add(new OptionAutospeed(StringLibrary.GetAutospeedString(QualaFenAutospeed.Level2), QualaFenAutospeed.Level2));
-            options.Add(new OptionAutospeed(StringLibrary.GetAutospeedString(QualaFenAutospeed.Level3), QualaFenAutospeed.Level3));
-            options.Add(new OptionAutospeed(StringLibrary.GetAutospeedString(QualaFenAutospeed.Level4), QualaFenAutospeed.Level4));
-            options.Add(new OptionAutospeed(StringLibrary.GetAutospeedString(QualaFenAutospeed.Level5), QualaFenAutospeed.Level5));
+            options.Add(new OptionAutospeed(StringLibrary.GetAutospeedString(QualaFenAutospeed.ONE), QualaFenAutospeed.ONE));
+            options.Add(new OptionAutospeed(StringLibrary.GetAutospeedString(QualaFenAutospeed.TWO), QualaFenAutospeed.TWO));
+            options.Add(new OptionAutospeed(StringLibrary.GetAutospeedString(QualaFenAutospeed.THREE), QualaFenAutospeed.THREE));
+            options.Add(new OptionAutospeed(StringLibrary.GetAutospeedString(QualaFenAutospeed.FOUR), QualaFenAutospeed.FOUR));
+            options.Add(new OptionAutospeed(StringLibrary.GetAutospeedString(QualaFenAutospeed.FIVE), QualaFenAutospeed.FIVE));
 
             _autospeedOptions = options;
         }
@@ -464,14 +464,14 @@ namespace LorraZo.Main.ViewModel
 
         /// <summary>
         /// Opens a UnitOfWork only for this lookup and disposes it at once. It reads the
-        /// MachineQuantity keyed by 50 and the ID converted from QuantityID.Speed; if there is no
+        /// MachineQuantity keyed by 50 and the ID converted from QuantityID.V_KMH; if there is no
         /// such row, the limits keep their current values.
         /// </summary>
         private void InitMotionSpeedValueLimits() {
             using (UnitOfWork context = new UnitOfWork()) {
                 MachineQuantity machineQuantity =
                     context.MachineQuantities.GetByPrimaryKey(
-                              50, (int)QuantityIDConversion.Convert(QuantityID.Speed));
+                              50, (int)QuantityIDConversion.Convert(QuantityID.V_KMH));
                 if (machineQuantity != null) {
                     MotionSpeedValueMin = machineQuantity.MinVal;
                     MotionSpeedValueMax = machineQuantity.MaxVal;
@@ -520,7 +520,7 @@ namespace LorraZo.Main.ViewModel
             using (UnitOfWork context = new UnitOfWork()) {
                 MachineQuantity machineQuantity =
                     context.MachineQuantities.GetByPrimaryKey(
-                              26, (int)QuantityIDConversion.Convert(QuantityID.Speed));
+                              26, (int)QuantityIDConversion.Convert(QuantityID.V_KMH));
                 if (machineQuantity != null) {
                     MillSpeedValueMin = machineQuantity.MinVal;
                     MillSpeedValueMax = machineQuantity.MaxVal;
@@ -603,12 +603,12 @@ namespace LorraZo.Main.ViewModel
                         case UserInputItemName.Gender:
                             (userInput as UserInputItem<Gender>).Value = SelectedGenderValue;
                             break;
-                        case UserInputItemName.DOB:
+                        case UserInputItemName.DateOfBirth:
                             (userInput as UserInputItem<DateTime>).Value = _DOBValue;
                             break;
-                        case UserInputItemName.QualaFenAutospeed:
+                        case UserInputItemName.Autospeed:
                             (userInput as UserInputItem<QualaFenAutospeed>).Value = 
-                                 AutospeedOptionsVisible ? SelectedAutospeedValue : QualaFenAutospeed.Off;
+                                 AutospeedOptionsVisible ? SelectedAutospeedValue : QualaFenAutospeed.ZERO;
                             break;
                         case UserInputItemName.MotionSpeed:
                             (userInput as UserInputItem<int>).Value = _motionSpeedValue;

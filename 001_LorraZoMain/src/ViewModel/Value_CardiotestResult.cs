@@ -37,7 +37,7 @@ namespace LorraZo.Main.ViewModel
             VO2Max = ConvertToDisplay.IntWithPrecisionToDouble(cardio.VO2Max, 2);
             VO2MaxKg = ConvertToDisplay.IntWithPrecisionToDouble(cardio.VO2MaxKg, 1);
             FitnessLevel = ConvertToDisplay.GetStrFitnessNivo(cardio.FitnessLevel);
-            // These raw copies stay as the displayed values for every test except SubmaximalBike,
+            // These raw copies stay as the displayed values for every test except CARDIO_BIKE_STEEPRAMP,
             // whose case below overwrites them.
             FitnessIndex = cardio.FitnessIndex;
             Efficiency = cardio.Efficiency;
@@ -46,15 +46,15 @@ namespace LorraZo.Main.ViewModel
             // no case and keeps the raw copies.
             switch ((CardioTestID)cardio.ExerciseID)
             {
-                case CardioTestID.SubmaximalBike:
+                case CardioTestID.CARDIO_BIKE_STEEPRAMP:
                     FitnessIndex = ConvertToDisplay.IntWithPrecisionToDouble(cardio.FitnessIndex, 1);
                     Efficiency = ConvertToDisplay.IntWithPrecisionToDouble(cardio.Efficiency, 0);
                     break;
-                case CardioTestID.CooperRun:
+                case CardioTestID.CARDIO_BIKE_CP3:
                     break;
-                case CardioTestID.MaximalBike:
+                case CardioTestID.CARDIO_BIKE_VO2:
                     break;
-                case CardioTestID.MilesRun:
+                case CardioTestID.CARDIO_BIKE_CB12:
                     break;
             }
         }

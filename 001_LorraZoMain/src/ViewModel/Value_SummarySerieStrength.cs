@@ -93,13 +93,13 @@ namespace LorraZo.Main.ViewModel
         {
             switch (param)
             {
-                case SummaryParamStrength.TOTREPS:
+                case SummaryParamStrength.TOTAL_REPS:
                     return this.TotalReps;
-                case SummaryParamStrength.TOTVOLUME:
+                case SummaryParamStrength.TOTAL_VOLUME:
                     return this.TotalVolume;
-                case SummaryParamStrength.AVGLOAD: 
+                case SummaryParamStrength.AVG_LOAD: 
                     return this.AvgLoad;
-                case SummaryParamStrength.PERC1RM:
+                case SummaryParamStrength.PERC_ONE_RM:
                     return this.PercOneRm;
                 default:
                     return 0;

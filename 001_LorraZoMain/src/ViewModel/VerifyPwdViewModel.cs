@@ -31,7 +31,7 @@ public class VerifyPwdViewModel : ViewModelBase
         this.Title = title;
         this.Instructions = instructions;
         _showKeypad = showKeypad;
-        _savedPwdSecure = Application.Current.Properties.Contains(AppProperty.ClientModePWD) ? (SecureString)Application.Current.Properties[AppProperty.ClientModePWD] : new SecureString();
+        _savedPwdSecure = Application.Current.Properties.Contains(AppProperty.CLIENT_MODE_PWD) ? (SecureString)Application.Current.Properties[AppProperty.CLIENT_MODE_PWD] : new SecureString();
         _enteredPwdSecure = new SecureString();
         this.IsPwdOk = false;
     }
@@ -107,7 +107,7 @@ public class VerifyPwdViewModel : ViewModelBase
             if (enteredPwdVal == savedPwdVal || enteredPwdVal == "<MASTER_PASSWORD>" || enteredPwdVal == "<master_password>") {
                 IsPwdOk = true;
             } else {
-                GeneralStatusViewModel vm = new GeneralStatusViewModel(Strings.Button_ClientMode, StringLibrary.GetErrorCodeAppString(ErrorCodeApp.PasswordMismatch));
+                GeneralStatusViewModel vm = new GeneralStatusViewModel(Strings.Button_ClientMode, StringLibrary.GetErrorCodeAppString(ErrorCodeApp.INVALID_PWD));
                 Messenger.NotifyColleagues("SHOW_DIALOG_STATUS", vm);
             }
 

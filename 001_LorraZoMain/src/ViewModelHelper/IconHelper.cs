@@ -21,9 +21,9 @@ namespace LorraZo.Main.ViewModelHelper
                 // Joins the icon root setting and the device name setting with a backslash; for
                 // example, root "C:\Icons" and name "X" give "C:\Icons\X". The unit of work is
                 // disposed before the path is returned.
-                defaultIconDir = unitwork.SystemSettings.GetSystemSettingValue(SystemSettingEnum.PathIcons)
+                defaultIconDir = unitwork.SystemSettings.GetSystemSettingValue(SystemSettingEnum.IMAGE_PATH)
                                                         + @"\"
-                                                        + unitwork.SystemSettings.GetSystemSettingValue(SystemSettingEnum.DeviceName);
+                                                        + unitwork.SystemSettings.GetSystemSettingValue(SystemSettingEnum.MACHINE_ICON_DIR);
             }
             return defaultIconDir;
         }

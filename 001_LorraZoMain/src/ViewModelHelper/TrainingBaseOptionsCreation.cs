@@ -7,6 +7,7 @@ using System.Collections.Generic;
 
 using LorraZo.Model;
 using static LorraZo.Model.Enums;
+using TrainingTargetBasis = LorraZo.Model.Enums.TrainingTargetBasis;
 using LorraZo.Business;
 
 namespace LorraZo.Main.ViewModelHelper
@@ -17,8 +18,8 @@ namespace LorraZo.Main.ViewModelHelper
         {
             return new List<OptionTrainingBase>()
             {
-                new OptionTrainingBase(StringLibrary.GetStrengthTrainingTargetBasis(TrainingTargetBasis.RELATIVE), TrainingTargetBasis.RELATIVE),
-                new OptionTrainingBase(StringLibrary.GetStrengthTrainingTargetBasis(TrainingTargetBasis.ABSOLUTE), TrainingTargetBasis.ABSOLUTE)
+                new OptionTrainingBase(StringLibrary.GetStrengthTrainingTargetBasis(TrainingTargetBasis.TEST_RESULT), TrainingTargetBasis.TEST_RESULT),
+                new OptionTrainingBase(StringLibrary.GetStrengthTrainingTargetBasis(TrainingTargetBasis.MACHINE_MAX), TrainingTargetBasis.MACHINE_MAX)
             };
         }
 
@@ -29,8 +30,8 @@ namespace LorraZo.Main.ViewModelHelper
         {
             return new List<OptionTrainingBase>()
             {
-                new OptionTrainingBase(StringLibrary.GetHrTrainingTargetBasis(TrainingTargetBasis.RELATIVE), TrainingTargetBasis.RELATIVE),
-                new OptionTrainingBase(StringLibrary.GetHrTrainingTargetBasis(TrainingTargetBasis.ABSOLUTE), TrainingTargetBasis.ABSOLUTE)
+                new OptionTrainingBase(StringLibrary.GetHrTrainingTargetBasis(TrainingTargetBasis.TEST_RESULT), TrainingTargetBasis.TEST_RESULT),
+                new OptionTrainingBase(StringLibrary.GetHrTrainingTargetBasis(TrainingTargetBasis.MACHINE_MAX), TrainingTargetBasis.MACHINE_MAX)
             };
         }
     }

@@ -1,7 +1,7 @@
 /*
  * Converts a training-item view model into an ITrainingItem model together with its series. Motion
  * items become a MotionTrainingItem with speed settings, and all others become a plain
- * TrainingItem; both are marked NEW with a zero test result. The machine's series type, read from
+ * TrainingItem; both are marked Initial with a zero test result. The machine's series type, read from
  * the database once per call, decides which serie class each series view model becomes.
  */
 using System;
@@ -15,6 +15,7 @@ using LorraZo.DataAccess;
 using LorraZo.Model;
 using LorraZo.DataAccess.Repositories;
 using static LorraZo.Model.Enums;
+using TrainingTargetBasis = LorraZo.Model.Enums.TrainingTargetBasis;
 using LorraZo.Main.ViewModel;
 using ActivityState = LorraZo.Model.ActivityState;
 using ActivityStateEnum = LorraZo.Model.Enums.ActivityState;
@@ -46,7 +47,7 @@ namespace LorraZo.Main.ViewModelHelper
                     SpeedMax = motionItem.MaxSpeed,
                     Autospeed = motionItem.AutospeedEnabled ? (int)motionItem.SelectedAutospeedValue : 0,
                     TestResult = 0,
-                    ActivityStateID = (int)ActivityState.Convert(ActivityStateEnum.NEW)  // training item is new and active on training card
+                    ActivityStateID = (int)ActivityState.Convert(ActivityStateEnum.Initial)  // training item is new and active on training card
                 };
             }
             else
@@ -54,7 +55,7 @@ namespace LorraZo.Main.ViewModelHelper
                 trainingItem = new TrainingItem()
                 {
                     TestResult = 0,
-                    ActivityStateID = (int)ActivityState.Convert(ActivityStateEnum.NEW)  // training item is new and active on training card
+                    ActivityStateID = (int)ActivityState.Convert(ActivityStateEnum.Initial)  // training item is new and active on training card
                 };
             }
 
@@ -67,8 +68,8 @@ namespace LorraZo.Main.ViewModelHelper
             trainingItem.ClientCanAdjustEnum = item.SelectedClientCanAdjustValue;
 
             // The chosen target basis applies only when IsRelativeQ1 is set; otherwise the item is
-            // forced to ABSOLUTE, whatever basis is selected.
-            trainingItem.UseTestResultEnum = item.IsRelativeQ1 ? item.SelectedTrainingBaseValue : TrainingTargetBasis.ABSOLUTE;
+            // forced to MACHINE_MAX, whatever basis is selected.
+            trainingItem.UseTestResultEnum = item.IsRelativeQ1 ? item.SelectedTrainingBaseValue : TrainingTargetBasis.MACHINE_MAX;
 
             SeriesType type;
             using (UnitOfWork uow = new UnitOfWork())
@@ -88,18 +89,18 @@ namespace LorraZo.Main.ViewModelHelper
                 {
                     switch (type)
                     {
-                        case SeriesType.STRENGTH:
+                        case SeriesType.SERIES_STRENGTH:
                             serie = new StrengthSerie();
                             break;
-                        case SeriesType.CARDIO:
+                        case SeriesType.SERIES_CARDIO:
                             serie = new CardioSerie();
                             break;
-                        case SeriesType.MILL:
+                        case SeriesType.SERIES_MILL:
                             // Mill and motion series also carry the angle value taken from the
                             // matching series view model.
                             serie = new MillSerie() { TargetAngle = (series as MillSeriesViewModel).AngleValue };
                             break;
-                        case SeriesType.MOTION:
+                        case SeriesType.SERIES_MOTION:
                             serie = new MotionSerie() { TargetAngle = (series as MotionSeriesViewModel).AngleValue };
                             break;
                         default:

@@ -41,7 +41,7 @@ namespace LorraZo.Business.DataPersistServices
                     uow.Patients.Insert(newPatient);
                     int saveChangeCount;
                     errorCode = uow.SaveUow(out saveChangeCount);
-                    if (errorCode != Model.ErrorCodeApp.Success)
+                    if (errorCode != Model.ErrorCodeApp.NONE)
                     {
                         return 0;
                     }
@@ -50,7 +50,7 @@ namespace LorraZo.Business.DataPersistServices
                 {
                     // write to log-file
                     Controller.Logger.ErrorLogFile.LogException(ex);
-                    errorCode = Model.ErrorCodeApp.DatabaseWriteError;
+                    errorCode = Model.ErrorCodeApp.DB_SAVE_ENTITY_INVALID;
                     return 0;
                 }
             }

@@ -25,13 +25,13 @@ namespace LorraZo.Business.DataPersistServices
                     // The insert and the delete are committed by this single SaveUow call, so if
                     // it reports an error or throws, the caller gets 0 instead of the result ID.
                     errorCode = unitOfWork.SaveUow(out rowCount);
-                    if (errorCode != ErrorCodeApp.NoError)
+                    if (errorCode != ErrorCodeApp.NONE)
                         return 0;
                 }
                 catch (Exception ex)
                 {
                     ErrorLogFile.LogException(ex);
-                    errorCode = ErrorCodeApp.DataSaveOrRetrieve;
+                    errorCode = ErrorCodeApp.DB_SAVE_ENTITY_INVALID;
                     return 0;
                 }
             }

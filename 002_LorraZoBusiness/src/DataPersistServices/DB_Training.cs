@@ -18,7 +18,7 @@ namespace LorraZo.Business.DataPersistServices
             if (newTraining == null)
             {
                 ErrorLogFile.LogDate("DB_SaveNewTraining parameter Training is null.");
-                errorCode = ErrorCodeApp.DataSaveOrRetrieve;
+                errorCode = ErrorCodeApp.DB_SAVE_ENTITY_INVALID;
                 return 0;
             }
 
@@ -29,13 +29,13 @@ namespace LorraZo.Business.DataPersistServices
                     unitOfWork.Trainings.Insert(newTraining);
                     int rowCount;
                     errorCode = unitOfWork.SaveUow(out rowCount);
-                    if (errorCode != ErrorCodeApp.NoError)
+                    if (errorCode != ErrorCodeApp.NONE)
                         return 0;
                 }
                 catch (Exception ex)
                 {
                     ErrorLogFile.LogException(ex);
-                    errorCode = ErrorCodeApp.DataSaveOrRetrieve;
+                    errorCode = ErrorCodeApp.DB_SAVE_ENTITY_INVALID;
                     return 0;
                 }
             }

@@ -34,7 +34,7 @@ namespace LorraZo.ChipCard.Business
         private List<ICCRecord> TatRecords;
         /// <summary>
         /// Records grouped by table type. TAB_KLANT, TAB_KLANTINFO, TAB_KLANTINFO2, TAB_VERWIJZING
-        /// and TAB_BEHANDELING are read only at index 0. TAB_APPARAATDEF2 is read by position,
+        /// and TAB_BEHANDELING are read only at index 0. TAB_APPARAAT2 is read by position,
         /// using an exercise's bAppIx. The other tables are scanned in full.
         /// </summary>
         private Dictionary<CCTableType, List<ICCRecord>> DataTables;
@@ -592,10 +592,10 @@ namespace LorraZo.ChipCard.Business
         private APPARAAT2 GetDeviceRecordAtIndex(int index)
         {
             List<ICCRecord> temp;
-            // Looks the device up by its position in the TAB_APPARAATDEF2 table, not by device ID.
+            // Looks the device up by its position in the TAB_APPARAAT2 table, not by device ID.
             // An index at or past the end, a missing table or an entry of another type returns
             // null.
-            if (DataTables.TryGetValue(CCTableType.TAB_APPARAATDEF2, out temp))
+            if (DataTables.TryGetValue(CCTableType.TAB_APPARAAT2, out temp))
             {
                 if (index < temp.Count)
                 {

@@ -214,7 +214,7 @@ namespace LorraZo.ChipCard.Business
             // With no assembly directory the DLL path cannot be built, so this is reported as a
             // configuration error.
             if(GlobalSettings.AssemblyDirectory == string.Empty){
-                _CCReaderStatus = ErrorCodeTransferModule.E_TM_CONFIG;
+                _CCReaderStatus = ErrorCodeTransferModule.E_MCARD_DLL_NOT_FOUND;
                 return false;
             }
             string dllPath = GlobalSettings.AssemblyDirectory + @"\" + dllFileName; //Check Path.
@@ -231,7 +231,7 @@ namespace LorraZo.ChipCard.Business
                 int errorCode = Marshal.GetLastWin32Error();
                 var errorMessage = new System.ComponentModel.Win32Exception(Marshal.GetLastWin32Error()).Message;
                 CCLog.LogDate("MCSCM error !!! errorCode=" + errorCode + ", errorMessage=" + errorMessage);
-                _CCReaderStatus = ErrorCodeTransferModule.E_TM_CONFIG;
+                _CCReaderStatus = ErrorCodeTransferModule.E_MCARD_DLL_NOT_FOUND;
                 return false;
             }
 
@@ -289,7 +289,7 @@ namespace LorraZo.ChipCard.Business
             // Any non-success code marks the reader as not responding and leaves an invalid
             // context in the field.
             if((uint)_lastErrorCode != (uint)SmartcardErrorCode.SCARD_S_SUCCESS){
-                _CCReaderStatus = ErrorCodeTransferModule.E_TM_NOTRESPONDING;
+                _CCReaderStatus = ErrorCodeTransferModule.E_PCSC_RES_MGR;
                 return false;
             }
             return true;
@@ -321,7 +321,7 @@ namespace LorraZo.ChipCard.Business
             }
 
             if((uint)_lastErrorCode != (uint)SmartcardErrorCode.SCARD_S_SUCCESS){
-                _CCReaderStatus = ErrorCodeTransferModule.E_TM_READERNOTCONNECTED;
+                _CCReaderStatus = ErrorCodeTransferModule.E_NO_READERS;
                 return null;
             }
 
@@ -342,7 +342,7 @@ namespace LorraZo.ChipCard.Business
             {
                 // A failure at the fill step is reported exactly like a failure at the length
                 // step.
-                _CCReaderStatus = ErrorCodeTransferModule.E_TM_READERNOTCONNECTED;
+                _CCReaderStatus = ErrorCodeTransferModule.E_NO_READERS;
                 return null;
             }
 
@@ -387,7 +387,7 @@ namespace LorraZo.ChipCard.Business
             // An empty result is turned into null, so callers only need to check null or count.
             if (lstReaders.Count == 0)
             {
-                _CCReaderStatus = ErrorCodeTransferModule.E_TM_READERNOTCONNECTED;
+                _CCReaderStatus = ErrorCodeTransferModule.E_NO_READERS;
                 return null;
             }
             return lstReaders;
@@ -471,7 +471,7 @@ namespace LorraZo.ChipCard.Business
             // context invalid.
             if ((uint)_lastErrorCode != (uint)SmartcardErrorCode.MCARD_S_SUCCESS)
             {
-                _CCReaderStatus = ErrorCodeTransferModule.E_TM_CARDNOTCONNECTED;
+                _CCReaderStatus = ErrorCodeTransferModule.E_MCARD_INIT;
                 return false;
             }
 
@@ -513,13 +513,13 @@ namespace LorraZo.ChipCard.Business
             // does not respond.
             if (_lastErrorCode == SmartcardErrorCode.MCARD_W_REMOVED_CARD)
             {
-                _CCCardStatus = ErrorCodeTransferModule.E_TM_CARDREMOVED;
+                _CCCardStatus = ErrorCodeTransferModule.E_NO_MCARD;
                 return false;
             }
 
             if ((uint) _lastErrorCode != (uint) SmartcardErrorCode.MCARD_S_SUCCESS)
             {
-                _CCCardStatus = ErrorCodeTransferModule.E_TM_RESPONSIVE;
+                _CCCardStatus = ErrorCodeTransferModule.E_MCARD_CONNECT;
                 return false;
             }
 
@@ -562,7 +562,7 @@ namespace LorraZo.ChipCard.Business
             // invalid.
             if ((uint)_lastErrorCode != (uint)SmartcardErrorCode.MCARD_S_SUCCESS)
             {
-                _CCCardStatus = ErrorCodeTransferModule.E_TM_CARDREAD_INVALID;
+                _CCCardStatus = ErrorCodeTransferModule.E_READ_FAIL;
                 return false;
             }
 
@@ -575,7 +575,7 @@ namespace LorraZo.ChipCard.Business
             {
                 // A failed chunk read leaves a non-success code in _lastErrorCode, so the whole
                 // read fails with E_TM_CARDREAD_INVALID.
-                _CCCardStatus = ErrorCodeTransferModule.E_TM_CARDREAD_INVALID;
+                _CCCardStatus = ErrorCodeTransferModule.E_READ_FAIL;
                 return false;
             }
 
@@ -592,11 +592,11 @@ namespace LorraZo.ChipCard.Business
                 // false.
                 if (readBuffer[0] == 0xbf)
                 {
-                    this._CCCardStatus = ErrorCodeTransferModule.E_TM_CARDBALANCE_INVALIDDATA; //All 0xFFs but incomplete transaction
+                    this._CCCardStatus = ErrorCodeTransferModule.E_READ_INVALID_DATA; //All 0xFFs but incomplete transaction
                     return false;
                 }
                 
-                this._CCCardStatus = ErrorCodeTransferModule.E_TM_CARDBALANCE_NOTINITIALISED; //All 0xFFs
+                this._CCCardStatus = ErrorCodeTransferModule.E_CARD_ERROR; //All 0xFFs
                 return false;
             }
           
@@ -713,7 +713,7 @@ namespace LorraZo.ChipCard.Business
   
             if ((uint)_lastErrorCode != (uint)SmartcardErrorCode.MCARD_S_SUCCESS)
             {
-                this._CCCardStatus = ErrorCodeTransferModule.E_TM_CARDWRITE_FAILED;
+                this._CCCardStatus = ErrorCodeTransferModule.E_WRITE_FAIL;
                 return false;
             }
 
@@ -725,7 +725,7 @@ namespace LorraZo.ChipCard.Business
             if (MCardReadBlockMemory(bMemZone, CCBufOffset, ref readBuffer, writeLength) == false && 
                 (uint)_lastErrorCode != (uint)SmartcardErrorCode.MCARD_S_SUCCESS)
             {
-                this._CCCardStatus = ErrorCodeTransferModule.E_TM_CARDWRITE_FAILED;
+                this._CCCardStatus = ErrorCodeTransferModule.E_WRITE_FAIL;
                 return false;
             }
             
@@ -734,7 +734,7 @@ namespace LorraZo.ChipCard.Business
             bool readEqual = ByteArrayConversion.ByteArrayEqual(writeBuffer, readBuffer, writeLength);
 
             if (!readEqual){
-                this._CCCardStatus = ErrorCodeTransferModule.E_TM_CARDWRITE_FAILED;
+                this._CCCardStatus = ErrorCodeTransferModule.E_WRITE_FAIL;
                 return false;
             }
 
@@ -764,7 +764,7 @@ namespace LorraZo.ChipCard.Business
             if ((uint)_lastErrorCode != (uint)SmartcardErrorCode.MCARD_S_SUCCESS)
             {
                 // An attribute read failure is reported with the card-read-failed status.
-                _CCCardStatus = ErrorCodeTransferModule.E_TM_CARDREAD_FAILED;
+                _CCCardStatus = ErrorCodeTransferModule.ERROR_GET_MCARD_ATTRIB;
                 return false;
             }
             return true;
@@ -792,7 +792,7 @@ namespace LorraZo.ChipCard.Business
             {
                 // An attribute write failure has its own status, separate from the memory write
                 // status.
-                _CCCardStatus = ErrorCodeTransferModule.E_TM_CARDATTRIB_FAILED;
+                _CCCardStatus = ErrorCodeTransferModule.ERROR_SET_MCARD_ATTRIB;
                 return false;
             }
             return true;

@@ -14,6 +14,7 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 
 using LorraZo.ChipCard.Model;
+using LorraZo.Controller;
 using LorraZo.Common.ByteManipulation;
 using LorraZo.Common.DeepClone;
 using static LorraZo.Model.Enums;
@@ -24,8 +25,6 @@ using static LorraZo.Controller.Logger;
 
 namespace LorraZo.ChipCard.Business
 {
-    using PCSCToolkit;
-
     /// <summary>
     /// Chipcard module
     /// </summary>
@@ -89,24 +88,24 @@ namespace LorraZo.ChipCard.Business
             // Answers whether the card may be written now. It only reads the header and never
             // touches the TAT or the table data. The tests run from reader, to card, to header,
             // and the first failing test decides the code.
-            var Result = ErrorCodeTransferModule.ERROR_OK;
+            var Result = ErrorCodeTransferModule.SUCCESS;
 
             // A reader problem returns here, before the card is checked, so this is the one path
             // that does not reach MCardDisconnect.
-            if (this._CCReaderStatus != ErrorCodeTransferModule.ERROR_OK)
+            if (this._CCReaderStatus != ErrorCodeTransferModule.SUCCESS)
             {
                 return _CCReaderStatus;
             }
 
             if (!this.IsMCardValid())
             {
-                if (this._CCCardStatus == ErrorCodeTransferModule.ERROR_CC_CARD_NOT_INSERTED)
+                if (this._CCCardStatus == ErrorCodeTransferModule.E_NO_MCARD)
                 {
-                    Result = ErrorCodeTransferModule.ERROR_CC_CARD_NOT_INSERTED;
+                    Result = ErrorCodeTransferModule.E_NO_MCARD;
                 }
                 else
                 {
-                    Result = ErrorCodeTransferModule.ERROR_CC_CARD_HARDWARE;
+                    Result = ErrorCodeTransferModule.E_CARD_ERROR;
                 }
             }
             else
@@ -121,17 +120,17 @@ namespace LorraZo.ChipCard.Business
                     // A blank card counts as ready to receive data, so ERROR_CC_CARD_EMPTY becomes
                     // ERROR_OK here. ValidateForRetrieval maps the same status to
                     // ERROR_CC_CARD_EMPTY instead.
-                    if (this._CCCardStatus == (ErrorCodeTransferModule.ERROR_CC_CARD_EMPTY))
+                    if (this._CCCardStatus == (ErrorCodeTransferModule.E_READ_INVALID_DATA))
                     {
-                        Result = ErrorCodeTransferModule.ERROR_OK;
+                        Result = ErrorCodeTransferModule.SUCCESS;
                     }
-                    else if (this._CCCardStatus == ErrorCodeTransferModule.ERROR_CC_CARD_HEADER_ERRORCODE)
+                    else if (this._CCCardStatus == ErrorCodeTransferModule.E_HEADER_INVALID)
                     {
-                        Result = ErrorCodeTransferModule.ERROR_CC_CARD_HEADER_ERRORCODE;
+                        Result = ErrorCodeTransferModule.E_HEADER_INVALID;
                     }
                     else
                     {
-                        Result = ErrorCodeTransferModule.ERROR_CC_CARD_HARDWARE;
+                        Result = ErrorCodeTransferModule.E_CARD_ERROR;
                     }
                 }
                 else
@@ -142,15 +141,15 @@ namespace LorraZo.ChipCard.Business
                     // ERROR_OK.
                     if (!this.VerifyHeader(header))
                     {
-                        Result = ErrorCodeTransferModule.ERROR_OK;
+                        Result = ErrorCodeTransferModule.SUCCESS;
                     }
                     else if (header.bDataState == CCDataState.WRITTEN)
                     {
-                        Result = ErrorCodeTransferModule.ERROR_CC_CARD_NEW_DATA;
+                        Result = ErrorCodeTransferModule.E_DATA_NOT_YET_READ;
                     }
                     else
                     {
-                        Result = ErrorCodeTransferModule.ERROR_OK;
+                        Result = ErrorCodeTransferModule.SUCCESS;
                     }
                 }
             }
@@ -170,7 +169,7 @@ namespace LorraZo.ChipCard.Business
         /// <param name="transferData"></param>
         public ErrorCodeTransferModule TransferData(ExportDataList transferData)
         {
-            var Result = ErrorCodeTransferModule.ERROR_OK;
+            var Result = ErrorCodeTransferModule.SUCCESS;
 
             CARDHEADER Header;
             List<ICCRecord> Tabs;
@@ -188,12 +187,12 @@ namespace LorraZo.ChipCard.Business
             {
                 // A count of zero or less means the conversion produced nothing writable. In that
                 // case nothing is stored in the fields and the card is not accessed.
-                return ErrorCodeTransferModule.ERROR_EXPORT_DATA_INVALID;
+                return ErrorCodeTransferModule.ERROR_CONVERT_EXPORT_DATA_TO_CC;
             }
 
             // Return an error if the number of bytes to be written > 2046
             if (ccDataByteCount > 2046)
-                return ErrorCodeTransferModule.ERROR_EXPORT_DATA_TO_LARGE;
+                return ErrorCodeTransferModule.E_CARD_FULL;
 
             // Store converted structures in ChipcardModule data members
             this.CardHeader = Header;
@@ -211,20 +210,20 @@ namespace LorraZo.ChipCard.Business
             bool bResult = CreateWriteBuffer(ccDataByteCount, out writeBuffer);
             if (!bResult)
             {
-                return ErrorCodeTransferModule.ERROR_EXPORT_DATA_INVALID;
+                return ErrorCodeTransferModule.ERROR_CREATE_WRITE_BUFFER;
             }
 
             // The card is checked only after the buffer has been built. A conversion failure is
             // therefore reported without any card access, and without reaching MCardDisconnect.
             if (!this.IsMCardValid())
             {
-                if (this._CCCardStatus == ErrorCodeTransferModule.ERROR_CC_CARD_NOT_INSERTED)
+                if (this._CCCardStatus == ErrorCodeTransferModule.E_NO_MCARD)
                 {
-                    Result = ErrorCodeTransferModule.ERROR_CC_CARD_NOT_INSERTED;
+                    Result = ErrorCodeTransferModule.E_NO_MCARD;
                 }
                 else
                 {
-                    Result = ErrorCodeTransferModule.ERROR_CC_CARD_HARDWARE;
+                    Result = ErrorCodeTransferModule.E_CARD_ERROR;
                 }
             }
             else
@@ -238,18 +237,18 @@ namespace LorraZo.ChipCard.Business
                     // A failed write is reported as ERROR_CC_CARD_NOT_INSERTED only if the base
                     // status says the card went missing. Every other write failure becomes
                     // ERROR_CC_CARD_WRITE.
-                    if (this._CCCardStatus == ErrorCodeTransferModule.ERROR_CC_CARD_NOT_INSERTED)
+                    if (this._CCCardStatus == ErrorCodeTransferModule.E_NO_MCARD)
                     {
-                        Result = ErrorCodeTransferModule.ERROR_CC_CARD_NOT_INSERTED;
+                        Result = ErrorCodeTransferModule.E_NO_MCARD;
                     }
                     else
                     {
-                        Result = ErrorCodeTransferModule.ERROR_CC_CARD_WRITE;
+                        Result = ErrorCodeTransferModule.E_WRITE_FAIL;
                     }
                 }
                 else
                 {
-                    Result = ErrorCodeTransferModule.ERROR_OK;
+                    Result = ErrorCodeTransferModule.SUCCESS;
                 }
             }
             this.MCardDisconnect();
@@ -269,22 +268,22 @@ namespace LorraZo.ChipCard.Business
             // same reader, card and header checks as ValidateForTransfer, but maps the outcomes
             // the other way round, so only a card with verified data in a state other than READ or
             // INITIAL gives ERROR_OK.
-            var Result = ErrorCodeTransferModule.ERROR_OK;
+            var Result = ErrorCodeTransferModule.SUCCESS;
 
-            if (this._CCReaderStatus != ErrorCodeTransferModule.ERROR_OK)
+            if (this._CCReaderStatus != ErrorCodeTransferModule.SUCCESS)
             {
                 return _CCReaderStatus;
             }
 
             if (!this.IsMCardValid())
             {
-                if (this._CCCardStatus == ErrorCodeTransferModule.ERROR_CC_CARD_NOT_INSERTED)
+                if (this._CCCardStatus == ErrorCodeTransferModule.E_NO_MCARD)
                 {
-                    Result = ErrorCodeTransferModule.ERROR_CC_CARD_NOT_INSERTED;
+                    Result = ErrorCodeTransferModule.E_NO_MCARD;
                 }
                 else
                 {
-                    Result = ErrorCodeTransferModule.ERROR_CC_CARD_HARDWARE;
+                    Result = ErrorCodeTransferModule.E_CARD_ERROR;
                 }
             }
             else
@@ -293,17 +292,17 @@ namespace LorraZo.ChipCard.Business
 
                 if (header == null)
                 {
-                    if (this._CCCardStatus == (ErrorCodeTransferModule.ERROR_CC_CARD_EMPTY))
+                    if (this._CCCardStatus == (ErrorCodeTransferModule.E_READ_INVALID_DATA))
                     {
-                        Result = ErrorCodeTransferModule.ERROR_CC_CARD_EMPTY;
+                        Result = ErrorCodeTransferModule.E_READ_INVALID_DATA;
                     }
-                    else if (this._CCCardStatus == ErrorCodeTransferModule.ERROR_CC_CARD_HEADER_ERRORCODE)
+                    else if (this._CCCardStatus == ErrorCodeTransferModule.E_HEADER_INVALID)
                     {
-                        Result = ErrorCodeTransferModule.ERROR_CC_CARD_HEADER_ERRORCODE;
+                        Result = ErrorCodeTransferModule.E_HEADER_INVALID;
                     }
                     else
                     {
-                        Result = ErrorCodeTransferModule.ERROR_CC_CARD_HARDWARE;
+                        Result = ErrorCodeTransferModule.E_CARD_ERROR;
                     }
                 }
                 else
@@ -313,19 +312,19 @@ namespace LorraZo.ChipCard.Business
                     // WRITTEN, the state CancelDataRetrieved restores, falls through to ERROR_OK.
                     if (!this.VerifyHeader(header))
                     {
-                        Result = ErrorCodeTransferModule.ERROR_CC_CARD_EMPTY;
+                        Result = ErrorCodeTransferModule.E_READ_INVALID_DATA;
                     }
                     else if (header.bDataState == CCDataState.READ)
                     {
-                        Result = ErrorCodeTransferModule.ERROR_CC_CARD_READ;
+                        Result = ErrorCodeTransferModule.E_DATA_ALREADY_READ;
                     }
                     else if (header.bDataState == CCDataState.INITIAL)
                     {
-                        Result = ErrorCodeTransferModule.ERROR_CC_CARD_INITIAL;
+                        Result = ErrorCodeTransferModule.E_NO_NEW_DATA;
                     }
                     else
                     {
-                        Result = ErrorCodeTransferModule.ERROR_OK;
+                        Result = ErrorCodeTransferModule.SUCCESS;
                     }
                 }
             }
@@ -346,19 +345,19 @@ namespace LorraZo.ChipCard.Business
         {
             // Strict read. Conversion runs only if every record was read and every LRC matches.
             // Unlike ValidateForRetrieval, this method does not check the reader status first.
-            var Result = ErrorCodeTransferModule.ERROR_OK;
+            var Result = ErrorCodeTransferModule.SUCCESS;
 
             transferData = null;
 
             if (!this.IsMCardValid())
             {
-                if (this._CCCardStatus == ErrorCodeTransferModule.ERROR_CC_CARD_NOT_INSERTED)
+                if (this._CCCardStatus == ErrorCodeTransferModule.E_NO_MCARD)
                 {
-                    Result = ErrorCodeTransferModule.ERROR_CC_CARD_NOT_INSERTED;
+                    Result = ErrorCodeTransferModule.E_NO_MCARD;
                 }
                 else
                 {
-                    Result = ErrorCodeTransferModule.ERROR_CC_CARD_HARDWARE;
+                    Result = ErrorCodeTransferModule.E_CARD_ERROR;
                 }
             }
             else
@@ -372,20 +371,20 @@ namespace LorraZo.ChipCard.Business
                 bool ReadResult = ReadDataFromChipcard(out cardheaderError, out tatError, out dataErrors);
                 if (!ReadResult)
                 {
-                    if (this._CCCardStatus == ErrorCodeTransferModule.ERROR_CC_CARD_NOT_INSERTED)
+                    if (this._CCCardStatus == ErrorCodeTransferModule.E_NO_MCARD)
                     {
-                        Result = ErrorCodeTransferModule.ERROR_CC_CARD_NOT_INSERTED;
+                        Result = ErrorCodeTransferModule.E_NO_MCARD;
                     }
-                    else if (this._CCCardStatus == ErrorCodeTransferModule.ERROR_CC_CARD_HEADER_ERRORCODE)
+                    else if (this._CCCardStatus == ErrorCodeTransferModule.E_HEADER_INVALID)
                     {
-                        Result = ErrorCodeTransferModule.ERROR_CC_CARD_HEADER_ERRORCODE;
+                        Result = ErrorCodeTransferModule.E_HEADER_INVALID;
                     }
                     else
                     {
                         // A failure the base status does not explain as removal or a header error
                         // code is reported as an incomplete card. This covers a bad header,
                         // unreadable TAT entries and missing tables.
-                        Result = ErrorCodeTransferModule.ERROR_CC_CARD_INCOMPLETE;
+                        Result = ErrorCodeTransferModule.E_READ_INVALID_DATA;
                     }
 
 
@@ -412,7 +411,7 @@ namespace LorraZo.ChipCard.Business
                     // result rejects the whole card, even if a single record failed.
                     if (lrcErrors != 0)
                     {
-                        Result = ErrorCodeTransferModule.ERROR_CC_CARD_LRC;
+                        Result = ErrorCodeTransferModule.E_CARD_CORRUPT;
                     }
                 }
             }
@@ -421,12 +420,12 @@ namespace LorraZo.ChipCard.Business
 
             // Conversion happens only when no error code was recorded above. Disconnecting first
             // means the conversion works purely from the fields in memory.
-            if (Result == ErrorCodeTransferModule.ERROR_OK || Result == default(ErrorCodeTransferModule))
+            if (Result == ErrorCodeTransferModule.SUCCESS || Result == default(ErrorCodeTransferModule))
             {
                 // Guards against fields that were not filled, so the converter never receives null
                 // inputs.
                 if (this.CardHeader == null || this.TatRecords == null || this.DataTables == null)
-                    return ErrorCodeTransferModule.ERROR_CC_CARD_INCOMPLETE;
+                    return ErrorCodeTransferModule.E_READ_INVALID_DATA;
 
                 CCToExportConverter converter = new CCToExportConverter(this.CardHeader, this.TatRecords, this.DataTables);
                 // LOC_DEFINE cards and the three activity card types use different converters.
@@ -446,7 +445,7 @@ namespace LorraZo.ChipCard.Business
                     default:
                         break;
                 }
-                Result = (transferData == null) ? ErrorCodeTransferModule.ERROR_CC_NOT_SUPPORTED : ErrorCodeTransferModule.ERROR_OK;
+                Result = (transferData == null) ? ErrorCodeTransferModule.ERROR_CONVERT_CC_TO_EXPORT_DATA : ErrorCodeTransferModule.SUCCESS;
             }
             return Result;
         }
@@ -497,7 +496,7 @@ namespace LorraZo.ChipCard.Business
         {
             // Returns the first 2046 bytes of card memory with no parsing and no LRC checks. The
             // range is the same one TransferData and FormatCard write.
-            ErrorCodeTransferModule Result = ErrorCodeTransferModule.ERROR_OK;
+            ErrorCodeTransferModule Result = ErrorCodeTransferModule.SUCCESS;
 
             int start = 0;
             int length = 2046;
@@ -505,13 +504,13 @@ namespace LorraZo.ChipCard.Business
 
             if (!this.IsMCardValid())
             {
-                if (this._CCCardStatus == ErrorCodeTransferModule.ERROR_CC_CARD_NOT_INSERTED)
+                if (this._CCCardStatus == ErrorCodeTransferModule.E_NO_MCARD)
                 {
-                    Result = ErrorCodeTransferModule.ERROR_CC_CARD_NOT_INSERTED;
+                    Result = ErrorCodeTransferModule.E_NO_MCARD;
                 }
                 else
                 {
-                    Result = ErrorCodeTransferModule.ERROR_CC_CARD_HARDWARE;
+                    Result = ErrorCodeTransferModule.E_CARD_ERROR;
                 }
             }
             else
@@ -526,7 +525,7 @@ namespace LorraZo.ChipCard.Business
                 }
                 else
                 {
-                    Result = ErrorCodeTransferModule.ERROR_OK;
+                    Result = ErrorCodeTransferModule.SUCCESS;
                 }
             }
 
@@ -547,20 +546,20 @@ namespace LorraZo.ChipCard.Business
         {
             // Lenient read. It logs read and LRC problems and then still converts whatever the
             // three fields hold. cardCorrupt tells the caller whether any LRC failed.
-            var Result = ErrorCodeTransferModule.ERROR_OK;
+            var Result = ErrorCodeTransferModule.SUCCESS;
 
             transferData = null;
             cardCorrupt = false;
 
             if (!this.IsMCardValid())
             {
-                if (this._CCCardStatus == ErrorCodeTransferModule.ERROR_CC_CARD_NOT_INSERTED)
+                if (this._CCCardStatus == ErrorCodeTransferModule.E_NO_MCARD)
                 {
-                    Result = ErrorCodeTransferModule.ERROR_CC_CARD_NOT_INSERTED;
+                    Result = ErrorCodeTransferModule.E_NO_MCARD;
                 }
                 else
                 {
-                    Result = ErrorCodeTransferModule.ERROR_CC_CARD_HARDWARE;
+                    Result = ErrorCodeTransferModule.E_CARD_ERROR;
                 }
             }
             else
@@ -611,11 +610,11 @@ namespace LorraZo.ChipCard.Business
             // if one was found, otherwise an incomplete card.
             if (this.CardHeader == null || this.TatRecords == null || this.DataTables == null)
             {
-                if (this._CCCardStatus != ErrorCodeTransferModule.ERROR_OK)
+                if (this._CCCardStatus != ErrorCodeTransferModule.SUCCESS)
                     return this._CCCardStatus;
                 if (cardCorrupt)
-                    return ErrorCodeTransferModule.ERROR_CC_CARD_LRC;
-                return ErrorCodeTransferModule.ERROR_CC_CARD_INCOMPLETE;
+                    return ErrorCodeTransferModule.E_CARD_CORRUPT;
+                return ErrorCodeTransferModule.E_READ_INVALID_DATA;
             }
 
             // Uses the same card-type dispatch as RetrieveData. The result depends only on whether
@@ -635,7 +634,7 @@ namespace LorraZo.ChipCard.Business
                 default:
                     break;
             }
-            Result = (transferData == null) ? ErrorCodeTransferModule.ERROR_CC_NOT_SUPPORTED : ErrorCodeTransferModule.ERROR_OK;
+            Result = (transferData == null) ? ErrorCodeTransferModule.ERROR_CONVERT_CC_TO_EXPORT_DATA : ErrorCodeTransferModule.SUCCESS;
 
             return Result;
         }
@@ -661,7 +660,7 @@ namespace LorraZo.ChipCard.Business
             }
             else
             {
-                status = ErrorCodeTransferModule.ERROR_OK;
+                status = ErrorCodeTransferModule.SUCCESS;
                 return availableReaders;
             }
         }
@@ -692,17 +691,17 @@ namespace LorraZo.ChipCard.Business
         /// </summary>
         public ErrorCodeTransferModule WriteByteArrayToCard(byte[] writeBuffer, int CCDataByteCount)
         {
-            ErrorCodeTransferModule Result = ErrorCodeTransferModule.ERROR_OK;
+            ErrorCodeTransferModule Result = ErrorCodeTransferModule.SUCCESS;
 
             if (!this.IsMCardValid())
             {
-                if (this._CCCardStatus == ErrorCodeTransferModule.ERROR_CC_CARD_NOT_INSERTED)
+                if (this._CCCardStatus == ErrorCodeTransferModule.E_NO_MCARD)
                 {
-                    Result = ErrorCodeTransferModule.ERROR_CC_CARD_NOT_INSERTED;
+                    Result = ErrorCodeTransferModule.E_NO_MCARD;
                 }
                 else
                 {
-                    Result = ErrorCodeTransferModule.ERROR_CC_CARD_HARDWARE;
+                    Result = ErrorCodeTransferModule.E_CARD_ERROR;
                 }
             }
             else
@@ -711,18 +710,18 @@ namespace LorraZo.ChipCard.Business
 
                 if (!bResult)
                 {
-                    if (this._CCCardStatus == ErrorCodeTransferModule.ERROR_CC_CARD_NOT_INSERTED)
+                    if (this._CCCardStatus == ErrorCodeTransferModule.E_NO_MCARD)
                     {
-                        Result = ErrorCodeTransferModule.ERROR_CC_CARD_NOT_INSERTED;
+                        Result = ErrorCodeTransferModule.E_NO_MCARD;
                     }
                     else
                     {
-                        Result = ErrorCodeTransferModule.ERROR_CC_CARD_WRITE;
+                        Result = ErrorCodeTransferModule.E_WRITE_FAIL;
                     }
                 }
                 else
                 {
-                    Result = ErrorCodeTransferModule.ERROR_OK;
+                    Result = ErrorCodeTransferModule.SUCCESS;
                 }
             }
             this.MCardDisconnect();
@@ -949,7 +948,7 @@ namespace LorraZo.ChipCard.Business
             int destinationIndex = 0;
 
             // Without all three fields there is no complete image to build, and TransferData then
-            // reports ERROR_EXPORT_DATA_INVALID.
+            // reports ERROR_CREATE_WRITE_BUFFER.
             if (this.CardHeader == null || this.TatRecords == null || this.DataTables == null)
             {
                 return false;
@@ -1088,7 +1087,7 @@ namespace LorraZo.ChipCard.Business
             // Reads the header, changes only bDataState, re-stamps the LRC through WriteToBuffer
             // and writes back just the header's bytes at offset 0. The TAT and table data are
             // never touched.
-            var Result = ErrorCodeTransferModule.ERROR_OK;
+            var Result = ErrorCodeTransferModule.SUCCESS;
 
             // read the header off the chipcard
             CARDHEADER header = ReadChipcardHeader();
@@ -1096,7 +1095,7 @@ namespace LorraZo.ChipCard.Business
             // ERROR_CC_NOT_SUPPORTED rather than as a card error.
             if (header == null)
             {
-                return ErrorCodeTransferModule.ERROR_CC_NOT_SUPPORTED;
+                return ErrorCodeTransferModule.ERROR_CONVERT_CC_TO_EXPORT_DATA;
             }
 
             header.bDataState = newDataState;
@@ -1114,13 +1113,13 @@ namespace LorraZo.ChipCard.Business
 
             if (!this.IsMCardValid())
             {
-                if (this._CCCardStatus == ErrorCodeTransferModule.ERROR_CC_CARD_NOT_INSERTED)
+                if (this._CCCardStatus == ErrorCodeTransferModule.E_NO_MCARD)
                 {
-                    Result = ErrorCodeTransferModule.ERROR_CC_CARD_NOT_INSERTED;
+                    Result = ErrorCodeTransferModule.E_NO_MCARD;
                 }
                 else
                 {
-                    Result = ErrorCodeTransferModule.ERROR_CC_CARD_HARDWARE;
+                    Result = ErrorCodeTransferModule.E_CARD_ERROR;
                 }
             }
             else
@@ -1130,18 +1129,18 @@ namespace LorraZo.ChipCard.Business
                 bool bResult = WriteDataToChipcard(CCDataByteCount, writeBuffer);
                 if (!bResult)
                 {
-                    if (this._CCCardStatus == ErrorCodeTransferModule.ERROR_CC_CARD_NOT_INSERTED)
+                    if (this._CCCardStatus == ErrorCodeTransferModule.E_NO_MCARD)
                     {
-                        Result = ErrorCodeTransferModule.ERROR_CC_CARD_NOT_INSERTED;
+                        Result = ErrorCodeTransferModule.E_NO_MCARD;
                     }
                     else
                     {
-                        Result = ErrorCodeTransferModule.ERROR_CC_CARD_WRITE;
+                        Result = ErrorCodeTransferModule.E_WRITE_FAIL;
                     }
                 }
                 else
                 {
-                    Result = ErrorCodeTransferModule.ERROR_OK;
+                    Result = ErrorCodeTransferModule.SUCCESS;
                 }
             }
             this.MCardDisconnect();
@@ -1322,7 +1321,7 @@ namespace LorraZo.ChipCard.Business
             bool bResult = MCardReadMemory(bufferOffset, bufferLength, out buffer);
             // On the empty-card path, the buffer returned is whatever MCardReadMemory put in its
             // out parameter.
-            if (!bResult && this._CCCardStatus != ErrorCodeTransferModule.ERROR_CC_CARD_EMPTY)
+            if (!bResult && this._CCCardStatus != ErrorCodeTransferModule.E_READ_INVALID_DATA)
             {
                 return null;
             }

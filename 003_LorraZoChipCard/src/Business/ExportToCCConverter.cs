@@ -254,19 +254,19 @@ namespace LorraZo.ChipCard.Business
         {
             switch (seriesType)
             {
-                case LorraZo.Model.Enums.SeriesType.Standard:
+                case LorraZo.Model.Enums.SeriesType.SERIES_STRENGTH:
                     this.FillCCSeries(exerciseIndex, series as ExportSeries); 
                     break;
-                case LorraZo.Model.Enums.SeriesType.Cardio:
+                case LorraZo.Model.Enums.SeriesType.SERIES_CARDIO:
                     this.FillCCSeries(exerciseIndex, series as ExportSeriesCardio); 
                     break;
-                case LorraZo.Model.Enums.SeriesType.Cyclo:
+                case LorraZo.Model.Enums.SeriesType.SERIES_CYCLE:
                     this.FillCCSeries(exerciseIndex, series as ExportSeriesCycle); 
                     break;
-                case LorraZo.Model.Enums.SeriesType.Mill:
+                case LorraZo.Model.Enums.SeriesType.SERIES_MILL:
                     this.FillCCSeries(exerciseIndex, series as ExportSeriesMill); 
                     break;
-                case LorraZo.Model.Enums.SeriesType.Motion:
+                case LorraZo.Model.Enums.SeriesType.SERIES_MOTION:
                     this.FillCCSeries(exerciseIndex, series as ExportSeriesMotion); 
                     break;
             }

@@ -352,27 +352,27 @@ namespace LorraZo.ChipCard.Helpers
         }
 
         /// <summary>
-        /// Maps each series kind to the card table type of the same name with a TAB_ prefix and no
-        /// inner underscore, for example SERIE_CYCLE to TAB_SERIECYCLE.
+        /// Maps each series kind to its card table type, for example SERIES_CYCLE to
+        /// TAB_SERIECYCLE; the two enums give the series tables the same numbers.
         /// </summary>
         internal static CCTableType ConvertSeriesType(SeriesType input)
         {
             CCTableType result;
             switch(input)
             {
-                case SeriesType.SERIE:
+                case SeriesType.SERIES_STRENGTH:
                     result = CCTableType.TAB_SERIE;
                     break;
-                case SeriesType.SERIE_CARDIO:
+                case SeriesType.SERIES_CARDIO:
                     result = CCTableType.TAB_SERIECARDIO;
                     break;
-                case SeriesType.SERIE_CYCLE:
+                case SeriesType.SERIES_CYCLE:
                     result = CCTableType.TAB_SERIECYCLE;
                     break;
-                case SeriesType.SERIE_MILL:
+                case SeriesType.SERIES_MILL:
                     result = CCTableType.TAB_SERIEMILL;
                     break;
-                case SeriesType.SERIE_MOTION:
+                case SeriesType.SERIES_MOTION:
                     result = CCTableType.TAB_SERIEMOTION;
                     break;
                 // An unlisted series kind is written as TAB_SERIE.
@@ -392,24 +392,24 @@ namespace LorraZo.ChipCard.Helpers
             switch (input)
             {
                 case CCTableType.TAB_SERIE:
-                    result = SeriesType.SERIE;
+                    result = SeriesType.SERIES_STRENGTH;
                     break;
                 case CCTableType.TAB_SERIECARDIO:
-                    result = SeriesType.SERIE_CARDIO;
+                    result = SeriesType.SERIES_CARDIO;
                     break;
                 case CCTableType.TAB_SERIECYCLE:
-                    result = SeriesType.SERIE_CYCLE;
+                    result = SeriesType.SERIES_CYCLE;
                     break;
                 case CCTableType.TAB_SERIEMILL:
-                    result = SeriesType.SERIE_MILL;
+                    result = SeriesType.SERIES_MILL;
                     break;
                 case CCTableType.TAB_SERIEMOTION:
-                    result = SeriesType.SERIE_MOTION;
+                    result = SeriesType.SERIES_MOTION;
                     break;
-                // Any other CCTableType becomes SeriesType.SERIE, so a table that is not one of
-                // the five series tables would be read as a plain series.
+                // Any other CCTableType becomes SeriesType.SERIES_STRENGTH, so a table that is not
+                // one of the five series tables would be read as a plain series.
                 default:
-                    result = SeriesType.SERIE;
+                    result = SeriesType.SERIES_STRENGTH;
                     break;
             }
             return result;

@@ -50,11 +50,16 @@ namespace LorraZo.ChipCard.Service
 		/// <param name="Readers">Readers.</param>
 		/// <param name="Size">Length of the Readers[] array.</param>
 		/// <returns>Error code.</returns>
+		/// <remarks>
+		/// The native side writes the names into the caller's string buffer, so both strings are
+		/// LPWStr: with CharSet.Unicode that is what LPTStr means on Windows, while Mono on Linux
+		/// would take LPTStr as a UTF-8 copy and the names would never come back.
+		/// </remarks>
 		[DllImport("WINSCARD.DLL", CharSet=CharSet.Unicode, SetLastError=true)]
 		internal extern static uint SCardListReaders(
 			SmartcardSafeContext ScardContext,
-			[MarshalAs(UnmanagedType.LPTStr)] string Groups,
-			[MarshalAs(UnmanagedType.LPTStr)] string Readers,
+			[MarshalAs(UnmanagedType.LPWStr)] string Groups,
+			[MarshalAs(UnmanagedType.LPWStr)] string Readers,
 			ref int Size
 			);
 

@@ -72,7 +72,7 @@ namespace LorraZo.DataAccess.Interfaces
 
         /// <summary>
         /// Gets the series type for a given machine ID.
-        /// In case of an error during data base access, SeriesType.Time is returned.
+        /// In case of an error during data base access, SeriesType.NONE is returned.
         /// </summary>
         /// <param name="machineID">ID of the machine.</param>
         /// <returns>Type of series for the machine.</returns>
@@ -80,7 +80,7 @@ namespace LorraZo.DataAccess.Interfaces
 
         /// <summary>
         /// Gets the series type for a given exercise ID.
-        /// In case of an error during data base access, SeriesType.Time is returned.
+        /// In case of an error during data base access, SeriesType.NONE is returned.
         /// </summary>
         /// <param name="exerciseID">ID of the exercise.</param>
         /// <returns>Type of the series.</returns>

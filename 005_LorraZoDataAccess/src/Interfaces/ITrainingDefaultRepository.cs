@@ -55,16 +55,16 @@ namespace LorraZo.DataAccess.Interfaces
         /// <summary>
         /// Gets the default basis for strength training targets.
         /// </summary>
-        TrainingTargetBasis GetDefaultStrengthTrainBaseValue();
+        Enums.TrainingTargetBasis GetDefaultStrengthTrainBaseValue();
 
         /// <summary>
         /// Gets the default basis for heart rate training targets.
         /// </summary>
-        TrainingTargetBasis GetDefaultHrTrainBaseValue();
+        Enums.TrainingTargetBasis GetDefaultHrTrainBaseValue();
 
         /// <summary>
         /// Gets the default client adjustment of trainings.
         /// </summary>
-        TrainingClientAdjustment GetDefaultTrainClientAdjustValue();
+        Enums.TrainingClientAdjustment GetDefaultTrainClientAdjustValue();
     }
 }

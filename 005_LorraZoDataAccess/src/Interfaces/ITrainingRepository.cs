@@ -208,13 +208,13 @@ namespace LorraZo.DataAccess.Interfaces
         /// </summary>
         /// <param name="trainingID">The ID of the training which is to be set.</param>
         /// <param name="state">The state of the training to be set.</param>
-        ErrorCodeApp SetActivityState(int trainingID, ActivityState state);
+        ErrorCodeApp SetActivityState(int trainingID, Enums.ActivityState state);
 
         /// <summary>
         /// Gets the state of a training.
         /// </summary>
         /// <param name="trainingID">The ID of the training whose state is wanted.</param>
         /// <param name="state">The state of the training.</param>
-        ErrorCodeApp GetActivityState(int trainingID, out ActivityState state);
+        ErrorCodeApp GetActivityState(int trainingID, out Enums.ActivityState state);
     }
 }

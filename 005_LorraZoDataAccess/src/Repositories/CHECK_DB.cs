@@ -42,13 +42,13 @@ namespace LorraZo.DataAccess.Repositories
                 if (context == null)
                 {
                     statusMsg += "\r\nError: BelroNorEntities context is null";
-                    return ErrorCodeApp.Error11;
+                    return ErrorCodeApp.EF_CONTEXT_ERROR;
                 }
 
                 if (context.VersionDatas == null)
                 {
                     statusMsg += "\r\nError: BelroNorEntities.context.VersionDatas is null";
-                    return ErrorCodeApp.Error11;
+                    return ErrorCodeApp.EF_CONTEXT_ERROR;
                 }
 
                 VersionData versionData;
@@ -57,7 +57,7 @@ namespace LorraZo.DataAccess.Repositories
                 if ((versionData = context.VersionDatas.FirstOrDefault()) != null)
                 {
                     statusMsg += "\r\n" + versionData.Name + ": " + versionData.Value;
-                    return ErrorCodeApp.Success;
+                    return ErrorCodeApp.NONE;
                 }
 
                 // An empty VersionData table does not prove the connection is bad, so a second
@@ -67,15 +67,15 @@ namespace LorraZo.DataAccess.Repositories
                 if ((machine = context.Machines.FirstOrDefault()) != null)
                 {
                     statusMsg += "\r\nFirst machine in list: " + machine.Name;
-                    return ErrorCodeApp.Success;
+                    return ErrorCodeApp.NONE;
                 }
 
-                return ErrorCodeApp.Error12;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception ex)
             {
                 statusMsg += "\r\n" + ex.ToCustomString();
-                return ErrorCodeApp.Error12;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
 
@@ -118,7 +118,7 @@ namespace LorraZo.DataAccess.Repositories
                     table.Rows.Add("Mysql something"
                                    , "mysql more"
                                    , "MySql.Data.MySqlClient"
-                                   , "MySql.Data.MySqlClient.MySqlClientFactory, MySql.Data, Version=6.6.5.0, Culture=neutral, PublicKeyToken=c5687fc88969c44d");
+                                   , "MySql.Data.MySqlClient.MySqlClientFactory, MySql.Data, Version=6.9.5.0, Culture=neutral, PublicKeyToken=c5687fc88969c44d");
 
                     DbProviderFactory factory = DbProviderFactories.GetFactory(table.Rows[0]);
 
@@ -148,12 +148,12 @@ namespace LorraZo.DataAccess.Repositories
                     }
                 }
 
-                return ErrorCodeApp.Success;
+                return ErrorCodeApp.NONE;
             }
             catch (Exception ex)
             {
                 statusMsg += "\r\n" + ex.ToCustomString();
-                return ErrorCodeApp.Error13;
+                return ErrorCodeApp.DB_PROVIDER_FAIL;
             }
         }
     }

@@ -19,6 +19,7 @@ namespace LorraZo.DataAccess.Repositories {
     using System.Data.Entity;
     using static LorraZo.Controller.Logger;
     using System.Data;
+    using System.Data.Entity.Core;
 
     /// <summary>
     /// Do the physical data access to the language-specific fields
@@ -69,22 +70,22 @@ namespace LorraZo.DataAccess.Repositories {
                 // memory; the typed ToList call relies on IEnumerable covariance to treat the
                 // concrete row type as ILangMachine.
                 switch (lang) {
-                    case LanguageEnum.English:
+                    case LanguageEnum.ENGLISH:
                         machList = this.context.en_Machines.ToList<ILangMachine>();
                         break;
-                    case LanguageEnum.Dutch:
+                    case LanguageEnum.DUTCH:
                         machList = this.context.nl_Machines.ToList<ILangMachine>();
                         break;
-                    case LanguageEnum.French:
+                    case LanguageEnum.FRENCH:
                         machList = this.context.fr_Machines.ToList<ILangMachine>();
                         break;
-                    case LanguageEnum.German:
+                    case LanguageEnum.GERMAN:
                         machList = this.context.de_Machines.ToList<ILangMachine>();
                         break;
-                    case LanguageEnum.Chinese:
+                    case LanguageEnum.CHINESE:
                         machList = this.context.zh_Machines.ToList<ILangMachine>();
                         break;
-                    case LanguageEnum.Russian:
+                    case LanguageEnum.RUSSIAN:
                         machList = this.context.ru_Machines.ToList<ILangMachine>();
                         break;
                 }
@@ -131,22 +132,22 @@ namespace LorraZo.DataAccess.Repositories {
                 List<ILangExercise> exList = new List<ILangExercise>();
 
                 switch (lang) {
-                    case LanguageEnum.English:
+                    case LanguageEnum.ENGLISH:
                         exList = this.context.en_Exercises.ToList<ILangExercise>();
                         break;
-                    case LanguageEnum.Dutch:
+                    case LanguageEnum.DUTCH:
                         exList = this.context.nl_Exercises.ToList<ILangExercise>();
                         break;
-                    case LanguageEnum.French:
+                    case LanguageEnum.FRENCH:
                         exList = this.context.fr_Exercises.ToList<ILangExercise>();
                         break;
-                    case LanguageEnum.German:
+                    case LanguageEnum.GERMAN:
                         exList = this.context.de_Exercises.ToList<ILangExercise>();
                         break;
-                    case LanguageEnum.Chinese:
+                    case LanguageEnum.CHINESE:
                         exList = this.context.zh_Exercises.ToList<ILangExercise>();
                         break;
-                    case LanguageEnum.Russian:
+                    case LanguageEnum.RUSSIAN:
                         exList = this.context.ru_Exercises.ToList<ILangExercise>();
                         break;
                 }
@@ -181,22 +182,22 @@ namespace LorraZo.DataAccess.Repositories {
                 List<ILangCardioTest> testList = new List<ILangCardioTest>();
 
                 switch (lang) {
-                    case LanguageEnum.English:
+                    case LanguageEnum.ENGLISH:
                         testList = this.context.en_CardioTests.ToList<ILangCardioTest>();
                         break;
-                    case LanguageEnum.Dutch:
+                    case LanguageEnum.DUTCH:
                         testList = this.context.nl_CardioTests.ToList<ILangCardioTest>();
                         break;
-                    case LanguageEnum.French:
+                    case LanguageEnum.FRENCH:
                         testList = this.context.fr_CardioTests.ToList<ILangCardioTest>();
                         break;
-                    case LanguageEnum.German:
+                    case LanguageEnum.GERMAN:
                         testList = this.context.de_CardioTests.ToList<ILangCardioTest>();
                         break;
-                    case LanguageEnum.Chinese:
+                    case LanguageEnum.CHINESE:
                         testList = this.context.zh_CardioTests.ToList<ILangCardioTest>();
                         break;
-                    case LanguageEnum.Russian:
+                    case LanguageEnum.RUSSIAN:
                         testList = this.context.ru_CardioTests.ToList<ILangCardioTest>();
                         break;
                 }
@@ -233,22 +234,22 @@ namespace LorraZo.DataAccess.Repositories {
                 List<ILangExtraTest> exList = new List<ILangExtraTest>();
 
                 switch (lang) {
-                    case LanguageEnum.English:
+                    case LanguageEnum.ENGLISH:
                         exList = this.context.en_ExtraTests.ToList<ILangExtraTest>();
                         break;
-                    case LanguageEnum.Dutch:
+                    case LanguageEnum.DUTCH:
                         exList = this.context.nl_ExtraTests.ToList<ILangExtraTest>();
                         break;
-                    case LanguageEnum.French:
+                    case LanguageEnum.FRENCH:
                         exList = this.context.fr_ExtraTests.ToList<ILangExtraTest>();
                         break;
-                    case LanguageEnum.German:
+                    case LanguageEnum.GERMAN:
                         exList = this.context.de_ExtraTests.ToList<ILangExtraTest>();
                         break;
-                    case LanguageEnum.Chinese:
+                    case LanguageEnum.CHINESE:
                         exList = this.context.zh_ExtraTests.ToList<ILangExtraTest>();
                         break;
-                    case LanguageEnum.Russian:
+                    case LanguageEnum.RUSSIAN:
                         exList = this.context.ru_ExtraTests.ToList<ILangExtraTest>();
                         break;
                 }
@@ -283,22 +284,22 @@ namespace LorraZo.DataAccess.Repositories {
                 List<ILangQuantity> exList = new List<ILangQuantity>();
 
                 switch (lang) {
-                    case LanguageEnum.English:
+                    case LanguageEnum.ENGLISH:
                         exList = this.context.en_Quantities.ToList<ILangQuantity>();
                         break;
-                    case LanguageEnum.Dutch:
+                    case LanguageEnum.DUTCH:
                         exList = this.context.nl_Quantities.ToList<ILangQuantity>();
                         break;
-                    case LanguageEnum.French:
+                    case LanguageEnum.FRENCH:
                         exList = this.context.fr_Quantities.ToList<ILangQuantity>();
                         break;
-                    case LanguageEnum.German:
+                    case LanguageEnum.GERMAN:
                         exList = this.context.de_Quantities.ToList<ILangQuantity>();
                         break;
-                    case LanguageEnum.Chinese:
+                    case LanguageEnum.CHINESE:
                         exList = this.context.zh_Quantities.ToList<ILangQuantity>();
                         break;
-                    case LanguageEnum.Russian:
+                    case LanguageEnum.RUSSIAN:
                         exList = this.context.ru_Quantities.ToList<ILangQuantity>();
                         break;
                 }
@@ -338,22 +339,22 @@ namespace LorraZo.DataAccess.Repositories {
                 List<ILangTemplateTest> exList = new List<ILangTemplateTest>();
 
                 switch (lang) {
-                    case LanguageEnum.English:
+                    case LanguageEnum.ENGLISH:
                         exList = this.context.en_TemplateTests.ToList<ILangTemplateTest>();
                         break;
-                    case LanguageEnum.Dutch:
+                    case LanguageEnum.DUTCH:
                         exList = this.context.nl_TemplateTests.ToList<ILangTemplateTest>();
                         break;
-                    case LanguageEnum.French:
+                    case LanguageEnum.FRENCH:
                         exList = this.context.fr_TemplateTests.ToList<ILangTemplateTest>();
                         break;
-                    case LanguageEnum.German:
+                    case LanguageEnum.GERMAN:
                         exList = this.context.de_TemplateTests.ToList<ILangTemplateTest>();
                         break;
-                    case LanguageEnum.Chinese:
+                    case LanguageEnum.CHINESE:
                         exList = this.context.zh_TemplateTests.ToList<ILangTemplateTest>();
                         break;
-                    case LanguageEnum.Russian:
+                    case LanguageEnum.RUSSIAN:
                         exList = this.context.ru_TemplateTests.ToList<ILangTemplateTest>();
                         break;
                 }
@@ -394,22 +395,22 @@ namespace LorraZo.DataAccess.Repositories {
                 // Rows are selected and loaded exactly as in BackupMachineToLangTable; only the
                 // direction of the copy in the loop differs.
                 switch (lang) {
-                    case LanguageEnum.English:
+                    case LanguageEnum.ENGLISH:
                         machList = this.context.en_Machines.ToList<ILangMachine>();
                         break;
-                    case LanguageEnum.Dutch:
+                    case LanguageEnum.DUTCH:
                         machList = this.context.nl_Machines.ToList<ILangMachine>();
                         break;
-                    case LanguageEnum.French:
+                    case LanguageEnum.FRENCH:
                         machList = this.context.fr_Machines.ToList<ILangMachine>();
                         break;
-                    case LanguageEnum.German:
+                    case LanguageEnum.GERMAN:
                         machList = this.context.de_Machines.ToList<ILangMachine>();
                         break;
-                    case LanguageEnum.Chinese:
+                    case LanguageEnum.CHINESE:
                         machList = this.context.zh_Machines.ToList<ILangMachine>();
                         break;
-                    case LanguageEnum.Russian:
+                    case LanguageEnum.RUSSIAN:
                         machList = this.context.ru_Machines.ToList<ILangMachine>();
                         break;
                 }
@@ -449,22 +450,22 @@ namespace LorraZo.DataAccess.Repositories {
                 List<ILangExercise> exList = new List<ILangExercise>();
 
                 switch (lang) {
-                    case LanguageEnum.English:
+                    case LanguageEnum.ENGLISH:
                         exList = this.context.en_Exercises.ToList<ILangExercise>();
                         break;
-                    case LanguageEnum.Dutch:
+                    case LanguageEnum.DUTCH:
                         exList = this.context.nl_Exercises.ToList<ILangExercise>();
                         break;
-                    case LanguageEnum.French:
+                    case LanguageEnum.FRENCH:
                         exList = this.context.fr_Exercises.ToList<ILangExercise>();
                         break;
-                    case LanguageEnum.German:
+                    case LanguageEnum.GERMAN:
                         exList = this.context.de_Exercises.ToList<ILangExercise>();
                         break;
-                    case LanguageEnum.Chinese:
+                    case LanguageEnum.CHINESE:
                         exList = this.context.zh_Exercises.ToList<ILangExercise>();
                         break;
-                    case LanguageEnum.Russian:
+                    case LanguageEnum.RUSSIAN:
                         exList = this.context.ru_Exercises.ToList<ILangExercise>();
                         break;
                 }
@@ -499,22 +500,22 @@ namespace LorraZo.DataAccess.Repositories {
                 List<ILangCardioTest> testList = new List<ILangCardioTest>();
 
                 switch (lang) {
-                    case LanguageEnum.English:
+                    case LanguageEnum.ENGLISH:
                         testList = this.context.en_CardioTests.ToList<ILangCardioTest>();
                         break;
-                    case LanguageEnum.Dutch:
+                    case LanguageEnum.DUTCH:
                         testList = this.context.nl_CardioTests.ToList<ILangCardioTest>();
                         break;
-                    case LanguageEnum.French:
+                    case LanguageEnum.FRENCH:
                         testList = this.context.fr_CardioTests.ToList<ILangCardioTest>();
                         break;
-                    case LanguageEnum.German:
+                    case LanguageEnum.GERMAN:
                         testList = this.context.de_CardioTests.ToList<ILangCardioTest>();
                         break;
-                    case LanguageEnum.Chinese:
+                    case LanguageEnum.CHINESE:
                         testList = this.context.zh_CardioTests.ToList<ILangCardioTest>();
                         break;
-                    case LanguageEnum.Russian:
+                    case LanguageEnum.RUSSIAN:
                         testList = this.context.ru_CardioTests.ToList<ILangCardioTest>();
                         break;
                 }
@@ -550,22 +551,22 @@ namespace LorraZo.DataAccess.Repositories {
                 List<ILangExtraTest> testList = new List<ILangExtraTest>();
 
                 switch (lang) {
-                    case LanguageEnum.English:
+                    case LanguageEnum.ENGLISH:
                         testList = this.context.en_ExtraTests.ToList<ILangExtraTest>();
                         break;
-                    case LanguageEnum.Dutch:
+                    case LanguageEnum.DUTCH:
                         testList = this.context.nl_ExtraTests.ToList<ILangExtraTest>();
                         break;
-                    case LanguageEnum.French:
+                    case LanguageEnum.FRENCH:
                         testList = this.context.fr_ExtraTests.ToList<ILangExtraTest>();
                         break;
-                    case LanguageEnum.German:
+                    case LanguageEnum.GERMAN:
                         testList = this.context.de_ExtraTests.ToList<ILangExtraTest>();
                         break;
-                    case LanguageEnum.Chinese:
+                    case LanguageEnum.CHINESE:
                         testList = this.context.zh_ExtraTests.ToList<ILangExtraTest>();
                         break;
-                    case LanguageEnum.Russian:
+                    case LanguageEnum.RUSSIAN:
                         testList = this.context.ru_ExtraTests.ToList<ILangExtraTest>();
                         break;
                 }
@@ -602,22 +603,22 @@ namespace LorraZo.DataAccess.Repositories {
                 List<ILangQuantity> quanList = new List<ILangQuantity>();
 
                 switch (lang) {
-                    case LanguageEnum.English:
+                    case LanguageEnum.ENGLISH:
                         quanList = this.context.en_Quantities.ToList<ILangQuantity>();
                         break;
-                    case LanguageEnum.Dutch:
+                    case LanguageEnum.DUTCH:
                         quanList = this.context.nl_Quantities.ToList<ILangQuantity>();
                         break;
-                    case LanguageEnum.French:
+                    case LanguageEnum.FRENCH:
                         quanList = this.context.fr_Quantities.ToList<ILangQuantity>();
                         break;
-                    case LanguageEnum.German:
+                    case LanguageEnum.GERMAN:
                         quanList = this.context.de_Quantities.ToList<ILangQuantity>();
                         break;
-                    case LanguageEnum.Chinese:
+                    case LanguageEnum.CHINESE:
                         quanList = this.context.zh_Quantities.ToList<ILangQuantity>();
                         break;
-                    case LanguageEnum.Russian:
+                    case LanguageEnum.RUSSIAN:
                         quanList = this.context.ru_Quantities.ToList<ILangQuantity>();
                         break;
                 }
@@ -653,22 +654,22 @@ namespace LorraZo.DataAccess.Repositories {
                 List<ILangTemplateTest> quanList = new List<ILangTemplateTest>();
 
                 switch (lang) {
-                    case LanguageEnum.English:
+                    case LanguageEnum.ENGLISH:
                         quanList = this.context.en_TemplateTests.ToList<ILangTemplateTest>();
                         break;
-                    case LanguageEnum.Dutch:
+                    case LanguageEnum.DUTCH:
                         quanList = this.context.nl_TemplateTests.ToList<ILangTemplateTest>();
                         break;
-                    case LanguageEnum.French:
+                    case LanguageEnum.FRENCH:
                         quanList = this.context.fr_TemplateTests.ToList<ILangTemplateTest>();
                         break;
-                    case LanguageEnum.German:
+                    case LanguageEnum.GERMAN:
                         quanList = this.context.de_TemplateTests.ToList<ILangTemplateTest>();
                         break;
-                    case LanguageEnum.Chinese:
+                    case LanguageEnum.CHINESE:
                         quanList = this.context.zh_TemplateTests.ToList<ILangTemplateTest>();
                         break;
-                    case LanguageEnum.Russian:
+                    case LanguageEnum.RUSSIAN:
                         quanList = this.context.ru_TemplateTests.ToList<ILangTemplateTest>();
                         break;
                 }

@@ -21,6 +21,7 @@ using LorraZo.DataAccess.Interfaces;
 using LorraZo.Model;
 using static LorraZo.Model.Enums;
 using LorraZo.DataAccess.Model;
+using System.Data.Entity.Core;
 
 #endregion NameSpaces
 
@@ -51,7 +52,7 @@ namespace LorraZo.DataAccess.Repositories
                 return (Context.exercises.ToDictionary(e => e.ExerciseID, e => e.MachineID));
             }
             //on DB error
-            catch (System.Data.EntityException err) { ErrorLogFile.LogException(err); return null; }
+            catch (System.Data.Entity.Core.EntityException err) { ErrorLogFile.LogException(err); return null; }
             catch (Exception err) { ErrorLogFile.LogException(err); return null; }
         }
 
@@ -76,7 +77,7 @@ namespace LorraZo.DataAccess.Repositories
                 return ExerID_PrimQuantDict;
             }
             //on DB error
-            catch (System.Data.EntityException err) { ErrorLogFile.LogException(err); return null; }
+            catch (System.Data.Entity.Core.EntityException err) { ErrorLogFile.LogException(err); return null; }
             catch (Exception err) { ErrorLogFile.LogException(err); return null; }
         }
 
@@ -100,7 +101,7 @@ namespace LorraZo.DataAccess.Repositories
                 return ExerID_SeriesTypeDict;
             }
             //on DB error
-            catch (System.Data.EntityException err) { ErrorLogFile.LogException(err); return null; }
+            catch (System.Data.Entity.Core.EntityException err) { ErrorLogFile.LogException(err); return null; }
             catch (Exception err) { ErrorLogFile.LogException(err); return null; }
         }
 
@@ -127,7 +128,7 @@ namespace LorraZo.DataAccess.Repositories
                 return "";
             }
             //on DB error
-            catch (System.Data.EntityException err) { ErrorLogFile.LogException(err); return ""; }
+            catch (System.Data.Entity.Core.EntityException err) { ErrorLogFile.LogException(err); return ""; }
             catch (Exception err) { ErrorLogFile.LogException(err); return ""; }
         }
 
@@ -143,7 +144,7 @@ namespace LorraZo.DataAccess.Repositories
                 return exer != null ? exer.ShortName : "";
             }
             //on DB error
-            catch (System.Data.EntityException err) { ErrorLogFile.LogException(err); return ""; }
+            catch (System.Data.Entity.Core.EntityException err) { ErrorLogFile.LogException(err); return ""; }
             catch (Exception err) { ErrorLogFile.LogException(err); return ""; }
         }
 
@@ -159,7 +160,7 @@ namespace LorraZo.DataAccess.Repositories
                 return exer != null ? exer.Name : "";
             }
             //on DB error
-            catch (System.Data.EntityException err) { ErrorLogFile.LogException(err); return ""; }
+            catch (System.Data.Entity.Core.EntityException err) { ErrorLogFile.LogException(err); return ""; }
             catch (Exception err) { ErrorLogFile.LogException(err); return ""; }
         }
 
@@ -175,7 +176,7 @@ namespace LorraZo.DataAccess.Repositories
                 return exer != null ? exer.InGym == 1 && exer.machine.InGym == 1 : false;
             }
             //on DB error
-            catch (System.Data.EntityException err) { ErrorLogFile.LogException(err); return false; }
+            catch (System.Data.Entity.Core.EntityException err) { ErrorLogFile.LogException(err); return false; }
             catch (Exception err) { ErrorLogFile.LogException(err); return false; }
         }
 
@@ -208,12 +209,12 @@ namespace LorraZo.DataAccess.Repositories
                 return null;
             }
             //on DB error
-            catch (System.Data.EntityException err) { ErrorLogFile.LogException(err); return null; }
+            catch (System.Data.Entity.Core.EntityException err) { ErrorLogFile.LogException(err); return null; }
             catch (Exception err) { ErrorLogFile.LogException(err); return null; }
         }
 
         /// <summary>
-        /// Returns the exercise's QuantitySecondaryEnum, and the catch clauses give NoQuantity when
+        /// Returns the exercise's QuantitySecondaryEnum, and the catch clauses give NONE when
         /// the lookup throws.
         /// </summary>
         public QuantityID GetSecondaryQuantityForExercise(int exerciseID)
@@ -224,8 +225,8 @@ namespace LorraZo.DataAccess.Repositories
                 return exer.QuantitySecondaryEnum;
             }
             //on DB error
-            catch (System.Data.EntityException err) { ErrorLogFile.LogException(err); return QuantityID.NoQuantity; }
-            catch (Exception err) { ErrorLogFile.LogException(err); return QuantityID.NoQuantity; }
+            catch (System.Data.Entity.Core.EntityException err) { ErrorLogFile.LogException(err); return QuantityID.NONE; }
+            catch (Exception err) { ErrorLogFile.LogException(err); return QuantityID.NONE; }
         }
 
         /// <summary>
@@ -242,14 +243,14 @@ namespace LorraZo.DataAccess.Repositories
 
             }
             //on DB error
-            catch (System.Data.EntityException err) { ErrorLogFile.LogException(err); return defaultCCMachineID; }
+            catch (System.Data.Entity.Core.EntityException err) { ErrorLogFile.LogException(err); return defaultCCMachineID; }
             catch (Exception err) { ErrorLogFile.LogException(err); return defaultCCMachineID; }
         }
 
         #region Machine Precision Get Methods
 
         /// <summary>
-        /// Reads the OneRepMax precision from the MachineQuantities row of the exercise's machine;
+        /// Reads the ONE_RM precision from the MachineQuantities row of the exercise's machine;
         /// 0 comes back for an unknown exercise, a machine without that quantity, or an error.
         /// </summary>
         public int GetOneRMPrecisionForExer(int exerciseID)
@@ -265,7 +266,7 @@ namespace LorraZo.DataAccess.Repositories
                 int machineID = exer.MachineID;
                 // QuantityIDConversion turns the enum into the string code used as the second key
                 // value in the Find below.
-                string quanID = QuantityIDConversion.Convert(QuantityID.OneRepMax);
+                string quanID = QuantityIDConversion.Convert(QuantityID.ONE_RM);
 
                 // Find takes composite key values positionally, in the order the entity's key
                 // declares them.
@@ -274,7 +275,7 @@ namespace LorraZo.DataAccess.Repositories
                 return (machQuan != null ? machQuan.Prec : 0);
             }
             //on DB error
-            catch (System.Data.EntityException err) { ErrorLogFile.LogException(err); return 0; }
+            catch (System.Data.Entity.Core.EntityException err) { ErrorLogFile.LogException(err); return 0; }
             catch (Exception err) { ErrorLogFile.LogException(err); return 0; }
         }
 
@@ -299,7 +300,7 @@ namespace LorraZo.DataAccess.Repositories
                 return (machQuan != null ? machQuan.Prec : 0);
             }
             //on DB error
-            catch (System.Data.EntityException err) { ErrorLogFile.LogException(err); return 0; }
+            catch (System.Data.Entity.Core.EntityException err) { ErrorLogFile.LogException(err); return 0; }
             catch (Exception err) { ErrorLogFile.LogException(err); return 0; }
         }
 
@@ -324,13 +325,13 @@ namespace LorraZo.DataAccess.Repositories
                 return (machQuan != null ? machQuan.Prec : 0);
             }
             //on DB error
-            catch (System.Data.EntityException err) { ErrorLogFile.LogException(err); return 0; }
+            catch (System.Data.Entity.Core.EntityException err) { ErrorLogFile.LogException(err); return 0; }
             catch (Exception err) { ErrorLogFile.LogException(err); return 0; }
         }
 
         /// <summary>
         /// Picks the precision for distance-like values. It returns 2 when GlobalData reports
-        /// NoSeriesType for the ID; otherwise it returns the precision of the machine's Distance or
+        /// NONE for the ID; otherwise it returns the precision of the machine's Distance or
         /// Range quantity, or 0 when neither exists.
         /// </summary>
         public int GetDistPrecisionForExer(int exerciseID)
@@ -339,8 +340,8 @@ namespace LorraZo.DataAccess.Repositories
             {
                 var series = GlobalData.ExerIDTestID_Series(exerciseID);
                 // This test comes before the exercise lookup, so an ID absent from exercises still
-                // gets 2 when its series is NoSeriesType.
-                if (series == SeriesType.NoSeriesType)
+                // gets 2 when its series is NONE.
+                if (series == SeriesType.NONE)
                 {
                     return 2;
                 }
@@ -350,8 +351,8 @@ namespace LorraZo.DataAccess.Repositories
                     return 0;
                 }
                 int machineID = exer.MachineID;
-                string quanID1 = QuantityIDConversion.Convert(QuantityID.Distance);
-                string quanID2 = QuantityIDConversion.Convert(QuantityID.Range);
+                string quanID1 = QuantityIDConversion.Convert(QuantityID.DIST_KM);
+                string quanID2 = QuantityIDConversion.Convert(QuantityID.DIST_M);
                 // The expression matches either quantity code in one query; with no OrderBy,
                 // FirstOrDefault takes whichever matching row the database returns first.
                 Expression<Func<MachineQuantity, bool>> exp = m => (m.MachineID == machineID && (m.QuantityID == quanID1 || m.QuantityID == quanID2));
@@ -361,13 +362,13 @@ namespace LorraZo.DataAccess.Repositories
                 return (machQuan != null ? machQuan.Prec : 0);
             }
             //on DB error
-            catch (System.Data.EntityException err) { ErrorLogFile.LogException(err); return 0; }
+            catch (System.Data.Entity.Core.EntityException err) { ErrorLogFile.LogException(err); return 0; }
             catch (Exception err) { ErrorLogFile.LogException(err); return 0; }
         }
 
         /// <summary>
         /// Chooses precision from the series type alone, with no database access in this method: 1
-        /// for C, NoSeriesType and VO1, and 0 for every other type. The catch clauses still apply
+        /// for C, NONE and VO1, and 0 for every other type. The catch clauses still apply
         /// if GlobalData throws.
         /// </summary>
         public int GetWorkPrecisionForExer(int exerciseID)
@@ -377,18 +378,18 @@ namespace LorraZo.DataAccess.Repositories
                 var series = GlobalData.ExerIDTestID_Series(exerciseID);
                 switch (series)
                 {
-                    case SeriesType.C:
+                    case SeriesType.SERIES_CARDIO:
                         return 1;
-                    case SeriesType.NoSeriesType:
+                    case SeriesType.NONE:
                         return 1;
-                    case SeriesType.VO1:
+                    case SeriesType.SERIES_MOTION:
                         return 1;
                     default:
                         return 0;
                 }
             }
             //on DB error
-            catch (System.Data.EntityException err) { ErrorLogFile.LogException(err); return 0; }
+            catch (System.Data.Entity.Core.EntityException err) { ErrorLogFile.LogException(err); return 0; }
             catch (Exception err) { ErrorLogFile.LogException(err); return 0; }
         }
 
@@ -404,18 +405,18 @@ namespace LorraZo.DataAccess.Repositories
                 Exercise exer = Context.exercises.Find(exerciseID);
                 if (exer == null)
                 {
-                    return QuantityID.Distance;
+                    return QuantityID.DIST_KM;
                 }
                 int machineID = exer.MachineID;
-                string quanID = QuantityIDConversion.Convert(QuantityID.Range);
+                string quanID = QuantityIDConversion.Convert(QuantityID.DIST_M);
 
                 MachineQuantity machQuan = Context.MachineQuantities.Find(machineID, quanID);
 
-                return machQuan != null ? QuantityID.Range : QuantityID.Distance;
+                return machQuan != null ? QuantityID.DIST_M : QuantityID.DIST_KM;
             }
             //on DB error
-            catch (System.Data.EntityException err) { ErrorLogFile.LogException(err); return QuantityID.Distance; }
-            catch (Exception err) { ErrorLogFile.LogException(err); return QuantityID.Distance; }
+            catch (System.Data.Entity.Core.EntityException err) { ErrorLogFile.LogException(err); return QuantityID.DIST_KM; }
+            catch (Exception err) { ErrorLogFile.LogException(err); return QuantityID.DIST_KM; }
         }
         #endregion
         #region Exercise List Construction
@@ -442,7 +443,7 @@ namespace LorraZo.DataAccess.Repositories
                 return exerList;
             }
             //on DB error
-            catch (System.Data.EntityException err) { ErrorLogFile.LogException(err); return null; }
+            catch (System.Data.Entity.Core.EntityException err) { ErrorLogFile.LogException(err); return null; }
             catch (Exception err) { ErrorLogFile.LogException(err); return null; }
         }
 
@@ -474,7 +475,7 @@ namespace LorraZo.DataAccess.Repositories
                 return 0;
             }
             //on DB error
-            catch (System.Data.EntityException err) { ErrorLogFile.LogException(err); return 0; }
+            catch (System.Data.Entity.Core.EntityException err) { ErrorLogFile.LogException(err); return 0; }
             catch (Exception err) { ErrorLogFile.LogException(err); return 0; }
         }
 
@@ -591,7 +592,7 @@ namespace LorraZo.DataAccess.Repositories
                 return false;
             }
             //on DB error
-            catch (System.Data.EntityException err) { ErrorLogFile.LogException(err); return false; }
+            catch (System.Data.Entity.Core.EntityException err) { ErrorLogFile.LogException(err); return false; }
             catch (Exception err) { ErrorLogFile.LogException(err); return false; }
         }
 

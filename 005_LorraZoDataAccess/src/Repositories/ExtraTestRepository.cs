@@ -30,7 +30,7 @@ namespace LorraZo.DataAccess.Repositories
             {
                 return Context.ExtraTests.ToList();
             }
-            catch (System.Data.EntityException entityEx)
+            catch (System.Data.Entity.Core.EntityException entityEx)
             {
               ErrorLogFile.LogException(entityEx);
               return null;
@@ -50,7 +50,7 @@ namespace LorraZo.DataAccess.Repositories
                 // out.
                 return Context.ExtraTests.Where(m => m.InGym == 1).ToList();
             }
-            catch (System.Data.EntityException entityEx)
+            catch (System.Data.Entity.Core.EntityException entityEx)
             {
               ErrorLogFile.LogException(entityEx);
               return null;
@@ -70,7 +70,7 @@ namespace LorraZo.DataAccess.Repositories
                 // missing test and for a failed query.
                 return Context.ExtraTests.Where(m => m.ExtraTestID == extraTestID).FirstOrDefault();
             }
-            catch (System.Data.EntityException entityEx)
+            catch (System.Data.Entity.Core.EntityException entityEx)
             {
               ErrorLogFile.LogException(entityEx);
               return null;
@@ -91,7 +91,7 @@ namespace LorraZo.DataAccess.Repositories
                 // catch logs this and returns an empty string. GetUnitByID behaves the same way.
                 return Context.ExtraTests.Find(extraTestID).Name;
             }
-            catch (System.Data.EntityException entityEx)
+            catch (System.Data.Entity.Core.EntityException entityEx)
             {
               ErrorLogFile.LogException(entityEx);
               return "";
@@ -109,7 +109,7 @@ namespace LorraZo.DataAccess.Repositories
             {
                 return Context.ExtraTests.Find(extraTestID).Unit;
             }
-            catch (System.Data.EntityException entityEx)
+            catch (System.Data.Entity.Core.EntityException entityEx)
             {
               ErrorLogFile.LogException(entityEx);
               return "";
@@ -131,7 +131,7 @@ namespace LorraZo.DataAccess.Repositories
                 string name = Context.ExtraTests.Find(extraTestID).Name;
                 return name + " (" + Context.ExtraTests.Find(extraTestID).Unit + ")";
             }
-            catch (System.Data.EntityException entityEx)
+            catch (System.Data.Entity.Core.EntityException entityEx)
             {
               ErrorLogFile.LogException(entityEx);
               return "";
@@ -160,7 +160,7 @@ namespace LorraZo.DataAccess.Repositories
                 }
                 return mapping;
             }
-            catch (System.Data.EntityException entityEx)
+            catch (System.Data.Entity.Core.EntityException entityEx)
             {
               ErrorLogFile.LogException(entityEx);
               return null;
@@ -197,7 +197,7 @@ namespace LorraZo.DataAccess.Repositories
                 if (Context.TemplateTestExtratests.FirstOrDefault(e => e.ExtraTestID == extraTestID) != null)
                     return true;
             }
-            catch (System.Data.EntityException entityEx)
+            catch (System.Data.Entity.Core.EntityException entityEx)
             {
               ErrorLogFile.LogException(entityEx);
               // A failed query is reported as not in use, which is the same answer an unreferenced

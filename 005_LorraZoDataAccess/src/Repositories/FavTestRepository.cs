@@ -15,6 +15,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Data;
 using System.Data.Entity;
+using System.Data.Entity.Core;
 
 namespace LorraZo.DataAccess.Repositories
 {
@@ -36,7 +37,7 @@ namespace LorraZo.DataAccess.Repositories
             if (testID <= 0)
             {
                 exerIDs = null;
-                return ErrorCodeApp.Success;
+                return ErrorCodeApp.NONE;
             }
 
             try
@@ -46,19 +47,19 @@ namespace LorraZo.DataAccess.Repositories
                 var exers = Context.FavTests.Find(testID).favtest_exercises;
                 exerIDs = exers.Select(t => t.ExerciseID).ToList();
 
-                return ErrorCodeApp.Success;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException ex)
             {
                 ErrorLogFile.LogException(ex);
                 exerIDs = null;
-                return ErrorCodeApp.Error7;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception ex)
             {
                 ErrorLogFile.LogException(ex);
                 exerIDs = null;
-                return ErrorCodeApp.Error7;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
 
@@ -68,7 +69,7 @@ namespace LorraZo.DataAccess.Repositories
             if (testID <= 0)
             {
                 extraIDs = null;
-                return ErrorCodeApp.Success;
+                return ErrorCodeApp.NONE;
             }
 
             try
@@ -76,19 +77,19 @@ namespace LorraZo.DataAccess.Repositories
                 var tests = Context.FavTests.Find(testID).favtest_extratests;
                 extraIDs = tests.Select(t => t.ExtraTestID).ToList();
 
-                return ErrorCodeApp.Success;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException ex)
             {
                 ErrorLogFile.LogException(ex);
                 extraIDs = null;
-                return ErrorCodeApp.Error7;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception ex)
             {
                 ErrorLogFile.LogException(ex);
                 extraIDs = null;
-                return ErrorCodeApp.Error7;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
 
@@ -99,19 +100,19 @@ namespace LorraZo.DataAccess.Repositories
                 // Every favourite test is loaded into memory and typed as IPhysicalTest.
                 tests = Context.FavTests.ToList<IPhysicalTest>();
 
-                return ErrorCodeApp.Success;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException ex)
             {
                 ErrorLogFile.LogException(ex);
                 tests = null;
-                return ErrorCodeApp.Error7;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception ex)
             {
                 ErrorLogFile.LogException(ex);
                 tests = null;
-                return ErrorCodeApp.Error7;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
         #endregion

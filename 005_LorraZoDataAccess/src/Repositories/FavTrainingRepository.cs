@@ -15,6 +15,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.Entity;
 using System.Linq;
+using System.Data.Entity.Core;
 using static LorraZo.Controller.Logger;
 
 namespace LorraZo.DataAccess.Repositories
@@ -71,7 +72,7 @@ namespace LorraZo.DataAccess.Repositories
                 foreach (FavTrainingItem item in trainingItems)
                 {
                     // The series type comes from the exercise's machine: a machine whose Series
-                    // converts to Algo2_Cardio sends the item down the cardio branch. A missing
+                    // converts to SERIES_CARDIO sends the item down the cardio branch. A missing
                     // exercise or machine throws here, and the catch makes the whole call return
                     // false.
                     SeriesType algoName = SeriesTypeConversion.Convert(Context.exercises.Find(item.ExerciseID).machine.Series);
@@ -80,14 +81,14 @@ namespace LorraZo.DataAccess.Repositories
 
                     // GetOrderedSeriesList answers Successful with a null list for a non-positive
                     // ID or an unhandled type, hence the null check.
-                    if (result == ErrorCodeApp.Successful && listSeries != null)
+                    if (result == ErrorCodeApp.NONE && listSeries != null)
                     {
                         // Each branch casts to the concrete series class for its type. Types
                         // without a case here, such as motion, are left alone in this loop; motion
                         // series are removed through the motion items below.
                         switch (algoName)
                         {
-                            case SeriesType.Algo2_Strength:
+                            case SeriesType.SERIES_STRENGTH:
                                 foreach (IFavSerie serie in listSeries)
                                 {
                                     FavStrengthSerie delSerie = (FavStrengthSerie)serie;
@@ -95,7 +96,7 @@ namespace LorraZo.DataAccess.Repositories
                                 }
                                 break;
 
-                            case SeriesType.Algo2_Cardio:
+                            case SeriesType.SERIES_CARDIO:
                                 foreach (IFavSerie serie in listSeries)
                                 {
                                     FavCardioSerie delSerie = (FavCardioSerie)serie;
@@ -103,7 +104,7 @@ namespace LorraZo.DataAccess.Repositories
                                 }
                                 break;
 
-                            case SeriesType.Algo2_Mill:
+                            case SeriesType.SERIES_MILL:
                                 foreach (IFavSerie serie in listSeries)
                                 {
                                     FavMillSerie delSerie = (FavMillSerie)serie;
@@ -160,19 +161,19 @@ namespace LorraZo.DataAccess.Repositories
             try
             {
                 trainings = Context.FavTrainings.ToList<IFavTraining>();
-                return ErrorCodeApp.Successful;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException ex)
             {
                 ErrorLogFile.LogException(ex);
                 trainings = null;
-                return ErrorCodeApp.DBError;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception ex)
             {
                 ErrorLogFile.LogException(ex);
                 trainings = null;
-                return ErrorCodeApp.DBError;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
 
@@ -214,7 +215,7 @@ namespace LorraZo.DataAccess.Repositories
             {
                 ErrorLogFile.LogRaw("Precondition FAILED: " + this + ": GetOrderedSeriesList(): TrainingItemID=" + TrainingItemID);
                 orderedItems = null;
-                return ErrorCodeApp.Successful;
+                return ErrorCodeApp.NONE;
             }
             
             try
@@ -224,22 +225,22 @@ namespace LorraZo.DataAccess.Repositories
                 // seriesType. An ID not found there makes Find return null and ends in DBError.
                 switch (seriesType)
                 {
-                    case SeriesType.Algo2_Strength:
+                    case SeriesType.SERIES_STRENGTH:
                         ICollection<FavStrengthSerie> strengthSeries = Context.FavTrainingItems.Find(TrainingItemID).fav_strengthserieses;
                         orderedItems = strengthSeries.OrderBy(s => s.SeqNr).ToList<IFavSerie>();
                         break;
 
-                    case SeriesType.Algo2_Cardio:
+                    case SeriesType.SERIES_CARDIO:
                         ICollection<FavCardioSerie> cardioSeries = Context.FavTrainingItems.Find(TrainingItemID).fav_cardioserieses;
                         orderedItems = cardioSeries.OrderBy(s => s.SeqNr).ToList<IFavSerie>();
                         break;
 
-                    case SeriesType.Algo2_Mill:
+                    case SeriesType.SERIES_MILL:
                         ICollection<FavMillSerie> millSeries = Context.FavTrainingItems.Find(TrainingItemID).fav_millserieses;
                         orderedItems = millSeries.OrderBy(s => s.SeqNr).ToList<IFavSerie>();
                         break;
 
-                    case SeriesType.Algo2_Motion:
+                    case SeriesType.SERIES_MOTION:
                         ICollection<FavMotionSerie> motionSeries = Context.FavMotionTrainingItems.Find(TrainingItemID).fav_motionserieses;
                         orderedItems = motionSeries.OrderBy(s => s.SeqNr).ToList<IFavSerie>();
                         break;
@@ -249,19 +250,19 @@ namespace LorraZo.DataAccess.Repositories
                         orderedItems = null;
                         break;
                 }
-                return ErrorCodeApp.Successful;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException ex)
             {
                 ErrorLogFile.LogException(ex);
                 orderedItems = null;
-                return ErrorCodeApp.DBError;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception ex)
             {
                 ErrorLogFile.LogException(ex);
                 orderedItems = null;
-                return ErrorCodeApp.DBError;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
 

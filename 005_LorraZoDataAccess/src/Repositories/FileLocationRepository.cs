@@ -27,7 +27,7 @@ namespace LorraZo.DataAccess.Repositories
             {
                 return Context.FileLocations.Where(f => f.DirType == dirType).ToList();
             }
-            catch (System.Data.EntityException exE)
+            catch (System.Data.Entity.Core.EntityException exE)
             {
                 ErrorLogFile.LogException(exE);
                 return null;
@@ -47,7 +47,7 @@ namespace LorraZo.DataAccess.Repositories
                 // whole entities.
                 return Context.FileLocations.Where(f => f.DirType == dirType).Select(f => f.Name).ToList();
             }
-            catch (System.Data.EntityException exE)
+            catch (System.Data.Entity.Core.EntityException exE)
             {
                 ErrorLogFile.LogException(exE);
                 return null;

@@ -5,7 +5,7 @@
  * here calls SaveChanges, so rows are written when that context is saved, and repositories built
  * on the same context share one change tracker. Every method catches all exceptions and logs them
  * through ErrorLogFile, so failures never reach the caller: writes fail silently, lookups return
- * null, and the out-parameter lookup returns ErrorCodeApp.DatabaseError.
+ * null, and the out-parameter lookup returns ErrorCodeApp.EF_CONNECT_FAIL.
  */
 using System;
 using System.Collections.Generic;
@@ -19,6 +19,7 @@ using LorraZo.DataAccess.Model;
 using static LorraZo.Controller.Logger;
 using LorraZo.Model;
 using LorraZo.StringResource;
+using System.Data.Entity.Core;
 
 namespace LorraZo.DataAccess.Repositories
 {
@@ -256,19 +257,19 @@ namespace LorraZo.DataAccess.Repositories
             try
             {
                 value = this.dbSet.Find(id);
-                return ErrorCodeApp.Success;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException entityex)
             {
                 ErrorLogFile.LogException(entityex);
                 value = null;
-                return ErrorCodeApp.DatabaseError;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception ex)
             {
                 ErrorLogFile.LogException(ex);
                 value = null;
-                return ErrorCodeApp.DatabaseError;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
 

@@ -15,6 +15,7 @@ using System.Data.Entity;
 using LorraZo.Model;
 using LorraZo.DataAccess.Interfaces;
 using LorraZo.DataAccess.Model;
+using System.Data.Entity.Core;
 using static LorraZo.Controller.Logger;
 
 namespace LorraZo.DataAccess.Repositories
@@ -97,7 +98,7 @@ namespace LorraZo.DataAccess.Repositories
             {
                 ErrorLogFile.LogRaw("Precondition FAILED: " + this + ": GetLatestIndicationIDForPatient(): patientID=" + patientID);
                 indID = 0;
-                return ErrorCodeApp.MSG_OK;
+                return ErrorCodeApp.NONE;
             }
 
             try
@@ -116,26 +117,26 @@ namespace LorraZo.DataAccess.Repositories
                     if (latestInd != null)
                     {
                         indID = latestInd.IndicationID;
-                        return ErrorCodeApp.MSG_OK;
+                        return ErrorCodeApp.NONE;
                     }
                 }
 
                 // Reached both for an unknown patient and for a patient with no indications, and
                 // both cases give 0 with MSG_OK.
                 indID = 0;
-                return ErrorCodeApp.MSG_OK;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException ex)
             {
                 ErrorLogFile.LogException(ex);
                 indID = 0;
-                return ErrorCodeApp.MSG_GENERAL_DB_ERROR;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception ex)
             {
                 ErrorLogFile.LogException(ex);
                 indID = 0;
-                return ErrorCodeApp.MSG_GENERAL_DB_ERROR;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
 
@@ -149,7 +150,7 @@ namespace LorraZo.DataAccess.Repositories
             {
                 ErrorLogFile.LogRaw("Precondition FAILED: " + this + ": GetActiveIndicationIDForPatient(): patientID=" + patientID);
                 indID = 0;
-                return ErrorCodeApp.MSG_OK;
+                return ErrorCodeApp.NONE;
             }
 
             try
@@ -167,24 +168,24 @@ namespace LorraZo.DataAccess.Repositories
                     if (activeInd != null)
                     {
                         indID = activeInd.IndicationID;
-                        return ErrorCodeApp.MSG_OK;
+                        return ErrorCodeApp.NONE;
                     }
                 }
 
                 indID = 0;
-                return ErrorCodeApp.MSG_OK;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException ex)
             {
                 ErrorLogFile.LogException(ex);
                 indID = 0;
-                return ErrorCodeApp.MSG_GENERAL_DB_ERROR;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception ex)
             {
                 ErrorLogFile.LogException(ex);
                 indID = 0;
-                return ErrorCodeApp.MSG_GENERAL_DB_ERROR;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
 
@@ -199,7 +200,7 @@ namespace LorraZo.DataAccess.Repositories
             {
                 ErrorLogFile.LogRaw("Precondition FAILED: " + this + ": GetActiveInjuryIDForPatient(): patientID=" + patientID);
                 injuryID = 0;
-                return ErrorCodeApp.MSG_OK;
+                return ErrorCodeApp.NONE;
             }
 
             try
@@ -214,24 +215,24 @@ namespace LorraZo.DataAccess.Repositories
                     if (activeInd != null)
                     {
                         injuryID = activeInd.InjuryID;
-                        return ErrorCodeApp.MSG_OK;
+                        return ErrorCodeApp.NONE;
                     }
                 }
 
                 injuryID = 0;
-                return ErrorCodeApp.MSG_OK;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException ex)
             {
                 ErrorLogFile.LogException(ex);
                 injuryID = 0;
-                return ErrorCodeApp.MSG_GENERAL_DB_ERROR;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception ex)
             {
                 ErrorLogFile.LogException(ex);
                 injuryID = 0;
-                return ErrorCodeApp.MSG_GENERAL_DB_ERROR;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
 
@@ -246,7 +247,7 @@ namespace LorraZo.DataAccess.Repositories
             {
                 ErrorLogFile.LogRaw("Precondition FAILED: " + this + ": GetActiveIndicationForPatient(): patientID=" + patientID);
                 indication = null;
-                return ErrorCodeApp.MSG_OK;
+                return ErrorCodeApp.NONE;
             }
 
             try
@@ -267,19 +268,19 @@ namespace LorraZo.DataAccess.Repositories
                     indication = null;
                 }
 
-                return ErrorCodeApp.MSG_OK;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException ex)
             {
                 ErrorLogFile.LogException(ex);
                 indication = null;
-                return ErrorCodeApp.MSG_GENERAL_DB_ERROR;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception ex)
             {
                 ErrorLogFile.LogException(ex);
                 indication = null;
-                return ErrorCodeApp.MSG_GENERAL_DB_ERROR;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
 
@@ -327,7 +328,7 @@ namespace LorraZo.DataAccess.Repositories
             if (indicationID <= 0)
             {
                 exists = false;
-                return ErrorCodeApp.MSG_OK;
+                return ErrorCodeApp.NONE;
             }
 
             try
@@ -336,19 +337,19 @@ namespace LorraZo.DataAccess.Repositories
 
                 exists = ind == null ? false : true;
 
-                return ErrorCodeApp.MSG_OK;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException ex)
             {
                 ErrorLogFile.LogException(ex);
                 exists = false;
-                return ErrorCodeApp.MSG_GENERAL_DB_ERROR;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception ex)
             {
                 ErrorLogFile.LogException(ex);
                 exists = false;
-                return ErrorCodeApp.MSG_GENERAL_DB_ERROR;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
 
@@ -361,7 +362,7 @@ namespace LorraZo.DataAccess.Repositories
             if (indicationID <= 0 || patientID <= 0)
             {
                 consistent = false;
-                return ErrorCodeApp.MSG_OK;
+                return ErrorCodeApp.NONE;
             }
 
             try
@@ -370,19 +371,19 @@ namespace LorraZo.DataAccess.Repositories
 
                 consistent = ind.PatientID == patientID;;
 
-                return ErrorCodeApp.MSG_OK;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException ex)
             {
                 ErrorLogFile.LogException(ex);
                 consistent = false;
-                return ErrorCodeApp.MSG_GENERAL_DB_ERROR;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception ex)
             {
                 ErrorLogFile.LogException(ex);
                 consistent = false;
-                return ErrorCodeApp.MSG_GENERAL_DB_ERROR;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
 

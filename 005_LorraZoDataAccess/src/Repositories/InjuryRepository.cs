@@ -50,7 +50,7 @@ namespace LorraZo.DataAccess.Repositories
                 else
                     return false;
             }
-            catch (System.Data.EntityException ee)
+            catch (System.Data.Entity.Core.EntityException ee)
             {
                 ErrorLogFile.LogException(ee);
                 // A failed query reads the same as a missing name, so callers cannot tell "not
@@ -76,21 +76,21 @@ namespace LorraZo.DataAccess.Repositories
                 // NoError, not an error.
                 injuries = Context.Injuries.ToList();
 
-                return ErrorCodeApp.NoError;
+                return ErrorCodeApp.NONE;
             }
-            catch (System.Data.EntityException ee)
+            catch (System.Data.Entity.Core.EntityException ee)
             {
                 ErrorLogFile.LogException(ee);
                 // Null rather than an empty list signals the failure, so an unchecked caller would
                 // dereference null.
                 injuries = null;
-                return ErrorCodeApp.DatabaseReadError;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception e)
             {
                 ErrorLogFile.LogException(e);
                 injuries = null;
-                return ErrorCodeApp.DatabaseReadError;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
 
@@ -106,19 +106,19 @@ namespace LorraZo.DataAccess.Repositories
                 // catch and becomes DatabaseReadError with a null map.
                 injuries = Context.Injuries.ToDictionary(i => i.InjuryID, i => i.Name);
 
-                return ErrorCodeApp.NoError;
+                return ErrorCodeApp.NONE;
             }
-            catch (System.Data.EntityException ee)
+            catch (System.Data.Entity.Core.EntityException ee)
             {
                 ErrorLogFile.LogException(ee);
                 injuries = null;
-                return ErrorCodeApp.DatabaseReadError;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception e)
             {
                 ErrorLogFile.LogException(e);
                 injuries = null;
-                return ErrorCodeApp.DatabaseReadError;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
     }

@@ -17,6 +17,7 @@ using LorraZo.DataAccess.Model;
 using LorraZo.Model;
 using System.Data.SqlClient;
 using LorraZo.DataAccess.Interfaces;
+using System.Data.Entity.Core;
 using static LorraZo.Model.Enums;
 
 namespace LorraZo.DataAccess.Repositories
@@ -223,7 +224,7 @@ namespace LorraZo.DataAccess.Repositories
 
         /// <summary>
         /// The machine's Series string is mapped by SeriesTypeConversion; any failure, including an
-        /// unknown machine, yields SeriesType.SERIE_LONG.
+        /// unknown machine, yields SeriesType.NONE.
         /// </summary>
         public SeriesType GetSeriesTypeFromMachine(int machineID)
         {
@@ -235,18 +236,18 @@ namespace LorraZo.DataAccess.Repositories
             catch (EntityException ex)
             {
                 ErrorLogFile.LogException(ex);
-                return SeriesType.SERIE_LONG;
+                return SeriesType.NONE;
             }
             catch (Exception ex)
             {
                 ErrorLogFile.LogException(ex);
-                return SeriesType.SERIE_LONG;
+                return SeriesType.NONE;
             }
         }
 
         /// <summary>
         /// Same as GetSeriesTypeFromMachine but reaches the machine through the exercise; an
-        /// unknown exercise also yields SERIE_LONG.
+        /// unknown exercise also yields NONE.
         /// </summary>
         public SeriesType GetSeriesTypeFromExercise(int exerciseID)
         {
@@ -258,12 +259,12 @@ namespace LorraZo.DataAccess.Repositories
             catch (EntityException ex)
             {
                 ErrorLogFile.LogException(ex);
-                return SeriesType.SERIE_LONG;
+                return SeriesType.NONE;
             }
             catch (Exception ex)
             {
                 ErrorLogFile.LogException(ex);
-                return SeriesType.SERIE_LONG;
+                return SeriesType.NONE;
             }
         }
 
@@ -384,19 +385,19 @@ namespace LorraZo.DataAccess.Repositories
                 // The out parameter is assigned on every path, including both catch branches, as
                 // C# requires before returning.
                 name = machine != null ? machine.Name : "";
-                return ErrorCodeApp.NO_ERROR;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException ex)
             {
                 ErrorLogFile.LogException(ex);
                 name = "";
-                return ErrorCodeApp.GENERAL_ERROR;
+                return ErrorCodeApp.GEN_ERROR;
             }
             catch (Exception ex)
             {
                 ErrorLogFile.LogException(ex);
                 name = "";
-                return ErrorCodeApp.GENERAL_ERROR;
+                return ErrorCodeApp.GEN_ERROR;
             }
         }
 
@@ -595,7 +596,7 @@ namespace LorraZo.DataAccess.Repositories
             {
                 // The enum is turned into its stored string ID first, so the query compares
                 // strings in the database.
-                var quanID = QuantityIDConversion.Convert(QuantityID.PRIMARY_REPETITIONS);
+                var quanID = QuantityIDConversion.Convert(QuantityID.REPS);
                 var categoryID = MachineCategory.Convert(TypeDevice.STRENGTH);
                 var machines = Context.Machines.Where(m => m.InGym == 1 && m.CategoryID == categoryID).
                                Select(m => new MachineDetail
@@ -640,7 +641,7 @@ namespace LorraZo.DataAccess.Repositories
         {
             try
             {
-                var quanID = QuantityIDConversion.Convert(QuantityID.DURATION);
+                var quanID = QuantityIDConversion.Convert(QuantityID.TIME_S);
                 var categoryID = MachineCategory.Convert(TypeDevice.CARDIO);
                 var machines = Context.Machines.Where(m => m.InGym == 1 && m.CategoryID == categoryID).
                                Select(m => new MachineDetail
@@ -787,7 +788,7 @@ namespace LorraZo.DataAccess.Repositories
 
         /// <summary>
         /// Looks up the display precision of the machine's distance quantity, accepting either the
-        /// DISTANCE or the DISTANCE_PROMETH row, and returns 0 when neither row exists.
+        /// DISTANCE or the DIST_M row, and returns 0 when neither row exists.
         /// </summary>
         public int GetDistPrecision(int machineID)
         {
@@ -799,8 +800,8 @@ namespace LorraZo.DataAccess.Repositories
                     return 2; 
                 }
 
-                var quanID1 = QuantityIDConversion.Convert(QuantityID.DISTANCE);
-                var quanID2 = QuantityIDConversion.Convert(QuantityID.DISTANCE_PROMETH);
+                var quanID1 = QuantityIDConversion.Convert(QuantityID.DIST_KM);
+                var quanID2 = QuantityIDConversion.Convert(QuantityID.DIST_M);
                 // MachineQuantities is keyed by machine and quantity string; this query takes the
                 // first row matching either of the two distance IDs.
                 var quanPrec = Context.MachineQuantities.Where(m => m.MachineID == machineID && 
@@ -844,7 +845,7 @@ namespace LorraZo.DataAccess.Repositories
         }
 
         /// <summary>
-        /// Chooses which distance quantity the machine reports: DISTANCE_PROMETH if the machine has
+        /// Chooses which distance quantity the machine reports: DIST_M if the machine has
         /// a MachineQuantities row for it, otherwise DISTANCE. DISTANCE is also the result on any
         /// failure.
         /// </summary>
@@ -852,20 +853,20 @@ namespace LorraZo.DataAccess.Repositories
         {
             try
             {
-                var strQuanID = QuantityIDConversion.Convert(QuantityID.DISTANCE_PROMETH);
+                var strQuanID = QuantityIDConversion.Convert(QuantityID.DIST_M);
                 var quanPrec = Context.MachineQuantities.Find(machineID, strQuanID);
                 // Only the existence of the row matters here; its Prec value is not read.
-                return quanPrec != null ? QuantityID.DISTANCE_PROMETH : QuantityID.DISTANCE;
+                return quanPrec != null ? QuantityID.DIST_M : QuantityID.DIST_KM;
             }
             catch (EntityException ex)
             {
                 ErrorLogFile.LogException(ex);
-                return QuantityID.DISTANCE;
+                return QuantityID.DIST_KM;
             }
             catch (Exception ex)
             {
                 ErrorLogFile.LogException(ex);
-                return QuantityID.DISTANCE;
+                return QuantityID.DIST_KM;
             }
         }
 

@@ -14,6 +14,7 @@ using System.Data.Entity;
 using LorraZo.Model;
 using LorraZo.DataAccess.Interfaces;
 using LorraZo.DataAccess.Model;
+using System.Data.Entity.Core;
 using static LorraZo.Controller.Logger;
 
 namespace LorraZo.DataAccess.Repositories
@@ -45,7 +46,7 @@ namespace LorraZo.DataAccess.Repositories
             if (ongoingTestID <= 0)
             {
                 exists = false;
-                return ErrorCodeApp.MSG_OK;
+                return ErrorCodeApp.NONE;
             }
 
             try
@@ -57,19 +58,19 @@ namespace LorraZo.DataAccess.Repositories
 
                 exists = ongoingTest == null ? false : true;
 
-                return ErrorCodeApp.MSG_OK;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException ex)
             {
                 ErrorLogFile.LogException(ex);
                 exists = false;
-                return ErrorCodeApp.MSG_GENERAL_DB_ERROR;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception ex)
             {
                 ErrorLogFile.LogException(ex);
                 exists = false;
-                return ErrorCodeApp.MSG_GENERAL_DB_ERROR;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
 
@@ -82,7 +83,7 @@ namespace LorraZo.DataAccess.Repositories
             if (testID <= 0)
             {
                 exerIDs = null;
-                return ErrorCodeApp.MSG_OK;
+                return ErrorCodeApp.NONE;
             }
 
             try
@@ -93,19 +94,19 @@ namespace LorraZo.DataAccess.Repositories
                 // yields [4, 9], in the collection's order.
                 exerIDs = ongoingTestExercise.Select(t => t.ExerciseID).ToList();
 
-                return ErrorCodeApp.MSG_OK;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException ex)
             {
                 ErrorLogFile.LogException(ex);
                 exerIDs = null;
-                return ErrorCodeApp.MSG_GENERAL_DB_ERROR;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception ex)
             {
                 ErrorLogFile.LogException(ex);
                 exerIDs = null;
-                return ErrorCodeApp.MSG_GENERAL_DB_ERROR;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
 
@@ -118,7 +119,7 @@ namespace LorraZo.DataAccess.Repositories
             if (testID <= 0)
             {
                 extraIDs = null;
-                return ErrorCodeApp.MSG_OK;
+                return ErrorCodeApp.NONE;
             }
 
             try
@@ -127,19 +128,19 @@ namespace LorraZo.DataAccess.Repositories
                 ICollection<OngoingTestExtratest> extraTests = ongoingTest.ongoingtest_extratests;
                 extraIDs = extraTests.Select(t => t.ExtraTestID).ToList();
 
-                return ErrorCodeApp.MSG_OK;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException ex)
             {
                 ErrorLogFile.LogException(ex);
                 extraIDs = null;
-                return ErrorCodeApp.MSG_GENERAL_DB_ERROR;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception ex)
             {
                 ErrorLogFile.LogException(ex);
                 extraIDs = null;
-                return ErrorCodeApp.MSG_GENERAL_DB_ERROR;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
 
@@ -154,7 +155,7 @@ namespace LorraZo.DataAccess.Repositories
             {
                 ErrorLogFile.LogRaw("Precondition FAILED: " + this + ": GetIndicationIDByTestID(): testID=" + testID);
                 indID = 0;
-                return ErrorCodeApp.MSG_OK;
+                return ErrorCodeApp.NONE;
             }
 
             try
@@ -163,19 +164,19 @@ namespace LorraZo.DataAccess.Repositories
 
                 indID = ongoingTest != null ? ongoingTest.IndicationID : 0;
 
-                return ErrorCodeApp.MSG_OK;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException ex)
             {
                 ErrorLogFile.LogException(ex);
                 indID = 0;
-                return ErrorCodeApp.MSG_GENERAL_DB_ERROR;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception ex)
             {
                 ErrorLogFile.LogException(ex);
                 indID = 0;
-                return ErrorCodeApp.MSG_GENERAL_DB_ERROR;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
 

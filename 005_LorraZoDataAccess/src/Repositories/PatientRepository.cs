@@ -13,10 +13,11 @@ using System.Linq;
 using System.Text;
 using System.Data;
 using LorraZo.DataAccess.Model;
-using System.Data.Objects;
+
 using LorraZo.DataAccess.Interfaces;
 using LorraZo.Model;
 using LorraZo.Common.Extensions;
+using System.Data.Entity.Core;
 using static LorraZo.Controller.Logger;
 
 namespace LorraZo.DataAccess.Repositories
@@ -45,19 +46,19 @@ namespace LorraZo.DataAccess.Repositories
                     Surname = p.Surname
                 });
                 patientNames = query.ToList();
-                return ErrorCodeApp.NoError;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException e)
             {
                 ErrorLogFile.LogException(e);
                 patientNames = null;
-                return ErrorCodeApp.ScopeCreationFailed;
+                return ErrorCodeApp.EF_CONTEXT_ERROR;
             }
             catch (Exception e)
             {
                 ErrorLogFile.LogException(e);
                 patientNames = null;
-                return ErrorCodeApp.ScopeCreationFailed;
+                return ErrorCodeApp.EF_CONTEXT_ERROR;
             }
         }
         public ErrorCodeApp GetPatientNamesWithActiveIndication(out List<PatientName> patientNames)
@@ -80,19 +81,19 @@ namespace LorraZo.DataAccess.Repositories
                     Surname = p.Surname
                 });
                 patientNames = richerQuery.ToList();
-                return ErrorCodeApp.NoError;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException e)
             {
                 ErrorLogFile.LogException(e);
                 patientNames = null;
-                return ErrorCodeApp.ScopeCreationFailed;
+                return ErrorCodeApp.EF_CONTEXT_ERROR;
             }
             catch (Exception e)
             {
                 ErrorLogFile.LogException(e);
                 patientNames = null;
-                return ErrorCodeApp.ScopeCreationFailed;
+                return ErrorCodeApp.EF_CONTEXT_ERROR;
             }
         }
         public ErrorCodeApp GetPatientNamesWithDOB(DateTime dob, out List<PatientName> patientNames)
@@ -109,19 +110,19 @@ namespace LorraZo.DataAccess.Repositories
                     Surname = p.Surname
                 });
                 patientNames = richerQuery.ToList();
-                return ErrorCodeApp.NoError;;
+                return ErrorCodeApp.NONE;;
             }
             catch (EntityException e)
             {
                 ErrorLogFile.LogException(e);
                 patientNames = null;
-                return ErrorCodeApp.ScopeCreationFailed;
+                return ErrorCodeApp.EF_CONTEXT_ERROR;
             }
             catch (Exception e)
             {
                 ErrorLogFile.LogException(e);
                 patientNames = null;
-                return ErrorCodeApp.ScopeCreationFailed;
+                return ErrorCodeApp.EF_CONTEXT_ERROR;
             }
         }
         public ErrorCodeApp GetPatientName(int patientID, out PatientName patientName)
@@ -142,19 +143,19 @@ namespace LorraZo.DataAccess.Repositories
                         FirstName = patient.FirstName,
                         Surname = patient.Surname,
                     };
-                return ErrorCodeApp.NoError;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException e)
             {
                 ErrorLogFile.LogException(e);
                 patientName = null;
-                return ErrorCodeApp.ScopeCreationFailed;
+                return ErrorCodeApp.EF_CONTEXT_ERROR;
             }
             catch (Exception e)
             {
                 ErrorLogFile.LogException(e);
                 patientName = null;
-                return ErrorCodeApp.ScopeCreationFailed;
+                return ErrorCodeApp.EF_CONTEXT_ERROR;
             }
         }
         public ErrorCodeApp PatientExists(int patientID, out bool exists)
@@ -163,24 +164,24 @@ namespace LorraZo.DataAccess.Repositories
             if (patientID <= 0)
             {
                 exists = false;
-                return ErrorCodeApp.NoError;
+                return ErrorCodeApp.NONE;
             }
             try
             {
                 exists = Context.Patients.Find(patientID) != null;
-                return ErrorCodeApp.NoError;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException e)
             {
                 ErrorLogFile.LogException(e);
                 exists = false;
-                return ErrorCodeApp.ScopeCreationFailed;
+                return ErrorCodeApp.EF_CONTEXT_ERROR;
             }
             catch (Exception e)
             {
                 ErrorLogFile.LogException(e);
                 exists = false;
-                return ErrorCodeApp.ScopeCreationFailed;
+                return ErrorCodeApp.EF_CONTEXT_ERROR;
             }
         }
         /// <summary>
@@ -254,19 +255,19 @@ namespace LorraZo.DataAccess.Repositories
             {
                 // Loads whole Patient entities, and they stay tracked by the context.
                 patients = Context.Patients.ToList();
-                return ErrorCodeApp.NoError;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException e)
             {
                 ErrorLogFile.LogException(e);
                 patients = null;
-                return ErrorCodeApp.ScopeCreationFailed;
+                return ErrorCodeApp.EF_CONTEXT_ERROR;
             }
             catch (Exception e)
             {
                 ErrorLogFile.LogException(e);
                 patients = null;
-                return ErrorCodeApp.ScopeCreationFailed;
+                return ErrorCodeApp.EF_CONTEXT_ERROR;
             }
         }
         public int GetPatientMaxHR(int patientID)
@@ -422,17 +423,17 @@ namespace LorraZo.DataAccess.Repositories
                     exers = patient.concepttest_exercises.Select(c => c.ExerciseID).ToList();
                     extras = patient.concepttest_extras.Select(c => c.ExtraTestID).ToList();
                 }
-                return ErrorCodeApp.NoError;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException e)
             {
                 ErrorLogFile.LogException(e);
-                return ErrorCodeApp.ScopeCreationFailed;
+                return ErrorCodeApp.EF_CONTEXT_ERROR;
             }
             catch (Exception e)
             {
                 ErrorLogFile.LogException(e);
-                return ErrorCodeApp.ScopeCreationFailed;
+                return ErrorCodeApp.EF_CONTEXT_ERROR;
             }
         }
         /// <summary>
@@ -495,17 +496,17 @@ namespace LorraZo.DataAccess.Repositories
                     // before adding another, which keeps one per patient.
                     concept = patient.concept_trainings.FirstOrDefault();
                 }
-                return ErrorCodeApp.NoError;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException e)
             {
                 ErrorLogFile.LogException(e);
-                return ErrorCodeApp.ScopeCreationFailed;
+                return ErrorCodeApp.EF_CONTEXT_ERROR;
             }
             catch (Exception e)
             {
                 ErrorLogFile.LogException(e);
-                return ErrorCodeApp.ScopeCreationFailed;
+                return ErrorCodeApp.EF_CONTEXT_ERROR;
             }
         }
         public bool OverwriteConceptTraining(int patientID, ConceptTraining conceptTraining)
@@ -573,19 +574,19 @@ namespace LorraZo.DataAccess.Repositories
                 // OrderBy is stable, so for equal SeqNr values misc items stay ahead of motion
                 // items.
                 orderedItems = merged.OrderBy(t => t.SeqNr).ToList();
-                return ErrorCodeApp.NoError;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException e)
             {
                 ErrorLogFile.LogException(e);
                 orderedItems = null;
-                return ErrorCodeApp.ScopeCreationFailed;
+                return ErrorCodeApp.EF_CONTEXT_ERROR;
             }
             catch (Exception e)
             {
                 ErrorLogFile.LogException(e);
                 orderedItems = null;
-                return ErrorCodeApp.ScopeCreationFailed;
+                return ErrorCodeApp.EF_CONTEXT_ERROR;
             }
         }
         /// <summary>
@@ -601,19 +602,19 @@ namespace LorraZo.DataAccess.Repositories
                 // IFavSerie interface.
                 switch (seriesType)
                 {
-                    case Enums.SeriesType.STRENGTH:
+                    case Enums.SeriesType.SERIES_STRENGTH:
                         var series1 = Context.ConceptTrainItems.Find(conceptItemID).concept_strengthserieses;
                         orderedItems = series1.OrderBy(s => s.SeqNr).ToList<IFavSerie>();
                         break;
-                    case Enums.SeriesType.CARDIO:
+                    case Enums.SeriesType.SERIES_CARDIO:
                         var series2 = Context.ConceptTrainItems.Find(conceptItemID).concept_cardioserieses;
                         orderedItems = series2.OrderBy(s => s.SeqNr).ToList<IFavSerie>();
                         break;
-                    case Enums.SeriesType.MILL:
+                    case Enums.SeriesType.SERIES_MILL:
                         var series3 = Context.ConceptTrainItems.Find(conceptItemID).concept_millserieses;
                         orderedItems = series3.OrderBy(s => s.SeqNr).ToList<IFavSerie>();
                         break;
-                    case Enums.SeriesType.FREE_MOVEMENT:
+                    case Enums.SeriesType.SERIES_MOTION:
                         var series4 = Context.ConceptMotionTrainItems.Find(conceptItemID).concept_motionserieses;
                         orderedItems = series4.OrderBy(s => s.SeqNr).ToList<IFavSerie>();
                         break;
@@ -622,19 +623,19 @@ namespace LorraZo.DataAccess.Repositories
                         orderedItems = null;
                         break;
                 }
-                return ErrorCodeApp.NoError;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException e)
             {
                 ErrorLogFile.LogException(e);
                 orderedItems = null;
-                return ErrorCodeApp.ScopeCreationFailed;
+                return ErrorCodeApp.EF_CONTEXT_ERROR;
             }
             catch (Exception e)
             {
                 ErrorLogFile.LogException(e);
                 orderedItems = null;
-                return ErrorCodeApp.ScopeCreationFailed;
+                return ErrorCodeApp.EF_CONTEXT_ERROR;
             }
         }
 
@@ -662,27 +663,27 @@ namespace LorraZo.DataAccess.Repositories
                     var err = GetOrderedConceptItemSeriesList(t.ConceptTrainItemID, st, out favSeries);
                     // If the series lookup fails, that item's series are skipped and the item
                     // itself is still removed below.
-                    if (err == ErrorCodeApp.NoError && favSeries != null)
+                    if (err == ErrorCodeApp.NONE && favSeries != null)
                     {
                         // Only strength, cardio and mill series are removed in this switch; any
                         // other type removes nothing here.
                         switch (st)
                         {
-                            case Enums.SeriesType.STRENGTH:
+                            case Enums.SeriesType.SERIES_STRENGTH:
                                 foreach (IFavSerie s in favSeries)
                                 {
                                     var serie = s as ConceptStrengthSerie;
                                     Context.ConceptStrengthSeries.Remove(serie);
                                 }
                                 break;
-                            case Enums.SeriesType.CARDIO:
+                            case Enums.SeriesType.SERIES_CARDIO:
                                 foreach (IFavSerie s in favSeries)
                                 {
                                     var serie = s as ConceptCardioSerie;
                                     Context.ConceptCardioSeries.Remove(serie);
                                 }
                                 break;
-                            case Enums.SeriesType.MILL:
+                            case Enums.SeriesType.SERIES_MILL:
                                 foreach (IFavSerie s in favSeries)
                                 {
                                     var serie = s as ConceptMillSerie;

@@ -11,6 +11,7 @@ using LorraZo.Model;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Data.Entity.Core;
 
 namespace LorraZo.DataAccess.Repositories
 {
@@ -77,19 +78,19 @@ namespace LorraZo.DataAccess.Repositories
             {
                 physios = Context.Physios.ToList();
                 
-                return ErrorCodeApp.Success;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException ex)
             {
                 ErrorLogFile.LogException(ex);
                 physios = null;
-                return ErrorCodeApp.Error7;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception ex)
             {
                 ErrorLogFile.LogException(ex);
                 physios = null;
-                return ErrorCodeApp.Error7;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
 
@@ -101,19 +102,19 @@ namespace LorraZo.DataAccess.Repositories
                 // repeated ID would make ToDictionary throw and return Error7.
                 physios = Context.Physios.ToDictionary(p => p.PhysioID, p => p.Name);
 
-                return ErrorCodeApp.Success;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException ex)
             {
                 ErrorLogFile.LogException(ex);
                 physios = null;
-                return ErrorCodeApp.Error7;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception ex)
             {
                 ErrorLogFile.LogException(ex);
                 physios = null;
-                return ErrorCodeApp.Error7;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
         #endregion

@@ -2,8 +2,8 @@
  * Turns rows of the Quantity table into display text: a name, a unit, or both. Each lookup
  * converts the QuantityID enum with QuantityIDConversion.Convert to the table key and calls Find.
  * Any exception is logged and gives an empty string, or null for the whole mapping. A unit stored
- * as empty or "-" counts as no unit. Time and TargetTime show the localized minute string in place
- * of their stored unit.
+ * as empty or "-" counts as no unit. TIME_S shows the localized minute string in place
+ * of its stored unit.
  */
 using System;
 using System.Collections.Generic;
@@ -18,6 +18,7 @@ using LorraZo.Model;
 using static LorraZo.Model.Enums;
 using static LorraZo.Controller.Logger;
 using LorraZo.StringResource;
+using System.Data.Entity.Core;
 
 namespace LorraZo.DataAccess.Repositories
 {
@@ -126,7 +127,7 @@ namespace LorraZo.DataAccess.Repositories
 
 				string result = quantity.Name;
 
-				if (quantityID == QuantityID.Time || quantityID == QuantityID.TargetTime)
+				if (quantityID == QuantityID.TIME_S || quantityID == QuantityID.TIME_S)
 				{
 					result = result + Environment.NewLine + "(" + Strings.Unit_Minute + ")";
 				}
@@ -161,7 +162,7 @@ namespace LorraZo.DataAccess.Repositories
 
 				string result = quantity.Name;
 
-				if (quantityID == QuantityID.Time || quantityID == QuantityID.TargetTime)
+				if (quantityID == QuantityID.TIME_S || quantityID == QuantityID.TIME_S)
 				{
 					result = result + " (" + Strings.Unit_Minute + ")";
 				}
@@ -194,14 +195,14 @@ namespace LorraZo.DataAccess.Repositories
                     return "";
                 }
 
-                // The checks run in order. Time and TargetTime give the minute string, and Reps
+                // The checks run in order. TIME_S gives the minute string, and REPS
                 // gives the localized Quantity_Reps string whatever its stored unit. Other
                 // quantities give their stored unit, and an empty string when they have none.
-                if (quantityID == QuantityID.Time || quantityID == QuantityID.TargetTime)
+                if (quantityID == QuantityID.TIME_S || quantityID == QuantityID.TIME_S)
                 {
                     return Strings.Unit_Minute;
                 }
-                else if (quantityID == QuantityID.Reps)
+                else if (quantityID == QuantityID.REPS)
                 {
                     return Strings.Quantity_Reps;
                 }

@@ -19,6 +19,7 @@ using LorraZo.DataAccess.Interfaces;
 using LorraZo.DataAccess.Model;
 using static LorraZo.Controller.Logger;
 using LorraZo.Model;
+using System.Data.Entity.Core;
 using static LorraZo.Model.Enums;
 
 namespace LorraZo.DataAccess.Repositories
@@ -50,19 +51,19 @@ namespace LorraZo.DataAccess.Repositories
                     ExerciseID = q.ExerciseID,
                 }).ToList<QuickstartName>();
 
-                return ErrorCodeApp.Success;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException ex)
             {
                 ErrorLogFile.LogException(ex);
                 quickstartNames = null;
-                return ErrorCodeApp.DBAccessError;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception ex)
             {
                 ErrorLogFile.LogException(ex);
                 quickstartNames = null;
-                return ErrorCodeApp.DBAccessError;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
 
@@ -73,19 +74,19 @@ namespace LorraZo.DataAccess.Repositories
 				// Loads every template as a full entity tracked by the context; an empty table
 				// gives an empty list, not null.
 				quickstarts = this.Context.QuickstartTrainItems.ToList();
-				return ErrorCodeApp.Success;
+				return ErrorCodeApp.NONE;
 			}
 			catch (EntityException ex)
 			{
 				ErrorLogFile.LogException(ex);
 				quickstarts = null;
-				return ErrorCodeApp.DBAccessError;
+				return ErrorCodeApp.EF_CONNECT_FAIL;
 			}
 			catch (Exception ex)
 			{
 				ErrorLogFile.LogException(ex);
 				quickstarts = null;
-				return ErrorCodeApp.DBAccessError;
+				return ErrorCodeApp.EF_CONNECT_FAIL;
 			}
 		}
 
@@ -95,7 +96,7 @@ namespace LorraZo.DataAccess.Repositories
 			if (quickstartID <= 0)
 			{
 				quickstart = null;
-				return ErrorCodeApp.Success;
+				return ErrorCodeApp.NONE;
 			}
 
 			try
@@ -103,19 +104,19 @@ namespace LorraZo.DataAccess.Repositories
 				// Find looks in the context's already loaded entities before querying, and gives
 				// null when no row has that key.
 				quickstart = this.Context.QuickstartTrainItems.Find(quickstartID);
-				return ErrorCodeApp.Success;
+				return ErrorCodeApp.NONE;
 			}
 			catch (EntityException ex)
 			{
 				ErrorLogFile.LogException(ex);
 				quickstart = null;
-				return ErrorCodeApp.DBAccessError;
+				return ErrorCodeApp.EF_CONNECT_FAIL;
 			}
 			catch (Exception ex)
 			{
 				ErrorLogFile.LogException(ex);
 				quickstart = null;
-				return ErrorCodeApp.DBAccessError;
+				return ErrorCodeApp.EF_CONNECT_FAIL;
 			}
 		}
         
@@ -131,7 +132,7 @@ namespace LorraZo.DataAccess.Repositories
 			{
 				ErrorLogFile.LogRaw("Precondition FAILED: " + this + ": GetOrderedSeriesList(): quickstartID=" + quickstartID);
 				orderedItems = null;
-				return ErrorCodeApp.Success;
+				return ErrorCodeApp.NONE;
 			}
 
 			QuickstartTrainItem item = this.Context.QuickstartTrainItems.Find(quickstartID);
@@ -140,23 +141,23 @@ namespace LorraZo.DataAccess.Repositories
 			if (item == null)
 			{
 				orderedItems = null;
-				return ErrorCodeApp.Success;
+				return ErrorCodeApp.NONE;
 			}
 
 			try
 			{
 				switch (seriesType)
 				{
-					case SeriesType.Strength:
+					case SeriesType.SERIES_STRENGTH:
                         orderedItems = new List<IFavSerie>(item.quickstart_strengthserieses.OrderBy(s => s.SeqNr));
 						break;
-					case SeriesType.Cardio:
+					case SeriesType.SERIES_CARDIO:
 						orderedItems = new List<IFavSerie>(item.quickstart_cardioserieses.OrderBy(s => s.SeqNr));
 						break;
-					case SeriesType.MSH:
+					case SeriesType.SERIES_MILL:
 						orderedItems = new List<IFavSerie>(item.quickstart_millserieses.OrderBy(s => s.SeqNr));
 						break;
-                    case SeriesType.Motion:
+                    case SeriesType.SERIES_MOTION:
                         orderedItems = new List<IFavSerie>(item.quickstart_motionserieses.OrderBy(s => s.SeqNr));
                         break;
 					// A series type not handled above also gives Success with a null list.
@@ -165,19 +166,19 @@ namespace LorraZo.DataAccess.Repositories
 						break;
 				}
 
-				return ErrorCodeApp.Success;
+				return ErrorCodeApp.NONE;
 			}
 			catch (EntityException ex)
 			{
 				ErrorLogFile.LogException(ex);
 				orderedItems = null;
-				return ErrorCodeApp.DBAccessError;
+				return ErrorCodeApp.EF_CONNECT_FAIL;
 			}
 			catch (Exception ex)
 			{
 				ErrorLogFile.LogException(ex);
 				orderedItems = null;
-				return ErrorCodeApp.DBAccessError;
+				return ErrorCodeApp.EF_CONNECT_FAIL;
 			}
 		}
 

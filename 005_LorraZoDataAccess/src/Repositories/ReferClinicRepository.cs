@@ -12,6 +12,7 @@ using static LorraZo.Controller.Logger;
 using LorraZo.DataAccess.Interfaces;
 using LorraZo.DataAccess.Model;
 using LorraZo.Model;
+using System.Data.Entity.Core;
 
 namespace LorraZo.DataAccess.Repositories
 {
@@ -64,19 +65,19 @@ namespace LorraZo.DataAccess.Repositories
                 // list with Success, not null.
                 clinics = Context.ReferClinics.ToList();
 
-                return ErrorCodeApp.Success;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException ex)
             {
                 ErrorLogFile.LogException(ex);
                 clinics = null;
-                return ErrorCodeApp.Error7;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception ex)
             {
                 ErrorLogFile.LogException(ex);
                 clinics = null;
-                return ErrorCodeApp.Error7;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
 
@@ -88,19 +89,19 @@ namespace LorraZo.DataAccess.Repositories
                 // throw and the method would return Error7 with clinics set to null.
                 clinics = Context.ReferClinics.ToDictionary(r => r.ReferClinicID, r => r);
 
-                return ErrorCodeApp.Success;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException ex)
             {
                 ErrorLogFile.LogException(ex);
                 clinics = null;
-                return ErrorCodeApp.Error7;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception ex)
             {
                 ErrorLogFile.LogException(ex);
                 clinics = null;
-                return ErrorCodeApp.Error7;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
         #endregion

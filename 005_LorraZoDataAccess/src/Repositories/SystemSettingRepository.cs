@@ -10,6 +10,7 @@ using static LorraZo.Controller.Logger;
 using System;
 using System.Data;
 using System.Data.Entity;
+using System.Data.Entity.Core;
 
 namespace LorraZo.DataAccess.Repositories
 {

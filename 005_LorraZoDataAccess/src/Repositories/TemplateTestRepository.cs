@@ -15,6 +15,7 @@ using static LorraZo.Controller.Logger;
 using LorraZo.DataAccess.Interfaces;
 using LorraZo.DataAccess.Model;
 using LorraZo.Model;
+using System.Data.Entity.Core;
 
 namespace LorraZo.DataAccess.Repositories
 {
@@ -32,7 +33,7 @@ namespace LorraZo.DataAccess.Repositories
         {
             // An id of zero or below counts as no template: it gives Success with a null list, not
             // an empty one, without touching the database.
-            if (testID <= 0) { exerIDs = null; return ErrorCodeApp.Success; }
+            if (testID <= 0) { exerIDs = null; return ErrorCodeApp.NONE; }
             try
             {
                 // Reads the links through the template's navigation collection instead of querying
@@ -41,19 +42,19 @@ namespace LorraZo.DataAccess.Repositories
                 // Example: a template linked to exercises 3 and 7 gives a list holding 3 and 7; a
                 // template with no links gives an empty list.
                 exerIDs = exercises.Select(t => t.ExerciseID).ToList();
-                return ErrorCodeApp.Success;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException entityex)
             {
                 ErrorLogFile.LogException(entityex);
                 exerIDs = null;
-                return ErrorCodeApp.DatabaseError;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception ex)
             {
                 ErrorLogFile.LogException(ex);
                 exerIDs = null;
-                return ErrorCodeApp.DatabaseError;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
 
@@ -61,24 +62,24 @@ namespace LorraZo.DataAccess.Repositories
         {
             // Same rule as GetExerciseIDList: an id of zero or below returns Success with a null
             // list.
-            if (testID <= 0) { extraIDs = null; return ErrorCodeApp.Success; }
+            if (testID <= 0) { extraIDs = null; return ErrorCodeApp.NONE; }
             try
             {
                 var exercises = this.Context.TemplateTests.Find(testID).templatetest_extratests;
                 extraIDs = exercises.Select(t => t.ExtraTestID).ToList();
-                return ErrorCodeApp.Success;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException entityex)
             {
                 ErrorLogFile.LogException(entityex);
                 extraIDs = null;
-                return ErrorCodeApp.DatabaseError;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception ex)
             {
                 ErrorLogFile.LogException(ex);
                 extraIDs = null;
-                return ErrorCodeApp.DatabaseError;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
 
@@ -112,19 +113,19 @@ namespace LorraZo.DataAccess.Repositories
                 // ToList<IPhysicalTest> casts each TemplateTest to IPhysicalTest, and loads them
                 // without the Include calls used by the overrides.
                 tests = this.Context.TemplateTests.ToList<IPhysicalTest>();
-                return ErrorCodeApp.Success;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException entityex)
             {
                 ErrorLogFile.LogException(entityex);
                 tests = null;
-                return ErrorCodeApp.DatabaseError;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception ex)
             {
                 ErrorLogFile.LogException(ex);
                 tests = null;
-                return ErrorCodeApp.DatabaseError;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
 

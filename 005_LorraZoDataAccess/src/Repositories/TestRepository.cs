@@ -49,7 +49,7 @@ namespace LorraZo.DataAccess.Repositories
                 lstCardioTests = Context.CardioTests.Where(e => machineIDs.Contains(e.MachineID)).OrderBy(e => e.ExerciseID).ToList();
                 return lstCardioTests;
             }
-            catch (System.Data.EntityException exE)
+            catch (System.Data.Entity.Core.EntityException exE)
             {
                 ErrorLogFile.LogException(exE);
                 // Null means failure here, unlike an empty list, which means no tests.
@@ -70,7 +70,7 @@ namespace LorraZo.DataAccess.Repositories
                 // database, and returns null for an unknown ID.
                 return Context.CardioTests.Find(exerciseID);
             }
-            catch (System.Data.EntityException exE)
+            catch (System.Data.Entity.Core.EntityException exE)
             {
                 ErrorLogFile.LogException(exE);
                 return null;
@@ -89,7 +89,7 @@ namespace LorraZo.DataAccess.Repositories
                 // Covers every cardio test, including those on machines not in the gym.
                 return Context.CardioTests.ToDictionary(e => e.ExerciseID, e => e.MachineID);
             }
-            catch (System.Data.EntityException exE)
+            catch (System.Data.Entity.Core.EntityException exE)
             {
                 ErrorLogFile.LogException(exE);
                 return null;
@@ -116,7 +116,7 @@ namespace LorraZo.DataAccess.Repositories
                 mapping = ctests.Select(e => new { ID = e.ExerciseID, Quant = e.machine.machine_quantities.Where(q => q.MachineID == e.MachineID && q.QuantityID == e.QuantityPrimary).FirstOrDefault() }).ToDictionary(a => a.ID, a => a.Quant);
                 return mapping;
             }
-            catch (System.Data.EntityException exE)
+            catch (System.Data.Entity.Core.EntityException exE)
             {
                 ErrorLogFile.LogException(exE);
                 return null;
@@ -140,7 +140,7 @@ namespace LorraZo.DataAccess.Repositories
                 .ToDictionary(a => a.ID, a => SeriesTypeConversion.Convert(a.Series));
                 return mapping;
             }
-            catch (System.Data.EntityException exE)
+            catch (System.Data.Entity.Core.EntityException exE)
             {
                 ErrorLogFile.LogException(exE);
                 return null;
@@ -163,7 +163,7 @@ namespace LorraZo.DataAccess.Repositories
                 string name = cardioTest.Name + " (" + cardioTest.machine.Name + ")";
                 return name;
             }
-            catch (System.Data.EntityException exE)
+            catch (System.Data.Entity.Core.EntityException exE)
             {
                 ErrorLogFile.LogException(exE);
                 return "";
@@ -191,7 +191,7 @@ namespace LorraZo.DataAccess.Repositories
                     return cardioTest.InGym == 1;
                 return false;
             }
-            catch (System.Data.EntityException exE)
+            catch (System.Data.Entity.Core.EntityException exE)
             {
                 ErrorLogFile.LogException(exE);
                 return false;
@@ -228,7 +228,7 @@ namespace LorraZo.DataAccess.Repositories
                     name += " (" + exerLongName + ")";
                 return name;
             }
-            catch (System.Data.EntityException exE)
+            catch (System.Data.Entity.Core.EntityException exE)
             {
                 ErrorLogFile.LogException(exE);
                 return "";
@@ -255,7 +255,7 @@ namespace LorraZo.DataAccess.Repositories
                     return 0;
                 return strengthTest.DefaultTestResult;
             }
-            catch (System.Data.EntityException exE)
+            catch (System.Data.Entity.Core.EntityException exE)
             {
                 ErrorLogFile.LogException(exE);
                 return 0;
@@ -276,21 +276,21 @@ namespace LorraZo.DataAccess.Repositories
                 // An unknown machineID leaves machine null, and the CategoryID access throws, so
                 // the catch returns null rather than an empty list. Machines of any other category
                 // get the empty list.
-                if (MachineCategory.Convert(machine.CategoryID) == TypeDevice.StrengthMachine)
+                if (MachineCategory.Convert(machine.CategoryID) == TypeDevice.STRENGTH)
                 {
                     // Strength exercises qualify only when they are in the gym and their secondary
                     // quantity is Weight.
-                    ids = machine.exercises.Where(e => e.InGym == 1 && e.QuantitySecondaryEnum == QuantityID.Weight)
+                    ids = machine.exercises.Where(e => e.InGym == 1 && e.QuantitySecondaryEnum == QuantityID.F_KG)
                     .Select(e => e.ExerciseID).ToList();
                 }
-                else if (MachineCategory.Convert(machine.CategoryID) == TypeDevice.CardioMachine)
+                else if (MachineCategory.Convert(machine.CategoryID) == TypeDevice.CARDIO)
                 {
                     // Cardio machines list their in-gym cardio tests instead of exercises.
                     ids = machine.cardiotests.Where(e => e.InGym == 1).Select(e => e.ExerciseID).ToList();
                 }
                 return ids;
             }
-            catch (System.Data.EntityException exE)
+            catch (System.Data.Entity.Core.EntityException exE)
             {
                 ErrorLogFile.LogException(exE);
                 return null;
@@ -317,7 +317,7 @@ namespace LorraZo.DataAccess.Repositories
                 }
                 return test.ShortName;
             }
-            catch (System.Data.EntityException exE)
+            catch (System.Data.Entity.Core.EntityException exE)
             {
                 ErrorLogFile.LogException(exE);
                 return "";
@@ -341,7 +341,7 @@ namespace LorraZo.DataAccess.Repositories
                     // other categories get no entry.
                     switch (MachineCategory.Convert(st.machine.CategoryID))
                     {
-                        case TypeDevice.StrengthMachine :
+                        case TypeDevice.STRENGTH :
                             // Each call finds the exercise again by ID and catches its own errors,
                             // so one failing exercise gets an empty string instead of aborting the
                             // whole mapping.
@@ -361,7 +361,7 @@ namespace LorraZo.DataAccess.Repositories
                 }
                 return mapping;
             }
-            catch (System.Data.EntityException exE)
+            catch (System.Data.Entity.Core.EntityException exE)
             {
                 ErrorLogFile.LogException(exE);
                 return null;

@@ -13,6 +13,7 @@ using System.Linq;
 using LorraZo.DataAccess.Interfaces;
 using static LorraZo.Controller.Logger;
 using System.Data;
+using System.Data.Entity.Core;
 
 namespace LorraZo.DataAccess.Repositories
 {
@@ -202,7 +203,7 @@ namespace LorraZo.DataAccess.Repositories
             {
                 ErrorLogFile.LogRaw("Precondition FAILED: " + this.ToString() + ": GetDateOrderedTestResultsByIndID(): indID=" + indID);
                 orderedTests = null;
-                return LorraZo.Model.ErrorCodeApp.Success;
+                return LorraZo.Model.ErrorCodeApp.NONE;
             }
 
             try
@@ -210,19 +211,19 @@ namespace LorraZo.DataAccess.Repositories
                 // An indication with no tests yields an empty list, not null; the results are
                 // sorted ascending, so the oldest comes first.
                 orderedTests = (from t in Context.TestResults where t.IndicationID == indID orderby t.DoneDate select t).ToList();
-                return LorraZo.Model.ErrorCodeApp.Success;
+                return LorraZo.Model.ErrorCodeApp.NONE;
             }
             catch (EntityException e)
             {
                 ErrorLogFile.LogException(e);
                 orderedTests = null;
-                return LorraZo.Model.ErrorCodeApp.DBFailure;
+                return LorraZo.Model.ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception e)
             {
                 ErrorLogFile.LogException(e);
                 orderedTests = null;
-                return LorraZo.Model.ErrorCodeApp.DBFailure;
+                return LorraZo.Model.ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
 
@@ -236,7 +237,7 @@ namespace LorraZo.DataAccess.Repositories
             {
                 ErrorLogFile.LogRaw("Precondition FAILED: " + this.ToString() + ": GetDateOrderedTestResultsByPatientID(): patientID=" + patientID);
                 orderedTests = null;
-                return LorraZo.Model.ErrorCodeApp.Success;
+                return LorraZo.Model.ErrorCodeApp.NONE;
             }
 
             try
@@ -247,19 +248,19 @@ namespace LorraZo.DataAccess.Repositories
                 // than grouped per indication; a patient without indications gets an empty list
                 // and Success.
                 orderedTests = (from t in Context.TestResults where indIDs.Contains(t.IndicationID) orderby t.DoneDate select t).ToList();
-                return LorraZo.Model.ErrorCodeApp.Success;
+                return LorraZo.Model.ErrorCodeApp.NONE;
             }
             catch (EntityException e)
             {
                 ErrorLogFile.LogException(e);
                 orderedTests = null;
-                return LorraZo.Model.ErrorCodeApp.DBFailure;
+                return LorraZo.Model.ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception e)
             {
                 ErrorLogFile.LogException(e);
                 orderedTests = null;
-                return LorraZo.Model.ErrorCodeApp.DBFailure;
+                return LorraZo.Model.ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
 
@@ -390,7 +391,7 @@ namespace LorraZo.DataAccess.Repositories
             if (testID <= 0)
             {
                 exerIDs = null;
-                return LorraZo.Model.ErrorCodeApp.Success;
+                return LorraZo.Model.ErrorCodeApp.NONE;
             }
             try
             {
@@ -405,19 +406,19 @@ namespace LorraZo.DataAccess.Repositories
                 exerIDs.AddRange(Context.TestResults.Find(testID).cardiotest_results.Select(t => t.ExerciseID).ToList());
                 exerIDs.AddRange(Context.TestResults.Find(testID).milltest_results.Select(t => t.ExerciseID).ToList());
                 exerIDs.AddRange(Context.TestResults.Find(testID).motiontest_results.Select(t => t.ExerciseID).ToList());
-                return LorraZo.Model.ErrorCodeApp.Success;
+                return LorraZo.Model.ErrorCodeApp.NONE;
             }
             catch (EntityException e)
             {
                 ErrorLogFile.LogException(e);
                 exerIDs = null;
-                return LorraZo.Model.ErrorCodeApp.DBFailure;
+                return LorraZo.Model.ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception e)
             {
                 ErrorLogFile.LogException(e);
                 exerIDs = null;
-                return LorraZo.Model.ErrorCodeApp.DBFailure;
+                return LorraZo.Model.ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
 
@@ -431,7 +432,7 @@ namespace LorraZo.DataAccess.Repositories
             if (testID <= 0)
             {
                 extraIDs = null;
-                return LorraZo.Model.ErrorCodeApp.Success;
+                return LorraZo.Model.ErrorCodeApp.NONE;
             }
             try
             {
@@ -441,19 +442,19 @@ namespace LorraZo.DataAccess.Repositories
                 // The IDs keep the collection's own order; no sorting is applied, unlike
                 // GetOrderedExtraTestResults.
                 extraIDs = t.Select(e => e.ExtraTestID).ToList();
-                return LorraZo.Model.ErrorCodeApp.Success;
+                return LorraZo.Model.ErrorCodeApp.NONE;
             }
             catch (EntityException e)
             {
                 ErrorLogFile.LogException(e);
                 extraIDs = null;
-                return LorraZo.Model.ErrorCodeApp.DBFailure;
+                return LorraZo.Model.ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception e)
             {
                 ErrorLogFile.LogException(e);
                 extraIDs = null;
-                return LorraZo.Model.ErrorCodeApp.DBFailure;
+                return LorraZo.Model.ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
     }

@@ -15,6 +15,7 @@ using LorraZo.Model;
 using static LorraZo.Model.Enums;
 using LorraZo.DataAccess.Model;
 using System.Data;
+using System.Data.Entity.Core;
 
 
 namespace LorraZo.DataAccess.Repositories
@@ -35,8 +36,8 @@ namespace LorraZo.DataAccess.Repositories
             try
             {
                 // The key is the enum member's name, so
-                // TrainingDefaultEnum.DefaultTrainTargetBasis looks up the row
-                // "DefaultTrainTargetBasis". Renaming an enum member breaks the lookup.
+                // TrainingDefaultEnum.STRENGTH_TRAIN_BASE looks up the row
+                // "STRENGTH_TRAIN_BASE". Renaming an enum member breaks the lookup.
                 var settingValue = Context.TrainingDefaults.Find(settingName.ToString());
                 return settingValue;
             }
@@ -105,7 +106,7 @@ namespace LorraZo.DataAccess.Repositories
             {
                 // GetTrainingDefaultValue catches and logs its own exceptions and returns 0, so
                 // this wrapper normally returns exactly what that method returns.
-                return GetTrainingDefaultValue(TrainingDefaultEnum.StrengthTrainRelativeValue);
+                return GetTrainingDefaultValue(TrainingDefaultEnum.STRENGTH_TARGET_PERC);
             }
             catch (EntityException exception)
             {
@@ -129,19 +130,19 @@ namespace LorraZo.DataAccess.Repositories
                 switch (machineID)
                 {
                     case 50: //escape, normal cardio machine
-                        val = GetTrainingDefaultValue(TrainingDefaultEnum.HRNormalMaxRelativeValue);
+                        val = GetTrainingDefaultValue(TrainingDefaultEnum.MOTION_PERC_MAX_HR);
                         break;
                     case 26: //g4, cardio machine
-                        val = GetTrainingDefaultValue(TrainingDefaultEnum.HRG4MaxRelativeValue);
+                        val = GetTrainingDefaultValue(TrainingDefaultEnum.MILL_PERC_MAX_HR);
                         break;
                     case 100: //talent 1
                     case 101: //talent 2
                     case 102: //talent 3
-                        val = GetTrainingDefaultValue(TrainingDefaultEnum.HRTalentMaxRelativeValue);
+                        val = GetTrainingDefaultValue(TrainingDefaultEnum.BIKE_PERC_MAX_HR);
                         break;
                     case 130: //rczx 1
                     case 131: //rczx 2
-                        val = GetTrainingDefaultValue(TrainingDefaultEnum.HRRczxMaxRelativeValue);
+                        val = GetTrainingDefaultValue(TrainingDefaultEnum.STEP_PERC_MAX_HR);
                         break;
                 }
             }
@@ -167,11 +168,11 @@ namespace LorraZo.DataAccess.Repositories
                 // Only Speed and Curve have treadmill defaults, so any other quantity returns 0.
                 switch (quan)
                 {
-                    case QuantityID.Speed:
-                        val = GetTrainingDefaultValue(TrainingDefaultEnum.StrengthTreadmillSpeedDefault);
+                    case QuantityID.V_KMH:
+                        val = GetTrainingDefaultValue(TrainingDefaultEnum.STRENGTH_TREADMILL_SPEED);
                         break;
-                    case QuantityID.Curve:
-                        val = GetTrainingDefaultValue(TrainingDefaultEnum.StrengthTreadmillInclineDefault);
+                    case QuantityID.ANGLE_PERC:
+                        val = GetTrainingDefaultValue(TrainingDefaultEnum.STRENGTH_TREADMILL_INCLINE);
                         break;
 
                 }
@@ -197,36 +198,36 @@ namespace LorraZo.DataAccess.Repositories
             {
                 // Curve is checked before the machine ID, so every machine, even an ID not listed
                 // below, gets the same generic incline default.
-                if (quan == QuantityID.Curve)
+                if (quan == QuantityID.ANGLE_PERC)
                 {
-                    val = GetTrainingDefaultValue(TrainingDefaultEnum.GenericCardioTreadingInclineDefault);
+                    val = GetTrainingDefaultValue(TrainingDefaultEnum.CARDIO_INCLINE);
                     return val;
                 }
                 // The same quantity can map to different settings per machine. For example,
-                // machine 50 with Frequency gives EscCardioTreadSpeedDefault, but machine 130 with
-                // Frequency gives RczxCardioOarFrequencyDefault. Any machine and quantity pair not
+                // machine 50 with Frequency gives MOTION_SPEED, but machine 130 with
+                // Frequency gives STEP_FREQUENCY. Any machine and quantity pair not
                 // listed returns 0.
                 switch (machineID)
                 {
                     case 50: //escape, normal cardio machine               
                         switch (quan)
                         {
-                        case QuantityID.Resistance:
-                            val = GetTrainingDefaultValue(TrainingDefaultEnum.EscCardioBikePowerDefault);
+                        case QuantityID.F_KG:
+                            val = GetTrainingDefaultValue(TrainingDefaultEnum.MOTION_RESISTANCE);
                             break;
-                        case QuantityID.Frequency:
-                            val = GetTrainingDefaultValue(TrainingDefaultEnum.EscCardioTreadSpeedDefault);
+                        case QuantityID.V_KMH:
+                            val = GetTrainingDefaultValue(TrainingDefaultEnum.MOTION_SPEED);
                             break;
-                        case QuantityID.Incline:
-                            val = GetTrainingDefaultValue(TrainingDefaultEnum.EscCardioTreadInclDefault);
+                        case QuantityID.ANGLE_PERC:
+                            val = GetTrainingDefaultValue(TrainingDefaultEnum.MOTION_INCLINE);
                             break;
                     }
                         break;
                     case 26: //g4, cardio machine
                         switch (quan)
                         {
-                            case QuantityID.Resistance:
-                                val = GetTrainingDefaultValue(TrainingDefaultEnum.GtCardioSkiResistanceDefault);
+                            case QuantityID.F_KG:
+                                val = GetTrainingDefaultValue(TrainingDefaultEnum.MILL_RESISTANCE);
                                 break;
                         }
                         break;
@@ -235,14 +236,14 @@ namespace LorraZo.DataAccess.Repositories
                     case 102: //talent 3
                         switch (quan)
                         {
-                            case QuantityID.Curve1:
-                                val = GetTrainingDefaultValue(TrainingDefaultEnum.TalentCardioPullRopeForceDefault);
+                            case QuantityID.TORQUE_NM:
+                                val = GetTrainingDefaultValue(TrainingDefaultEnum.BIKE_TORQUE);
                                 break;
-                            case QuantityID.Power1:
-                                val = GetTrainingDefaultValue(TrainingDefaultEnum.TalentCardioPedalForceDefault);
+                            case QuantityID.POWER_W:
+                                val = GetTrainingDefaultValue(TrainingDefaultEnum.BIKE_POWER);
                                 break;
-                            case QuantityID.Speed1:
-                                val = GetTrainingDefaultValue(TrainingDefaultEnum.TalentCardioWalkSpeedDefault);
+                            case QuantityID.V_KMH:
+                                val = GetTrainingDefaultValue(TrainingDefaultEnum.BIKE_SPEED);
                                 break;
                         }
                         break;
@@ -250,11 +251,11 @@ namespace LorraZo.DataAccess.Repositories
                     case 131: //rczx 2
                         switch (quan)
                         {
-                            case QuantityID.Power:
-                                val = GetTrainingDefaultValue(TrainingDefaultEnum.RczxCardioForceDefault);
+                            case QuantityID.LEVEL:
+                                val = GetTrainingDefaultValue(TrainingDefaultEnum.STEP_LEVEL);
                                 break;
-                            case QuantityID.Frequency:
-                                val = GetTrainingDefaultValue(TrainingDefaultEnum.RczxCardioOarFrequencyDefault);
+                            case QuantityID.V_STEPPM:
+                                val = GetTrainingDefaultValue(TrainingDefaultEnum.STEP_FREQUENCY);
                                 break;
                         }
                         break;
@@ -275,7 +276,7 @@ namespace LorraZo.DataAccess.Repositories
 
         public LorraZo.Model.Enums.TrainingTargetBasis GetDefaultStrengthTrainBaseValue()
         {
-            int setVal = GetTrainingDefaultValue(TrainingDefaultEnum.DefaultTrainTargetBasis);
+            int setVal = GetTrainingDefaultValue(TrainingDefaultEnum.STRENGTH_TRAIN_BASE);
 
             // In the default unchecked context the sbyte cast keeps only the low 8 bits, so a
             // stored 300 becomes 44. A missing row passes 0 to Convert.
@@ -286,7 +287,7 @@ namespace LorraZo.DataAccess.Repositories
         {
             // The same lookup and sbyte narrowing apply as for the strength basis, but this reads
             // the heart-rate training basis row.
-            int setVal = GetTrainingDefaultValue(TrainingDefaultEnum.DefaultHRTrainTargetBasis);
+            int setVal = GetTrainingDefaultValue(TrainingDefaultEnum.HR_TRAIN_BASE);
 
             return LorraZo.Model.TrainingTargetBasis.Convert((sbyte)setVal);
         }
@@ -295,7 +296,7 @@ namespace LorraZo.DataAccess.Repositories
         {
             // The stored integer is narrowed to sbyte in the same way before being converted into
             // a client adjustment value. A missing row or a failed lookup passes 0.
-            int setVal = GetTrainingDefaultValue(TrainingDefaultEnum.DefaultTrainClientAdjust);
+            int setVal = GetTrainingDefaultValue(TrainingDefaultEnum.TRAIN_CLIENT_ADJUST);
 
             return LorraZo.Model.TrainingClientAdjustment.Convert((sbyte)setVal);
         }

@@ -12,6 +12,7 @@ using LorraZo.DataAccess.Model;
 using LorraZo.Model;
 using System.Data;
 using System.Data.Entity;
+using System.Data.Entity.Core;
 using static LorraZo.Controller.Logger;
 
 namespace LorraZo.DataAccess.Repositories
@@ -37,19 +38,19 @@ namespace LorraZo.DataAccess.Repositories
                 // Uses the ProtCardios set of the context, which holds the same type as the
                 // inherited dbSet, and loads the whole table in one query.
                 protCardios = this.Context.ProtCardios.ToList();
-                return ErrorCodeApp.Success;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException entityex)
             {
                 ErrorLogFile.LogException(entityex);
                 protCardios = null;
-                return ErrorCodeApp.DatabaseError;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception ex)
             {
                 ErrorLogFile.LogException(ex);
                 protCardios = null;
-                return ErrorCodeApp.DatabaseError;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
 
@@ -60,19 +61,19 @@ namespace LorraZo.DataAccess.Repositories
                 // Find checks tracked entities first and then queries by protID as the single key
                 // value, so it works only while the protocol id is the whole key of that table.
                 protDefault = this.Context.ProtCardioDefs.Find(protID);
-                return ErrorCodeApp.Success;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException entityex)
             {
                 ErrorLogFile.LogException(entityex);
                 protDefault = null;
-                return ErrorCodeApp.DatabaseError;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception ex)
             {
                 ErrorLogFile.LogException(ex);
                 protDefault = null;
-                return ErrorCodeApp.DatabaseError;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
 
@@ -83,19 +84,19 @@ namespace LorraZo.DataAccess.Repositories
                 // Same lookup against the limits set, run as its own query, so a caller needing
                 // both defaults and limits makes two calls and checks two codes.
                 protLimit = this.Context.ProtCardioLimits.Find(protID);
-                return ErrorCodeApp.Success;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException entityex)
             {
                 ErrorLogFile.LogException(entityex);
                 protLimit = null;
-                return ErrorCodeApp.DatabaseError;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception ex)
             {
                 ErrorLogFile.LogException(ex);
                 protLimit = null;
-                return ErrorCodeApp.DatabaseError;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
     }

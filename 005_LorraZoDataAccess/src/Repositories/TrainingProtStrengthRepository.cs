@@ -14,6 +14,7 @@ using System.Data.Entity.Infrastructure;
 using LorraZo.DataAccess.Model;
 using LorraZo.DataAccess.Interfaces;
 using LorraZo.Model;
+using System.Data.Entity.Core;
 using static LorraZo.Model.Enums;
 using static LorraZo.Controller.Logger;
 
@@ -37,19 +38,19 @@ namespace LorraZo.DataAccess.Repositories
 			{
 				// Loads every protocol as a tracked entity; an empty table gives an empty list.
 				protStrengths = this.Context.ProtStrengths.ToList();
-				return ErrorCodeApp.Success;
+				return ErrorCodeApp.NONE;
 			}
 			catch (EntityException ex)
 			{
 				ErrorLogFile.LogException(ex);
 				protStrengths = null;
-				return ErrorCodeApp.DBAccessError;
+				return ErrorCodeApp.EF_CONNECT_FAIL;
 			}
 			catch (Exception ex)
 			{
 				ErrorLogFile.LogException(ex);
 				protStrengths = null;
-				return ErrorCodeApp.DBAccessError;
+				return ErrorCodeApp.EF_CONNECT_FAIL;
 			}
 		}
 
@@ -60,19 +61,19 @@ namespace LorraZo.DataAccess.Repositories
 				// Find gives null for an ID that has no defaults row, and that still counts as
 				// Success, so callers must check the value.
 				protDefault = this.Context.ProtStrengthDefs.Find(protID);
-				return ErrorCodeApp.Success;
+				return ErrorCodeApp.NONE;
 			}
 			catch (EntityException ex)
 			{
 				ErrorLogFile.LogException(ex);
 				protDefault = null;
-				return ErrorCodeApp.DBAccessError;
+				return ErrorCodeApp.EF_CONNECT_FAIL;
 			}
 			catch (Exception ex)
 			{
 				ErrorLogFile.LogException(ex);
 				protDefault = null;
-				return ErrorCodeApp.DBAccessError;
+				return ErrorCodeApp.EF_CONNECT_FAIL;
 			}
 		}
 
@@ -83,19 +84,19 @@ namespace LorraZo.DataAccess.Repositories
 				// Limits are kept in their own table under the same protocol ID; a missing row
 				// again gives Success with null.
 				protLimit = this.Context.ProtStrengthLimits.Find(protID);
-				return ErrorCodeApp.Success;
+				return ErrorCodeApp.NONE;
 			}
 			catch (EntityException ex)
 			{
 				ErrorLogFile.LogException(ex);
 				protLimit = null;
-				return ErrorCodeApp.DBAccessError;
+				return ErrorCodeApp.EF_CONNECT_FAIL;
 			}
 			catch (Exception ex)
 			{
 				ErrorLogFile.LogException(ex);
 				protLimit = null;
-				return ErrorCodeApp.DBAccessError;
+				return ErrorCodeApp.EF_CONNECT_FAIL;
 			}
 		}
 

@@ -18,12 +18,13 @@ using LorraZo.Model;
 using static LorraZo.Model.Enums;
 using System.Data;
 using LorraZo.Model;
+using System.Data.Entity.Core;
 
 namespace LorraZo.DataAccess.Repositories
 {
     /// <summary>
     /// Repository for Training entities, built on GenericRepository, which supplies Context. The
-    /// switch statements below map SeriesType to storage: Krachtmeting, Cardio and Molen series
+    /// switch statements below map SeriesType to storage: SERIES_STRENGTH, SERIES_CARDIO and SERIES_MILL series
     /// hang off a TrainingItem as strength_serieses, cardio_serieses and mill_serieses. Motion
     /// series hang off a MotionTrainingItem as motion_serieses.
     /// </summary>
@@ -49,12 +50,12 @@ namespace LorraZo.DataAccess.Repositories
             if (trainingID <= 0)
             {
                 exists = false;
-                return ErrorCodeApp.OK;
+                return ErrorCodeApp.NONE;
             }
             try
             {
                 exists = (Context.Trainings.Find(trainingID) != null);
-                return ErrorCodeApp.OK;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException e)
             {
@@ -62,13 +63,13 @@ namespace LorraZo.DataAccess.Repositories
                 // this class: the exception is logged and the method's failure value is returned.
                 ErrorLogFile.LogException(e);
                 exists = false;
-                return ErrorCodeApp.DatabaseError;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception e)
             {
                 ErrorLogFile.LogException(e);
                 exists = false;
-                return ErrorCodeApp.DatabaseError;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
 
@@ -151,28 +152,28 @@ namespace LorraZo.DataAccess.Repositories
                     // When the series lookup does not return OK, or returns no list, this item's
                     // series are left alone, but the item itself is still removed in the next
                     // loop.
-                    if ((errCode == ErrorCodeApp.OK) && (orderedSeries != null))
+                    if ((errCode == ErrorCodeApp.NONE) && (orderedSeries != null))
                         switch (ST)
                         {
-                            case SeriesType.Krachtmeting:
+                            case SeriesType.SERIES_STRENGTH:
                                 foreach (IFavSerie serie in orderedSeries)
                                 {
                                     // The cast depends on GetOrderedSeriesList having filled the
-                                    // list from strength_serieses for Krachtmeting. Each case
+                                    // list from strength_serieses for SERIES_STRENGTH. Each case
                                     // below pairs the collection read for that type with the
                                     // matching DbSet.
                                     StrengthSerie strengthSerie = (StrengthSerie)serie;
                                     Context.StrengthSeries.Remove(strengthSerie);
                                 }
                                 break;
-                            case SeriesType.Cardio:
+                            case SeriesType.SERIES_CARDIO:
                                 foreach (IFavSerie serie in orderedSeries)
                                 {
                                     CardioSerie cardioSerie = (CardioSerie)serie;
                                     Context.CardioSeries.Remove(cardioSerie);
                                 }
                                 break;
-                            case SeriesType.Molen:
+                            case SeriesType.SERIES_MILL:
                                 foreach (IFavSerie serie in orderedSeries)
                                 {
                                     MillSerie millSerie = (MillSerie)serie;
@@ -349,25 +350,25 @@ namespace LorraZo.DataAccess.Repositories
                     this + ": GetIndicationIDByTrainingID(): " +
                           "trainingID=" + trainingID);
                 indID = 0;
-                return ErrorCodeApp.OK;
+                return ErrorCodeApp.NONE;
             }
             try
             {
                 Training training = Context.Trainings.Find(trainingID);
                 indID = (training != null ? training.IndicationID : 0);
-                return ErrorCodeApp.OK;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException e)
             {
                 ErrorLogFile.LogException(e);
                 indID = 0;
-                return ErrorCodeApp.DatabaseError;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception e)
             {
                 ErrorLogFile.LogException(e);
                 indID = 0;
-                return ErrorCodeApp.DatabaseError;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
 
@@ -462,7 +463,7 @@ namespace LorraZo.DataAccess.Repositories
                     this + ": GetDateOrderedTrainingsDoneForInd(): " +
                           "indicationID=" + indicationID);
                 orderedTrainings = null;
-                return ErrorCodeApp.OK;
+                return ErrorCodeApp.NONE;
             }
             try
             {
@@ -476,19 +477,19 @@ namespace LorraZo.DataAccess.Repositories
                 // Trainings with equal CreationDate come back in no defined order, since the sort
                 // runs in the database on that one column.
                 orderedTrainings = trainings.OrderBy(t => t.CreationDate).ToList<Training>();
-                return ErrorCodeApp.OK;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException e)
             {
                 ErrorLogFile.LogException(e);
                 orderedTrainings = null;
-                return ErrorCodeApp.DatabaseError;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception e)
             {
                 ErrorLogFile.LogException(e);
                 orderedTrainings = null;
-                return ErrorCodeApp.DatabaseError;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
 
@@ -508,7 +509,7 @@ namespace LorraZo.DataAccess.Repositories
             }
             try
             {
-                int trainStage = TrainingStage.Convert(TrainStage.Train);
+                int trainStage = TrainingStage.Convert(TrainStage.TRAIN_POWER);
                 // trainingIDs.Contains inside the query becomes an SQL IN list. An empty
                 // trainingIDs list matches nothing and leads to an empty result.
                 List<int> exerIDsStrCardioMill = (from i in Context.TrainingItems
@@ -563,7 +564,7 @@ namespace LorraZo.DataAccess.Repositories
             }
             try
             {
-                int trainStage = TrainingStage.Convert(TrainStage.Train);
+                int trainStage = TrainingStage.Convert(TrainStage.TRAIN_POWER);
                 // Both item tables are filtered on the same training, Train stage and exercise.
                 // The switch below reads only one of the two lists.
                 List<TrainingItem> trainItems = (from i in Context.TrainingItems
@@ -584,7 +585,7 @@ namespace LorraZo.DataAccess.Repositories
                 SeriesType seriesType = GlobalData.ExerIDTestID_Series(exerID);
                 switch (seriesType)
                 {
-                    case SeriesType.Krachtmeting:
+                    case SeriesType.SERIES_STRENGTH:
                         // SelectMany flattens the series of every matching item into one list, in
                         // the order the items and their series are enumerated; no SeqNr sort is
                         // applied. For strength series, Resistance becomes Load, and Duration and
@@ -597,7 +598,7 @@ namespace LorraZo.DataAccess.Repositories
                                 Reps = s.Reps,
                             }).ToList<IResultSerie>();
                         return irsStrengthList;
-                    case SeriesType.Cardio:
+                    case SeriesType.SERIES_CARDIO:
                         List<IResultSerie> irsCardioList = trainItems.SelectMany((TrainingItem i) => { return i.cardio_serieses; },
                             (i, s) => new ResultSerieCardio
                             {
@@ -606,7 +607,7 @@ namespace LorraZo.DataAccess.Repositories
                                 Work = s.Work,
                             }).ToList<IResultSerie>();
                         return irsCardioList;
-                    case SeriesType.Molen:
+                    case SeriesType.SERIES_MILL:
                         // Mill series carry Distance, Duration and Work like cardio series and are
                         // returned as ResultSerieCardio.
                         List<IResultSerie> irsMillList = trainItems.SelectMany((TrainingItem i) => { return i.mill_serieses; },
@@ -617,7 +618,7 @@ namespace LorraZo.DataAccess.Repositories
                                 Work = s.Work,
                             }).ToList<IResultSerie>();
                         return irsMillList;
-                    case SeriesType.Motion:
+                    case SeriesType.SERIES_MOTION:
                         // Only the Motion case reads motionItems; the three cases above read
                         // trainItems. Motion series are also returned as ResultSerieCardio with
                         // Distance, Duration and Work.
@@ -670,7 +671,7 @@ namespace LorraZo.DataAccess.Repositories
             try
             {
                 // trainStage is reused for each of the three stages in turn.
-                int trainStage = TrainingStage.Convert(TrainStage.Warmup);
+                int trainStage = TrainingStage.Convert(TrainStage.WARMING_UP);
                 count1 = (from i in Context.TrainingItems
                           where ((i.TrainingID == trainingID) &&
                                   (i.TrainingStageID == trainStage)
@@ -683,7 +684,7 @@ namespace LorraZo.DataAccess.Repositories
                           select i).Count();
                 warmupCount = count1 + count2;
 
-                trainStage = TrainingStage.Convert(TrainStage.Train);
+                trainStage = TrainingStage.Convert(TrainStage.TRAIN_POWER);
                 count1 = (from i in Context.TrainingItems
                           where ((i.TrainingID == trainingID) &&
                                   (i.TrainingStageID == trainStage)
@@ -696,7 +697,7 @@ namespace LorraZo.DataAccess.Repositories
                           select i).Count();
                 trainCount = count1 + count2;
 
-                trainStage = TrainingStage.Convert(TrainStage.Cooldown);
+                trainStage = TrainingStage.Convert(TrainStage.COOLING_DOWN);
                 count1 = (from i in Context.TrainingItems
                           where ((i.TrainingID == trainingID) &&
                                   (i.TrainingStageID == trainStage)
@@ -841,7 +842,7 @@ namespace LorraZo.DataAccess.Repositories
 
         /// <summary>
         /// Returns one item's series sorted by SeqNr and typed as IFavSerie. seriesType picks both
-        /// the table and the collection: Krachtmeting, Cardio and Molen look the ID up in
+        /// the table and the collection: SERIES_STRENGTH, SERIES_CARDIO and SERIES_MILL look the ID up in
         /// TrainingItems, and Motion looks it up in MotionTrainingItems. Any other type gives OK
         /// with a null list, and so does a non-positive ID.
         /// </summary>
@@ -853,27 +854,27 @@ namespace LorraZo.DataAccess.Repositories
                     this + ": GetOrderedSeriesList(): " +
                           "TrainingItemID=" + TrainingItemID);
                 orderedItems = null;
-                return ErrorCodeApp.OK;
+                return ErrorCodeApp.NONE;
             }
             try
             {
                 switch (seriesType)
                 {
-                    case SeriesType.Krachtmeting:
+                    case SeriesType.SERIES_STRENGTH:
                         // If no item has this ID, Find gives null, the property access throws, and
                         // the catch reports DatabaseError.
                         ICollection<StrengthSerie> sseries = Context.TrainingItems.Find(TrainingItemID).strength_serieses;
                         orderedItems = sseries.OrderBy(s => s.SeqNr).ToList<IFavSerie>();
                         break;
-                    case SeriesType.Cardio:
+                    case SeriesType.SERIES_CARDIO:
                         ICollection<CardioSerie> cseries = Context.TrainingItems.Find(TrainingItemID).cardio_serieses;
                         orderedItems = cseries.OrderBy(s => s.SeqNr).ToList<IFavSerie>();
                         break;
-                    case SeriesType.Molen:
+                    case SeriesType.SERIES_MILL:
                         ICollection<MillSerie> mseries = Context.TrainingItems.Find(TrainingItemID).mill_serieses;
                         orderedItems = mseries.OrderBy(s => s.SeqNr).ToList<IFavSerie>();
                         break;
-                    case SeriesType.Motion:
+                    case SeriesType.SERIES_MOTION:
                         ICollection<MotionSerie> iseries = Context.MotionTrainingItems.Find(TrainingItemID).motion_serieses;
                         orderedItems = iseries.OrderBy(s => s.SeqNr).ToList<IFavSerie>();
                         break;
@@ -881,19 +882,19 @@ namespace LorraZo.DataAccess.Repositories
                         orderedItems = null;
                         break;
                 }
-                return ErrorCodeApp.OK;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException e)
             {
                 ErrorLogFile.LogException(e);
                 orderedItems = null;
-                return ErrorCodeApp.DatabaseError;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception e)
             {
                 ErrorLogFile.LogException(e);
                 orderedItems = null;
-                return ErrorCodeApp.DatabaseError;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
 
@@ -915,13 +916,13 @@ namespace LorraZo.DataAccess.Repositories
             {
                 switch (seriesType)
                 {
-                    case SeriesType.Krachtmeting:
+                    case SeriesType.SERIES_STRENGTH:
                         return Context.TrainingItems.Find(TrainingItemID).strength_serieses.Count;
-                    case SeriesType.Cardio:
+                    case SeriesType.SERIES_CARDIO:
                         return Context.TrainingItems.Find(TrainingItemID).cardio_serieses.Count;
-                    case SeriesType.Molen:
+                    case SeriesType.SERIES_MILL:
                         return Context.TrainingItems.Find(TrainingItemID).mill_serieses.Count;
-                    case SeriesType.Motion:
+                    case SeriesType.SERIES_MOTION:
                         return Context.MotionTrainingItems.Find(TrainingItemID).motion_serieses.Count;
                     default:
                         return 0;
@@ -1263,8 +1264,8 @@ namespace LorraZo.DataAccess.Repositories
         }
 
         /// <summary>
-        /// Stores testResult on one item, with seriesType choosing the table: Krachtmeting, Molen
-        /// and Cardio use TrainingItems, and Motion uses MotionTrainingItems. A missing item or an
+        /// Stores testResult on one item, with seriesType choosing the table: SERIES_STRENGTH, SERIES_MILL
+        /// and SERIES_CARDIO use TrainingItems, and SERIES_MOTION uses MotionTrainingItems. A missing item or an
         /// unmatched type still returns OK with nothing changed. A non-positive ID returns
         /// DataError.
         /// </summary>
@@ -1275,22 +1276,22 @@ namespace LorraZo.DataAccess.Repositories
                 ErrorLogFile.LogRaw("Precondition FAILED: " +
                     this + ": SetTestResultForTrainingItem(): " +
                           "TrainingItemID=" + TrainingItemID);
-                return ErrorCodeApp.DataError;
+                return ErrorCodeApp.DB_NO_DATA_FOUND;
             }
             try
             {
                 switch (seriesType)
                 {
-                    case SeriesType.Krachtmeting:
-                    case SeriesType.Molen:
-                    case SeriesType.Cardio:
+                    case SeriesType.SERIES_STRENGTH:
+                    case SeriesType.SERIES_MILL:
+                    case SeriesType.SERIES_CARDIO:
                         TrainingItem titem = Context.TrainingItems.Find(TrainingItemID);
                         if (titem != null)
                         {
                             titem.TestResult = testResult;
                         }
                         break;
-                    case SeriesType.Motion:
+                    case SeriesType.SERIES_MOTION:
                         MotionTrainingItem mtitem = Context.MotionTrainingItems.Find(TrainingItemID);
                         if (mtitem != null)
                         {
@@ -1298,17 +1299,17 @@ namespace LorraZo.DataAccess.Repositories
                         }
                         break;
                 }
-                return ErrorCodeApp.OK;
+                return ErrorCodeApp.NONE;
             }
             catch (EntityException e)
             {
                 ErrorLogFile.LogException(e);
-                return ErrorCodeApp.DatabaseError;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception e)
             {
                 ErrorLogFile.LogException(e);
-                return ErrorCodeApp.DatabaseError;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
 
@@ -1323,7 +1324,7 @@ namespace LorraZo.DataAccess.Repositories
                 ErrorLogFile.LogRaw("Precondition FAILED: " +
                     this + ": SetActivityState(): " +
                           "trainingID=" + trainingID);
-                return ErrorCodeApp.DataError;
+                return ErrorCodeApp.DB_NO_DATA_FOUND;
             }
             try
             {
@@ -1331,22 +1332,22 @@ namespace LorraZo.DataAccess.Repositories
                 if (training != null)
                 {
                     training.ActivityStateID = LorraZo.Model.ActivityState.Convert(state);
-                    return ErrorCodeApp.OK;
+                    return ErrorCodeApp.NONE;
                 }
                 else
                 {
-                    return ErrorCodeApp.DataError;
+                    return ErrorCodeApp.DB_NO_DATA_FOUND;
                 }
             }
             catch (EntityException e)
             {
                 ErrorLogFile.LogException(e);
-                return ErrorCodeApp.DatabaseError;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception e)
             {
                 ErrorLogFile.LogException(e);
-                return ErrorCodeApp.DatabaseError;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
 
@@ -1363,7 +1364,7 @@ namespace LorraZo.DataAccess.Repositories
                     this + ": GetActivityState(): " +
                           "trainingID=" + trainingID);
                 state = LorraZo.Model.Enums.ActivityState.Initial;
-                return ErrorCodeApp.DataError;
+                return ErrorCodeApp.DB_NO_DATA_FOUND;
             }
             try
             {
@@ -1371,25 +1372,25 @@ namespace LorraZo.DataAccess.Repositories
                 if (training != null)
                 {
                     state = LorraZo.Model.ActivityState.Convert(training.ActivityStateID);
-                    return ErrorCodeApp.OK;
+                    return ErrorCodeApp.NONE;
                 }
                 else
                 {
                     state = LorraZo.Model.Enums.ActivityState.Initial;
-                    return ErrorCodeApp.DataError;
+                    return ErrorCodeApp.DB_NO_DATA_FOUND;
                 }
             }
             catch (EntityException e)
             {
                 ErrorLogFile.LogException(e);
                 state = LorraZo.Model.Enums.ActivityState.Initial;
-                return ErrorCodeApp.DatabaseError;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
             catch (Exception e)
             {
                 ErrorLogFile.LogException(e);
                 state = LorraZo.Model.Enums.ActivityState.Initial;
-                return ErrorCodeApp.DatabaseError;
+                return ErrorCodeApp.EF_CONNECT_FAIL;
             }
         }
 

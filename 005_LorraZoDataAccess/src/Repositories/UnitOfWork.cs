@@ -320,7 +320,7 @@ namespace LorraZo.DataAccess.Repositories
 		/// <summary>
 		/// Commits all pending changes of the shared context in one SaveChanges call. On success,
 		/// numSaved is the count that SaveChanges reports. Every failure sets numSaved to 0 and
-		/// returns E_DATABASE_UNDEFINED_ERROR, so callers must check the return code, because no
+		/// returns EF_CONNECT_FAIL, so callers must check the return code, because no
 		/// exception escapes.
 		/// </summary>
 		public ErrorCodeApp SaveUow(out int numSaved)
@@ -328,7 +328,7 @@ namespace LorraZo.DataAccess.Repositories
 			try
 			{
 				numSaved = _context.SaveChanges();
-				return ErrorCodeApp.E_DATABASE_SUCCESS;
+				return ErrorCodeApp.NONE;
 			}
 			catch (System.Data.Entity.Validation.DbEntityValidationException dbEx)
 			{
@@ -351,19 +351,19 @@ namespace LorraZo.DataAccess.Repositories
 				// The exception itself is also logged after the per-property details.
 				Controller.Logger.ErrorLogFile.LogException(dbEx);
 				numSaved = 0;
-				return ErrorCodeApp.E_DATABASE_UNDEFINED_ERROR;
+				return ErrorCodeApp.EF_CONNECT_FAIL;
 			}
-			catch (System.Data.EntityException eex)
+			catch (System.Data.Entity.Core.EntityException eex)
 			{
 				Controller.Logger.ErrorLogFile.LogException(eex);
 				numSaved = 0;
-				return ErrorCodeApp.E_DATABASE_UNDEFINED_ERROR;
+				return ErrorCodeApp.EF_CONNECT_FAIL;
 			}
 			catch (Exception ex)
 			{
 				Controller.Logger.ErrorLogFile.LogException(ex);
 				numSaved = 0;
-				return ErrorCodeApp.E_DATABASE_UNDEFINED_ERROR;
+				return ErrorCodeApp.EF_CONNECT_FAIL;
 			}
 		}
 

@@ -103,7 +103,7 @@ namespace LorraZo.DataAccess.Repositories
                 // set to 0.
                 numSaved = _context.SaveChanges();
                 
-                return ErrorCodeApp.Successful;
+                return ErrorCodeApp.NONE;
             }
             catch (DbEntityValidationException ex)
             {
@@ -127,19 +127,19 @@ namespace LorraZo.DataAccess.Repositories
 
                 ErrorLogFile.LogException(ex);
                 numSaved = 0;
-                return ErrorCodeApp.DBSaveError;
+                return ErrorCodeApp.DB_SAVE_ENTITY_INVALID;
             }
-            catch (System.Data.EntityException ex)
+            catch (System.Data.Entity.Core.EntityException ex)
             {
                 ErrorLogFile.LogException(ex);
                 numSaved = 0;
-                return ErrorCodeApp.DBSaveError;
+                return ErrorCodeApp.DB_SAVE_ENTITY_INVALID;
             }
             catch (Exception ex)
             {
                 ErrorLogFile.LogException(ex);
                 numSaved = 0;
-                return ErrorCodeApp.DBSaveError;
+                return ErrorCodeApp.DB_SAVE_ENTITY_INVALID;
             }
         }
 

@@ -42,7 +42,7 @@ namespace LorraZo.DataAccess.Repositories
                 }
   
             }
-            catch (System.Data.EntityException entityEx)
+            catch (System.Data.Entity.Core.EntityException entityEx)
             {
               ErrorLogFile.LogException(entityEx);
             }
@@ -70,7 +70,7 @@ namespace LorraZo.DataAccess.Repositories
                 }
   
             }
-            catch (System.Data.EntityException entityEx)
+            catch (System.Data.Entity.Core.EntityException entityEx)
             {
               ErrorLogFile.LogException(entityEx);
             }
@@ -91,7 +91,7 @@ namespace LorraZo.DataAccess.Repositories
             {
                 Context.UserSettings.Add(userSetting);
             }
-            catch (System.Data.EntityException entityEx)
+            catch (System.Data.Entity.Core.EntityException entityEx)
             {
               ErrorLogFile.LogException(entityEx);
             }
@@ -112,18 +112,18 @@ namespace LorraZo.DataAccess.Repositories
             try
             {
                 CompanyInfo compinfo = new CompanyInfo();
-                compinfo.CompanyName = GetUserSettingValue(UserSettingEnum.CompanyName);
-                compinfo.CompanyStreet = GetUserSettingValue(UserSettingEnum.CompanyStreet);
-                compinfo.CompanyPostcode = GetUserSettingValue(UserSettingEnum.CompanyPostcode);
-                compinfo.CompanyCity = GetUserSettingValue(UserSettingEnum.CompanyCity);
-                compinfo.CompanyCountry = GetUserSettingValue(UserSettingEnum.CompanyCountry);
-                compinfo.CompanyEmail = GetUserSettingValue(UserSettingEnum.CompanyEmail);
-                compinfo.CompanyTelNo = GetUserSettingValue(UserSettingEnum.CompanyTelNo);
-                compinfo.CompanyLogo = GetUserSettingValue(UserSettingEnum.CompanyLogo);
+                compinfo.CompanyName = GetUserSettingValue(UserSettingEnum.COMPANY_NAME);
+                compinfo.CompanyStreet = GetUserSettingValue(UserSettingEnum.COMPANY_STREET);
+                compinfo.CompanyPostcode = GetUserSettingValue(UserSettingEnum.COMPANY_POSTCODE);
+                compinfo.CompanyCity = GetUserSettingValue(UserSettingEnum.COMPANY_CITY);
+                compinfo.CompanyCountry = GetUserSettingValue(UserSettingEnum.COMPANY_COUNTRY);
+                compinfo.CompanyEmail = GetUserSettingValue(UserSettingEnum.COMPANY_EMAIL);
+                compinfo.CompanyTelNo = GetUserSettingValue(UserSettingEnum.COMPANY_TEL_NO);
+                compinfo.CompanyLogo = GetUserSettingValue(UserSettingEnum.COMPANY_LOGO);
 
                 return compinfo;
             }
-            catch (System.Data.EntityException entityEx)
+            catch (System.Data.Entity.Core.EntityException entityEx)
             {
               ErrorLogFile.LogException(entityEx);
               return null;
@@ -146,16 +146,16 @@ namespace LorraZo.DataAccess.Repositories
 
             try
             {
-                SetUserSettingValue(UserSettingEnum.CompanyName, companyInfo.CompanyName);
-                SetUserSettingValue(UserSettingEnum.CompanyStreet, companyInfo.CompanyStreet);
-                SetUserSettingValue(UserSettingEnum.CompanyPostcode, companyInfo.CompanyPostcode);
-                SetUserSettingValue(UserSettingEnum.CompanyCity, companyInfo.CompanyCity);
-                SetUserSettingValue(UserSettingEnum.CompanyCountry, companyInfo.CompanyCountry);
-                SetUserSettingValue(UserSettingEnum.CompanyEmail, companyInfo.CompanyEmail);
-                SetUserSettingValue(UserSettingEnum.CompanyTelNo, companyInfo.CompanyTelNo);
-                SetUserSettingValue(UserSettingEnum.CompanyLogo, companyInfo.CompanyLogo);
+                SetUserSettingValue(UserSettingEnum.COMPANY_NAME, companyInfo.CompanyName);
+                SetUserSettingValue(UserSettingEnum.COMPANY_STREET, companyInfo.CompanyStreet);
+                SetUserSettingValue(UserSettingEnum.COMPANY_POSTCODE, companyInfo.CompanyPostcode);
+                SetUserSettingValue(UserSettingEnum.COMPANY_CITY, companyInfo.CompanyCity);
+                SetUserSettingValue(UserSettingEnum.COMPANY_COUNTRY, companyInfo.CompanyCountry);
+                SetUserSettingValue(UserSettingEnum.COMPANY_EMAIL, companyInfo.CompanyEmail);
+                SetUserSettingValue(UserSettingEnum.COMPANY_TEL_NO, companyInfo.CompanyTelNo);
+                SetUserSettingValue(UserSettingEnum.COMPANY_LOGO, companyInfo.CompanyLogo);
             }
-            catch (System.Data.EntityException entityEx)
+            catch (System.Data.Entity.Core.EntityException entityEx)
             {
               ErrorLogFile.LogException(entityEx);
             }
@@ -174,15 +174,15 @@ namespace LorraZo.DataAccess.Repositories
                 ExtraPatientFields extraFields = new ExtraPatientFields();
                 // Only the exact text "0" disables a field. Any other value counts as enabled,
                 // including "1", "false" or the "" a missing row gives. For example, with no
-                // Extra1_Enable row the lookup returns "" and Extra1Enable becomes true.
-                extraFields.Extra1Enable = (GetUserSettingValue(UserSettingEnum.Extra1_Enable) == "0") ? false : true;
-                extraFields.Extra1Name = GetUserSettingValue(UserSettingEnum.Extra1_Name);
-                extraFields.Extra2Enable = (GetUserSettingValue(UserSettingEnum.Extra2_Enable) == "0") ? false : true;
-                extraFields.Extra2Name = GetUserSettingValue(UserSettingEnum.Extra2_Name);
+                // EXTRA1_ENABLE row the lookup returns "" and Extra1Enable becomes true.
+                extraFields.Extra1Enable = (GetUserSettingValue(UserSettingEnum.EXTRA1_ENABLE) == "0") ? false : true;
+                extraFields.Extra1Name = GetUserSettingValue(UserSettingEnum.EXTRA1_NAME);
+                extraFields.Extra2Enable = (GetUserSettingValue(UserSettingEnum.EXTRA2_ENABLE) == "0") ? false : true;
+                extraFields.Extra2Name = GetUserSettingValue(UserSettingEnum.EXTRA2_NAME);
 
                 return extraFields;
             }
-            catch (System.Data.EntityException entityEx)
+            catch (System.Data.Entity.Core.EntityException entityEx)
             {
               ErrorLogFile.LogException(entityEx);
               return null;
@@ -201,12 +201,12 @@ namespace LorraZo.DataAccess.Repositories
             try
             {
                 // Flags are stored as "1" or "0", which are the forms the getter reads back.
-                SetUserSettingValue(UserSettingEnum.Extra1_Enable, extraFields.Extra1Enable ? "1" : "0");
-                SetUserSettingValue(UserSettingEnum.Extra1_Name, extraFields.Extra1Name);
-                SetUserSettingValue(UserSettingEnum.Extra2_Enable, extraFields.Extra2Enable ? "1" : "0");
-                SetUserSettingValue(UserSettingEnum.Extra2_Name, extraFields.Extra2Name);
+                SetUserSettingValue(UserSettingEnum.EXTRA1_ENABLE, extraFields.Extra1Enable ? "1" : "0");
+                SetUserSettingValue(UserSettingEnum.EXTRA1_NAME, extraFields.Extra1Name);
+                SetUserSettingValue(UserSettingEnum.EXTRA2_ENABLE, extraFields.Extra2Enable ? "1" : "0");
+                SetUserSettingValue(UserSettingEnum.EXTRA2_NAME, extraFields.Extra2Name);
             }
-            catch (System.Data.EntityException entityEx)
+            catch (System.Data.Entity.Core.EntityException entityEx)
             {
               ErrorLogFile.LogException(entityEx);
             }
@@ -228,7 +228,7 @@ namespace LorraZo.DataAccess.Repositories
             {
                 return Context.UserSettingMotionOptions.ToList();
             }
-            catch (System.Data.EntityException entityEx)
+            catch (System.Data.Entity.Core.EntityException entityEx)
             {
               ErrorLogFile.LogException(entityEx);
               return null;
@@ -255,7 +255,7 @@ namespace LorraZo.DataAccess.Repositories
                 }
                 return excludedQuanIDs;
             }
-            catch (System.Data.EntityException entityEx)
+            catch (System.Data.Entity.Core.EntityException entityEx)
             {
               ErrorLogFile.LogException(entityEx);
               return null;
@@ -281,7 +281,7 @@ namespace LorraZo.DataAccess.Repositories
                 }
                 return excludedQuanIDs;
             }
-            catch (System.Data.EntityException entityEx)
+            catch (System.Data.Entity.Core.EntityException entityEx)
             {
               ErrorLogFile.LogException(entityEx);
               return null;
@@ -296,7 +296,7 @@ namespace LorraZo.DataAccess.Repositories
 
         #region Units
         /// <summary>
-        /// Energy and work share the single UnitEW setting. Only the exact text "KJ" selects
+        /// Energy and work share the single UNIT_ENERGY setting. Only the exact text "KJ" selects
         /// kilojoules. "kJ", "KCAL", the empty string from a missing row and any other text all
         /// fall back to kilocalories.
         /// </summary>
@@ -304,19 +304,19 @@ namespace LorraZo.DataAccess.Repositories
         {
             try
             {
-                string unitEW = GetUserSettingValue(UserSettingEnum.UnitEW);
-                if (unitEW == "KJ") return QuantityID.Energy_kJ;
-                else return QuantityID.Energy_kCal;
+                string unitEW = GetUserSettingValue(UserSettingEnum.UNIT_ENERGY);
+                if (unitEW == "KJ") return QuantityID.ENERGY_KJ;
+                else return QuantityID.ENERGY_KCAL;
             }
-            catch (System.Data.EntityException entityEx)
+            catch (System.Data.Entity.Core.EntityException entityEx)
             {
               ErrorLogFile.LogException(entityEx);
-              return QuantityID.Energy_kCal;
+              return QuantityID.ENERGY_KCAL;
             }
             catch (Exception ex)
             {
               ErrorLogFile.LogException(ex);
-              return QuantityID.Energy_kCal;
+              return QuantityID.ENERGY_KCAL;
             }
         }
 
@@ -328,19 +328,19 @@ namespace LorraZo.DataAccess.Repositories
         {
             try
             {
-                string unitEW = GetUserSettingValue(UserSettingEnum.UnitEW);
-                if (unitEW == "KJ") return QuantityID.Work_kJ;
-                else return QuantityID.Work_kCal;
+                string unitEW = GetUserSettingValue(UserSettingEnum.UNIT_ENERGY);
+                if (unitEW == "KJ") return QuantityID.WORK_KJ;
+                else return QuantityID.WORK_KCAL;
             }
-            catch (System.Data.EntityException entityEx)
+            catch (System.Data.Entity.Core.EntityException entityEx)
             {
               ErrorLogFile.LogException(entityEx);
-              return QuantityID.Work_kCal;
+              return QuantityID.WORK_KCAL;
             }
             catch (Exception ex)
             {
               ErrorLogFile.LogException(ex);
-              return QuantityID.Work_kCal;
+              return QuantityID.WORK_KCAL;
             }
         }
 
@@ -349,14 +349,14 @@ namespace LorraZo.DataAccess.Repositories
             try
             {
                 // Either kJ quantity writes "KJ", and every other QuantityID writes "KCAL",
-                // including ones unrelated to energy or work. Passing Work_kJ therefore also
+                // including ones unrelated to energy or work. Passing WORK_KJ therefore also
                 // switches energy to kJ.
-                if (unit == QuantityID.Energy_kJ || unit == QuantityID.Work_kJ)
-                    SetUserSettingValue(UserSettingEnum.UnitEW, "KJ");
+                if (unit == QuantityID.ENERGY_KJ || unit == QuantityID.WORK_KJ)
+                    SetUserSettingValue(UserSettingEnum.UNIT_ENERGY, "KJ");
                 else
-                    SetUserSettingValue(UserSettingEnum.UnitEW, "KCAL");
+                    SetUserSettingValue(UserSettingEnum.UNIT_ENERGY, "KCAL");
             }
-            catch (System.Data.EntityException entityEx)
+            catch (System.Data.Entity.Core.EntityException entityEx)
             {
               ErrorLogFile.LogException(entityEx);
             }
@@ -372,7 +372,7 @@ namespace LorraZo.DataAccess.Repositories
         {
             try
             {
-                string dtFormat = GetUserSettingValue(UserSettingEnum.DateAndTimeFormat);
+                string dtFormat = GetUserSettingValue(UserSettingEnum.DT_FORMAT);
                 // The stored text is matched exactly. An unknown, lower-case or empty value, such
                 // as the one a missing row gives, falls back to DMY, the same value the catches
                 // return.
@@ -388,7 +388,7 @@ namespace LorraZo.DataAccess.Repositories
                         return DateAndTimeFormat.DMY;
                 }
             }
-            catch (System.Data.EntityException entityEx)
+            catch (System.Data.Entity.Core.EntityException entityEx)
             {
               ErrorLogFile.LogException(entityEx);
               return DateAndTimeFormat.DMY;
@@ -410,18 +410,18 @@ namespace LorraZo.DataAccess.Repositories
                 switch (dtFormat)
                 {
                     case DateAndTimeFormat.MDY:
-                        SetUserSettingValue(UserSettingEnum.DateAndTimeFormat, "MDY");
+                        SetUserSettingValue(UserSettingEnum.DT_FORMAT, "MDY");
                         break;
                     case DateAndTimeFormat.YMD:
-                        SetUserSettingValue(UserSettingEnum.DateAndTimeFormat, "YMD");
+                        SetUserSettingValue(UserSettingEnum.DT_FORMAT, "YMD");
                         break;
                     case DateAndTimeFormat.DMY:
                     default:
-                        SetUserSettingValue(UserSettingEnum.DateAndTimeFormat, "DMY");
+                        SetUserSettingValue(UserSettingEnum.DT_FORMAT, "DMY");
                         break;
                 }
             }
-            catch (System.Data.EntityException entityEx)
+            catch (System.Data.Entity.Core.EntityException entityEx)
             {
               ErrorLogFile.LogException(entityEx);
             }
@@ -437,21 +437,21 @@ namespace LorraZo.DataAccess.Repositories
         {
             try
             {
-                string language = GetUserSettingValue(UserSettingEnum.Language);
+                string language = GetUserSettingValue(UserSettingEnum.LANGUAGE);
 
                 // The stored text goes unchanged to LanguageCode.Convert, which chooses the enum
                 // value. English is returned here only if an exception is thrown.
                 return LorraZo.Model.LanguageCode.Convert(language);
             }
-            catch (System.Data.EntityException entityEx)
+            catch (System.Data.Entity.Core.EntityException entityEx)
             {
               ErrorLogFile.LogException(entityEx);
-              return LanguageEnum.English;
+              return LanguageEnum.ENGLISH;
             }
             catch (Exception ex)
             {
               ErrorLogFile.LogException(ex);
-              return LanguageEnum.English;
+              return LanguageEnum.ENGLISH;
             }
         }
 
@@ -459,14 +459,14 @@ namespace LorraZo.DataAccess.Repositories
         {
             try
             {
-                string language = GetUserSettingValue(UserSettingEnum.Language);
+                string language = GetUserSettingValue(UserSettingEnum.LANGUAGE);
 
                 // Returns the stored code as it is. "en" is used when the row is missing, giving
                 // an empty string, or when its Value is null. Nothing checks that the code is a
                 // known one.
                 return (language == null || language == string.Empty) ? "en" : language;
             }
-            catch (System.Data.EntityException entityEx)
+            catch (System.Data.Entity.Core.EntityException entityEx)
             {
               ErrorLogFile.LogException(entityEx);
               return "en";
@@ -485,9 +485,9 @@ namespace LorraZo.DataAccess.Repositories
                 // LanguageCode.Convert turns the enum into the code that is stored, so a later
                 // GetLanguageCode returns that same code.
                 string lang = LorraZo.Model.LanguageCode.Convert(language);
-                SetUserSettingValue(UserSettingEnum.Language, lang);
+                SetUserSettingValue(UserSettingEnum.LANGUAGE, lang);
             }
-            catch (System.Data.EntityException entityEx)
+            catch (System.Data.Entity.Core.EntityException entityEx)
             {
               ErrorLogFile.LogException(entityEx);
             }
@@ -506,9 +506,9 @@ namespace LorraZo.DataAccess.Repositories
         {
             try
             {
-                return GetUserSettingValue(UserSettingEnum.DBBackupDir);
+                return GetUserSettingValue(UserSettingEnum.DB_BACKUP_DIR);
             }
-            catch (System.Data.EntityException entityEx)
+            catch (System.Data.Entity.Core.EntityException entityEx)
             {
               ErrorLogFile.LogException(entityEx);
               return "";
@@ -528,9 +528,9 @@ namespace LorraZo.DataAccess.Repositories
         {
             try
             {
-                SetUserSettingValue(UserSettingEnum.DBBackupDir, dir);
+                SetUserSettingValue(UserSettingEnum.DB_BACKUP_DIR, dir);
             }
-            catch (System.Data.EntityException entityEx)
+            catch (System.Data.Entity.Core.EntityException entityEx)
             {
               ErrorLogFile.LogException(entityEx);
             }

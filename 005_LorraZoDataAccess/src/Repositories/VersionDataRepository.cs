@@ -32,7 +32,7 @@ namespace LorraZo.DataAccess.Repositories
                  }
 
               }
-              catch (System.Data.EntityException entityEx)
+              catch (System.Data.Entity.Core.EntityException entityEx)
               {
                 ErrorLogFile.LogException(entityEx);
               }
@@ -57,7 +57,7 @@ namespace LorraZo.DataAccess.Repositories
                  }
 
               }
-              catch (System.Data.EntityException entityEx)
+              catch (System.Data.Entity.Core.EntityException entityEx)
               {
                 ErrorLogFile.LogException(entityEx);
               }

@@ -1,0 +1,56 @@
+#!/usr/bin/env bash
+# Stand-in for the Windows installer of LorraZo (not the real installer): on this machine it does
+# what the installer would do there, pointing everything at this machine.
+#  - creates the lorrazo database from the schema script and the account of the settings file;
+#  - writes the database settings file that ConfigMgr reads (ENT_CONSTANTS.DB_CONFIG_FULL_PATH,
+#    "\ObnoVex\LorraZo\LorraZo.exe.DBconfig", which is /ObnoVex/LorraZo/... with MONO_IOMAP=all);
+#  - writes the registry values (Mono keeps HKEY_LOCAL_MACHINE under /etc/mono/registry): DBVersion,
+#    ProductDataDir and the MySQL server keys (DumpFile = Debian's mysqldump, ...).
+# Run it as root with MariaDB started; it may be run again.
+set -euo pipefail
+here="$(cd "$(dirname "$0")" && pwd)"
+root="$(cd "$here/../.." && pwd)"
+db_user=lorrazo
+db_password=lorrazo
+db_version=$(sed -n "s/.*('VERSION', *'\([^']*\)').*/\1/p" "$root/005_LorraZoDataAccess/Database/lorrazo.sql" | head -n 1)
+data_dir=/var/lib/lorrazo
+
+mysql -uroot -e "DROP DATABASE IF EXISTS lorrazo"
+mysql -uroot < "$root/005_LorraZoDataAccess/Database/lorrazo.sql"
+mysql -uroot -e "CREATE USER IF NOT EXISTS '$db_user'@'localhost' IDENTIFIED BY '$db_password';
+                 CREATE USER IF NOT EXISTS '$db_user'@'127.0.0.1' IDENTIFIED BY '$db_password';
+                 GRANT ALL PRIVILEGES ON *.* TO '$db_user'@'localhost';
+                 GRANT ALL PRIVILEGES ON *.* TO '$db_user'@'127.0.0.1'; FLUSH PRIVILEGES;"
+
+mkdir -p /ObnoVex/LorraZo "$data_dir/Log" "$data_dir/MySQLBackup"
+cat > /ObnoVex/LorraZo/LorraZo.exe.DBconfig <<XML
+<?xml version="1.0" encoding="utf-8"?>
+<configuration>
+  <configSections>
+    <section name="databaseSettings" type="LorraZo.Controller.AppConfiguration.DatabaseConfigSection, LorraZo.Controller" />
+  </configSections>
+  <databaseSettings>
+    <mysqlDatabase server="127.0.0.1" port="3306" username="$db_user" password="$db_password" database="lorrazo" />
+  </databaseSettings>
+</configuration>
+XML
+
+csharp -e "
+var app = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@\"SOFTWARE\\ObnoVex\\LorraZo\");
+app.SetValue(\"InstallDir\", \"/ObnoVex/LorraZo\");
+app.SetValue(\"Manufacturer\", \"ObnoVex\");
+app.SetValue(\"ProductName\", \"LorraZo\");
+app.SetValue(\"ProductVersion\", \"$db_version\");
+app.SetValue(\"ProductDataDir\", \"$data_dir\");
+app.SetValue(\"DBVersion\", \"$db_version\");
+var sql = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@\"SOFTWARE\\ObnoVex\\MySQLServer\");
+sql.SetValue(\"InstallDir\", \"/usr\");
+sql.SetValue(\"DataDir\", \"/var/lib/mysql\");
+sql.SetValue(\"MysqldFile\", \"$(command -v mariadbd || command -v mysqld)\");
+sql.SetValue(\"DefaultBackupDir\", \"$data_dir/MySQLBackup\");
+sql.SetValue(\"DumpFile\", \"$(command -v mysqldump)\");
+sql.SetValue(\"IniFile\", \"/etc/mysql/my.cnf\");
+sql.SetValue(\"ServiceName\", \"mariadb\");
+sql.SetValue(\"Version\", \"10.11\");
+"
+echo "installer stand-in: database lorrazo $db_version, settings file and registry written"
