@@ -415,14 +415,14 @@ namespace LorraZo.Main
                 UserResultStatus resultStatus = cc.HandleNewBackgroundData(out error, out ccData);
 
                 // Don't display a status dialog if these are populated
-                // 18 - ErrorCodeTransferModule.ERROR_FIRMWARE_REGISTERED
-                // 19 - ErrorCodeTransferModule.ERROR_FIRMWARE_NOT_REGISTERED
-                // 16 - ErrorCodeTransferModule.ERROR_DATA_NOT_TRANSFERRED
-                // 25 - ErrorCodeTransferModule.ERROR_TRANSFER_INCOMPLETE
-                if (error == ErrorCodeTransferModule.ERROR_FIRMWARE_REGISTERED ||
-                    error == ErrorCodeTransferModule.ERROR_FIRMWARE_NOT_REGISTERED ||
-                    error == ErrorCodeTransferModule.ERROR_DATA_NOT_TRANSFERRED ||
-                    error == ErrorCodeTransferModule.ERROR_TRANSFER_INCOMPLETE)
+                // 18 - ErrorCodeTransferModule.E_NO_NEW_DATA
+                // 19 - ErrorCodeTransferModule.E_DATA_ALREADY_READ
+                // 16 - ErrorCodeTransferModule.E_HEADER_INVALID
+                // 25 - ErrorCodeTransferModule.E_BUSY_WRITING_TO_CC
+                if (error == ErrorCodeTransferModule.E_NO_NEW_DATA ||
+                    error == ErrorCodeTransferModule.E_DATA_ALREADY_READ ||
+                    error == ErrorCodeTransferModule.E_HEADER_INVALID ||
+                    error == ErrorCodeTransferModule.E_BUSY_WRITING_TO_CC)
                     return;
 
                 //
