@@ -13,6 +13,7 @@ using LorraZo.Common.HelperFunctions;
 using System.Windows.Forms;
 using static LorraZo.Controller.Logger;
 using LorraZo.Controller;
+using LorraZo.Model;
 
 namespace LorraZo.Main.ViewModel
 {

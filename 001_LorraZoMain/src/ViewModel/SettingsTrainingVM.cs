@@ -9,6 +9,7 @@ using System.Windows.Input;
 
 using LorraZo.Common;
 using LorraZo.Controller;
+using LorraZo.Model;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Common.HelperFunctions;
 using static LorraZo.Controller.Logger;
