@@ -125,7 +125,7 @@ namespace LorraZo.Main
 
             // Check existence and validity of database configuration file
             // if everything is ok then attempt to deploy everything necessary for app to work
-            dbSetting = MySqlHelpers.GetWorkingDBSettings(appDBSettingsFile, ref errorCode);
+            dbSetting = MySqlHelpers.GetWorkingDBSettings(appDBSettingsFile, out errorCode);
             // When no settings come back, errorCode keeps whatever GetWorkingDBSettings set
             // through its ref argument, and the later checks are skipped.
             if (dbSetting != null)

@@ -121,3 +121,30 @@ namespace LorraZo.Common.HelperFunctions
         }
     }
 }
+
+namespace LorraZo.Common.HelperFunctions
+{
+    /// <summary>
+    /// Display forms of the integer values of a training series: heart rates and durations.
+    /// </summary>
+    public static class IntExtensions
+    {
+        /// <summary>A heart rate in beats per minute, e.g. "120 bpm".</summary>
+        public static string ToAbsoluteHR(this int heartRate)
+        {
+            return heartRate + " bpm";
+        }
+
+        /// <summary>A heart rate as a percentage of the maximum heart rate, e.g. "80 %".</summary>
+        public static string ToRelativeHR(this int percentage)
+        {
+            return percentage + " %";
+        }
+
+        /// <summary>Seconds as minutes and seconds, e.g. 125 gives "02:05".</summary>
+        public static string SecsToTime(this int seconds)
+        {
+            return string.Format("{0:00}:{1:00}", seconds / 60, seconds % 60);
+        }
+    }
+}

@@ -17,7 +17,7 @@ namespace LorraZo.Main.Extensions
 
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            return (Quantity1TypeEnum)value == Quantity1TypeEnum.OtherThanHR ? Visibility.Visible : Visibility.Collapsed;
+            return (Quantity1TypeEnum)value == Quantity1TypeEnum.NON_HR ? Visibility.Visible : Visibility.Collapsed;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

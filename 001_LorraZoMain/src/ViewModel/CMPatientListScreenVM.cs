@@ -6,12 +6,13 @@
  * same private methods, so both input paths behave the same. Each action catches its own
  * exception, logs it and broadcasts an error status dialog instead of rethrowing.
  */
+using LorraZo.Common.HelperFunctions;
+
 namespace LorraZo.Main.ViewModel
 {
     using static LorraZo.Controller.Msg;
     using System.Collections.Generic;
     using System.Windows.Input;
-    using LorraZo.Common.HelperFunctions;
     using LorraZo.Controller;
     using static LorraZo.Controller.Logger;
     using LorraZo.Model;

@@ -51,9 +51,9 @@ namespace LorraZo.Main.ViewModel
                 }                
             }
 
-            // The INDICATION type argument tells the patient list which kind of patients it holds;
-            // the selected ID stays 0 until a link is made.
-            _patientList = new PatientListViewModel(this, patientNameList, (int)PatientBase.PatientType.INDICATION);
+            // No patient is preselected (the list's third argument is the selected patient ID); the
+            // selected ID stays 0 until a link is made.
+            _patientList = new PatientListViewModel(this, patientNameList, 0);
             _selectedPatientID = 0;
         }
 

@@ -18,6 +18,7 @@ using LorraZo.Main.ViewModelHelper;
 using LorraZo.Common.Utilities;
 using LorraZo.TransferController;
 using LorraZo.TransferInterface;
+using static LorraZo.Model.Enums;
 #endregion  // Includes
 
 namespace LorraZo.Main.ViewModel

@@ -215,7 +215,7 @@ namespace LorraZo.Main.ViewModel
                 // the out parameters.
                 ErrorCodeDBBackup retVal = MySqlHelpers.BackupDatabase(_dbSettings, _dbSettings.Database, _mysqlDumpFile, _backupFolder,
                                                                    ENT_CONSTANTS.DB_BACKUP_FILE_POSTFIX_MANUAL,
-                                                                   out backupFilePath, out backupFilename);
+                                                                   out backupFilePath, ref backupFilename);
                 // Any code other than NoError counts as failure; the specific code and the file
                 // name go only to the log, never to the screen.
                 if (retVal != ErrorCodeDBBackup.NONE)

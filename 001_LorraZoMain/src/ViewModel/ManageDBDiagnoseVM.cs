@@ -557,7 +557,7 @@ namespace LorraZo.Main.ViewModel
 
             // Returns null when the settings cannot be read; the detail text is written to the log
             // whether or not reading failed.
-            LorraZo.Model.DBSettings dbSettings = ConfigMgr.GetDatabaseSettings(configFileName, out errorCode, out errorStr);
+            LorraZo.Model.DBSettings dbSettings = ConfigMgr.GetDatabaseSettings(configFileName, out errorCode, ref errorStr);
             Logger.ErrorLogFile.LogDate(errorStr);
 
             return dbSettings;
@@ -574,7 +574,7 @@ namespace LorraZo.Main.ViewModel
             string detailStr = "";
             // Built from server, port, username and password only, with no database name passed.
             string connStr = MySqlHelpers.GenerateConnectionString(dbSettings.Server, dbSettings.Port, dbSettings.Username, dbSettings.Password);
-            LorraZo.Model.DBLibrary.ConnStringStatus connStringStatus = MySqlHelpers.VerifyConnection(connStr, out detailStr);
+            LorraZo.Model.DBLibrary.ConnStringStatus connStringStatus = MySqlHelpers.VerifyConnection(connStr, ref detailStr);
             if (connStringStatus == LorraZo.Model.DBLibrary.ConnStringStatus.SUCCESS)
                 return ErrorCodeApp.NONE;
 

@@ -304,7 +304,7 @@ namespace LorraZo.Main.ViewModel
                 string errorstring = "";
                 // Dumps the current database into the restore folder using the restore postfix;
                 // the output file name and any error text come back through the out parameters.
-                ErrorCodeDBBackup backupresult = MySqlHelpers.BackupDatabase(dbsettings, dbsettings.Database, mysqldumpfile, backupfoldername, ENT_CONSTANTS.DB_BACKUP_FILE_POSTFIX_RESTORE, out outputfilename, out errorstring);
+                ErrorCodeDBBackup backupresult = MySqlHelpers.BackupDatabase(dbsettings, dbsettings.Database, mysqldumpfile, backupfoldername, ENT_CONSTANTS.DB_BACKUP_FILE_POSTFIX_RESTORE, out outputfilename, ref errorstring);
                 // Any backup result other than Success stops here, so the chosen script never runs
                 // over data that has no fresh backup.
                 if (backupresult != ErrorCodeDBBackup.NONE)
@@ -325,7 +325,7 @@ namespace LorraZo.Main.ViewModel
                 errorstring = "";
                 // Runs the chosen script with the generated connection string; errorstring is
                 // reset first so that only this step's text gets logged.
-                bool runok = ManageDBHelper.ExecuteScript(SqlFile, sqlscript, ConnectionString, out errorstring);
+                bool runok = ManageDBHelper.ExecuteScript(SqlFile, sqlscript, ConnectionString, ref errorstring);
                 if (runok == false)
                 {
                     StatusRestore = Strings.ErrDB_RestoreFail + " " + Strings.ErrDB_BackupFileCheck + Environment.NewLine + "  " + SqlFile;

@@ -17,6 +17,7 @@ using LorraZo.StringResource;
 using LorraZo.Model;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Business;
+using LorraZo.Controller;
 
 namespace LorraZo.Main.ViewModel
 {

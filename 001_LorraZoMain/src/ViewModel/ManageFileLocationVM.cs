@@ -100,7 +100,7 @@ namespace LorraZo.Main.ViewModel
            _savePending = false;
 
            // get all directories with Test Reports tagged
-           List<FileLocation> fileDirs = _UoW.FileLocations.GetFileLocationsOfType(FileLocationType.TEST_REPORT);
+           List<FileLocation> fileDirs = _UoW.FileLocations.GetFileLocationsOfType((int)FileLocationType.TEST_REPORT);
            _testReportDirs = new ObservableCollection<FileLocationViewModel>();
            // A null result from the repository leaves the list empty instead of failing in the
            // loop.
@@ -119,7 +119,7 @@ namespace LorraZo.Main.ViewModel
            _currentTestReportDir = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
 
            // get all directories with Training Reports tagged
-           fileDirs = _UoW.FileLocations.GetFileLocationsOfType(FileLocationType.TRAINING_REPORT);
+           fileDirs = _UoW.FileLocations.GetFileLocationsOfType((int)FileLocationType.TRAINING_REPORT);
            _trainingReportDirs = new ObservableCollection<FileLocationViewModel>();
            if (fileDirs != null)
            {
@@ -379,7 +379,7 @@ namespace LorraZo.Main.ViewModel
                 return;
             }
 
-            FileLocation fileLocation = new FileLocation() { Name = selectedPath, DirType = FileLocationType.TEST_REPORT };
+            FileLocation fileLocation = new FileLocation() { Name = selectedPath, DirType = (int)FileLocationType.TEST_REPORT };
             // The insert is staged in the unit of work. The list is updated directly so the new
             // folder shows before it is saved.
             _UoW.FileLocations.Insert(fileLocation);
@@ -414,7 +414,7 @@ namespace LorraZo.Main.ViewModel
                 return;
             }
 
-            FileLocation fileLocation = new FileLocation() { Name = selectedPath, DirType = FileLocationType.TRAINING_REPORT };
+            FileLocation fileLocation = new FileLocation() { Name = selectedPath, DirType = (int)FileLocationType.TRAINING_REPORT };
             _UoW.FileLocations.Insert(fileLocation);
 
             FileLocationViewModel flvm = new FileLocationViewModel(this, fileLocation);

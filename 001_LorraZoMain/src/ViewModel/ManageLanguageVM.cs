@@ -309,7 +309,7 @@ namespace LorraZo.Main.ViewModel
 
             //verify local settings ok
             string error = "";
-            if (MySqlHelpers.IsDBSettingsValid(settings, out error) == false)
+            if (MySqlHelpers.IsDBSettingsValid(settings, ref error) == false)
             {
                 return false;
             }

@@ -115,7 +115,7 @@ namespace LorraZo.Main.ViewModel
             try
             {
                 // populate list of physio objects
-                var errorCodeApp = _UoW.Physios.GetPhysios(ref psysGroups);
+                var errorCodeApp = _UoW.Physios.GetPhysios(out psysGroups);
                 if (errorCodeApp != ErrorCodeApp.NONE)
                 {
                     IsVMOk = false;

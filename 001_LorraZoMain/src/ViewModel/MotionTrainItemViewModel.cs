@@ -40,7 +40,7 @@ namespace LorraZo.Main.ViewModel
             using (UnitOfWork unitOfWork = new UnitOfWork())
             {
                 MachineQuantity qty = unitOfWork.MachineQuantities.GetByPrimaryKey(
-                    (int)MachineID.QualaFen,
+                    (int)CardioMachineID.MOTION,
                     QuantityIDConversion.Convert(QuantityID.V_KMH));
 
                 if (qty != null)
@@ -104,7 +104,7 @@ namespace LorraZo.Main.ViewModel
             using (UnitOfWork unitOfWork = new UnitOfWork())
             {
                 MachineQuantity qty = unitOfWork.MachineQuantities.GetByPrimaryKey(
-                    (int)MachineID.QualaFen,
+                    (int)CardioMachineID.MOTION,
                     QuantityIDConversion.Convert(QuantityID.V_KMH));
 
                 if (qty != null)

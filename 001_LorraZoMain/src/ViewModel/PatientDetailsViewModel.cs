@@ -198,7 +198,7 @@ namespace LorraZo.Main.ViewModel
                 training = trainingConcept.CreateTrainingFromConcept(ActiveIndicationID);
                 // A returned ID of 0 is treated as a failed save, and the constructor aborts with
                 // the error code that was filled in.
-                Int32 trainingID = DB_Training.DB_SaveNewTraining(training, ref saveError);
+                Int32 trainingID = DB_Training.DB_SaveNewTraining(training, out saveError);
                 if (trainingID == 0)
                 {
                     IsVMOk = false;
@@ -267,7 +267,7 @@ namespace LorraZo.Main.ViewModel
             using (var unitOfWork = new UnitOfWork())
             {
                 var error = ErrorCodeApp.NONE;
-                error = unitOfWork.Indications.GetActiveIndicationIDForPatient(selectedPatientID, ref _activeIndicationID);
+                error = unitOfWork.Indications.GetActiveIndicationIDForPatient(selectedPatientID, out _activeIndicationID);
                 if (error == ErrorCodeApp.NONE)
                 {
                     if (_activeIndicationID != 0)
@@ -276,7 +276,7 @@ namespace LorraZo.Main.ViewModel
                     }
                     else
                     {
-                        error = unitOfWork.Indications.GetLatestIndicationIDForPatient(selectedPatientID, ref _selectedIndicationID);
+                        error = unitOfWork.Indications.GetLatestIndicationIDForPatient(selectedPatientID, out _selectedIndicationID);
                     }
                 }
                 else

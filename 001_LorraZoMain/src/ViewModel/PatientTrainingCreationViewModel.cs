@@ -263,7 +263,7 @@ namespace LorraZo.Main.ViewModel
             // Starts as the enum's zero value. DB_SaveNewTraining reports its error through this
             // ref argument and signals failure by returning ID 0.
             ErrorCodeApp enErrorCode = new ErrorCodeApp();
-            int createNewTrainingID = DB_Training.DB_SaveNewTraining(training, ref enErrorCode);
+            int createNewTrainingID = DB_Training.DB_SaveNewTraining(training, out enErrorCode);
             if (createNewTrainingID == 0)
             {
                 GeneralStatusViewModel genstat = new GeneralStatusViewModel(Strings.Button_AddToTrainingProgram, StringLibrary.GetErrorCodeAppString(enErrorCode));

@@ -17,7 +17,6 @@ namespace LorraZo.Main.ViewModel {
     using LorraZo.Business;
     using LorraZo.Common;
     using LorraZo.Common.Extensions;
-    using LorraZo.Common.HelperFunctions;
     using LorraZo.Controller;
     using LorraZo.DataAccess.Repositories;
     using LorraZo.Model;

@@ -16,6 +16,7 @@ using LorraZo.Controller;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Model;
 using LorraZo.StringResource;
+using static LorraZo.Controller.Logger;
 
 namespace LorraZo.Main.ViewModel
 {

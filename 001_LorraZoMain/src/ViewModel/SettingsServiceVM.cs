@@ -20,6 +20,7 @@ using LorraZo.Controller.AppConfiguration;
 using LorraZo.Common.HelperFunctions;
 using LorraZo.Common.Utilities;
 using LorraZo.DBHelper;
+using RegistryHelper = LorraZo.Controller.RegistryHelper;
 
 
 namespace LorraZo.Main.ViewModel
@@ -112,10 +113,10 @@ namespace LorraZo.Main.ViewModel
             get
             {
                 ErrorCodeApp ecode;
-                string arg;
+                string arg = "";
                 // Re-reads the config file on every get. The error code and argument are ignored,
                 // and a failed read shows as an empty string.
-                var dbSettings = ConfigMgr.GetDatabaseSettings(GlobalSettings.DbConfigFilePath, out ecode, out arg);
+                var dbSettings = ConfigMgr.GetDatabaseSettings(GlobalSettings.DbConfigFilePath, out ecode, ref arg);
                 if (dbSettings == null)
                 {
                     return "";
@@ -129,7 +130,7 @@ namespace LorraZo.Main.ViewModel
                     // case-sensitive.
                     if (dbSettings.Server == "localhost")
                     {
-                        var lorrazoSettings = RegistryHelper.RegistryMgr.GetLorrazoSettings(out arg);
+                        var lorrazoSettings = RegistryHelper.RegistryMgr.GetLorrazoSettings(ref arg);
                         if (lorrazoSettings == null)
                         {
                             return dbSettings.Server;
@@ -152,8 +153,8 @@ namespace LorraZo.Main.ViewModel
             get
             {
                 ErrorCodeApp ecode;
-                string arg;
-                var dbSettings = ConfigMgr.GetDatabaseSettings(GlobalSettings.DbConfigFilePath, out ecode, out arg);
+                string arg = "";
+                var dbSettings = ConfigMgr.GetDatabaseSettings(GlobalSettings.DbConfigFilePath, out ecode, ref arg);
                 if (dbSettings != null)
                 {
                     // The port is returned as the stored string, or empty when the settings cannot

@@ -46,7 +46,7 @@ namespace LorraZo.Main.ViewModel
 
                 // Fills _trainings by reference; the code below takes its first and last items as
                 // the start and end of the training period.
-                ErrorCodeApp tmpError = _UoW.Trainings.GetDateOrderedTrainingsDoneForInd(indicationID, ref _trainings); 
+                ErrorCodeApp tmpError = _UoW.Trainings.GetDateOrderedTrainingsDoneForInd(indicationID, out _trainings); 
                 if (tmpError != ErrorCodeApp.NONE)
                 {
                     this.IsVMOk = false;

@@ -565,7 +565,7 @@ namespace LorraZo.Main.ViewModel
             // Copies the path into a bound property so the view shows which file was read.
             DbConfigFilePath = GlobalSettings.DbConfigFilePath;
             ErrorCodeApp statusCode = new ErrorCodeApp();
-            _dbSettingsGet = ConfigMgr.GetDatabaseSettings(DbConfigFilePath, ref statusCode, ref result);
+            _dbSettingsGet = ConfigMgr.GetDatabaseSettings(DbConfigFilePath, out statusCode, ref result);
 
             OnPropertyChanged("ServerGet");
             OnPropertyChanged("PortGet");
@@ -703,7 +703,7 @@ namespace LorraZo.Main.ViewModel
 
             //Set the new database settings
             string dbConfigFilePath = GlobalSettings.DbConfigFilePath;
-            DBSettings dbSettingsSet = ConfigMgr.GetDatabaseSettings(dbConfigFilePath, ref statusCode, ref result);
+            DBSettings dbSettingsSet = ConfigMgr.GetDatabaseSettings(dbConfigFilePath, out statusCode, ref result);
             ResultWriteConfig = ResultWriteConfig + "DBConfigFile: " + dbConfigFilePath;
             // Records the read status and message before any change is applied, so a failed read
             // is visible next to the write result.
@@ -1065,7 +1065,7 @@ namespace LorraZo.Main.ViewModel
             {
                 try
                 {
-                    MySqlHelpers.BackupDatabase(_dbSettingsGet, "lorrazo", _dumpFile, _backupDir, ENT_CONSTANTS.DB_BACKUP_FILE_POSTFIX_MANUAL, ref CommandOutput, ref resultMsg);
+                    MySqlHelpers.BackupDatabase(_dbSettingsGet, "lorrazo", _dumpFile, _backupDir, ENT_CONSTANTS.DB_BACKUP_FILE_POSTFIX_MANUAL, out CommandOutput, ref resultMsg);
                 }
                 catch (Exception ex)
                 {

@@ -593,14 +593,14 @@ namespace LorraZo.Main.ViewModel
             {
                 Application.Current.Properties[AppProperty.BUSY_CC_WRITE] = true;
 
-                programBar = new ProgressBar(Strings.Label_LoadingCC, Strings.Label_Busy);
+                programBar = new ProgressBar(Strings.Label_LoadingCC, Strings.Label_Busy, 10);
                 Messenger.NotifyColleagues("SHOW_DIALOG_PROGRESS", programBar);
 
-                training = trainingConcept.CreateTrainingFromConcept();
+                training = trainingConcept.CreateTrainingFromConcept(0);
                 // DB_SaveNewTraining fills errorApp by reference. An ID of 0 means the save
                 // failed; the message then joins the general save error and the specific error
                 // code, separated by a line break.
-                int trainingID = DB_Training.DB_SaveNewTraining(training, ref errorApp);
+                int trainingID = DB_Training.DB_SaveNewTraining(training, out errorApp);
                 if (trainingID == 0)
                 {
                     result.StatusCode = ResultStatusCode.ERROR;

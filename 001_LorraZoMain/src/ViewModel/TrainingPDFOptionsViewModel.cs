@@ -21,6 +21,7 @@ using LorraZo.Model;
 using static LorraZo.Model.Enums;
 using LorraZo.Report;
 using LorraZo.StringResource;
+using RegistryHelper = LorraZo.Controller.RegistryHelper;
 
 namespace LorraZo.Main.ViewModel
 {

@@ -464,7 +464,7 @@ namespace LorraZo.Main.ViewModel
                 ErrorCodeApp errorCode = ErrorCodeApp.NONE;
                 // An id of 0 means the save failed, and errorCode then picks the message shown to
                 // the user.
-                int newID = LorraZo.Business.DataPersistServices.DB_Training.DB_SaveNewTraining(newTraining, ref errorCode);
+                int newID = LorraZo.Business.DataPersistServices.DB_Training.DB_SaveNewTraining(newTraining, out errorCode);
                 if (newID == 0)
                 {
                     GeneralStatusViewModel statusVM = new GeneralStatusViewModel(Strings.TitleStatus_AddTraining, StringLibrary.GetErrorCodeAppString(errorCode));
@@ -518,7 +518,7 @@ namespace LorraZo.Main.ViewModel
                 };
 
                 ErrorCodeApp errorCode = ErrorCodeApp.NONE;
-                int newID = LorraZo.Business.DataPersistServices.DB_Training.DB_SaveNewTraining(newTraining, ref errorCode);
+                int newID = LorraZo.Business.DataPersistServices.DB_Training.DB_SaveNewTraining(newTraining, out errorCode);
                 if (newID == 0)
                 {
                     GeneralStatusViewModel statusVM = new GeneralStatusViewModel(Strings.TitleStatus_AddTraining, StringLibrary.GetErrorCodeAppString(errorCode));

@@ -471,7 +471,7 @@ namespace LorraZo.Main.ViewModel
             using (UnitOfWork context = new UnitOfWork()) {
                 MachineQuantity machineQuantity =
                     context.MachineQuantities.GetByPrimaryKey(
-                              50, (int)QuantityIDConversion.Convert(QuantityID.V_KMH));
+                              50, QuantityIDConversion.Convert(QuantityID.V_KMH));
                 if (machineQuantity != null) {
                     MotionSpeedValueMin = machineQuantity.MinVal;
                     MotionSpeedValueMax = machineQuantity.MaxVal;
@@ -520,7 +520,7 @@ namespace LorraZo.Main.ViewModel
             using (UnitOfWork context = new UnitOfWork()) {
                 MachineQuantity machineQuantity =
                     context.MachineQuantities.GetByPrimaryKey(
-                              26, (int)QuantityIDConversion.Convert(QuantityID.V_KMH));
+                              26, QuantityIDConversion.Convert(QuantityID.V_KMH));
                 if (machineQuantity != null) {
                     MillSpeedValueMin = machineQuantity.MinVal;
                     MillSpeedValueMax = machineQuantity.MaxVal;
