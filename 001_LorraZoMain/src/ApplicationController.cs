@@ -26,6 +26,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Threading;
+using LorraZo.Common;
 
 namespace LorraZo.Main
 {
@@ -477,7 +478,7 @@ namespace LorraZo.Main
                                     // date. Any other result, including other error codes, falls
                                     // through to forwarding. Example: a count equal to the limit
                                     // is excluded, and a count one below it is forwarded.
-                                    if (maxAttempt.ErrorCode == ErrorCodeApp.EF_CONTEXT_ERROR)
+                                    if (maxAttempt.ErrorCode == ErrorCodeApp.DB_NO_DATA_FOUND)
                                     {
                                         TestQueue.Add(ccData.XMLFilePath, ccData.PatientIdentification.FirstName, ccData.PatientIdentification.LastName, ccData.PatientIdentification.PID);
 
@@ -516,7 +517,7 @@ namespace LorraZo.Main
                                         if (hasPhysical || hasFlexWeb)
                                         {
                                             TestQueue.Add(ccData.XMLFilePath, ccData.PatientIdentification.FirstName, ccData.PatientIdentification.LastName, ccData.PatientIdentification.PID);
-                                            Msg.Messenger.NotifyColleagues(Global.MSG_NEW_ITEM_ON_TEST_QUEUE, ccData);
+                                            Msg.Messenger.NotifyColleagues(MsgTypes.MSG_NEW_ITEM_ON_TEST_QUEUE, ccData);
                                         }
                                         else
                                         {

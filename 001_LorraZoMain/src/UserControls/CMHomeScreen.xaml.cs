@@ -15,6 +15,7 @@ using LorraZo.Main.Controls;
 using LorraZo.Main.ViewModel;
 using System.Threading;
 using System.Windows.Threading;
+using LorraZo.Common;
 
 namespace LorraZo.Main.UserControls
 {   
@@ -30,7 +31,7 @@ namespace LorraZo.Main.UserControls
             this.InitializeComponent();
             // Registration happens only in the constructor, while Unloaded removes it, so an
             // instance that is unloaded and loaded again does not get the message again.
-            Messenger.Register(Msgs.CLIENT_MODE_HOME_ACTIVE, OnCMHomeScreenActive);
+            Messenger.Register(MsgTypes.CLIENT_MODE_HOME_ACTIVE, OnCMHomeScreenActive);
         }
         #endregion
 

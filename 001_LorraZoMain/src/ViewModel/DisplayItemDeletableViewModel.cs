@@ -8,6 +8,7 @@ using static LorraZo.Controller.Logger;
 using System;
 using System.Collections.Generic;
 using System.Windows.Input;
+using LorraZo.Common;
 
 namespace LorraZo.Main.ViewModel
 {
@@ -84,7 +85,7 @@ namespace LorraZo.Main.ViewModel
             // the message handler must have finished with it by then.
             using (ExerciseDeletableDialogViewModel dlg = new ExerciseDeletableDialogViewModel(this, GetExercises(), base.DeviceId))
             {
-                Messenger.NotifyColleagues(Controller.Msg.Msg_Token.SHOW_DIALOG_TEST_EXERCISE_DELETABLE, dlg);
+                Messenger.NotifyColleagues(MsgTypes.SHOW_DIALOG_TEST_EXERCISE_DELETABLE, dlg);
             }
         }
 

@@ -15,6 +15,7 @@ using LorraZo.Model;
 using LorraZo.Controller;
 using LorraZo.Common.HelperFunctions;
 using LorraZo.DBHelper;
+using LorraZo.Common;
 
 
 namespace LorraZo.Main.ViewModel
@@ -47,7 +48,7 @@ namespace LorraZo.Main.ViewModel
                     // status update
                     GeneralStatusViewModel gsvm = new GeneralStatusViewModel(Strings.ErrENT_Error,
                         StringLibrary.GetErrorCodeAppString(retVal));
-                    Messenger.NotifyColleagues(Msgs.SHOW_DIALOG_STATUS, gsvm);
+                    Messenger.NotifyColleagues(MsgTypes.SHOW_DIALOG_STATUS, gsvm);
                 }                
             }
 
@@ -168,7 +169,7 @@ namespace LorraZo.Main.ViewModel
             }
 
             // close dialog
-            Messenger.NotifyColleagues(Msgs.CLOSE_DIALOG_LINK_TO_PATIENT);
+            Messenger.NotifyColleagues(MsgTypes.CLOSE_DIALOG_LINK_TO_PATIENT);
         }
 
         /// <summary>
@@ -189,7 +190,7 @@ namespace LorraZo.Main.ViewModel
         private void CancelLinkToPatient()
         {
             // close dialog
-            Messenger.NotifyColleagues(Msgs.CLOSE_DIALOG_LINK_TO_PATIENT);
+            Messenger.NotifyColleagues(MsgTypes.CLOSE_DIALOG_LINK_TO_PATIENT);
         }
 
         #endregion Helpers

@@ -24,6 +24,7 @@ using static LorraZo.Model.Enums;
 using LorraZo.Common.HelperFunctions;
 using LorraZo.Common.Extensions;
 using LorraZo.Common.ImportUtils;
+using LorraZo.Common;
 
 
 namespace LorraZo.Main.ViewModel
@@ -495,7 +496,7 @@ namespace LorraZo.Main.ViewModel
                     Strings.ErrImport_FileIncorrect,
                     Strings.ErrImport_FileCannotImport + " " +
                     Strings.ErrImport_FileFormat + "\r\n\r\n   " + ImportFileName + ".");
-                Messenger.NotifyColleagues(EN_Global.SHOW_DIALOG_STATUS, statusm);
+                Messenger.NotifyColleagues(MsgTypes.SHOW_DIALOG_STATUS, statusm);
                 return;
             }
 
@@ -512,7 +513,7 @@ namespace LorraZo.Main.ViewModel
                     Strings.ErrImport_FileIncorrect,
                     Strings.ErrImport_FileCannotImport + " " +
                     Strings.ErrImport_FileFormat + "\r\n\r\n   " + ImportFileName + ".");
-                Messenger.NotifyColleagues(EN_Global.SHOW_DIALOG_STATUS, statusm);
+                Messenger.NotifyColleagues(MsgTypes.SHOW_DIALOG_STATUS, statusm);
                 return;
             }
             // Groups that received patients are pre-selected for import; empty groups stay
@@ -578,7 +579,7 @@ namespace LorraZo.Main.ViewModel
                         GeneralStatusViewModel statusm = new GeneralStatusViewModel(
                             Strings.TitleStatus_ImportFile,
                             StringLibrary.GetErrorCodeAppString(err));
-                        Messenger.NotifyColleagues(EN_Global.SHOW_DIALOG_STATUS, statusm);
+                        Messenger.NotifyColleagues(MsgTypes.SHOW_DIALOG_STATUS, statusm);
                     }
                 }
             }
@@ -619,7 +620,7 @@ namespace LorraZo.Main.ViewModel
                 GeneralStatusViewModel statusm = new GeneralStatusViewModel(
                         Strings.ErrENT_Error,
                         Strings.ErrENT_ErrApp + " " + Strings.ErrENT_SeeLog);
-                Messenger.NotifyColleagues(EN_Global.SHOW_DIALOG_STATUS, statusm);
+                Messenger.NotifyColleagues(MsgTypes.SHOW_DIALOG_STATUS, statusm);
             }
             return "";
         }

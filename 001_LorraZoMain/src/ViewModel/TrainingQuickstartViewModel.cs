@@ -8,6 +8,7 @@
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Model;
 using System.Collections.Generic;
+using LorraZo.Common;
 
 namespace LorraZo.Main.ViewModel
 {
@@ -35,7 +36,7 @@ namespace LorraZo.Main.ViewModel
                 if (status != ErrorCodeApp.NONE)
                 {
                     GeneralStatusViewModel statusVM = new GeneralStatusViewModel(StringResource.Strings.ErrENT_Error, Business.StringLibrary.GetErrorCodeAppString(status));
-                    Messenger.NotifyColleagues(Msg_Token.SHOW_DIALOG_STATUS, statusVM);
+                    Messenger.NotifyColleagues(MsgTypes.SHOW_DIALOG_STATUS, statusVM);
                 }
             }
 
