@@ -7,5 +7,9 @@ namespace LorraZo.Main.UserControls
     /// </summary>
     public partial class CMTestResultScreen : UserControl
     {
+        public CMTestResultScreen()
+        {
+            InitializeComponent();
+        }
     }
 }
