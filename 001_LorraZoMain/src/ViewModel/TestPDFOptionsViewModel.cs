@@ -74,7 +74,7 @@ namespace LorraZo.Main.ViewModel
             {
                 // The unit of work is disposed as soon as the PDF-type locations are read, and
                 // only the returned list of strings is kept.
-                _listSaveAsLocations = _uow.FileLocations.GetFileLocationStringsOfType(FILE_LOCATION_ENUM.PDF);
+                _listSaveAsLocations = _uow.FileLocations.GetFileLocationStringsOfType((int)Enums.FileLocationType.TEST_REPORT);
             }
             //ensure a default is present
             if (_listSaveAsLocations == null || _listSaveAsLocations.Count == 0)
@@ -84,7 +84,7 @@ namespace LorraZo.Main.ViewModel
                 // the registry.
                 _listSaveAsLocations = new List<string>();
                 string installPath = "";
-                string val = RegistryMgr.GetLorrazoRegistryValue("ProductDataDir", out installPath);
+                string val = RegistryMgr.GetLorrazoRegistryValue("ProductDataDir", ref installPath);
 
                 // The registry method's return value is the base folder and a "\pdf" subfolder is
                 // appended, so a base folder X gives X\pdf; a null return would give just "\pdf",
