@@ -31,7 +31,7 @@ namespace LorraZo.Business
       ErrorCodeTransferModule rCode = module.FormatCard();
       // A failed format is logged with its code and mapped to a user message by
       // TransferErrorHandler.
-      if (rCode != ErrorCodeTransferModule.OK)
+      if (rCode != ErrorCodeTransferModule.SUCCESS)
       {
         Logger.ErrorLogFile.LogRaw("ERROR FormatChipcard(): " + rCode.ToString());
 
@@ -130,7 +130,7 @@ namespace LorraZo.Business
       // If there are problems with retrieving, check if there is 
       // any reason to NOT continue with "forced" retrieval
       bool proceed = true; ;
-      if (rCode != ErrorCodeTransferModule.OK)
+      if (rCode != ErrorCodeTransferModule.SUCCESS)
       {
         // A failed validation does not stop the save by itself; ValidForForcedRetrieval decides
         // whether reading may still be forced and otherwise supplies the result that is returned.
@@ -143,9 +143,9 @@ namespace LorraZo.Business
       }
 
       byte[] rawData = null;
-      rCode = module.RetrieveCCByteData(ref rawData);
+      rCode = module.RetrieveCCByteData(out rawData);
       // On a read error the code is logged and mapped to a message, and no file is written.
-      if (rCode != ErrorCodeTransferModule.OK)
+      if (rCode != ErrorCodeTransferModule.SUCCESS)
       {
         Logger.ErrorLogFile.LogRaw("ERROR RetrieveCCByteData(): " + rCode.ToString());
 
@@ -198,7 +198,7 @@ namespace LorraZo.Business
       // If card is full, check if it is just a case of amputated circuit,
       // and if there are any reason to NOT continue with writing to card
       bool proceed = true;
-      if (rCode != ErrorCodeTransferModule.OK)
+      if (rCode != ErrorCodeTransferModule.SUCCESS)
       {
         // ValidWrite decides whether writing may go on after a failed validation and fills result
         // when it may not.
@@ -212,7 +212,7 @@ namespace LorraZo.Business
 
       // The whole file is written, with its length passed as the byte count.
       rCode = module.WriteByteArrayToCard(fileBytes, fileBytes.Length);
-      if (rCode != ErrorCodeTransferModule.OK)
+      if (rCode != ErrorCodeTransferModule.SUCCESS)
       {
         Logger.ErrorLogFile.LogRaw("ERROR WriteFileBytesToCC(): " + rCode.ToString());
 

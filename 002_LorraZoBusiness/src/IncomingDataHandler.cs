@@ -66,9 +66,9 @@ namespace LorraZo.Business
             _ccDataInfo = null;
             // Checked before the try, so a paused passive read returns without opening the
             // progress dialog and without the finally block closing one.
-            if (Application.Current.Properties.Contains(AppProperty.READ_PASSIVE_PAUSED) && (bool)Application.Current.Properties[AppProperty.READ_PASSIVE_PAUSED])
+            if (Application.Current?.Properties.Contains(AppProperty.READ_PASSIVE_PAUSED) == true && (bool)Application.Current.Properties[AppProperty.READ_PASSIVE_PAUSED])
             {
-                errorCodeResult = ErrorCodeTransferModule.CC_PassiveRetrievalPaused;
+                errorCodeResult = ErrorCodeTransferModule.E_BUSY_WRITING_TO_CC;
                 result.StatusCode = ResultStatusCode.ERROR;
                 result.StatusMsg = StringLibrary.GetErrorCodeTransferModuleString(errorCodeResult);
                 return result;
@@ -78,7 +78,7 @@ namespace LorraZo.Business
             {
                 // Set while the dialog is shown and reset in finally, so code reading this
                 // application property sees a read in progress for exactly this span.
-                Application.Current.Properties[AppProperty.BUSY_CC_READ] = true;   
+                if (Application.Current != null) Application.Current.Properties[AppProperty.BUSY_CC_READ] = true;   
                 ProgressBar progress = new ProgressBar(Strings.Label_ReadingCC, Strings.Label_Busy, 10);
 
                 Messenger.NotifyColleagues(MessengerConstants.SHOW_DIALOG_PROGRESS, progress);
@@ -92,7 +92,7 @@ namespace LorraZo.Business
 
                 // A non-NoError code does not end the read by itself. TransferErrorHandler decides
                 // whether the passive path may go on and, if not, supplies the status to return.
-                if (errorCodeResult != ErrorCodeTransferModule.NoError)
+                if (errorCodeResult != ErrorCodeTransferModule.SUCCESS)
                 {
                     valid = TransferErrorHandler.ValidForPassiveRetrieval(errorCodeResult, out result);
                 }
@@ -106,13 +106,13 @@ namespace LorraZo.Business
                 // RetrieveData fills exportDataList through the ref parameter. It can stay null
                 // even when no error is reported, which the null check below turns into a read
                 // error.
-                errorCodeResult = tm.RetrieveData(ref exportDataList);
+                errorCodeResult = tm.RetrieveData(out exportDataList);
                 // Logged before the error code is looked at, so even a failed or partial read
                 // leaves a trace in the log.
                 ChipcardHelper.LogChipcardData(tm, exportDataList);
 
                 valid = true;
-                if (errorCodeResult != ErrorCodeTransferModule.NoError)
+                if (errorCodeResult != ErrorCodeTransferModule.SUCCESS)
                 {
                     valid = TransferErrorHandler.ValidPassiveRead(errorCodeResult, out result);
                 }
@@ -124,7 +124,7 @@ namespace LorraZo.Business
 
                 if (exportDataList == null)
                 {
-                    errorCodeResult = ErrorCodeTransferModule.CC_ErrorRead;
+                    errorCodeResult = ErrorCodeTransferModule.E_READ_FAIL;
                     result.StatusCode = ResultStatusCode.ERROR;
                     result.StatusMsg = StringLibrary.GetErrorCodeTransferModuleString(errorCodeResult);
                     return result;
@@ -133,7 +133,7 @@ namespace LorraZo.Business
                 _cardheaderData = exportDataList.GetExportData<ExportCardheader>();
                 if (_cardheaderData == null)
                 {
-                    errorCodeResult = ErrorCodeTransferModule.CC_ErrorRead;
+                    errorCodeResult = ErrorCodeTransferModule.E_READ_FAIL;
                     result.StatusCode = ResultStatusCode.ERROR;
                     // The transfer code says read error, but the user sees a data corrupt message,
                     // because the list exists yet has no card header block.
@@ -159,20 +159,20 @@ namespace LorraZo.Business
                         break;
                     case CardType.INIT:
                     case CardType.SERVICE:
-                        errorCodeResult = ErrorCodeTransferModule.CC_NotSupported;
+                        errorCodeResult = ErrorCodeTransferModule.ERROR_CONVERT_CC_TO_EXPORT_DATA;
                         result.StatusCode = ResultStatusCode.ERROR;
                         result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.CARD_UNSUPPORTED);
                         return result;
                 }
 
                 // it is not allowed to save testresult with client ID = 0
-                if (_patientData.ClientID == 0 && Application.Current.Properties.Contains(AppProperty.PHYSICAL_TEST_SAVE_HIDE_CLIENT_ID)
+                if (_patientData.ClientID == 0 && Application.Current?.Properties.Contains(AppProperty.PHYSICAL_TEST_SAVE_HIDE_CLIENT_ID) == true
                     && (bool)Application.Current.Properties[AppProperty.PHYSICAL_TEST_SAVE_HIDE_CLIENT_ID])
                 {
                     // Reached when the card's client ID is 0 and the PHYSICAL_TEST_SAVE_HIDE_CLIENT_ID
                     // property is set. Such setups reject cards not tied to a patient before the
                     // database is touched.
-                    errorCodeResult = ErrorCodeTransferModule.CC_NotSupported;
+                    errorCodeResult = ErrorCodeTransferModule.ERROR_CONVERT_CC_TO_EXPORT_DATA;
                     result.StatusCode = ResultStatusCode.ERROR;
                     result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.CARD_DB_MISMATCH);
                     return result;
@@ -185,7 +185,7 @@ namespace LorraZo.Business
                 bool consistent = ValidateDataConsistency(out consistencyResult);
                 if (!consistent)
                 {
-                    errorCodeResult = ErrorCodeTransferModule.CC_NotSupported;
+                    errorCodeResult = ErrorCodeTransferModule.ERROR_CONVERT_CC_TO_EXPORT_DATA;
                     return consistencyResult;
                 }
 
@@ -203,7 +203,7 @@ namespace LorraZo.Business
                         }
                         else
                         {
-                            errorCodeResult = ErrorCodeTransferModule.CC_NotSupported;
+                            errorCodeResult = ErrorCodeTransferModule.ERROR_CONVERT_CC_TO_EXPORT_DATA;
                             return result;
                         }
                         break;
@@ -219,7 +219,7 @@ namespace LorraZo.Business
                         }
                         else
                         {
-                            errorCodeResult = ErrorCodeTransferModule.CC_NotSupported;
+                            errorCodeResult = ErrorCodeTransferModule.ERROR_CONVERT_CC_TO_EXPORT_DATA;
                             return result;
                         }
                         break;
@@ -227,7 +227,7 @@ namespace LorraZo.Business
                     case CardType.INIT:
                     case CardType.SERVICE:
                         // Not Supported
-                        errorCodeResult = ErrorCodeTransferModule.CC_NotSupported;
+                        errorCodeResult = ErrorCodeTransferModule.ERROR_CONVERT_CC_TO_EXPORT_DATA;
                         result.StatusCode = ResultStatusCode.ERROR;
                         result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.CARD_UNSUPPORTED);
                         return result;
@@ -238,7 +238,7 @@ namespace LorraZo.Business
                 // Reached only after a test, training or physical test card was saved with OK
                 // status. The read is reported as successful and the status code stays the one the
                 // save set.
-                errorCodeResult = ErrorCodeTransferModule.NoError;
+                errorCodeResult = ErrorCodeTransferModule.SUCCESS;
                 result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.CARD_SUCCESS_READ);
                 return result;
             }
@@ -247,7 +247,7 @@ namespace LorraZo.Business
                 // Any exception in reading, validating, analysing or saving, including database
                 // failures, ends up here. It is logged and reported as a generic read error.
                 ErrorLogFile.LogException(exc);
-                errorCodeResult = ErrorCodeTransferModule.CC_ErrorRead;
+                errorCodeResult = ErrorCodeTransferModule.E_READ_FAIL;
                 result.StatusCode = ResultStatusCode.ERROR;
                 result.StatusMsg = StringLibrary.GetErrorCodeTransferModuleString(errorCodeResult);
                 return result;
@@ -256,7 +256,7 @@ namespace LorraZo.Business
             {
                 // Runs on every exit from the try, including the early returns, so the progress
                 // dialog opened above is always closed and the reading flag cleared.
-                Application.Current.Properties[AppProperty.BUSY_CC_READ] = false;   
+                if (Application.Current != null) Application.Current.Properties[AppProperty.BUSY_CC_READ] = false;   
                 Messenger.NotifyColleagues(MessengerConstants.CLOSE_DIALOG_PROGRESS);
             }
         }
@@ -276,7 +276,7 @@ namespace LorraZo.Business
 
             bool valid = true;
 
-            if (errorCodeTMResult != ErrorCodeTransferModule.NoError)
+            if (errorCodeTMResult != ErrorCodeTransferModule.SUCCESS)
             {
                 // The forced check is a different handler method from the passive one and is
                 // shared by both forced read methods.
@@ -289,9 +289,9 @@ namespace LorraZo.Business
             }
 
             byte[] ccBytes = null;
-            errorCodeTMResult = tm.RetrieveCCByteData(ref ccBytes);
+            errorCodeTMResult = tm.RetrieveCCByteData(out ccBytes);
 
-            if (errorCodeTMResult != ErrorCodeTransferModule.NoError)
+            if (errorCodeTMResult != ErrorCodeTransferModule.SUCCESS)
             {
                 ErrorLogFile.LogRaw("ERROR RetrieveCCByteData(): " + errorCodeTMResult.ToString());
                 // GetInvalidUserResult builds the status from the transfer code, replacing the
@@ -323,7 +323,7 @@ namespace LorraZo.Business
 
             bool valid = true;
 
-            if (errorCodeTMResult != ErrorCodeTransferModule.NoError)
+            if (errorCodeTMResult != ErrorCodeTransferModule.SUCCESS)
             {
                 valid = TransferErrorHandler.ValidForForcedRetrieval(errorCodeTMResult, out result);
             }
@@ -336,8 +336,8 @@ namespace LorraZo.Business
             byte[] ccBytes = null;
             // The raw bytes are read first so they can go into the log as a hex dump next to the
             // parsed data, which keeps a record even when the parse below fails.
-            errorCodeTMResult = tm.RetrieveCCByteData(ref ccBytes);
-            if (errorCodeTMResult != ErrorCodeTransferModule.NoError)
+            errorCodeTMResult = tm.RetrieveCCByteData(out ccBytes);
+            if (errorCodeTMResult != ErrorCodeTransferModule.SUCCESS)
             {
                 ErrorLogFile.LogRaw("ERROR RetrieveCCByteData(): " + errorCodeTMResult.ToString());
                 result = TransferErrorHandler.GetInvalidUserResult(errorCodeTMResult);
@@ -350,11 +350,11 @@ namespace LorraZo.Business
 
             // ForceRetrieveData sets cardCorruptButEndCheckOK through the ref parameter. The flag
             // only adds a warning line to the success message.
-            errorCodeTMResult = tm.ForceRetrieveData(ref exportDataList, ref cardCorruptButEndCheckOK);
+            errorCodeTMResult = tm.ForceRetrieveData(out exportDataList, out cardCorruptButEndCheckOK);
             ChipcardHelper.LogChipcardData(tm, exportDataList, hexEN);
 
             valid = true;
-            if (errorCodeTMResult != ErrorCodeTransferModule.NoError)
+            if (errorCodeTMResult != ErrorCodeTransferModule.SUCCESS)
             {
                 valid = TransferErrorHandler.ValidForcedRead(errorCodeTMResult, out result);
             }
@@ -532,7 +532,7 @@ namespace LorraZo.Business
                 if (clientID != 0)
                 {
                     // clientID in database?
-                    errorCode = uow.Patients.PatientExists(clientID, ref exists);
+                    errorCode = uow.Patients.PatientExists(clientID, out exists);
                     if (errorCode != ErrorCodeApp.NONE)
                     {
                         return false;
@@ -554,7 +554,7 @@ namespace LorraZo.Business
                     {
                         return false;
                     }
-                    errorCode = uow.Indications.IndicationExists(indicationID, ref exists);
+                    errorCode = uow.Indications.IndicationExists(indicationID, out exists);
                     if (errorCode != ErrorCodeApp.NONE)
                     {
                         return false;
@@ -627,7 +627,7 @@ namespace LorraZo.Business
                 if (clientID != 0)
                 {
                     // clientID in database?
-                    errorCode = uow.Patients.PatientExists(clientID, ref exists);
+                    errorCode = uow.Patients.PatientExists(clientID, out exists);
                     if (errorCode != ErrorCodeApp.NONE)
                     {
                         return false;
@@ -648,7 +648,7 @@ namespace LorraZo.Business
                     {
                         return false;
                     }
-                    errorCode = uow.Indications.IndicationExists(indicationID, ref exists);
+                    errorCode = uow.Indications.IndicationExists(indicationID, out exists);
                     if (errorCode != ErrorCodeApp.NONE)
                     {
                         return false;
@@ -746,10 +746,10 @@ namespace LorraZo.Business
                 // The extra test list is loaded only when the exercise list loaded without error.
                 // On any error the lists stay null, and the matching part of the merge is skipped
                 // without a message.
-                ErrorCodeApp gwError = uow.OngoingTests.GetExerciseIDList(matchingOngoingTestID, ref testPlan);
+                ErrorCodeApp gwError = uow.OngoingTests.GetExerciseIDList(matchingOngoingTestID, out testPlan);
                 if (gwError == ErrorCodeApp.NONE)
                 {
-                    gwError = uow.OngoingTests.GetExtraTestIDList(matchingOngoingTestID, ref extraTestPlan);
+                    gwError = uow.OngoingTests.GetExtraTestIDList(matchingOngoingTestID, out extraTestPlan);
                 }
             }
 

@@ -43,7 +43,7 @@ namespace LorraZo.Business
             var transfer = Transfer.Instance.TransferModule;
             ErrorCodeTransferModule transErrorCode = transfer.ValidateForTransfer();
             bool transferOK = true;
-            if (transErrorCode != ErrorCodeTransferModule.NoError)
+            if (transErrorCode != ErrorCodeTransferModule.SUCCESS)
             {
                 // ValidWrite replaces result, and its return value decides whether writing still
                 // goes ahead despite the code.
@@ -54,7 +54,7 @@ namespace LorraZo.Business
             {
                 // Only a pending card removal asks the caller to wait for the card; every other
                 // refusal does not.
-                waitForCard = (transErrorCode == ErrorCodeTransferModule.WaitingForCardRemoval);
+                waitForCard = (transErrorCode == ErrorCodeTransferModule.E_NO_MCARD);
                 return result;
             }
 
@@ -100,12 +100,12 @@ namespace LorraZo.Business
             if (exlist == null)
             {
                 result.StatusCode = ResultStatusCode.ERROR;
-                result.StatusMsg = StringLibrary.GetErrorCodeTransferModuleString(ErrorCodeTransferModule.UnableToExportData);
+                result.StatusMsg = StringLibrary.GetErrorCodeTransferModuleString(ErrorCodeTransferModule.ERROR_CONVERT_EXPORT_DATA_TO_CC);
                 return result;
             }
 
             var resTransfer = transfer.TransferData(exlist);
-            if (resTransfer != ErrorCodeTransferModule.NoError)
+            if (resTransfer != ErrorCodeTransferModule.SUCCESS)
             {
                 result.StatusCode = ResultStatusCode.ERROR;
                 result.StatusMsg = StringLibrary.GetErrorCodeTransferModuleString(resTransfer);

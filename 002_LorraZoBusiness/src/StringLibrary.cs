@@ -32,7 +32,7 @@ namespace LorraZo.Business
     /// When specific methods are not immediately available from the resource dll, this library is where they are
     /// located. (e.g. Anything is a completely new string that has no equivalent in the resource dll)
     /// </summary>
-    public class StringLibrary
+    public static class StringLibrary
     {
         // Non-localized strings go here (as constants)
         public const string TRAINING_HEADER_PROGRESSION = "% Progression";      // Applicable only to strength training result. 
@@ -69,7 +69,7 @@ namespace LorraZo.Business
         /// <summary>
         /// Transfer module error codes to displayable strings.
         /// </summary>
-        public static string GetErrorCodeTransferModuleString(ErrorCodeTransferModule errCode)
+        public static string GetErrorCodeTransferModuleString(this ErrorCodeTransferModule errCode)
         {
             string errorString = "";    // Empty will mean no error string available (i.e. only the consumer has specific info).
 
@@ -378,7 +378,7 @@ namespace LorraZo.Business
         /// <summary>
         /// Converts Model error code from DLL modules or data access to user-viewable string.
         /// </summary>
-        public static string GetErrorCodeAppString(ErrorCodeApp errorCode)
+        public static string GetErrorCodeAppString(this ErrorCodeApp errorCode)
         {
             string errorString = "";    // Empty will mean no error string available (i.e. only the consumer has specific info).
 

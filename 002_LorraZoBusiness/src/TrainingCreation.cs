@@ -34,7 +34,7 @@ namespace LorraZo.Business
       if (uniqueTrainingID == 0)
       {
         result.StatusCode = ResultStatusCode.ERROR;
-        result.StatusMsg = StringLibrary.GetErrorCodeTransferModuleString(ErrorCodeTransferModule.INCONSISTENCY);
+        result.StatusMsg = StringLibrary.GetErrorCodeTransferModuleString(ErrorCodeTransferModule.ERROR_CONVERT_EXPORT_DATA_TO_CC);
         waitForCard = false;
         return result;
       }
@@ -45,7 +45,7 @@ namespace LorraZo.Business
       ErrorCodeTransferModule rCode = module.ValidateForTransfer();
 
       bool proceed = true;
-      if (rCode != ErrorCodeTransferModule.OK)
+      if (rCode != ErrorCodeTransferModule.SUCCESS)
       {
         // As in ChipcardHelper, ValidWrite decides whether a failed validation still allows
         // writing and fills result when it does not.
@@ -54,9 +54,9 @@ namespace LorraZo.Business
 
       if (!proceed)
       {
-        // waitForCard is true only when validation was refused with NO_CARD; every other path sets
+        // waitForCard is true only when validation was refused with E_NO_MCARD; every other path sets
         // it false.
-        waitForCard = (rCode == ErrorCodeTransferModule.NO_CARD);
+        waitForCard = (rCode == ErrorCodeTransferModule.E_NO_MCARD);
         return result;
       }
 
@@ -72,38 +72,38 @@ namespace LorraZo.Business
       if (exportData == null)
       {
         result.StatusCode = ResultStatusCode.ERROR;
-        result.StatusMsg = StringLibrary.GetErrorCodeTransferModuleString(ErrorCodeTransferModule.INCONSISTENCY);
+        result.StatusMsg = StringLibrary.GetErrorCodeTransferModuleString(ErrorCodeTransferModule.ERROR_CONVERT_EXPORT_DATA_TO_CC);
         return result;
       }
 
       // Contact Transfer.cs towards Writing data to Chipcard
       ErrorCodeTransferModule writeResult = module.TransferData(exportData);
       // Analyze result to adapt to groups of "problems" in the transfer process
-      if (writeResult != ErrorCodeTransferModule.OK)
+      if (writeResult != ErrorCodeTransferModule.SUCCESS)
       {
         // Depending on number of incidents, either put in inside each of
         // these cases, or place it in the bottom.
         switch (writeResult)
         {
           // Nothing should be done... the user should try again to transfer the data
-          case ErrorCodeTransferModule.NOT_STARTED:
-          // NOT_STARTED and NO_CARD leave the switch and reach the identical error assignment
+          case ErrorCodeTransferModule.E_CARD_ERROR:
+          // E_CARD_ERROR and E_NO_MCARD leave the switch and reach the identical error assignment
           // below, while every other code returns inside it; either way a non-OK write ends as
           // Error with that code's message, and nothing is logged.
-          case ErrorCodeTransferModule.NO_CARD:
+          case ErrorCodeTransferModule.E_NO_MCARD:
             break;
           // functions that tried to write or read data upon storage, encountered a problem related to the datalengths
-          case ErrorCodeTransferModule.EXCEEDING_BOUNDARY:
+          case ErrorCodeTransferModule.E_CARD_FULL:
           // failed to create the necessary tables - number of tables to be supported may lie outside feasible limits
-          case ErrorCodeTransferModule.CANT_FORMAT_CARD:
+          case ErrorCodeTransferModule.ERROR_CREATE_WRITE_BUFFER:
           // an error that should not be able to happen... internal data alignment has failed
-          case ErrorCodeTransferModule.INCONSISTENCY:
+          case ErrorCodeTransferModule.ERROR_CONVERT_EXPORT_DATA_TO_CC:
           // the loading of a card has failed - one of the individual tables and their respective entries has failed during transfer
-          case ErrorCodeTransferModule.TABLE_FULL:
+          case ErrorCodeTransferModule.E_WRITE_FAIL:
           // the indicated table has not been created or cannot be found in the table list
-          case ErrorCodeTransferModule.TABLE_NOT_CREATED:
+          case ErrorCodeTransferModule.E_WRITE_INVALID_DATA:
           // There has been some error in entering the entry into the indicated table
-          case ErrorCodeTransferModule.ENTRY_TRANSFER_BAD:
+          case ErrorCodeTransferModule.ERROR:
           default:
             result.StatusCode = ResultStatusCode.ERROR;
             result.StatusMsg = StringLibrary.GetErrorCodeTransferModuleString(writeResult);

@@ -54,19 +54,19 @@ namespace LorraZo.Business
             // was given above.
             switch (validStatus)
             {
-                case ErrorCodeTransferModule.No_Error:
-                case ErrorCodeTransferModule.TransferError_InProcess:
-                case ErrorCodeTransferModule.Machine_NoData:
-                case ErrorCodeTransferModule.Machine_NotSelected:
+                case ErrorCodeTransferModule.SUCCESS:
+                case ErrorCodeTransferModule.E_BUSY_WRITING_TO_CC:
+                case ErrorCodeTransferModule.E_NO_NEW_DATA:
+                case ErrorCodeTransferModule.E_NO_READERS:
                 case ErrorCodeTransferModule.Machine_WorkoutInProcess:
                 case ErrorCodeTransferModule.Machine_WorkoutPauseInProcess:
-                case ErrorCodeTransferModule.Machine_DetailsNotInitialized:
-                case ErrorCodeTransferModule.Machine_NotBoxProgram:
+                case ErrorCodeTransferModule.E_READ_INVALID_DATA:
+                case ErrorCodeTransferModule.E_DATA_ALREADY_READ:
                 
-                case ErrorCodeTransferModule.User_Unknow:
-                case ErrorCodeTransferModule.User_MachineLimitedDetails:
+                case ErrorCodeTransferModule.UNKNOWN:
+                case ErrorCodeTransferModule.E_CARD_CORRUPT:
                 case ErrorCodeTransferModule.User_ForceUser:
-                case ErrorCodeTransferModule.User_NotSelected:
+                case ErrorCodeTransferModule.E_NO_MCARD:
                 case ErrorCodeTransferModule.User_SelectedSameAlreadyRead:
                 case ErrorCodeTransferModule.User_SelectedNewUserInMachine:
                     break;
@@ -99,9 +99,9 @@ namespace LorraZo.Business
             switch (validStatus)
             {
                 #region VALID
-                case ErrorCodeTransferModule.Machine_NoData:
-                case ErrorCodeTransferModule.Machine_DetailsNotInitialized:
-                case ErrorCodeTransferModule.Machine_NotBoxProgram:
+                case ErrorCodeTransferModule.E_NO_NEW_DATA:
+                case ErrorCodeTransferModule.E_READ_INVALID_DATA:
+                case ErrorCodeTransferModule.E_DATA_ALREADY_READ:
                     result.StatusCode = ResultStatusCode.SUCCESS;
                     valid = true;
                     break;
@@ -127,18 +127,18 @@ namespace LorraZo.Business
 
             switch (validStatus)
             {
-                case ErrorCodeTransferModule.No_Error:
-                case ErrorCodeTransferModule.TransferError_InProcess:
-                case ErrorCodeTransferModule.Machine_NoData:
-                case ErrorCodeTransferModule.Machine_NotSelected:
+                case ErrorCodeTransferModule.SUCCESS:
+                case ErrorCodeTransferModule.E_BUSY_WRITING_TO_CC:
+                case ErrorCodeTransferModule.E_NO_NEW_DATA:
+                case ErrorCodeTransferModule.E_NO_READERS:
                 case ErrorCodeTransferModule.Machine_WorkoutInProcess:
                 case ErrorCodeTransferModule.Machine_WorkoutPauseInProcess:
-                case ErrorCodeTransferModule.Machine_DetailsNotInitialized:
-                case ErrorCodeTransferModule.Machine_NotBoxProgram:
-                case ErrorCodeTransferModule.User_Unknow:
-                case ErrorCodeTransferModule.User_MachineLimitedDetails:
+                case ErrorCodeTransferModule.E_READ_INVALID_DATA:
+                case ErrorCodeTransferModule.E_DATA_ALREADY_READ:
+                case ErrorCodeTransferModule.UNKNOWN:
+                case ErrorCodeTransferModule.E_CARD_CORRUPT:
                 case ErrorCodeTransferModule.User_ForceUser:
-                case ErrorCodeTransferModule.User_NotSelected:
+                case ErrorCodeTransferModule.E_NO_MCARD:
                 case ErrorCodeTransferModule.User_SelectedSameAlreadyRead:
                 case ErrorCodeTransferModule.User_SelectedNewUserInMachine:
                     break;
@@ -168,10 +168,10 @@ namespace LorraZo.Business
             switch (validStatus)
             {
                 #region VALID
-                case ErrorCodeTransferModule.Machine_NoData:
-                case ErrorCodeTransferModule.Machine_DetailsNotInitialized:
-                case ErrorCodeTransferModule.Machine_NotBoxProgram:
-                case ErrorCodeTransferModule.User_MachineLimitedDetails:
+                case ErrorCodeTransferModule.E_NO_NEW_DATA:
+                case ErrorCodeTransferModule.E_READ_INVALID_DATA:
+                case ErrorCodeTransferModule.E_DATA_ALREADY_READ:
+                case ErrorCodeTransferModule.E_CARD_CORRUPT:
                     result.StatusCode = ResultStatusCode.SUCCESS;
                     valid = true;
                     break;
@@ -197,17 +197,17 @@ namespace LorraZo.Business
 
             switch (validStatus)
             {
-                case ErrorCodeTransferModule.Machine_DataAlreadyExists:
+                case ErrorCodeTransferModule.E_DATA_NOT_YET_READ:
                     // Contains is checked first because reading a missing key gives null, and
                     // unboxing null to bool throws. The stored value must also be a bool, or the
                     // cast throws.
-                    if (Application.Current.Properties.Contains(AppProperty.OVERWRITE_PROGRAM) &&
+                    if (Application.Current?.Properties.Contains(AppProperty.OVERWRITE_PROGRAM) == true &&
                         (bool)Application.Current.Properties[AppProperty.OVERWRITE_PROGRAM])
                     {
                         // With the flag set, no dialog is shown and the write is refused with an
                         // application-level message instead of the transfer code's text.
                         result.StatusCode = ResultStatusCode.ERROR;
-                        result.StatusMsg = ErrorCodeApp.User_TrainingInMachineNotSelected.GetErrorCodeAppString();
+                        result.StatusMsg = ErrorCodeApp.CARD_UNSAVED_PHYSIO.GetErrorCodeAppString();
 
                     }
                     else
@@ -230,25 +230,25 @@ namespace LorraZo.Business
                             // Any other answer refuses the write with the cancelled-overwrite
                             // message.
                             result.StatusCode = ResultStatusCode.ERROR;
-                            result.StatusMsg = ErrorCodeApp.User_CancelledOverwriteProces.GetErrorCodeAppString();
+                            result.StatusMsg = ErrorCodeApp.ACTION_CANCEL.GetErrorCodeAppString();
                         }
                     }
                     break;
 
                 // These codes lead to the same failure as default, so removing one from this list
                 // changes nothing.
-                case ErrorCodeTransferModule.No_Error:
-                case ErrorCodeTransferModule.TransferError_InProcess:
-                case ErrorCodeTransferModule.Machine_NoData:
-                case ErrorCodeTransferModule.Machine_NotSelected:
-                case ErrorCodeTransferModule.Machine_DetailsNotInitialized:
-                case ErrorCodeTransferModule.Machine_NotBoxProgram:
+                case ErrorCodeTransferModule.SUCCESS:
+                case ErrorCodeTransferModule.E_BUSY_WRITING_TO_CC:
+                case ErrorCodeTransferModule.E_NO_NEW_DATA:
+                case ErrorCodeTransferModule.E_NO_READERS:
+                case ErrorCodeTransferModule.E_READ_INVALID_DATA:
+                case ErrorCodeTransferModule.E_DATA_ALREADY_READ:
                 case ErrorCodeTransferModule.Machine_WorkoutInProcess:
                 case ErrorCodeTransferModule.Machine_WorkoutPauseInProcess:
-                case ErrorCodeTransferModule.User_Unknow:
-                case ErrorCodeTransferModule.User_MachineLimitedDetails:
+                case ErrorCodeTransferModule.UNKNOWN:
+                case ErrorCodeTransferModule.E_CARD_CORRUPT:
                 case ErrorCodeTransferModule.User_ForceUser:
-                case ErrorCodeTransferModule.User_NotSelected:
+                case ErrorCodeTransferModule.E_NO_MCARD:
                 case ErrorCodeTransferModule.User_SelectedSameAlreadyRead:
                 case ErrorCodeTransferModule.User_SelectedNewUserInMachine:
                 default:

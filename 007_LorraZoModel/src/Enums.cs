@@ -229,7 +229,15 @@ namespace LorraZo.Model
              [Description("Chipcard reader is already busy writing to Chipcard.")]
              E_BUSY_WRITING_TO_CC = 25,
 
-             ERROR = 26
+             ERROR = 26,
+
+             // States of a machine link that TransferErrorHandler lists beside the card codes; the
+             // chip card module never returns them, and no card code above means them.
+             Machine_WorkoutInProcess = 27,
+             Machine_WorkoutPauseInProcess = 28,
+             User_ForceUser = 29,
+             User_SelectedSameAlreadyRead = 30,
+             User_SelectedNewUserInMachine = 31
          }
         #endregion
 

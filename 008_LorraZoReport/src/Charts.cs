@@ -224,16 +224,7 @@ namespace LorraZo.Report
                 chart.XAxis.Title.Style = "ChartAxisTitle";
                 chart.XAxis.MajorTick = 5;
                 chart.XAxis.TickLabels.Style = "ChartLabel";
-                // Tick label orientation follows the same interval test that thins the labels in
-                // InitChartSeries.
-                if (graphData.XAxisInterval > 1)
-                {
-                    chart.XAxis.TickLabelsOrientation = 1;
-                }
-                else
-                {
-                    chart.XAxis.TickLabelsOrientation = 0;
-                }
+                // MigraDoc 6 has no tick label orientation, so the labels stay horizontal.
 
                 //
                 // set yaxis properties

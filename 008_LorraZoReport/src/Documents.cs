@@ -510,7 +510,7 @@ namespace LorraZo.Report
 
                 // If the table or chart is null, its cell stays empty, but the container row is
                 // still added.
-                if (table != null) { containerTable[0, 0].Add(table); }
+                if (table != null) { containerTable[0, 0].Elements.Add(table); }
                 if (chart != null) { containerTable[0, 1].Add(chart); }
 
                 if (containerTable != null) { document.LastSection.Add(containerTable); }
@@ -764,6 +764,7 @@ namespace LorraZo.Report
         /// Debug helper that adds the first graph's chart eight times, each under a heading naming
         /// its x-axis tick label angle, from −45 to 90 degrees. Every copy is a separate clone,
         /// because each is added to the section on its own and carries its own orientation.
+        /// MigraDoc 6 has no tick label orientation, so the copies are now alike.
         /// </summary>
         private static void Test_TickLabelOrientation(Document document, List<GraphDataViewModel> graphs)
         {
@@ -775,42 +776,34 @@ namespace LorraZo.Report
 
             document.LastSection.AddParagraph("angle=0", "Heading2");
             Chart clone1 = chart.Clone();
-            clone1.XAxis.TickLabelsOrientation = 0;
             document.LastSection.Add(clone1);
 
             document.LastSection.AddParagraph("angle=20", "Heading2");
             Chart clone2 = chart.Clone();
-            clone2.XAxis.TickLabelsOrientation = 20;
             document.LastSection.Add(clone2);
 
             document.LastSection.AddParagraph("angle=30", "Heading2");
             Chart clone3 = chart.Clone();
-            clone3.XAxis.TickLabelsOrientation = 30;
             document.LastSection.Add(clone3);
 
             document.LastSection.AddParagraph("angle=45", "Heading2");
             Chart clone4 = chart.Clone();
-            clone4.XAxis.TickLabelsOrientation = 45;
             document.LastSection.Add(clone4);
 
             document.LastSection.AddParagraph("angle=65", "Heading2");
             Chart clone5 = chart.Clone();
-            clone5.XAxis.TickLabelsOrientation = 65;
             document.LastSection.Add(clone5);
 
             document.LastSection.AddParagraph("angle=75", "Heading2");
             Chart clone6 = chart.Clone();
-            clone6.XAxis.TickLabelsOrientation = 75;
             document.LastSection.Add(clone6);
 
             document.LastSection.AddParagraph("angle=90", "Heading2");
             Chart clone7 = chart.Clone();
-            clone7.XAxis.TickLabelsOrientation = 90;
             document.LastSection.Add(clone7);
 
             document.LastSection.AddParagraph("angle=-45", "Heading2");
             Chart clone8 = chart.Clone();
-            clone8.XAxis.TickLabelsOrientation = -45;
             document.LastSection.Add(clone8);
         }
 

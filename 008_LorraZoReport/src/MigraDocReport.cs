@@ -17,6 +17,7 @@ using MigraDoc.Rendering;
 using MigraDoc.RtfRendering;
 
 using PdfSharp.Pdf;
+using PdfSharp.Fonts;
 
 using static LorraZo.Controller.Logger;
 using LorraZo.Model;
@@ -27,7 +28,12 @@ namespace LorraZo.Report
 {
     public class MigraDocReport
     {
-        
+        static MigraDocReport()
+        {
+            // PDFsharp 6 measures and renders text only with fonts from a resolver.
+            if (GlobalFontSettings.FontResolver == null) GlobalFontSettings.FontResolver = new ReportFontResolver();
+        }
+
         /// <summary>
         /// Runs in order: build the document, ensure the folder exists, write DDL, render, save,
         /// open; any failure logs and stops the remaining steps.
@@ -62,10 +68,9 @@ namespace LorraZo.Report
                     DdlWriter.WriteToFile(document,
                         saveAsLocation + @"\MigraDoc.mdddl");
 
-                    // The first argument asks PDFsharp for Unicode text encoding; fonts are
-                    // embedded with the library's default policy.
+                    // PDFsharp 6 always writes Unicode text and embeds fonts by its default policy.
                     PdfDocumentRenderer renderer =
-                        new PdfDocumentRenderer(true, PdfSharp.Pdf.PdfFontEmbedding.Default);
+                        new PdfDocumentRenderer();
 
                     renderer.Document = document;
 
@@ -137,7 +142,7 @@ namespace LorraZo.Report
                         saveAsLocation + @"\MigraDoc.mdddl");
 
                     PdfDocumentRenderer renderer =
-                        new PdfDocumentRenderer(true, PdfSharp.Pdf.PdfFontEmbedding.Default);
+                        new PdfDocumentRenderer();
 
                     renderer.Document = document;
 

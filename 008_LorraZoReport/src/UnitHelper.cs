@@ -237,9 +237,9 @@ namespace LorraZo.Report
         public static Unit MeasureStringWidth(string text, XFont font)
         {
             if (text == null || font == null) return 0;
-            // Measures with PDFsharp's font helper; the width is in points and converts to a Unit
+            // Measures in a PDFsharp measure context; the width is in points and converts to a Unit
             // as points.
-            return PdfSharp.Internal.FontHelper14.MeasureString(text, font, null).Width;
+            return XGraphics.CreateMeasureContext(new XSize(2000, 2000), XGraphicsUnit.Point, XPageDirection.Downwards).MeasureString(text, font).Width;
         }
         
         /// <summary>
@@ -270,19 +270,19 @@ namespace LorraZo.Report
         public static XFont ToXFont(Font font)
         {
             // Hard-coded XFont defaults.
-            XFont xfont = new XFont("Arial", 10, XFontStyle.Regular);
+            XFont xfont = new XFont("Arial", 10, XFontStyleEx.Regular);
             
             if (font != null)
             {
                 // Use the passed in Font.Name, or use the default.
                 string fontName = font.Name;
-                if (fontName == "") fontName = xfont.Name;
+                if (fontName == "") fontName = xfont.FontFamily.Name;
 
                 // Apply Font style
-                XFontStyle fontStyle = xfont.Style;
+                XFontStyleEx fontStyle = xfont.Style;
                 // Regular is the empty style, so OR-ing in Bold and Italic can build BoldItalic.
-                if (font.Bold) fontStyle |= XFontStyle.Bold;
-                if (font.Italic) fontStyle |= XFontStyle.Italic;
+                if (font.Bold) fontStyle |= XFontStyleEx.Bold;
+                if (font.Italic) fontStyle |= XFontStyleEx.Italic;
 
                 // Use the passed in Font.Size, or use the default.
                 double fontSize = font.Size.Point;

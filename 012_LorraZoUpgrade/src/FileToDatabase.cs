@@ -7,6 +7,7 @@
  */
 
 using LorraZo.Common;
+using LorraZo.Common.Extensions;
 using LorraZo.DataAccess;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Model;
@@ -614,7 +615,7 @@ namespace LorraZo.Upgrade
                     uow.Machines.Insert(machine);
                     {
                         int identifier = 0;
-                        uow.SaveUow(ref identifier);
+                        uow.SaveUow(out identifier);
                     }
                 }
                 catch (Exception ex) // problem: if the machine has SeriesType.SERIES_STRENGTH, it cannot be inserted:
@@ -647,7 +648,7 @@ namespace LorraZo.Upgrade
                                 exerciseUow.Exercises.Insert(exercise);
                                 {
                                     int identifier = 0;
-                                    exerciseUow.SaveUow(ref identifier);
+                                    exerciseUow.SaveUow(out identifier);
                                 }
                             }
                             catch (Exception ex)
@@ -669,7 +670,7 @@ namespace LorraZo.Upgrade
                                 machineQuantityUow.MachineQuantities.Insert(machineQuantity);
                                 {
                                     int identifier = 0;
-                                    machineQuantityUow.SaveUow(ref identifier);
+                                    machineQuantityUow.SaveUow(out identifier);
                                 }
                             }
                             catch (Exception ex)
@@ -711,7 +712,7 @@ namespace LorraZo.Upgrade
                     uow.Quantities.Insert(quan);
                     {
                         int identifier = 0;
-                        uow.SaveUow(ref identifier);
+                        uow.SaveUow(out identifier);
                     }
                 }
                 catch (Exception ex)
@@ -765,7 +766,7 @@ namespace LorraZo.Upgrade
                     uow.ExtraTests.Insert(extraTest);
                     {
                         int identifier = 0;
-                        uow.SaveUow(ref identifier);
+                        uow.SaveUow(out identifier);
                     }
                 }
                 catch (Exception ex)
