@@ -25,6 +25,7 @@ using LorraZo.Business.DataPersistServices;
 
 using LorraZo.TransferController;
 using LorraZo.StringResource;
+using LorraZo.Common;
 
 namespace LorraZo.Business
 {
@@ -81,7 +82,7 @@ namespace LorraZo.Business
                 if (Application.Current != null) Application.Current.Properties[AppProperty.BUSY_CC_READ] = true;   
                 ProgressBar progress = new ProgressBar(Strings.Label_ReadingCC, Strings.Label_Busy, 10);
 
-                Messenger.NotifyColleagues(MessengerConstants.SHOW_DIALOG_PROGRESS, progress);
+                Messenger.NotifyColleagues(MsgTypes.SHOW_DIALOG_PROGRESS, progress);
 
                 // The transfer module comes from a shared singleton, so all three read methods
                 // here talk to the same reader.
@@ -257,7 +258,7 @@ namespace LorraZo.Business
                 // Runs on every exit from the try, including the early returns, so the progress
                 // dialog opened above is always closed and the reading flag cleared.
                 if (Application.Current != null) Application.Current.Properties[AppProperty.BUSY_CC_READ] = false;   
-                Messenger.NotifyColleagues(MessengerConstants.CLOSE_DIALOG_PROGRESS);
+                Messenger.NotifyColleagues(MsgTypes.CLOSE_DIALOG_PROGRESS);
             }
         }
 
@@ -830,7 +831,7 @@ namespace LorraZo.Business
                 userInputGroup.GroupName = Strings.Label_LinkToPatient;
                 userInputGroup.Items.Add(new UserInputItem<int> { ItemType = UserInputItemName.PatientID, Value = 0 });
 
-                Messenger.NotifyColleagues(MessengerConstants.SHOW_DIALOG_RESULTS_LINK_TO_PATIENT, userInputGroup);
+                Messenger.NotifyColleagues(MsgTypes.SHOW_DIALOG_RESULTS_LINK_TO_PATIENT, userInputGroup);
 
                 int inputPatientID = UserInputGroup.GetUserInput<int>(userInputGroup, UserInputItemName.PatientID);
 
@@ -944,7 +945,7 @@ namespace LorraZo.Business
                 userInputGroup.GroupName = Strings.Label_LinkToPatient;
                 userInputGroup.Items.Add(new UserInputItem<int> { ItemType = UserInputItemName.PatientID, Value = 0 });
 
-                Messenger.NotifyColleagues(MessengerConstants.SHOW_DIALOG_RESULTS_LINK_TO_PATIENT, userInputGroup);
+                Messenger.NotifyColleagues(MsgTypes.SHOW_DIALOG_RESULTS_LINK_TO_PATIENT, userInputGroup);
 
                 int inputPatientID = UserInputGroup.GetUserInput<int>(userInputGroup, UserInputItemName.PatientID);
                 // An input of 0 or less skips saving entirely and still returns OK, so the

@@ -376,6 +376,14 @@ namespace LorraZo.Business
         }
 
         /// <summary>
+        /// Fills the arguments into the text and puts it on one line: each line break becomes a space.
+        /// </summary>
+        public static string GetSingleLineString(string format, params object[] args)
+        {
+            return string.Format(format, args).Replace("\r\n", " ").Replace('\n', ' ');
+        }
+
+        /// <summary>
         /// Converts Model error code from DLL modules or data access to user-viewable string.
         /// </summary>
         public static string GetErrorCodeAppString(this ErrorCodeApp errorCode)

@@ -304,13 +304,13 @@ namespace LorraZo.Main.ViewModel
         }
 
         /// <summary>
-        /// Forces a card read with savedB3data set to false and shows only the returned status
+        /// Forces a card read with saveDataToDB set to false and shows only the returned status
         /// message; nothing is written to a file here.
         /// </summary>
         void ForceReadCC()                                                                                    /*{{{*/
         {
             IncomingDataHandler handler = new IncomingDataHandler();
-            var resultStatus = handler.ForceReadCC(savedB3data:  false);
+            var resultStatus = handler.ForceReadCC(saveDataToDB: false);
             GeneralStatusViewModel statusVM = new GeneralStatusViewModel(
                     Strings.TitleStatus_ReadCC, resultStatus.StatusMsg);
             Messenger.NotifyColleagues(MsgTypes.SHOW_DIALOG_STATUS, statusVM);
@@ -333,12 +333,12 @@ namespace LorraZo.Main.ViewModel
         }
 
         /// <summary>
-        /// Identical to ForceReadCC except that it passes savedB3data: true to the handler.
+        /// Identical to ForceReadCC except that it passes saveDataToDB: true to the handler.
         /// </summary>
         void ForceReadSaveCC()                                                                                    /*{{{*/
         {
             IncomingDataHandler handler = new IncomingDataHandler();
-            var resultStatus = handler.ForceReadCC(savedB3data: true);
+            var resultStatus = handler.ForceReadCC(saveDataToDB: true);
             GeneralStatusViewModel statusVM = new GeneralStatusViewModel(
                     Strings.TitleStatus_ReadCC, resultStatus.StatusMsg);
             Messenger.NotifyColleagues(MsgTypes.SHOW_DIALOG_STATUS, statusVM);
