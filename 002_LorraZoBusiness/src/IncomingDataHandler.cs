@@ -201,6 +201,15 @@ namespace LorraZo.Business
                             // SaveTestResultToDB may have replaced it with the patient the user
                             // picked. NewDataID is 0 when the user chose not to link the results.
                             _ccDataInfo = new CCDataInfo() { PatientID = _patientData.ClientID, NewDataID = newTestResultID, TypeOfData = CCDataType.TEST };
+                            // Client mode identifies the test by the patient written on it and its date.
+                            Patient testPatient = DB_Patient.GetPatient(_patientData.ClientID);
+                            _ccDataInfo.PatientIdentification = (testPatient == null) ? new PatientIdentification() :
+                                new PatientIdentification { PID = testPatient.CustomID, FirstName = testPatient.FirstName, LastName = testPatient.Surname };
+                            using (UnitOfWork uow = new UnitOfWork())
+                            {
+                                TestResult testResult = uow.TestResults.GetByPrimaryKey(newTestResultID);
+                                _ccDataInfo.TestDateTime = (testResult == null) ? DateTime.Now : testResult.DoneDate;
+                            }
                         }
                         else
                         {
