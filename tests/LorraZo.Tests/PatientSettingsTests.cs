@@ -2,6 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using LorraZo.Business.DataPersistServices;
+using LorraZo.Common.Utilities;
+using LorraZo.Controller;
+using LorraZo.Controller.AppConfiguration;
+using LorraZo.Controller.RegistryHelper;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Model;
 using Xunit;
@@ -105,6 +109,22 @@ namespace LorraZo.Tests
                     Assert.Equal("/tmp/lorrazo-backups", again.UserSettings.GetDBBackupDir());
                 }
             }
+        }
+
+        [Fact]
+        public void ServiceInformationShowsTheVersionsFromRegistryAndDatabaseAndTheConfiguredServer()
+        {
+            DatabaseTests.Start();
+            GlobalSettings.InitDbConfigFilePath(ENT_CONSTANTS.DB_CONFIG_FULL_PATH);
+            string msg = "";
+            LorrazoSettings settings = RegistryMgr.GetLorrazoSettings(ref msg);
+            Assert.NotNull(settings);
+            string dbVersion;
+            using (UnitOfWork uow = new UnitOfWork()) dbVersion = uow.VersionDatas.GetDBVersion();
+            Assert.Equal(VersionType.MajorMinor(settings.DBVersion), VersionType.MajorMinor(dbVersion));
+            Assert.Equal("1.0", VersionType.MajorMinor("1.0.0.0"));
+            ErrorCodeApp code;
+            Assert.Equal("127.0.0.1", ConfigMgr.GetDatabaseSettings(GlobalSettings.DbConfigFilePath, out code, ref msg).Server);
         }
     }
 }
