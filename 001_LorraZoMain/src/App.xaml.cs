@@ -704,7 +704,7 @@ namespace LorraZo.Main
         /// <summary>
         /// Writes every key in Properties as one "key,value" line, replacing the previous file
         /// through FileMode.Create. Keys are cast to AppProperty, and any exception is logged and
-        /// the write abandoned. Only three of the written keys are read back by
+        /// the write abandoned. Only four of the written keys are read back by
         /// RestoreIsolatedStorage.
         /// </summary>
         private void PersistIsolatedStorage()
@@ -761,7 +761,7 @@ namespace LorraZo.Main
         /// <summary>
         /// Reads "key,value" lines back into Properties. Split with a limit of 2 keeps any commas
         /// in the value, e.g. "LANGUAGE,en" gives key LANGUAGE and value
-        /// "en". Keys are matched case-insensitively, unknown names are skipped, and only the three
+        /// "en". Keys are matched case-insensitively, unknown names are skipped, and only the four
         /// handled keys are restored.
         /// </summary>
         private void RestoreIsolatedStorage()
@@ -811,6 +811,11 @@ namespace LorraZo.Main
 
                                 case AppProperty.LANGUAGE:
                                     // Read by InitLanguage, which runs later in OnStartup.
+                                    Properties[key] = valueStr;
+                                    continue;
+
+                                case AppProperty.CLIENT_MODE_INPUT_DEVICE:
+                                    // The KeyboardMouse name SettingsClientModeVM wrote and reads.
                                     Properties[key] = valueStr;
                                     continue;
                                 default:

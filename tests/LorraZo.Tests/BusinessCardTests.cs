@@ -330,6 +330,11 @@ namespace LorraZo.Tests
         /// </summary>
         private void MachineUsesCard(int reps, int seconds, int load, byte state = 2)
         {
+            MachineUsesCard(card, reps, seconds, load, state);
+        }
+
+        internal static void MachineUsesCard(ChipCardFixture card, int reps, int seconds, int load, byte state = 2)
+        {
             byte[] bytes = card.CardBytes();
             for (int i = 0; i < bytes[3]; i++)
             {
