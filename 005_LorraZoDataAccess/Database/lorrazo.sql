@@ -1174,10 +1174,11 @@ INSERT INTO `machine_quantities` (`MachineID`, `QuantityID`, `MinVal`, `MaxVal`,
   (130, 'TIME_S', 30, 5995, 5, 0),
   (130, 'DIST_M', 10, 9990, 10, 0);
 
+-- DefaultTestResult: the default 1RM (kg) of a patient without a test (the .EXR DEFAULT1RM).
 -- Cardio exercise ids from CardioExerID (mill 70-71, motion 80-83) and EXERCISE_CARDIO (bike 336-338, stepper 384-385).
 INSERT INTO `exercises` (`ExerciseID`, `MachineID`, `Name`, `ShortName`, `QuantityPrimary`, `QuantitySecondary`, `DefQuanPrimary`, `DefQuanSecondary`, `DefaultTestResult`, `Icon`, `InGym`, `CanDelete`) VALUES
-  (1, 1, 'Leg Press', 'LP', 'F_KG', 'REPS', 20, 12, 0, '', 1, 0),
-  (2, 2, 'Chest Press', 'CP', 'F_KG', 'REPS', 10, 12, 0, '', 1, 0),
+  (1, 1, 'Leg Press', 'LP', 'F_KG', 'REPS', 20, 12, 100, '', 1, 0),
+  (2, 2, 'Chest Press', 'CP', 'F_KG', 'REPS', 10, 12, 50, '', 1, 0),
   (70, 26, 'Mill heart rate', 'HR', 'HR_BPM', 'TIME_S', 120, 600, 0, '', 1, 0),
   (71, 26, 'Mill speed', 'V', 'V_KMH', 'TIME_S', 40, 600, 0, '', 1, 0),
   (80, 50, 'Motion heart rate', 'HR', 'HR_BPM', 'TIME_S', 120, 600, 0, '', 1, 0),
@@ -1281,6 +1282,41 @@ INSERT INTO `protcardiolimit` (`ProtID`, `Quan1`, `Min1`, `Max1`, `Quan2`, `Min2
   ('CAR_FAT', 'HR_MAX_PERC', 50, 70, 'TIME_S', 600, 3600, 1, 9, 0, 600),
   ('END_EXT', 'HR_MAX_PERC', 60, 75, 'TIME_S', 1200, 5400, 1, 9, 0, 600),
   ('END_INT', 'HR_MAX_PERC', 80, 95, 'TIME_S', 60, 600, 1, 9, 0, 600);
+
+-- Quick-start trainings (TrainingQuickstartViewModel lists them, QuickstartTrainPreviewVM adds one to the
+-- concept); UseTestResult 1: Target1 relative to the test result (% 1RM).
+INSERT INTO `quickstart_trainitems` (`QuickstartID`, `Code`, `Name`, `ExerciseID`, `Pause`, `UseTestResult`) VALUES
+  (1, 'QS_LEGPRESS', 'Leg press 3 x 12', 1, 60, 1),
+  (2, 'QS_BIKE', 'Bike 10 minutes', 336, 0, 0),
+  (3, 'QS_WALK', 'Walk 10 minutes', 81, 0, 0);
+
+INSERT INTO `quickstart_strengthseries` (`QuickstartID`, `SeqNr`, `Target1`, `Target2`) VALUES
+  (1, 1, 70, 12),
+  (1, 2, 70, 12),
+  (1, 3, 70, 12);
+
+INSERT INTO `quickstart_cardioseries` (`QuickstartID`, `SeqNr`, `Target1`, `Target2`) VALUES
+  (2, 1, 100, 600);
+
+INSERT INTO `quickstart_motionseries` (`QuickstartID`, `SeqNr`, `Target1`, `Target2`, `TargetAngle`) VALUES
+  (3, 1, 500, 600, 0);
+
+-- Template tests (the physical test options' templates): strength exercises, cardio test ids, extra tests.
+INSERT INTO `templatetest` (`TemplateTestID`, `Code`, `Name`) VALUES
+  (1, 'TT_INTAKE', 'Intake test'),
+  (2, 'TT_CARDIO', 'Cardio test');
+
+INSERT INTO `templatetest_exercises` (`TemplateTestID`, `ExerciseID`) VALUES
+  (1, 1),
+  (1, 2),
+  (1, 65),
+  (2, 70);
+
+INSERT INTO `templatetest_extratests` (`TemplateTestID`, `ExtraTestID`) VALUES
+  (1, 1),
+  (1, 2),
+  (2, 5),
+  (2, 6);
 
 -- keys are UserSettingEnum member names.
 INSERT INTO `usersetting` (`Setting`, `Value`) VALUES
@@ -1395,6 +1431,10 @@ INSERT INTO `en_cardiotest` (`ExerciseID`, `Name`) VALUES
   (257, 'Bike CP3 test'),
   (258, 'Bike CB12 test'),
   (307, 'Bike steep ramp test');
+
+INSERT INTO `en_templatetest` (`Code`, `Name`) VALUES
+  ('TT_INTAKE', 'Intake test'),
+  ('TT_CARDIO', 'Cardio test');
 
 INSERT INTO `en_extratest` (`ExtraTestID`, `Name`) VALUES
   (1, 'Weight'),

@@ -587,8 +587,9 @@ namespace LorraZo.DataAccess.Repositories
 
         /// <summary>
         /// Lists strength-category machines in the gym that have at least one in-gym exercise whose
-        /// primary quantity is repetitions. Each entry carries those exercise IDs along with the
-        /// name, short name and icon.
+        /// secondary quantity is repetitions (the load is the primary one, as the machine import
+        /// stores it). Each entry carries those exercise IDs along with the name, short name and
+        /// icon.
         /// </summary>
         public List<MachineDetail> GetStrengthProtocolMachinesInGym()
         {
@@ -605,7 +606,7 @@ namespace LorraZo.DataAccess.Repositories
                                    Name = m.Name,
                                    ShortName = m.ShortName,
                                    Icon = m.Icon,
-                                   ExerIDs = m.exercises.Where(e => e.InGym == 1 && e.QuantityPrimary == quanID).Select(e => e.ExerciseID)
+                                   ExerIDs = m.exercises.Where(e => e.InGym == 1 && e.QuantitySecondary == quanID).Select(e => e.ExerciseID)
                                }).ToList();
 
                 // Machines whose filtered ExerIDs is empty are dropped here, after the query has
@@ -635,7 +636,7 @@ namespace LorraZo.DataAccess.Repositories
 
         /// <summary>
         /// Cardio counterpart of GetStrengthProtocolMachinesInGym: it keeps cardio machines in the
-        /// gym that have an in-gym exercise whose primary quantity is duration.
+        /// gym that have an in-gym exercise whose secondary quantity is duration.
         /// </summary>
         public List<MachineDetail> GetCardioHRProtocolMachinesInGym()
         {
@@ -650,7 +651,7 @@ namespace LorraZo.DataAccess.Repositories
                                    Name = m.Name,
                                    ShortName = m.ShortName,
                                    Icon = m.Icon,
-                                   ExerIDs = m.exercises.Where(e => e.InGym == 1 && e.QuantityPrimary == quanID).Select(e => e.ExerciseID)
+                                   ExerIDs = m.exercises.Where(e => e.InGym == 1 && e.QuantitySecondary == quanID).Select(e => e.ExerciseID)
                                }).ToList();
 
                 // The same post-filter as the strength method: only machines with at least one

@@ -278,9 +278,9 @@ namespace LorraZo.DataAccess.Repositories
                 // get the empty list.
                 if (MachineCategory.Convert(machine.CategoryID) == TypeDevice.STRENGTH)
                 {
-                    // Strength exercises qualify only when they are in the gym and their secondary
-                    // quantity is Weight.
-                    ids = machine.exercises.Where(e => e.InGym == 1 && e.QuantitySecondaryEnum == QuantityID.F_KG)
+                    // Strength exercises qualify only when they are in the gym and their load (the
+                    // primary quantity, as the machine import stores it) is a weight.
+                    ids = machine.exercises.Where(e => e.InGym == 1 && e.QuantityPrimaryEnum == QuantityID.F_KG)
                     .Select(e => e.ExerciseID).ToList();
                 }
                 else if (MachineCategory.Convert(machine.CategoryID) == TypeDevice.CARDIO)

@@ -158,16 +158,23 @@ namespace LorraZo.DataAccess.Repositories
         }
 
         /// <summary>
-        /// for strength training on the treadmill, get value from traindefault table
+        /// for strength training (repetitions, time, or on the treadmill), get value from traindefault table
         /// </summary>
         public int GetDefStrengthAbsoluteValue(QuantityID quan)
         {
             int val=0;
             try
             {
-                // Only Speed and Curve have treadmill defaults, so any other quantity returns 0.
+                // Repetitions and time take the defaults the training defaults page sets; Speed and
+                // Curve have treadmill defaults; any other quantity returns 0.
                 switch (quan)
                 {
+                    case QuantityID.REPS:
+                        val = GetTrainingDefaultValue(TrainingDefaultEnum.STRENGTH_REPS);
+                        break;
+                    case QuantityID.TIME_S:
+                        val = GetTrainingDefaultValue(TrainingDefaultEnum.STRENGTH_TIME);
+                        break;
                     case QuantityID.V_KMH:
                         val = GetTrainingDefaultValue(TrainingDefaultEnum.STRENGTH_TREADMILL_SPEED);
                         break;
@@ -203,6 +210,11 @@ namespace LorraZo.DataAccess.Repositories
                     val = GetTrainingDefaultValue(TrainingDefaultEnum.CARDIO_INCLINE);
                     return val;
                 }
+                // Likewise every machine's duration has the one cardio time default.
+                if (quan == QuantityID.TIME_S)
+                {
+                    return GetTrainingDefaultValue(TrainingDefaultEnum.CARDIO_TIME);
+                }
                 // The same quantity can map to different settings per machine. For example,
                 // machine 50 with Frequency gives MOTION_SPEED, but machine 130 with
                 // Frequency gives STEP_FREQUENCY. Any machine and quantity pair not
@@ -221,6 +233,12 @@ namespace LorraZo.DataAccess.Repositories
                         case QuantityID.ANGLE_PERC:
                             val = GetTrainingDefaultValue(TrainingDefaultEnum.MOTION_INCLINE);
                             break;
+                        case QuantityID.DIST_M:
+                            val = GetTrainingDefaultValue(TrainingDefaultEnum.MOTION_DIST);
+                            break;
+                        case QuantityID.WORK_KCAL:
+                            val = GetTrainingDefaultValue(TrainingDefaultEnum.MOTION_ENERGY);
+                            break;
                     }
                         break;
                     case 26: //g4, cardio machine
@@ -228,6 +246,9 @@ namespace LorraZo.DataAccess.Repositories
                         {
                             case QuantityID.F_KG:
                                 val = GetTrainingDefaultValue(TrainingDefaultEnum.MILL_RESISTANCE);
+                                break;
+                            case QuantityID.V_KMH:
+                                val = GetTrainingDefaultValue(TrainingDefaultEnum.MILL_SPEED);
                                 break;
                         }
                         break;
@@ -245,6 +266,9 @@ namespace LorraZo.DataAccess.Repositories
                             case QuantityID.V_KMH:
                                 val = GetTrainingDefaultValue(TrainingDefaultEnum.BIKE_SPEED);
                                 break;
+                            case QuantityID.DIST_KM:
+                                val = GetTrainingDefaultValue(TrainingDefaultEnum.BIKE_DIST);
+                                break;
                         }
                         break;
                     case 130: //rczx 1, cardio machine
@@ -256,6 +280,9 @@ namespace LorraZo.DataAccess.Repositories
                                 break;
                             case QuantityID.V_STEPPM:
                                 val = GetTrainingDefaultValue(TrainingDefaultEnum.STEP_FREQUENCY);
+                                break;
+                            case QuantityID.DIST_M:
+                                val = GetTrainingDefaultValue(TrainingDefaultEnum.STEP_DIST);
                                 break;
                         }
                         break;

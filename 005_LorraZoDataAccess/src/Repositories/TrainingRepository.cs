@@ -74,10 +74,9 @@ namespace LorraZo.DataAccess.Repositories
         }
 
         /// <summary>
-        /// Marks every TrainingItem and MotionTrainingItem of one training for removal and leaves
-        /// the Training row in place. Unlike DeleteTraining, it does not remove the series rows
-        /// under those items. If no row has this ID, reading its items throws, and the catch
-        /// returns false.
+        /// Marks every TrainingItem and MotionTrainingItem of one training, with the series rows
+        /// under them (the schema does not cascade), for removal and leaves the Training row in
+        /// place. If no row has this ID, reading its items throws, and the catch returns false.
         /// </summary>
         public bool DeleteTrainingItems(int trainingID)
         {
@@ -97,11 +96,15 @@ namespace LorraZo.DataAccess.Repositories
                 List<TrainingItem> trainingItemsToDelete = training.training_items.ToList<TrainingItem>();
                 foreach (TrainingItem titem in trainingItemsToDelete)
                 {
+                    Context.StrengthSeries.RemoveRange(titem.strength_serieses.ToList());
+                    Context.CardioSeries.RemoveRange(titem.cardio_serieses.ToList());
+                    Context.MillSeries.RemoveRange(titem.mill_serieses.ToList());
                     Context.TrainingItems.Remove(titem);
                 }
                 List<MotionTrainingItem> motionTItemsToDelete = training.motiontraining_items.ToList<MotionTrainingItem>();
                 foreach (MotionTrainingItem titem in motionTItemsToDelete)
                 {
+                    Context.MotionSeries.RemoveRange(titem.motion_serieses.ToList());
                     Context.MotionTrainingItems.Remove(titem);
                 }
                 return true;
