@@ -23,7 +23,7 @@ namespace LorraZo.TransferInterface
         {
             this.cardType = CardType.ONE_TREAT;
             this.readonlyCard = false;
-            this.cardDataState = CardDataState.WRITTEN;
+            this.cardDataState = CardDataState.INITIAL;
             // The creation date defaults to the moment of construction, so two default headers
             // made at different times differ only here.
             this.cardCreationDate = DateTime.Now;

@@ -59,7 +59,7 @@ namespace LorraZo.TransferInterface
 
             this.cardType = CardType.ONE_TREAT;
             this.readonlyCard = false;
-            this.cardDataState = CardDataState.WRITTEN;
+            this.cardDataState = CardDataState.INITIAL;
         }
 
         /// <summary>

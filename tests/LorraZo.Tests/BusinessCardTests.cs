@@ -53,6 +53,9 @@ namespace LorraZo.Tests
 
             Assert.Equal(ResultStatusCode.SUCCESS, status.StatusCode);
             Assert.False(waitForCard);
+            // A card the program wrote holds no results yet: not read as new data, rewritten without asking.
+            Assert.Equal(ErrorCodeTransferModule.E_NO_NEW_DATA, card.Module.ValidateForRetrieval());
+            Assert.Equal(ErrorCodeTransferModule.SUCCESS, card.Module.ValidateForTransfer());
             ExportDataList read;
             Assert.Equal(ErrorCodeTransferModule.SUCCESS, card.Module.RetrieveData(out read));
             Assert.Equal(new object[] { 0, "Quick", (uint)trainingID, CardType.ONE_TREAT },
