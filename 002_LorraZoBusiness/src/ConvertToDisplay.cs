@@ -78,10 +78,10 @@ namespace LorraZo.Business
 	        using (UnitOfWork uw = new UnitOfWork())
 	        {
 		        QuantityID quantity = uw.UserSettings.GetUnitEnergy();
-				isKJ = ((quantity == QuantityID.ENERGY_KJ) || (quantity == QuantityID.ENERGY_KJ)) ? true : false;
+				isKJ = (quantity == QuantityID.ENERGY_KJ) ? true : false;
 			}
 
-            // For a calories or kilocalories unit, the value is scaled by 4.187 and shown with no
+            // For a kJ unit, the kcal value is scaled by 4.187 and shown with no
             // decimals. For example, 1000 at precision 1 gives 100.0, then 418.7, shown as "419".
             // Otherwise 1000 at precision 1 shows "100.0".
             if (isKJ)
@@ -102,7 +102,7 @@ namespace LorraZo.Business
 	        using (UnitOfWork uw = new UnitOfWork())
 	        {
 		        QuantityID quantity = uw.UserSettings.GetUnitEnergy();
-				isKJ = ((quantity == QuantityID.ENERGY_KJ) || (quantity == QuantityID.ENERGY_KJ)) ? true : false;
+				isKJ = (quantity == QuantityID.ENERGY_KJ) ? true : false;
 			}
 
             double val = 0;
