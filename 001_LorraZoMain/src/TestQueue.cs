@@ -64,24 +64,6 @@ namespace LorraZo.Main
             Enqueue(TestQueueItemType.FLEXWEB, xmlPath, firstName, lastName, pid);
         }
 
-        /// <summary>
-        /// A copy of the queued tests, oldest first.
-        /// </summary>
-        public static List<TestQueueItem> Items
-        {
-            get { lock (_lock) { return _items.ToList(); } }
-        }
-
-        public static int Count
-        {
-            get { lock (_lock) { return _items.Count; } }
-        }
-
-        public static void Clear()
-        {
-            lock (_lock) { _items.Clear(); }
-        }
-
         private static void Enqueue(TestQueueItemType type, string xmlPath, string firstName, string lastName, string pid)
         {
             TestQueueItem item = new TestQueueItem()
