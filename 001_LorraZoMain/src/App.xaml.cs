@@ -225,6 +225,8 @@ namespace LorraZo.Main
                 // This flag is what later tells OnExit to dispose the transfer module, so it is
                 // only ever true after a successful database startup.
                 Current.Properties[AppProperty.ENABLE_PROTOCOL_COMPARISON] = true;
+                // Enables the technical analysis entry of the settings screen once the program is up.
+                Current.Properties[AppProperty.TECH_ANALYSIS_ENABLED] = true;
                 var testModule = LorraZo.TransferController.Transfer.Instance.TransferModule;
 
             }

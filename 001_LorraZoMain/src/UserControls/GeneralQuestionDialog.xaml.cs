@@ -1,6 +1,6 @@
 /*
- * Window whose code-behind only loads its markup, here an empty grid; no entered text or patient
- * type is stored or returned by the code in this class.
+ * Window whose code-behind only loads its markup, the question and its two buttons bound to a
+ * GeneralQuestionViewModel; no entered text or patient type is stored or returned by this class.
  */
 using System.Windows;
 using System.Windows.Controls;

@@ -1,6 +1,6 @@
 /*
- * Window whose only code loads its markup; the markup holds an empty grid, so layout, input and
- * any returned value are not provided by this class.
+ * Window whose only code loads its markup; the inputs and the OK button are bound to a
+ * UserInputDialogViewModel, which returns the values, so none are provided by this class.
  */
 using System.Windows;
 using System.Windows.Controls;
