@@ -58,11 +58,8 @@ namespace LorraZo.Tests
         [Fact]
         public void QuantitiesAreInsertedOnceAndExtraTestsAdded()
         {
-            using (UnitOfWork uow = new UnitOfWork())
-            {
-                uow.Quantities.Delete(uow.Quantities.GetAll().Single(q => q.QuantityID == "LEVEL"));
-                uow.SaveUow(out int saved);
-            }
+            // The README's example on an installed database: every quantity already stands, so
+            // each insert fails (caught by design) and the extra tests are saved after those failures.
             int extraTests;
             using (UnitOfWork uow = new UnitOfWork()) extraTests = uow.ExtraTests.GetAll().Count();
 

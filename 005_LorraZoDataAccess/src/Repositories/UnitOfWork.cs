@@ -8,6 +8,7 @@
  * context.
  */
 using System;
+using System.Data.Entity;
 using LorraZo.DataAccess.Interfaces;
 using LorraZo.DataAccess.Model;
 using LorraZo.Model;
@@ -318,6 +319,30 @@ namespace LorraZo.DataAccess.Repositories
 
 
 		/// <summary>
+		/// EF6 disposes its own save transaction as a DbTransaction, and MySql.Data 6.9.5's
+		/// MySqlTransaction rolls back only in the Dispose that hides that one, so a failed save left
+		/// its pooled connection in an open transaction ("Nested transactions are not supported" on
+		/// the next save). The save runs in a transaction that is rolled back here instead.
+		/// </summary>
+		internal static int SaveChangesOrRollBack(DbContext context)
+		{
+			using (DbContextTransaction transaction = context.Database.BeginTransaction())
+			{
+				try
+				{
+					int numSaved = context.SaveChanges();
+					transaction.Commit();
+					return numSaved;
+				}
+				catch
+				{
+					transaction.Rollback();
+					throw;
+				}
+			}
+		}
+
+		/// <summary>
 		/// Commits all pending changes of the shared context in one SaveChanges call. On success,
 		/// numSaved is the count that SaveChanges reports. Every failure sets numSaved to 0 and
 		/// returns EF_CONNECT_FAIL, so callers must check the return code, because no
@@ -327,7 +352,7 @@ namespace LorraZo.DataAccess.Repositories
 		{
 			try
 			{
-				numSaved = _context.SaveChanges();
+				numSaved = SaveChangesOrRollBack(_context);
 				return ErrorCodeApp.NONE;
 			}
 			catch (System.Data.Entity.Validation.DbEntityValidationException dbEx)

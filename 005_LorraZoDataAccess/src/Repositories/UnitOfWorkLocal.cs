@@ -95,13 +95,11 @@ namespace LorraZo.DataAccess.Repositories
 
         public ErrorCodeApp SaveUow(out int numSaved)
         {
-            //We do not use transaction here since we want the partial possible success of the save operation
-
             try
             {
                 // SaveChanges returns the number of entries written; on any failure numSaved is
-                // set to 0.
-                numSaved = _context.SaveChanges();
+                // set to 0 and the save's transaction is rolled back.
+                numSaved = UnitOfWork.SaveChangesOrRollBack(_context);
                 
                 return ErrorCodeApp.NONE;
             }
