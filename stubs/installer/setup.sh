@@ -1,17 +1,21 @@
 #!/usr/bin/env bash
 # Stand-in for the Windows installer of LorraZo (not the real installer): on this machine it does
 # what the installer would do there, pointing everything at this machine.
-#  - creates the lorrazo database from the schema script and the account of the settings file;
+#  - creates the lorrazo database from the schema script, the account of the settings file and the
+#    application account that MySqlHelpers names (user and password copied as written there);
 #  - writes the database settings file that ConfigMgr reads (ENT_CONSTANTS.DB_CONFIG_FULL_PATH,
 #    "\ObnoVex\LorraZo\LorraZo.exe.DBconfig", which is /ObnoVex/LorraZo/... with MONO_IOMAP=all);
 #  - writes the registry values (Mono keeps HKEY_LOCAL_MACHINE under /etc/mono/registry): DBVersion,
-#    ProductDataDir and the MySQL server keys (DumpFile = Debian's mysqldump, ...).
+#    ProductDataDir and the MySQL server keys (DumpFile = Debian's mysqldump, IniFile = an ini file
+#    holding the running server's port, ...).
 # Run it as root with MariaDB started; it may be run again.
 set -euo pipefail
 here="$(cd "$(dirname "$0")" && pwd)"
 root="$(cd "$here/../.." && pwd)"
 db_user=lorrazo
 db_password=lorrazo
+app_user=lorrazouser
+app_password='<DB_PASSWORD>'
 db_version=$(sed -n "s/.*('VERSION', *'\([^']*\)').*/\1/p" "$root/005_LorraZoDataAccess/Database/lorrazo.sql" | head -n 1)
 data_dir=/var/lib/lorrazo
 
@@ -20,9 +24,14 @@ mysql -uroot < "$root/005_LorraZoDataAccess/Database/lorrazo.sql"
 mysql -uroot -e "CREATE USER IF NOT EXISTS '$db_user'@'localhost' IDENTIFIED BY '$db_password';
                  CREATE USER IF NOT EXISTS '$db_user'@'127.0.0.1' IDENTIFIED BY '$db_password';
                  GRANT ALL PRIVILEGES ON *.* TO '$db_user'@'localhost';
-                 GRANT ALL PRIVILEGES ON *.* TO '$db_user'@'127.0.0.1'; FLUSH PRIVILEGES;"
+                 GRANT ALL PRIVILEGES ON *.* TO '$db_user'@'127.0.0.1';
+                 CREATE USER IF NOT EXISTS '$app_user'@'localhost' IDENTIFIED BY '$app_password';
+                 CREATE USER IF NOT EXISTS '$app_user'@'127.0.0.1' IDENTIFIED BY '$app_password';
+                 GRANT ALL PRIVILEGES ON *.* TO '$app_user'@'localhost';
+                 GRANT ALL PRIVILEGES ON *.* TO '$app_user'@'127.0.0.1'; FLUSH PRIVILEGES;"
 
 mkdir -p /ObnoVex/LorraZo "$data_dir/Log" "$data_dir/MySQLBackup"
+printf '[mysqld]\nport=%s\n' "$(mysql -uroot -N -e 'SELECT @@port')" > "$data_dir/my.ini"
 cat > /ObnoVex/LorraZo/LorraZo.exe.DBconfig <<XML
 <?xml version="1.0" encoding="utf-8"?>
 <configuration>
@@ -49,7 +58,7 @@ sql.SetValue(\"DataDir\", \"/var/lib/mysql\");
 sql.SetValue(\"MysqldFile\", \"$(command -v mariadbd || command -v mysqld)\");
 sql.SetValue(\"DefaultBackupDir\", \"$data_dir/MySQLBackup\");
 sql.SetValue(\"DumpFile\", \"$(command -v mysqldump)\");
-sql.SetValue(\"IniFile\", \"/etc/mysql/my.cnf\");
+sql.SetValue(\"IniFile\", \"$data_dir/my.ini\");
 sql.SetValue(\"ServiceName\", \"mariadb\");
 sql.SetValue(\"Version\", \"10.11\");
 "
