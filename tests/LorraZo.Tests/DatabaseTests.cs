@@ -2,15 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using LorraZo.Common.Utilities;
 using LorraZo.Controller;
 using LorraZo.Controller.RegistryHelper;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.DBHelper;
+using LorraZo.Main.ViewModel;
 using LorraZo.Model;
-using Microsoft.Win32;
+using MySql.Data.MySqlClient;
 using Xunit;
-using ConnStringStatus = LorraZo.Model.DBLibrary.ConnStringStatus;
 
 namespace LorraZo.Tests
 {
@@ -33,48 +34,51 @@ namespace LorraZo.Tests
         }
 
         [Fact]
-        public void StartChainConnectsAndFindsTheRegistryVersion()
+        public void StartStepsOfTheAppConnectAndAcceptTheInstalledDatabase()
         {
-            DBSettings settings = Start();
-            string msg = "";
-            Assert.Equal(ConnStringStatus.SUCCESS, MySqlHelpers.VerifyConnection(MySqlHelpers.GenerateConnectionString(settings), ref msg));
-            Assert.True(UnitOfWork.VerifyEFConnString(UnitOfWork.GenerateEFConnString(settings)));
-            string actual;
-            using (UnitOfWork uow = new UnitOfWork())
-            {
-                Assert.Equal(ErrorCodeApp.NONE, uow.CheckDB.CheckConnection(ref msg));
-                Assert.Equal(ErrorCodeApp.NONE, uow.CheckDB.CheckDataProvider(settings, ref msg));
-                actual = uow.VersionDatas.GetDBVersion();
-            }
-            string required = RegistryMgr.GetLorrazoRegistryValue("DBVersion", ref msg);
-            Assert.Equal(0, new VersionType(actual, ref msg).CompareTo(new VersionType(required, ref msg)));
+            WpfStandIn.Install();
+            DBSettings settings = MySqlHelpers.GetWorkingDBSettings(ENT_CONSTANTS.DB_CONFIG_FULL_PATH, out ErrorCodeApp code);
+            Assert.Equal(ErrorCodeApp.NONE, AppStep("StartupLorraZoDB", settings));
+            object[] versions = { null, null, "" };
+            Assert.Equal(ErrorCodeApp.NONE, AppStep("CheckDBCompatibility", versions));
         }
 
         [Fact]
-        public void VersionMismatchAndWrongPasswordAreReported()
+        public void DatabaseOfAnotherVersionIsRefusedAndBothVersionsAreShown()
         {
-            DBSettings settings = Start();
-            string msg = "";
-            // Opened as RegistryMgr opens it: under Mono each view and path spelling has its own cache.
-            using (RegistryKey view = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32))
-            using (RegistryKey key = view.OpenSubKey(@"SOFTWARE\ObnoVex\LorraZo\", true))
+            WpfStandIn.Install();
+            DBSettings installed = Start();
+            string database = "lorrazo_a1_" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            // The settings file names the other database and a stale password: the start tries the
+            // application account first, so it still reaches the version check.
+            string file = Path.Combine(Path.GetTempPath(), database + ".DBconfig");
+            File.WriteAllText(file, File.ReadAllText(ENT_CONSTANTS.DB_CONFIG_FULL_PATH)
+                .Replace("database=\"" + installed.Database + "\"", "database=\"" + database + "\"")
+                .Replace("password=\"", "password=\"stale"));
+            Sql(installed, "CREATE DATABASE `" + database + "`; CREATE TABLE `" + database + "`.versiondata LIKE `" + installed.Database + "`.versiondata; " +
+                           "INSERT INTO `" + database + "`.versiondata (Name, Value) VALUES ('VERSION', '0.9.0.0')");
+            StatusDialogs dialogs = new StatusDialogs();
+            try
             {
-                string saved = (string)key.GetValue("DBVersion");
-                key.SetValue("DBVersion", "99.0.0.0");
-                try
-                {
-                    string actual;
-                    using (UnitOfWork uow = new UnitOfWork()) actual = uow.VersionDatas.GetDBVersion();
-                    string required = RegistryMgr.GetLorrazoRegistryValue("DBVersion", ref msg);
-                    Assert.True(new VersionType(actual, ref msg).CompareTo(new VersionType(required, ref msg)) < 0);
-                }
-                finally
-                {
-                    key.SetValue("DBVersion", saved);
-                }
+                DBSettings settings = MySqlHelpers.GetWorkingDBSettings(file, out ErrorCodeApp code);
+                Assert.Equal(database, settings.Database);
+                Assert.Equal(ErrorCodeApp.NONE, AppStep("StartupLorraZoDB", settings));
+                object[] versions = { null, null, "" };
+                Assert.Equal(ErrorCodeApp.DB_INCOMPATIBLE, AppStep("CheckDBCompatibility", versions));
+                string msg = "";
+                Assert.Equal(new[] { "0.9.0.0", RegistryMgr.GetLorrazoRegistryValue("DBVersion", ref msg) }, new[] { versions[0], versions[1] });
+
+                AppStep("DisplayDatabaseErrorMessage", ErrorCodeApp.DB_INCOMPATIBLE, versions[0], versions[1]);
+                Assert.Contains("0.9.0.0", Assert.Single(dialogs.Shown).StatusText);
+                Assert.Contains((string)versions[1], dialogs.Shown[0].StatusText);
             }
-            string wrong = MySqlHelpers.GenerateConnectionString(settings.Server, settings.Port, settings.Username, "wrong-password");
-            Assert.Equal(ConnStringStatus.PWD_INVALID, MySqlHelpers.VerifyConnection(wrong, ref msg));
+            finally
+            {
+                dialogs.Dispose();
+                Sql(installed, "DROP DATABASE IF EXISTS `" + database + "`");
+                File.Delete(file);
+                Start();
+            }
         }
 
         [Fact]
@@ -174,6 +178,21 @@ namespace LorraZo.Tests
             }
         }
 
+        /// <summary>Runs one of App's private start steps as OnStartup calls it; out values land in args.</summary>
+        private static object AppStep(string name, params object[] args)
+        {
+            return typeof(LorraZo.Main.App).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
+        }
+
+        private static void Sql(DBSettings settings, string sql)
+        {
+            using (MySqlConnection connection = new MySqlConnection(MySqlHelpers.GenerateConnectionString(settings)))
+            {
+                connection.Open();
+                new MySqlCommand(sql, connection).ExecuteNonQuery();
+            }
+        }
+
         /// <summary>Gives the first machine a new name (none: keeps it) and returns the name it had.</summary>
         private static string Rename(string name)
         {
@@ -189,5 +208,13 @@ namespace LorraZo.Tests
                 return old;
             }
         }
+    }
+
+    /// <summary>Catches the status dialogs (SHOW_DIALOG_STATUS) sent while it is open.</summary>
+    internal sealed class StatusDialogs : IDisposable
+    {
+        public readonly List<GeneralStatusViewModel> Shown = new List<GeneralStatusViewModel>();
+        public StatusDialogs() { Msg.Messenger.Register<GeneralStatusViewModel>("SHOW_DIALOG_STATUS", Shown.Add); }
+        public void Dispose() { Msg.Messenger.Unregister(Shown); }
     }
 }

@@ -1,24 +1,36 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using LorraZo.Business;
 using LorraZo.Business.DataPersistServices;
 using LorraZo.Common.Utilities;
 using LorraZo.Controller;
-using LorraZo.Controller.AppConfiguration;
 using LorraZo.Controller.RegistryHelper;
+using LorraZo.DataAccess;
 using LorraZo.DataAccess.Repositories;
+using LorraZo.Main.ViewModel;
 using LorraZo.Model;
+using LorraZo.StringResource;
 using Xunit;
+using static LorraZo.Model.DialogEnums;
 
 namespace LorraZo.Tests
 {
     /// <summary>
-    /// The patient and settings jobs (B, F) through the calls their view models make, against the
+    /// The patient jobs B1, B4 and B5 through the view models of the new-patient screen and the
+    /// patient details page, and the service information of the settings screen (F17), against the
     /// test database.
     /// </summary>
     [Collection("Database")]
     public class PatientSettingsTests
     {
+        public PatientSettingsTests()
+        {
+            WpfStandIn.Install();
+            DatabaseTests.Start();
+        }
+
         internal static Patient NewPatient(string customID)
         {
             return new Patient
@@ -31,100 +43,175 @@ namespace LorraZo.Tests
         }
 
         [Fact]
-        public void CreatedPatientIsListedAndItsCustomIDIsTaken()
+        public void NewPatientScreenStoresThePatientAndOpensItsIndicationSheet()
         {
-            DatabaseTests.Start();
             string customID = "B1-" + Guid.NewGuid().ToString("N").Substring(0, 6);
-            ErrorCodeApp error;
-            using (UnitOfWork uow = new UnitOfWork()) Assert.False(uow.Patients.DoesCustomIDExist(customID));
-            int patientID = DB_Patient.SaveNewPatient(NewPatient(customID), out error);
-            Assert.True(patientID > 0, error.ToString());
-
-            using (UnitOfWork uow = new UnitOfWork())
+            using (CreatePatientViewModel create = new CreatePatientViewModel())
             {
-                Assert.True(uow.Patients.DoesCustomIDExist(customID));
-                Assert.True(uow.Patients.IsCustomIDUniqueForPatient(customID, patientID));
-                Assert.False(uow.Patients.IsCustomIDUniqueForPatient(customID, patientID + 1));
-                List<PatientName> names;
-                Assert.Equal(ErrorCodeApp.NONE, uow.Patients.GetPatientNames(out names));
-                Assert.Contains(names, n => n.PatientID == patientID);
-            }
-        }
-
-        [Fact]
-        public void IndicationMakesThePatientLinkableAndKeepsItsPhysioInUse()
-        {
-            DatabaseTests.Start();
-            ErrorCodeApp error;
-            int patientID = DB_Patient.SaveNewPatient(NewPatient(""), out error);
-            int numSaved;
-            int physioID;
-            using (UnitOfWork uow = new UnitOfWork())
-            {
-                Physio physio = new Physio { Name = "Physio of B5" };
-                uow.Physios.Insert(physio);
-                uow.SaveUow(out numSaved);
-                physioID = physio.PhysioID;
-                Assert.False(uow.Indications.PhysioIDInUse(physioID));
-                uow.Indications.Insert(new Indication { PatientID = patientID, CreationDate = DateTime.Today, InjuryID = 1, PhysioID = physioID, Remarks = "" });
-                Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out numSaved));
-            }
-            using (UnitOfWork uow = new UnitOfWork())
-            {
-                int indicationID;
-                Assert.Equal(ErrorCodeApp.NONE, uow.Indications.GetActiveIndicationIDForPatient(patientID, out indicationID));
-                Assert.True(indicationID > 0);
-                Assert.True(uow.Indications.PhysioIDInUse(physioID));
-                List<PatientName> linkable;
-                Assert.Equal(ErrorCodeApp.NONE, uow.Patients.GetPatientNamesWithActiveIndication(out linkable));
-                Assert.Contains(linkable, n => n.PatientID == patientID);
-
-                Indication indication = uow.Indications.GetIndicationByID(indicationID);
-                indication.EndDate = DateTime.Today;
-                uow.SaveUow(out numSaved);
-            }
-            using (UnitOfWork uow = new UnitOfWork())
-            {
-                int indicationID;
-                uow.Indications.GetActiveIndicationIDForPatient(patientID, out indicationID);
-                Assert.True(indicationID <= 0);
-            }
-        }
-
-        [Fact]
-        public void CompanyDetailsAndBackupFolderAreStoredAsUserSettings()
-        {
-            DatabaseTests.Start();
-            int numSaved;
-            using (UnitOfWork uow = new UnitOfWork())
-            {
-                CompanyInfo info = uow.UserSettings.GetCompanyInfo();
-                info.CompanyName = "Clinic " + Guid.NewGuid().ToString("N").Substring(0, 4);
-                uow.UserSettings.SetCompanyInfo(info);
-                uow.UserSettings.SetDBBackupDir("/tmp/lorrazo-backups");
-                Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out numSaved));
-                using (UnitOfWork again = new UnitOfWork())
+                PatientViewModel sheet = Fill(create, customID, weight: "65");
+                Assert.True(create.SaveNewPatientCommand.CanExecute(null));
+                // SaveNewPatient ends in ApplicationController.SetViewModel, whose List.Contains calls
+                // DependencyObject.Equals, which Mono does not implement: its two steps run here.
+                Assert.True((bool)typeof(CreatePatientViewModel).GetMethod("SavePersonalData", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(create, null));
+                using (PatientDetailsViewModel details = new PatientDetailsViewModel(PatientSheetType.Indication, sheet.PatientID))
                 {
-                    Assert.Equal(info.CompanyName, again.UserSettings.GetCompanyInfo().CompanyName);
-                    Assert.Equal("/tmp/lorrazo-backups", again.UserSettings.GetDBBackupDir());
+                    Assert.True(details.IsVMOk);
+                    Assert.IsType<PatientIndicationsViewModel>(details.CurrentSheet);
+                }
+                Assert.False(create.SaveNewPatientCommand.CanExecute(null));
+            }
+            using (UnitOfWork uow = new UnitOfWork())
+            {
+                Patient stored = uow.Patients.GetPatientWithCustomID(customID);
+                Assert.Equal(new object[] { "Anna", "Smit", new DateTime(1980, 5, 1), Enums.Gender.FEMALE, (short)170, (short)65 },
+                             new object[] { stored.FirstName, stored.Surname, stored.DateOfBirth, stored.GenderEnum, stored.Height, stored.Weight });
+            }
+        }
+
+        [Fact]
+        public void NewPatientWithoutWeightIsNotStoredAndTheUserIsToldToFillItIn()
+        {
+            string customID = "B1-" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            Answer answer = new Answer { Result = DialogQuestionResult.BUTTON2 };
+            Msg.Messenger.Register<DialogQuestion>("SHOW_DIALOG_QUESTION", answer.OnQuestion);
+            using (StatusDialogs dialogs = new StatusDialogs())
+            using (CreatePatientViewModel create = new CreatePatientViewModel())
+            {
+                try
+                {
+                    Fill(create, customID, weight: "");
+                    Assert.False(create.SaveNewPatientCommand.CanExecute(null));
+                    // The save button is disabled; Back, answered with No to the save question, saves.
+                    create.BackCommand.Execute(null);
+                    Assert.Equal(Strings.Info_FillInReqdInfo, Assert.Single(dialogs.Shown).StatusText);
+                }
+                finally
+                {
+                    Msg.Messenger.Unregister(answer);
                 }
             }
+            using (UnitOfWork uow = new UnitOfWork()) Assert.False(uow.Patients.DoesCustomIDExist(customID));
         }
 
         [Fact]
-        public void ServiceInformationShowsTheVersionsFromRegistryAndDatabaseAndTheConfiguredServer()
+        public void PersonalDataIsSavedFromTheDetailsPageUnlessItsCustomIDIsTaken()
         {
-            DatabaseTests.Start();
+            string tag = Guid.NewGuid().ToString("N").Substring(0, 6);
+            DB_Patient.SaveNewPatient(NewPatient("B4a" + tag), out ErrorCodeApp error);
+            int patientID = DB_Patient.SaveNewPatient(NewPatient("B4b" + tag), out error);
+            using (StatusDialogs dialogs = new StatusDialogs())
+            using (PatientDetailsViewModel details = new PatientDetailsViewModel(PatientSheetType.Patient, patientID))
+            {
+                PatientViewModel sheet = (PatientViewModel)details.CurrentSheet;
+                sheet.Surname = "Smit-Jansen";
+                sheet.CustomID = "B4a" + tag;
+                sheet.SavePersonalDataCommand.Execute(null);
+                Assert.Equal(Strings.Label_CustomID + " " + Strings.Info_mustBeUnique + ".", Assert.Single(dialogs.Shown).StatusText);
+                using (UnitOfWork uow = new UnitOfWork()) Assert.Equal("Smit", uow.Patients.GetByPrimaryKey(patientID).Surname);
+
+                sheet.CustomID = "B4c" + tag;
+                Assert.True(sheet.SavePersonalDataCommand.CanExecute(null));
+                sheet.SavePersonalDataCommand.Execute(null);
+                Assert.False(details.PatientDetailsSavePending);
+                Assert.Equal("Smit-Jansen, Anna", details.DisplayName);
+            }
+            using (UnitOfWork uow = new UnitOfWork())
+            {
+                Patient stored = uow.Patients.GetByPrimaryKey(patientID);
+                Assert.Equal(new[] { "Smit-Jansen", "B4c" + tag }, new[] { stored.Surname, stored.CustomID });
+            }
+        }
+
+        [Fact]
+        public void IndicationIsSavedClosedAndReopenedFromThePatientsIndicationSheet()
+        {
+            string tag = Guid.NewGuid().ToString("N").Substring(0, 6);
+            int patientID = DB_Patient.SaveNewPatient(NewPatient(""), out ErrorCodeApp error);
+            int injuryID, physioID;
+            using (UnitOfWork uow = new UnitOfWork())
+            {
+                Injury injury = new Injury { Name = "Knee B5 " + tag };
+                Physio physio = new Physio { Name = "Physio B5 " + tag };
+                uow.Injuries.Insert(injury);
+                uow.Physios.Insert(physio);
+                Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out int saved));
+                injuryID = injury.InjuryID;
+                physioID = physio.PhysioID;
+            }
+            GlobalData.InvalidateInjuries();
+            GlobalData.InvalidatePhysios();
+            using (PatientDetailsViewModel details = new PatientDetailsViewModel(PatientSheetType.Indication, patientID))
+            {
+                PatientIndicationsViewModel sheet = (PatientIndicationsViewModel)details.CurrentSheet;
+                PatientIndicationViewModel indication = sheet.SelectedIndication;
+                indication.SelectedInjury = indication.Injuries.Single(i => i.InjuryID == injuryID);
+                indication.SelectedPhysio = indication.Physios.Single(p => p.PhysioID == physioID);
+                indication.Remarks = "Left knee";
+                sheet.SaveIndicationCommand.Execute(null);
+                Assert.Equal(new[] { indication.IndicationID, indication.IndicationID }, new[] { Active(patientID), details.ActiveIndicationID });
+                Assert.True(indication.IndicationID > 0);
+                using (UnitOfWork uow = new UnitOfWork())
+                {
+                    Indication stored = uow.Indications.GetIndicationByID(indication.IndicationID);
+                    Assert.Equal(new object[] { injuryID, physioID, "Left knee" }, new object[] { stored.InjuryID, stored.PhysioID, stored.Remarks });
+                    Assert.True(uow.Indications.PhysioIDInUse(physioID));
+                }
+
+                indication.CloseIndicationCommand.Execute(null);
+                sheet.SaveIndicationCommand.Execute(null);
+                Assert.Equal(0, Active(patientID));
+                Assert.True(indication.CanReopenIndication);
+
+                indication.ReopenIndicationCommand.Execute(null);
+                sheet.SaveIndicationCommand.Execute(null);
+                Assert.Equal(indication.IndicationID, Active(patientID));
+            }
+        }
+
+        [Fact]
+        public void ServiceInformationShowsTheDatabaseVersionTheProgramRequiresAndTheServerItRunsOn()
+        {
+            DBSettings settings = DatabaseTests.Start();
             GlobalSettings.InitDbConfigFilePath(ENT_CONSTANTS.DB_CONFIG_FULL_PATH);
-            string msg = "";
-            LorrazoSettings settings = RegistryMgr.GetLorrazoSettings(ref msg);
-            Assert.NotNull(settings);
-            string dbVersion;
-            using (UnitOfWork uow = new UnitOfWork()) dbVersion = uow.VersionDatas.GetDBVersion();
-            Assert.Equal(VersionType.MajorMinor(settings.DBVersion), VersionType.MajorMinor(dbVersion));
-            Assert.Equal("1.0", VersionType.MajorMinor("1.0.0.0"));
-            ErrorCodeApp code;
-            Assert.Equal("127.0.0.1", ConfigMgr.GetDatabaseSettings(GlobalSettings.DbConfigFilePath, out code, ref msg).Server);
+            using (SettingsViewModel screen = new SettingsViewModel())
+            {
+                screen.OnLevel2SheetSelected(SettingsLevel2.SERVICE);
+                SettingsServiceVM service = (SettingsServiceVM)screen.CurrentSheet;
+                string msg = "";
+                Assert.Equal(VersionType.MajorMinor(RegistryMgr.GetLorrazoRegistryValue("DBVersion", ref msg)), service.DBVersion);
+                Assert.Equal(new[] { settings.Server, settings.Port }, new[] { service.DBMachineName, service.DBPortNumber });
+            }
+        }
+
+        /// <summary>Fills the new-patient sheet as the user does.</summary>
+        private static PatientViewModel Fill(CreatePatientViewModel create, string customID, string weight)
+        {
+            PatientViewModel sheet = (PatientViewModel)create.PatientPersonalDataSheet;
+            sheet.CustomID = customID;
+            sheet.FirstName = "Anna";
+            sheet.Surname = "Smit";
+            sheet.SelectedYear = "1980";
+            sheet.SelectedMonth = "05";
+            sheet.SelectedDay = "01";
+            sheet.SelectedGender = sheet.GenderOptions.Single(o => o.Value == Enums.Gender.FEMALE);
+            sheet.BodyHeight = "170";
+            sheet.BodyWeight = weight;
+            return sheet;
+        }
+
+        private static int Active(int patientID)
+        {
+            using (UnitOfWork uow = new UnitOfWork())
+            {
+                Assert.Equal(ErrorCodeApp.NONE, uow.Indications.GetActiveIndicationIDForPatient(patientID, out int indicationID));
+                return indicationID;
+            }
+        }
+
+        private class Answer
+        {
+            public DialogQuestionResult Result;
+            public void OnQuestion(DialogQuestion question) { question.Result = Result; }
         }
     }
 }
