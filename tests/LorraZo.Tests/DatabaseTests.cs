@@ -12,6 +12,7 @@ using LorraZo.Main.ViewModel;
 using LorraZo.Model;
 using MySql.Data.MySqlClient;
 using Xunit;
+using static LorraZo.Model.DialogEnums;
 
 namespace LorraZo.Tests
 {
@@ -147,65 +148,18 @@ namespace LorraZo.Tests
             Assert.False(ManageDBHelper.IsSqlBackupFileValid(file + ".missing"));
         }
 
-        [Fact]
-        public void LanguageSwapCopiesMainRowsToTheLanguageTableAndBack()
-        {
-            Start();
-            string original = Rename("Renamed machine");
-            try
-            {
-                using (UnitOfWorkLocal uow = new UnitOfWorkLocal())
-                {
-                    Assert.True(uow.DBLangs.BackupMachineToLangTable(LanguageEnum.ENGLISH));
-                    Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out int numSaved));
-                }
-                Rename(original);
-                using (UnitOfWorkLocal uow = new UnitOfWorkLocal())
-                {
-                    Assert.True(uow.DBLangs.MoveLangTableToMachine(LanguageEnum.ENGLISH));
-                    Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out int numSaved));
-                }
-                Assert.Equal("Renamed machine", Rename(null));
-            }
-            finally
-            {
-                Rename(original);
-                using (UnitOfWorkLocal uow = new UnitOfWorkLocal())
-                {
-                    uow.DBLangs.BackupMachineToLangTable(LanguageEnum.ENGLISH);
-                    uow.SaveUow(out int numSaved);
-                }
-            }
-        }
-
         /// <summary>Runs one of App's private start steps as OnStartup calls it; out values land in args.</summary>
         private static object AppStep(string name, params object[] args)
         {
             return typeof(LorraZo.Main.App).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
         }
 
-        private static void Sql(DBSettings settings, string sql)
+        internal static void Sql(DBSettings settings, string sql)
         {
             using (MySqlConnection connection = new MySqlConnection(MySqlHelpers.GenerateConnectionString(settings)))
             {
                 connection.Open();
                 new MySqlCommand(sql, connection).ExecuteNonQuery();
-            }
-        }
-
-        /// <summary>Gives the first machine a new name (none: keeps it) and returns the name it had.</summary>
-        private static string Rename(string name)
-        {
-            using (UnitOfWork main = new UnitOfWork())
-            {
-                Machine machine = main.Machines.GetAll().OrderBy(m => m.MachineID).First();
-                string old = machine.Name;
-                if (name != null)
-                {
-                    machine.Name = name;
-                    main.SaveUow(out int numSaved);
-                }
-                return old;
             }
         }
     }
@@ -216,5 +170,14 @@ namespace LorraZo.Tests
         public readonly List<GeneralStatusViewModel> Shown = new List<GeneralStatusViewModel>();
         public StatusDialogs() { Msg.Messenger.Register<GeneralStatusViewModel>("SHOW_DIALOG_STATUS", Shown.Add); }
         public void Dispose() { Msg.Messenger.Unregister(Shown); }
+    }
+
+    /// <summary>Answers the question dialogs (SHOW_DIALOG_QUESTION) asked while it is open.</summary>
+    internal sealed class QuestionAnswers : IDisposable
+    {
+        private readonly DialogQuestionResult result;
+        public QuestionAnswers(DialogQuestionResult result) { this.result = result; Msg.Messenger.Register<DialogQuestion>("SHOW_DIALOG_QUESTION", OnQuestion); }
+        private void OnQuestion(DialogQuestion question) { question.Result = result; }
+        public void Dispose() { Msg.Messenger.Unregister(this); }
     }
 }

@@ -72,23 +72,15 @@ namespace LorraZo.Tests
         public void NewPatientWithoutWeightIsNotStoredAndTheUserIsToldToFillItIn()
         {
             string customID = "B1-" + Guid.NewGuid().ToString("N").Substring(0, 6);
-            Answer answer = new Answer { Result = DialogQuestionResult.BUTTON2 };
-            Msg.Messenger.Register<DialogQuestion>("SHOW_DIALOG_QUESTION", answer.OnQuestion);
             using (StatusDialogs dialogs = new StatusDialogs())
+            using (new QuestionAnswers(DialogQuestionResult.BUTTON2))
             using (CreatePatientViewModel create = new CreatePatientViewModel())
             {
-                try
-                {
-                    Fill(create, customID, weight: "");
-                    Assert.False(create.SaveNewPatientCommand.CanExecute(null));
-                    // The save button is disabled; Back, answered with No to the save question, saves.
-                    create.BackCommand.Execute(null);
-                    Assert.Equal(Strings.Info_FillInReqdInfo, Assert.Single(dialogs.Shown).StatusText);
-                }
-                finally
-                {
-                    Msg.Messenger.Unregister(answer);
-                }
+                Fill(create, customID, weight: "");
+                Assert.False(create.SaveNewPatientCommand.CanExecute(null));
+                // The save button is disabled; Back, answered with No to the save question, saves.
+                create.BackCommand.Execute(null);
+                Assert.Equal(Strings.Info_FillInReqdInfo, Assert.Single(dialogs.Shown).StatusText);
             }
             using (UnitOfWork uow = new UnitOfWork()) Assert.False(uow.Patients.DoesCustomIDExist(customID));
         }
@@ -206,12 +198,6 @@ namespace LorraZo.Tests
                 Assert.Equal(ErrorCodeApp.NONE, uow.Indications.GetActiveIndicationIDForPatient(patientID, out int indicationID));
                 return indicationID;
             }
-        }
-
-        private class Answer
-        {
-            public DialogQuestionResult Result;
-            public void OnQuestion(DialogQuestion question) { question.Result = Result; }
         }
     }
 }

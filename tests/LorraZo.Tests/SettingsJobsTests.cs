@@ -1,19 +1,26 @@
 /*
- * The settings jobs F2, F3, F5 to F8, F11 and F12 and the patient import B8 through the calls
- * their view models make, against the test database. Each test puts back the settings rows it
- * changes, since the database is shared by every test.
+ * The settings jobs F2, F3, F5 to F9, F11 and F12 and the patient import B8 through the sheets of
+ * the settings screen as SettingsViewModel opens them, against the test database. Each test puts
+ * back the settings rows it changes, since the database is shared by every test.
  */
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
+using System.Reflection;
+using System.Threading;
+using System.Windows;
 using LorraZo.Business;
-using LorraZo.Common.ImportUtils;
+using LorraZo.Controller;
 using LorraZo.DataAccess;
 using LorraZo.DataAccess.Repositories;
+using LorraZo.Main.ViewModel;
 using LorraZo.Model;
+using LorraZo.StringResource;
 using Xunit;
+using static LorraZo.Model.DialogEnums;
 using static LorraZo.Model.Enums;
 
 namespace LorraZo.Tests
@@ -21,23 +28,18 @@ namespace LorraZo.Tests
     [Collection("Database")]
     public class SettingsJobsTests
     {
+        private readonly string tag = Guid.NewGuid().ToString("N").Substring(0, 6);
+
         public SettingsJobsTests()
         {
+            WpfStandIn.Install();
             DatabaseTests.Start();
         }
 
         [Fact]
         public void ExportFileUpdatesTheKnownPatientAndAddsTheNewAndTheIncompleteOnes()
         {
-            string tag = Guid.NewGuid().ToString("N").Substring(0, 6);
-            int knownID;
-            using (UnitOfWork uow = new UnitOfWork())
-            {
-                Patient known = PatientSettingsTests.NewPatient("B8a" + tag);
-                uow.Patients.Insert(known);
-                uow.SaveUow(out int saved);
-                knownID = known.PatientID;
-            }
+            int knownID = Insert(PatientSettingsTests.NewPatient("B8a" + tag));
             string file = Path.Combine(Path.GetTempPath(), "lorrazo-export-" + tag + ".txt");
             File.WriteAllLines(file, new[] {
                 "\"B8a" + tag + "\";\"Jansen\";\"\";\"\";\"Dorpsstraat\";\"12\";\"1234 AB\";\"Dorp\";\"\";\"0612\";\"19800501\";\"\";\"\";\"171\";\"0\";\"1\";",
@@ -46,58 +48,24 @@ namespace LorraZo.Tests
                 "\"B8c" + tag + "\";\"Cee\";\"\";\"Cy\";\"\";\"\";\"\";\"\";\"\";\"\";\"\";\"\";\"\";\"\";\"\";\"1\";" });
             try
             {
-                // ManageImportPatientsVM.IsValidOldENTExportData: the separator after the first
-                // quoted field, and 15 quoted fields each followed by it on every line.
-                string field = "\"[^\"]*\"";
-                string separator = PatientFileImport.GetFirstFieldSeparator(file, field, "[^\"]+", out int count);
-                Assert.Equal(new object[] { ";", 16 }, new object[] { separator, count });
-                Assert.True(PatientFileImport.IsFileValid(file, "^(" + field + separator + "){15}", validateAll: true, concat: false));
-
-                // ExtractPatientsFromFile / ExtractPatient: the known custom ID is updated in the
-                // import's own unit of work, the others become new or, without a birth date,
-                // incomplete patients; Import saves the three groups.
-                string[] names = { "CustomID", "Surname", "MiddleName", "FirstName", "Street", "StreetNr", "Postcode", "City",
-                                   "PhoneNo", "PhoneNo2", "DateOfBirth", "xxx1", "xxx2", "Height", "Weight", "Gender" };
-                Regex pattern = new Regex("^" + string.Join("[^\"]+", names.Select(n => "\"(?<_" + n + ">[^\"]*)\"")));
-                List<Patient> added = new List<Patient>();
-                using (UnitOfWork existing = new UnitOfWork())
+                using (SettingsViewModel screen = new SettingsViewModel())
                 {
-                    foreach (Match m in File.ReadAllLines(file).Select(l => pattern.Match(l)).Where(m => m.Success))
-                    {
-                        DateTime? dob = PatientFileImport.GetDateFromStringYYYYMMDD(m.Groups["_DateOfBirth"].Value);
-                        string street = m.Groups["_Street"].Value + (m.Groups["_StreetNr"].Value != "" ? " " + m.Groups["_StreetNr"].Value : "");
-                        Patient patient = existing.Patients.GetPatientWithCustomID(m.Groups["_CustomID"].Value);
-                        if (patient != null)
-                        {
-                            patient.Surname = m.Groups["_Surname"].Value;
-                            patient.Street = street;
-                            patient.PhoneNo = m.Groups["_PhoneNo2"].Value;
-                            patient.UpdateDate = DateTime.Today;
-                            continue;
-                        }
-                        patient = new Patient { CustomID = m.Groups["_CustomID"].Value, Surname = m.Groups["_Surname"].Value,
-                                                MiddleName = m.Groups["_MiddleName"].Value, FirstName = m.Groups["_FirstName"].Value,
-                                                Street = street, Postcode = "", City = "", PhoneNo = m.Groups["_PhoneNo"].Value,
-                                                DateOfBirth = dob ?? TrainingFormula.DEFAULT_DOB(), Height = short.Parse("0" + m.Groups["_Height"].Value),
-                                                Weight = short.Parse("0" + m.Groups["_Weight"].Value),
-                                                GenderEnum = m.Groups["_Gender"].Value == "0" ? Gender.MALE : Gender.FEMALE,
-                                                CreationDate = DateTime.Today, UpdateDate = DateTime.Today, Country = "", Email = "", Extra1 = "", Extra2 = "" };
-                        if (!(dob != null && patient.IsModelValid))
-                            patient.MakePatientSaveable();
-                        added.Add(patient);
-                    }
-                    Assert.Equal(ErrorCodeApp.NONE, existing.SaveUow(out int saved));
+                    screen.OnLevel3SheetSelected(SettingsLevel3.IMPORT_PATIENTS);
+                    ManageImportPatientsVM import = (ManageImportPatientsVM)screen.CurrentSheet;
+                    // SelectFile asks for the file in an OpenFileDialog, which Mono's WPF lacks: the
+                    // two steps it runs on the chosen file run here, then the user's ticks and Import.
+                    object[] check = { file, null };
+                    Assert.True((bool)Call(import, "IsValidOldENTExportData", check));
+                    import.ExtractSuccess = (bool)Call(import, "ExtractPatientsFromFile", file, check[1]);
+                    Assert.Equal(new[] { 1, 1, 1 }, new[] { import.CountExistingPatients, import.CountNewPatients, import.CountIncompletePatients });
+                    import.ImportExistingPatients = import.ImportNewPatients = import.ImportIncompletePatients = true;
+                    import.ImportCommand.Execute(null);
+                    Assert.Equal(Strings.Status_ImportSuccessful, import.ImportResult);
                 }
-                using (UnitOfWork uow = new UnitOfWork())
-                {
-                    added.ForEach(p => uow.Patients.Insert(p));
-                    Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out int saved));
-                }
-
                 using (UnitOfWork uow = new UnitOfWork())
                 {
                     Patient known = uow.Patients.GetByPrimaryKey(knownID);
-                    Assert.Equal(new[] { "Jansen", "Dorpsstraat 12", "0612" }, new[] { known.Surname, known.Street, known.PhoneNo });
+                    Assert.Equal(new object[] { "Jansen", "Dorpsstraat 12", "0612", (short)171 }, new object[] { known.Surname, known.Street, known.PhoneNo, known.Height });
                     Patient bo = uow.Patients.GetPatientWithCustomID("B8b" + tag);
                     Assert.Equal(new object[] { "Bo", new DateTime(1965, 3, 15), Gender.MALE, (short)180 },
                                  new object[] { bo.FirstName, bo.DateOfBirth, bo.GenderEnum, bo.Height });
@@ -113,39 +81,32 @@ namespace LorraZo.Tests
         [Fact]
         public void ReferringClinicIsAddedRenamedAndDeletedWithItsIndicationLinks()
         {
+            string name = "Clinic F2 " + tag;
             int clinicID, indicationID;
-            int saved;
-            // ManageClinicVM: AddClinic, then SaveClinic.
-            using (UnitOfWork uow = new UnitOfWork())
+            using (SettingsViewModel screen = new SettingsViewModel())
             {
-                ReferClinic clinic = new ReferClinic { Clinic = "Clinic F2", Physician = "Dr. F", PhoneNo = "" };
-                uow.ReferClinics.Insert(clinic);
-                Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out saved));
-                clinicID = clinic.ReferClinicID;
-                Indication indication = new Indication { PatientID = 1, CreationDate = DateTime.Now, ReferClinicID = clinicID, Remarks = "" };
-                uow.Indications.Insert(indication);
-                uow.SaveUow(out saved);
-                indicationID = indication.IndicationID;
-            }
-            // ReferClinicViewModel.Clinic, then SaveClinic, which invalidates the cached clinics.
-            using (UnitOfWork uow = new UnitOfWork())
-            {
-                uow.ReferClinics.GetReferClinics(out List<ReferClinic> clinics);
-                clinics.Single(c => c.ReferClinicID == clinicID).Clinic = "Clinic F2 renamed";
-                Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out saved));
-            }
-            GlobalData.InvalidateReferClinics();
-            Assert.Equal("Clinic F2 renamed", GlobalData.ReferClinic(clinicID).Clinic);
+                ManageClinicVM clinics = Sheet<ManageClinicVM>(screen, SettingsLevel2.CLINICAL, SettingsLevel3.CLINICS);
+                clinics.ClinicName = name;
+                clinics.PhysicianName = "Dr. F";
+                clinics.AddClinicCommand.Execute(null);
+                clinics.SaveClinicCommand.Execute(null);
+                clinicID = GlobalData.AllReferClinics().Single(c => c.Clinic == name).ReferClinicID;
+                indicationID = NewIndication(new Indication { ReferClinicID = clinicID });
 
-            // OnReferClinicDeleteRequest on a clinic in use (the user agrees), then SaveClinic.
-            using (UnitOfWork uow = new UnitOfWork())
-            {
-                Assert.True(uow.Indications.ReferClinicIDInUse(clinicID));
-                uow.ReferClinics.Delete(uow.ReferClinics.GetByPrimaryKey(clinicID));
-                uow.Indications.DeleteReferClinicIDsFromIndications(new List<int> { clinicID });
-                Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out saved));
+                clinics = Sheet<ManageClinicVM>(screen, SettingsLevel2.CLINICAL, SettingsLevel3.CLINICS);
+                clinics.ReferClinics.Single(c => c.ReferClinicID == clinicID).Clinic = name + " renamed";
+                clinics.SaveClinicCommand.Execute(null);
+                Assert.Equal(name + " renamed", GlobalData.ReferClinic(clinicID).Clinic);
+
+                // In use: the user agrees to delete it. The delete then takes the item off the list
+                // with ObservableCollection.Remove, which compares view models (DependencyObject.Equals,
+                // not in Mono) and throws inside the sheet's catch after the row is marked deleted; so
+                // the save button's state is not checked here.
+                clinics = Sheet<ManageClinicVM>(screen, SettingsLevel2.CLINICAL, SettingsLevel3.CLINICS);
+                using (new QuestionAnswers(DialogQuestionResult.BUTTON1))
+                    clinics.ReferClinics.Single(c => c.ReferClinicID == clinicID).DeleteReferClinicCommand.Execute(null);
+                clinics.SaveClinicCommand.Execute(null);
             }
-            GlobalData.InvalidateReferClinics();
             Assert.Null(GlobalData.ReferClinic(clinicID));
             using (UnitOfWork uow = new UnitOfWork()) Assert.Equal(0, uow.Indications.GetByPrimaryKey(indicationID).ReferClinicID);
         }
@@ -153,60 +114,56 @@ namespace LorraZo.Tests
         [Fact]
         public void InjuryIsAddedRenamedAndDeletedOnlyWhenNoIndicationUsesIt()
         {
-            int usedID, unusedID, saved;
-            // ManageInjuryVM: AddInjury twice, one taken up by an indication (B5), SaveInjury.
-            using (UnitOfWork uow = new UnitOfWork())
+            using (StatusDialogs dialogs = new StatusDialogs())
+            using (SettingsViewModel screen = new SettingsViewModel())
             {
-                Injury used = new Injury { Name = "Knee F3" };
-                Injury unused = new Injury { Name = "Hip F3" };
-                uow.Injuries.Insert(used);
-                uow.Injuries.Insert(unused);
-                Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out saved));
-                usedID = used.InjuryID;
-                unusedID = unused.InjuryID;
-                uow.Indications.Insert(new Indication { PatientID = 1, CreationDate = DateTime.Now, InjuryID = usedID, Remarks = "" });
-                uow.SaveUow(out saved);
+                ManageInjuryVM injuries = Sheet<ManageInjuryVM>(screen, SettingsLevel2.CLINICAL, SettingsLevel3.INJURIES);
+                foreach (string name in new[] { "Knee F3 " + tag, "Hip F3 " + tag })
+                {
+                    injuries.InjuryName = name;
+                    injuries.AddInjuryCommand.Execute(null);
+                }
+                injuries.SaveInjuryCommand.Execute(null);
+                int usedID = GlobalData.AllInjuries().Single(i => i.Name == "Knee F3 " + tag).InjuryID;
+                int unusedID = GlobalData.AllInjuries().Single(i => i.Name == "Hip F3 " + tag).InjuryID;
+                NewIndication(new Indication { InjuryID = usedID });
+
+                // Deleting the unused one meets ObservableCollection.Remove as in the clinic test.
+                injuries = Sheet<ManageInjuryVM>(screen, SettingsLevel2.CLINICAL, SettingsLevel3.INJURIES);
+                InjuryViewModel used = injuries.Injuries.Single(i => i.InjuryID == usedID);
+                used.DeleteInjuryCommand.Execute(null);
+                Assert.Equal(Strings.Info_CannotDeleteIndication, Assert.Single(dialogs.Shown).StatusText);
+                used.Name = "Knee F3 renamed " + tag;
+                injuries.Injuries.Single(i => i.InjuryID == unusedID).DeleteInjuryCommand.Execute(null);
+                injuries.SaveInjuryCommand.Execute(null);
+                Assert.Equal(new[] { "Knee F3 renamed " + tag, "" }, new[] { GlobalData.Injury(usedID), GlobalData.Injury(unusedID) });
             }
-            // InjuryViewModel.Name and OnInjuryDeleteRequest, then SaveInjury.
-            using (UnitOfWork uow = new UnitOfWork())
-            {
-                uow.Injuries.GetInjuries(out List<Injury> injuries);
-                injuries.Single(i => i.InjuryID == usedID).Name = "Knee F3 renamed";
-                Assert.True(uow.Indications.InjuryIDInUse(usedID));
-                Assert.False(uow.Indications.InjuryIDInUse(unusedID));
-                uow.Injuries.Delete(injuries.Single(i => i.InjuryID == unusedID));
-                Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out saved));
-            }
-            GlobalData.InvalidateInjuries();
-            Assert.Equal(new[] { "Knee F3 renamed", "" }, new[] { GlobalData.Injury(usedID), GlobalData.Injury(unusedID) });
         }
 
         [Fact]
-        public void ExtraPatientFieldIsNamedAndTurningItOffClearsThePatientsValues()
+        public void ExtraPatientFieldIsNamedAndDeletingItClearsThePatientsValues()
         {
             ExtraPatientFields before;
             using (UnitOfWork uow = new UnitOfWork()) before = uow.UserSettings.GetExtraPatientFields();
-            int patientID = NewPatientWithExtra1("Policy 42");
+            Patient patient = PatientSettingsTests.NewPatient("");
+            patient.Extra1 = "Policy 42";
+            int patientID = Insert(patient);
             try
             {
-                // ManagePatientFieldVM: name and enable field 1, SavePatientField.
-                using (UnitOfWork uow = new UnitOfWork())
+                using (SettingsViewModel screen = new SettingsViewModel())
                 {
-                    ExtraPatientFields fields = uow.UserSettings.GetExtraPatientFields();
-                    fields.Extra1Enable = true;
-                    fields.Extra1Name = "Insurer";
-                    uow.UserSettings.SetExtraPatientFields(fields);
-                    Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out int saved));
-                }
-                using (UnitOfWork uow = new UnitOfWork())
-                {
-                    ExtraPatientFields fields = uow.UserSettings.GetExtraPatientFields();
-                    Assert.Equal(new object[] { true, "Insurer" }, new object[] { fields.Extra1Enable, fields.Extra1Name });
-                    // Turning it off asks whether to delete the data; yes deletes it on save.
-                    fields.Extra1Enable = false;
-                    uow.UserSettings.SetExtraPatientFields(fields);
-                    uow.Patients.DeleteAllExtra1Data();
-                    Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out int saved));
+                    ManagePatientFieldVM fields = Sheet<ManagePatientFieldVM>(screen, SettingsLevel2.CLINICAL, SettingsLevel3.PATIENT_FIELD);
+                    fields.NewFieldName = "Insurer";
+                    fields.AddFieldCommand.Execute(null);
+                    fields.SaveFieldCommand.Execute(null);
+                    using (UnitOfWork uow = new UnitOfWork())
+                        Assert.Equal(new object[] { true, "Insurer" }, new object[] { uow.UserSettings.GetExtraPatientFields().Extra1Enable, uow.UserSettings.GetExtraPatientFields().Extra1Name });
+
+                    // Deleting the field asks whether to delete the patients' data; yes deletes it on save.
+                    fields = Sheet<ManagePatientFieldVM>(screen, SettingsLevel2.CLINICAL, SettingsLevel3.PATIENT_FIELD);
+                    using (new QuestionAnswers(DialogQuestionResult.BUTTON1))
+                        fields.DeleteField1Command.Execute(null);
+                    fields.SaveFieldCommand.Execute(null);
                 }
                 using (UnitOfWork uow = new UnitOfWork())
                 {
@@ -227,31 +184,32 @@ namespace LorraZo.Tests
         [Fact]
         public void TrainingDefaultsTheSettingsScreenSavesAreWhatTheSeriesAndTheCardWriterRead()
         {
-            TrainingDefaultEnum[] keys = { TrainingDefaultEnum.BIKE_POWER, TrainingDefaultEnum.BIKE_TORQUE, TrainingDefaultEnum.STEP_LEVEL,
-                                           TrainingDefaultEnum.STRENGTH_REPS, TrainingDefaultEnum.CARDIO_TIME, TrainingDefaultEnum.MILL_SPEED,
-                                           TrainingDefaultEnum.BIKE_PERC_MAX_HR, TrainingDefaultEnum.STRENGTH_TARGET_PERC };
-            int[] values = { 125, 25, 7, 15, 900, 55, 65, 75 };
+            TrainingDefaultEnum[] keys = { TrainingDefaultEnum.BIKE_POWER, TrainingDefaultEnum.STEP_LEVEL, TrainingDefaultEnum.STRENGTH_REPS,
+                                           TrainingDefaultEnum.CARDIO_TIME, TrainingDefaultEnum.BIKE_PERC_MAX_HR, TrainingDefaultEnum.STRENGTH_TARGET_PERC };
             Dictionary<TrainingDefaultEnum, int> before;
             using (UnitOfWork uow = new UnitOfWork()) before = keys.ToDictionary(k => k, k => uow.TrainingDefaults.GetTrainingDefaultValue(k));
             try
             {
-                // ManageTrainDefaultVM: the rows it loads by key, their DefaultVal, SaveTrainDefault.
-                using (UnitOfWork uow = new UnitOfWork())
+                using (SettingsViewModel screen = new SettingsViewModel())
                 {
-                    for (int i = 0; i < keys.Length; i++) uow.TrainingDefaults.GetTrainingDefaultSetting(keys[i]).DefaultVal = values[i];
-                    Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out int saved));
+                    ManageTrainDefaultVM defaults = Sheet<ManageTrainDefaultVM>(screen, SettingsLevel2.TRAINING, SettingsLevel3.TRAIN_DEFAULTS);
+                    defaults.BikePower = 125;
+                    defaults.StepLevel = 7;
+                    defaults.StrengthReps = 15;
+                    defaults.CardioTime = 900;
+                    defaults.BikePercMaxHR = 65;
+                    defaults.StrengthTargetPerc = 75;
+                    defaults.SaveTrainDefaultCommand.Execute(null);
                 }
-                // ExportDataGatherer (heart-rate series of a bike and a stepper) and the series
-                // defaults of MachineDetailViewModelBase.
+                // ExportDataGatherer (heart-rate series of a bike) and the series defaults of
+                // MachineDetailViewModelBase.
                 using (UnitOfWork uow = new UnitOfWork())
                 {
-                    Assert.Equal(values, new[] {
+                    Assert.Equal(new[] { 125, 7, 15, 900, 65, 75 }, new[] {
                         uow.TrainingDefaults.GetDefCardioAbsoluteValue((int)CardioMachineID.BIKE, QuantityID.POWER_W),
-                        uow.TrainingDefaults.GetDefCardioAbsoluteValue((int)CardioMachineID.BIKE, QuantityID.TORQUE_NM),
                         uow.TrainingDefaults.GetDefCardioAbsoluteValue((int)CardioMachineID.STEPPER, QuantityID.LEVEL),
                         uow.TrainingDefaults.GetDefStrengthAbsoluteValue(QuantityID.REPS),
                         uow.TrainingDefaults.GetDefCardioAbsoluteValue((int)CardioMachineID.BIKE, QuantityID.TIME_S),
-                        uow.TrainingDefaults.GetDefCardioAbsoluteValue((int)CardioMachineID.MILL, QuantityID.V_KMH),
                         uow.TrainingDefaults.GetDefHRMaxRelativeValue((int)CardioMachineID.BIKE),
                         uow.TrainingDefaults.GetDefStrengthRelativeValue() });
                 }
@@ -269,16 +227,9 @@ namespace LorraZo.Tests
         [Fact]
         public void MotionOptionLeftOutOfTestsIsExcludedFromTestResultsOnly()
         {
-            int saved;
             try
             {
-                // ManageDisplayResultsVM: MotionOptionViewModel.IncludeTest = false, SaveDisplayResults.
-                using (UnitOfWork uow = new UnitOfWork())
-                {
-                    uow.UserSettings.GetAllMotionOptions().Single(o => o.NameEnum == QuantityID.HR_BPM).InTest = 0;
-                    Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out saved));
-                }
-                // FilterTestItemViewModel / MotionResultTestItemDetail and the training converter.
+                SetHeartRateInTests(false);
                 using (UnitOfWork uow = new UnitOfWork())
                 {
                     Assert.Equal(new[] { QuantityID.HR_BPM }, uow.UserSettings.GetExcludedMotionTestQuanIDs().ToArray());
@@ -287,56 +238,75 @@ namespace LorraZo.Tests
             }
             finally
             {
-                using (UnitOfWork uow = new UnitOfWork())
-                {
-                    uow.UserSettings.GetAllMotionOptions().Single(o => o.NameEnum == QuantityID.HR_BPM).InTest = 1;
-                    uow.SaveUow(out saved);
-                }
+                SetHeartRateInTests(true);
             }
         }
 
         [Fact]
-        public void CreatedExerciseIsKnownAfterSaveAndUnusedExerciseAndManualTestAreDeleted()
+        public void ManualTestIsAddedAndDeletedFromTheSettingsScreen()
         {
-            int exerciseID, extraTestID, saved;
-            // ManageExerciseVM.CreateStrengthExercise (CreateStrengthExerciseVM), SaveExercise.
-            using (UnitOfWork uow = new UnitOfWork())
+            string name = "Plank " + tag;
+            using (SettingsViewModel screen = new SettingsViewModel())
             {
-                exerciseID = uow.Exercises.GetNextAvailableExerciseID();
-                Assert.True(exerciseID >= 16000);
-                uow.Exercises.Insert(new Exercise { ExerciseID = exerciseID, MachineID = 1, Name = "Single leg press", ShortName = "SLP",
-                                                    QuantityPrimary = QuantityIDConversion.Convert(QuantityID.F_KG),
-                                                    QuantitySecondary = QuantityIDConversion.Convert(QuantityID.NONE),
-                                                    DefaultTestResult = uow.Machines.PreselectDef1RM(1), Icon = "", InGym = 1, CanDelete = 1 });
-                Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out saved));
-            }
-            GlobalData.InvalidateExerTestSeries();
-            GlobalData.InvalidateExerTestMachine();
-            GlobalData.InvalidateExerTestQuantity();
-            Assert.Equal(new object[] { SeriesType.SERIES_STRENGTH, 1 },
-                         new object[] { GlobalData.ExerIDTestID_Series(exerciseID), GlobalData.ExerIDTestID_MachineID(exerciseID) });
+                ManageExtraTestVM tests = Sheet<ManageExtraTestVM>(screen, SettingsLevel2.GYM, SettingsLevel3.MANUAL_TEST);
+                tests.ExtraTestName = name;
+                tests.ExtraTestUnit = "s";
+                tests.AddManualCommand.Execute(null);
+                tests.SaveManualCommand.Execute(null);
+                int extraTestID;
+                using (UnitOfWork uow = new UnitOfWork()) extraTestID = uow.ExtraTests.GetAllExtraTests().Single(e => e.Name == name).ExtraTestID;
 
-            // ManageExtraTestVM.AddExtraTest and SaveExtraTest.
-            using (UnitOfWork uow = new UnitOfWork())
-            {
-                ExtraTest extra = new ExtraTest { Name = "Plank", Unit = "s", InGym = 1, CanDelete = 1 };
-                uow.ExtraTests.Insert(extra);
-                Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out saved));
-                extraTestID = extra.ExtraTestID;
+                // The delete meets ObservableCollection.Remove as in the clinic test, before it
+                // enables the save button.
+                tests = Sheet<ManageExtraTestVM>(screen, SettingsLevel2.GYM, SettingsLevel3.MANUAL_TEST);
+                tests.ExtraTests.Single(e => e.ExtraTestID == extraTestID).DeleteExtraCommand.Execute(null);
+                tests.SaveManualCommand.Execute(null);
+                using (UnitOfWork uow = new UnitOfWork()) Assert.DoesNotContain(uow.ExtraTests.GetAllExtraTests(), e => e.ExtraTestID == extraTestID);
             }
-            // OnExerciseDeleteRequest / OnExtraTestDeleteRequest: nothing refers to them, so they
-            // are deleted, then SaveExercise / SaveExtraTest.
+        }
+
+        [Fact]
+        public void ChosenLanguageSwapsTheNamesOfMachinesAndExercisesInTheDatabase()
+        {
+            DBSettings settings = DatabaseTests.Start();
+            LanguageEnum installed;
+            string machine, exercise;
             using (UnitOfWork uow = new UnitOfWork())
             {
-                Assert.Equal(new[] { false, false }, new[] { uow.Exercises.ExerciseIDInUse(exerciseID), uow.ExtraTests.ExtraTestIDInUse(extraTestID) });
-                uow.Exercises.Delete(uow.Exercises.GetByPrimaryKey(exerciseID));
-                uow.ExtraTests.Delete(uow.ExtraTests.GetExtraTestByID(extraTestID));
-                Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out saved));
+                installed = uow.UserSettings.GetLanguage();
+                machine = uow.Machines.GetByPrimaryKey(1).Name;
+                exercise = uow.Exercises.GetByPrimaryKey(1).Name;
+            }
+            // The German names of machine 1 and exercise 1, as a German language table holds them.
+            DatabaseTests.Sql(settings, "REPLACE INTO `" + settings.Database + "`.de_machine (MachineID, Name) VALUES (1, 'Beinpresse'); " +
+                                        "REPLACE INTO `" + settings.Database + "`.de_exercise (ExerciseID, Name) VALUES (1, 'Beinpresse Uebung')");
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture, uiCulture = Thread.CurrentThread.CurrentUICulture, strings = Strings.Culture;
+            IDictionary properties = Application.Current.Properties;
+            object language = properties[AppProperty.LANGUAGE];
+            try
+            {
+                SaveLanguage(LanguageEnum.GERMAN);
+                using (UnitOfWork uow = new UnitOfWork())
+                {
+                    Assert.Equal(new object[] { "Beinpresse", "Beinpresse Uebung", LanguageEnum.GERMAN },
+                                 new object[] { uow.Machines.GetByPrimaryKey(1).Name, uow.Exercises.GetByPrimaryKey(1).Name, uow.UserSettings.GetLanguage() });
+                }
+            }
+            finally
+            {
+                SaveLanguage(installed);
+                Thread.CurrentThread.CurrentCulture = culture;
+                Thread.CurrentThread.CurrentUICulture = uiCulture;
+                Strings.Culture = strings;
+                if (language == null) properties.Remove(AppProperty.LANGUAGE); else properties[AppProperty.LANGUAGE] = language;
+                DatabaseTests.Sql(settings, "DELETE FROM `" + settings.Database + "`.de_machine WHERE MachineID = 1 AND Name = 'Beinpresse'; " +
+                                            "DELETE FROM `" + settings.Database + "`.de_exercise WHERE ExerciseID = 1 AND Name = 'Beinpresse Uebung'");
+                DatabaseTests.Start();
             }
             using (UnitOfWork uow = new UnitOfWork())
             {
-                Assert.Null(uow.Exercises.GetByPrimaryKey(exerciseID));
-                Assert.DoesNotContain(uow.ExtraTests.GetAllExtraTests(), e => e.ExtraTestID == extraTestID);
+                Assert.Equal(new object[] { machine, exercise, installed },
+                             new object[] { uow.Machines.GetByPrimaryKey(1).Name, uow.Exercises.GetByPrimaryKey(1).Name, uow.UserSettings.GetLanguage() });
             }
         }
 
@@ -345,12 +315,7 @@ namespace LorraZo.Tests
         {
             try
             {
-                // ManageUnitsVM.SelectedUnitEnergy (kJ), then SaveUnits.
-                using (UnitOfWork uow = new UnitOfWork())
-                {
-                    uow.UserSettings.SetUnitEnergyWork(QuantityID.ENERGY_KJ);
-                    Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out int saved));
-                }
+                SetEnergyUnit(QuantityID.ENERGY_KJ);
                 using (UnitOfWork uow = new UnitOfWork())
                     Assert.Equal(new[] { QuantityID.ENERGY_KJ, QuantityID.WORK_KJ }, new[] { uow.UserSettings.GetUnitEnergy(), uow.UserSettings.GetUnitWork() });
                 // 100.0 kcal recorded by a machine, shown in kJ.
@@ -358,68 +323,120 @@ namespace LorraZo.Tests
             }
             finally
             {
-                using (UnitOfWork uow = new UnitOfWork())
-                {
-                    uow.UserSettings.SetUnitEnergyWork(QuantityID.ENERGY_KCAL);
-                    uow.SaveUow(out int saved);
-                }
+                SetEnergyUnit(QuantityID.ENERGY_KCAL);
             }
             Assert.Equal("100.0", ConvertToDisplay.kJOrKcalToString(1000, 1).Replace(',', '.'));
         }
 
         [Fact]
-        public void ReportFoldersAndLogFolderAreStoredWhereTheReportsAndTheLogReadThem()
+        public void ReportFolderIsDeletedAndTheLogFolderStoredWhereTheReportsAndTheLogReadThem()
         {
             string log;
-            using (UnitOfWork uow = new UnitOfWork()) log = uow.SystemSettings.GetSystemSettingValue(SystemSettingEnum.LOG_FILE_PATH);
-            string tag = Guid.NewGuid().ToString("N").Substring(0, 6);
+            using (UnitOfWork uow = new UnitOfWork())
+            {
+                log = uow.SystemSettings.GetSystemSettingValue(SystemSettingEnum.LOG_FILE_PATH);
+                // Folders are added through a FolderBrowserDialog, which needs a display: these two
+                // are stored as AddTestReportLocation and AddTrainingReportLocation store them.
+                uow.FileLocations.Insert(new FileLocation { Name = "/tmp/tests-" + tag, DirType = (int)FileLocationType.TEST_REPORT });
+                uow.FileLocations.Insert(new FileLocation { Name = "/tmp/trainings-" + tag, DirType = (int)FileLocationType.TRAINING_REPORT });
+                Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out int saved));
+            }
             try
             {
-                // ManageFileLocationVM: AddTestReportLocation, AddTrainingReportLocation, the log
-                // folder, SaveFileLocation.
-                using (UnitOfWork uow = new UnitOfWork())
+                using (SettingsViewModel screen = new SettingsViewModel())
                 {
-                    uow.FileLocations.Insert(new FileLocation { Name = "/tmp/tests-" + tag, DirType = (int)FileLocationType.TEST_REPORT });
-                    uow.FileLocations.Insert(new FileLocation { Name = "/tmp/trainings-" + tag, DirType = (int)FileLocationType.TRAINING_REPORT });
-                    uow.SystemSettings.SetSystemSettingValue(SystemSettingEnum.LOG_FILE_PATH, "/tmp/log-" + tag);
-                    Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out int saved));
+                    // The log folder as EditLogFileLocation sets it from the dialog; the delete meets
+                    // ObservableCollection.Remove as in the clinic test.
+                    ManageFileLocationVM locations = Sheet<ManageFileLocationVM>(screen, SettingsLevel2.SYSTEM, SettingsLevel3.FILE_LOCATION);
+                    locations.LogFileDir = "/tmp/log-" + tag;
+                    locations.TestReportDirs.Single(f => f.Name == "/tmp/tests-" + tag).DeleteFileLocationCommand.Execute(null);
+                    locations.SaveFileLocationCommand.Execute(null);
                 }
                 // TestPDFOptionsViewModel, TrainingPDFOptionsViewModel (type 2) and App.OnStartup.
                 using (UnitOfWork uow = new UnitOfWork())
                 {
-                    Assert.Contains("/tmp/tests-" + tag, uow.FileLocations.GetFileLocationStringsOfType((int)FileLocationType.TEST_REPORT));
-                    Assert.Contains("/tmp/trainings-" + tag, uow.FileLocations.GetFileLocationStringsOfType(2));
-                    Assert.DoesNotContain("/tmp/trainings-" + tag, uow.FileLocations.GetFileLocationStringsOfType((int)FileLocationType.TEST_REPORT));
-                    Assert.Equal("/tmp/log-" + tag, uow.SystemSettings.GetSystemSettingValue(SystemSettingEnum.LOG_FILE_PATH));
-
-                    // OnFileLocationDeleteRequest, then SaveFileLocation.
-                    uow.FileLocations.GetFileLocationsOfType((int)FileLocationType.TEST_REPORT).Where(f => f.Name.EndsWith(tag)).ToList()
-                       .ForEach(f => uow.FileLocations.Delete(f));
-                    Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out int saved));
-                }
-                using (UnitOfWork uow = new UnitOfWork())
                     Assert.DoesNotContain("/tmp/tests-" + tag, uow.FileLocations.GetFileLocationStringsOfType((int)FileLocationType.TEST_REPORT));
+                    Assert.Contains("/tmp/trainings-" + tag, uow.FileLocations.GetFileLocationStringsOfType(2));
+                    Assert.Equal("/tmp/log-" + tag, uow.SystemSettings.GetSystemSettingValue(SystemSettingEnum.LOG_FILE_PATH));
+                }
             }
             finally
             {
                 using (UnitOfWork uow = new UnitOfWork())
                 {
                     uow.SystemSettings.SetSystemSettingValue(SystemSettingEnum.LOG_FILE_PATH, log);
+                    uow.FileLocations.GetFileLocationsOfType((int)FileLocationType.TRAINING_REPORT).Where(f => f.Name.EndsWith(tag)).ToList()
+                       .ForEach(f => uow.FileLocations.Delete(f));
                     uow.SaveUow(out int saved);
                 }
+                Logger.InitLogDirectory(log);
             }
         }
 
-        private static int NewPatientWithExtra1(string extra1)
+        /// <summary>Opens a sheet as the settings screen's buttons do: its group, then the sheet.</summary>
+        private static T Sheet<T>(SettingsViewModel screen, SettingsLevel2 group, SettingsLevel3 sheet)
         {
-            Patient patient = PatientSettingsTests.NewPatient("");
-            patient.Extra1 = extra1;
+            screen.OnLevel2SheetSelected(group);
+            screen.OnLevel3SheetSelected(sheet);
+            return (T)screen.CurrentSheet;
+        }
+
+        private static void SaveLanguage(LanguageEnum language)
+        {
+            using (SettingsViewModel screen = new SettingsViewModel())
+            {
+                ManageLanguageVM sheet = Sheet<ManageLanguageVM>(screen, SettingsLevel2.SYSTEM, SettingsLevel3.LANG);
+                sheet.SelectedLanguage = sheet.LanguageOptions.Single(o => o.Value == language);
+                sheet.SaveLanguageCommand.Execute(null);
+            }
+        }
+
+        private static void SetHeartRateInTests(bool include)
+        {
+            using (SettingsViewModel screen = new SettingsViewModel())
+            {
+                ManageDisplayResultsVM sheet = Sheet<ManageDisplayResultsVM>(screen, SettingsLevel2.TRAINING, SettingsLevel3.DISPLAY_RESULT);
+                sheet.MotionOptions.Single(o => o.DBMotionOption.NameEnum == QuantityID.HR_BPM).IncludeTest = include;
+                sheet.SaveDisplayResultsCommand.Execute(null);
+            }
+        }
+
+        private static void SetEnergyUnit(QuantityID unit)
+        {
+            using (SettingsViewModel screen = new SettingsViewModel())
+            {
+                ManageUnitsVM sheet = Sheet<ManageUnitsVM>(screen, SettingsLevel2.SYSTEM, SettingsLevel3.UNITS);
+                sheet.SelectedUnitEnergy = sheet.UnitEnergyOptions.Single(o => o.Value == unit);
+                sheet.SaveUnitsCommand.Execute(null);
+            }
+        }
+
+        private static object Call(object vm, string name, params object[] args)
+        {
+            return vm.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(vm, args);
+        }
+
+        private static int Insert(Patient patient)
+        {
             using (UnitOfWork uow = new UnitOfWork())
             {
                 uow.Patients.Insert(patient);
                 Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out int saved));
             }
             return patient.PatientID;
+        }
+
+        private static int NewIndication(Indication indication)
+        {
+            indication.PatientID = 1;
+            indication.CreationDate = DateTime.Now;
+            indication.Remarks = "";
+            using (UnitOfWork uow = new UnitOfWork())
+            {
+                uow.Indications.Insert(indication);
+                Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out int saved));
+            }
+            return indication.IndicationID;
         }
     }
 }

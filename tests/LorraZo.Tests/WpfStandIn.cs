@@ -100,6 +100,9 @@ namespace System.Windows.Input {
         public static event System.EventHandler RequerySuggested { add { } remove { } }
         public static void InvalidateRequerySuggested() { }
     }
+}
+namespace System.Windows.Media.Imaging {
+    public class BitmapImage { }   // the type of icon fields of settings sheets, so their classes load
 }";
 
         private static readonly Dictionary<string, string> sources = new Dictionary<string, string>
