@@ -19,8 +19,8 @@ namespace LorraZo.Tests
 {
     /// <summary>
     /// The patient jobs B1, B4 and B5 through the view models of the new-patient screen and the
-    /// patient details page, and the service information of the settings screen (F17), against the
-    /// test database.
+    /// patient details page, and the company details (F4), backup folder (F15) and service
+    /// information (F17) of the settings screen, against the test database.
     /// </summary>
     [Collection("Database")]
     public class PatientSettingsTests
@@ -157,6 +157,49 @@ namespace LorraZo.Tests
                 indication.ReopenIndicationCommand.Execute(null);
                 sheet.SaveIndicationCommand.Execute(null);
                 Assert.Equal(indication.IndicationID, Active(patientID));
+            }
+        }
+
+        [Fact]
+        public void CompanyDetailsAndBackupFolderAreStoredAsUserSettings()
+        {
+            CompanyInfo company;
+            string folder;
+            using (UnitOfWork uow = new UnitOfWork())
+            {
+                company = uow.UserSettings.GetCompanyInfo();
+                folder = uow.UserSettings.GetDBBackupDir();
+            }
+            string name = "Clinic " + Guid.NewGuid().ToString("N").Substring(0, 4);
+            try
+            {
+                using (SettingsViewModel screen = new SettingsViewModel())
+                {
+                    screen.OnLevel2SheetSelected(SettingsLevel2.CLINICAL);
+                    screen.OnLevel3SheetSelected(SettingsLevel3.COMPANY);
+                    ManageCompanyVM details = (ManageCompanyVM)screen.CurrentSheet;
+                    details.CompanyName = name;
+                    details.SaveCompanyCommand.Execute(null);
+                    // The folder as SelectFolder sets it from its FolderBrowserDialog, which needs a display.
+                    screen.OnLevel2SheetSelected(SettingsLevel2.DATABASE);
+                    screen.OnLevel3SheetSelected(SettingsLevel3.DB_LOCATION);
+                    ManageDBLocationVM location = (ManageDBLocationVM)screen.CurrentSheet;
+                    location.BackupFolder = "/tmp/lorrazo-backups-" + name;
+                    location.SaveDBLocationCommand.Execute(null);
+                }
+                using (UnitOfWork uow = new UnitOfWork())
+                    Assert.Equal(new[] { name, "/tmp/lorrazo-backups-" + name }, new[] { uow.UserSettings.GetCompanyInfo().CompanyName, uow.UserSettings.GetDBBackupDir() });
+            }
+            finally
+            {
+                using (UnitOfWork uow = new UnitOfWork())
+                {
+                    CompanyInfo info = uow.UserSettings.GetCompanyInfo();
+                    info.CompanyName = company.CompanyName;
+                    uow.UserSettings.SetCompanyInfo(info);
+                    uow.UserSettings.SetDBBackupDir(folder);
+                    uow.SaveUow(out int saved);
+                }
             }
         }
 
