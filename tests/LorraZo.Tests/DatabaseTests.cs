@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using LorraZo.Common.Utilities;
 using LorraZo.Controller;
 using LorraZo.Controller.RegistryHelper;
 using LorraZo.DataAccess.Repositories;
@@ -17,13 +16,17 @@ using static LorraZo.Model.DialogEnums;
 namespace LorraZo.Tests
 {
     /// <summary>
-    /// The database jobs against the MariaDB database that test.sh makes with the installer
-    /// stand-in (stubs/installer/setup.sh).
+    /// The start (A1) through App's own start steps, and the database jobs of the libraries,
+    /// against the MariaDB database that test.sh makes with the installer stand-in
+    /// (stubs/installer/setup.sh).
     /// </summary>
     [Collection("Database")]
     public class DatabaseTests
     {
-        /// <summary>The start's chain as App.OnStartup runs it; returns the working settings.</summary>
+        /// <summary>
+        /// The shared start of every test class: the working settings as App.OnStartup reads them,
+        /// given to the data layer as StartupLorraZoDB does; returns them.
+        /// </summary>
         internal static DBSettings Start()
         {
             ErrorCodeApp code;

@@ -1,8 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using LorraZo.Business;
 using LorraZo.Business.DataPersistServices;
 using LorraZo.Common.Utilities;
 using LorraZo.Controller;

@@ -243,25 +243,53 @@ namespace LorraZo.Tests
         }
 
         [Fact]
-        public void ManualTestIsAddedAndDeletedFromTheSettingsScreen()
+        public void CreatedExerciseIsKnownAfterSaveAndUnusedExerciseAndManualTestAreDeleted()
         {
-            string name = "Plank " + tag;
+            string name = "Single leg press " + tag, manual = "Plank " + tag;
+            int exerciseID, extraTestID;
+            CreateDialog create = new CreateDialog { Name = name };
             using (SettingsViewModel screen = new SettingsViewModel())
             {
+                // The sheet's button names no machine (see the report); the leg press group is
+                // what the machine groups of the exercise list hand the command.
+                ManageExerciseVM exercises = Sheet<ManageExerciseVM>(screen, SettingsLevel2.GYM, SettingsLevel3.EXERCISE);
+                Msg.Messenger.Register<CreateStrengthExerciseVM>("SHOW_DIALOG_CREATE_STRENGTH_EXERCISE", create.OnShow);
+                try
+                {
+                    exercises.AddExerciseCommand.Execute(exercises.ExercisesStrength.First(e => e.MachineID == 1).MachineGroup);
+                }
+                finally
+                {
+                    Msg.Messenger.Unregister(create);
+                }
+                exercises.SaveExerciseCommand.Execute(null);
                 ManageExtraTestVM tests = Sheet<ManageExtraTestVM>(screen, SettingsLevel2.GYM, SettingsLevel3.MANUAL_TEST);
-                tests.ExtraTestName = name;
+                tests.ExtraTestName = manual;
                 tests.ExtraTestUnit = "s";
                 tests.AddManualCommand.Execute(null);
                 tests.SaveManualCommand.Execute(null);
-                int extraTestID;
-                using (UnitOfWork uow = new UnitOfWork()) extraTestID = uow.ExtraTests.GetAllExtraTests().Single(e => e.Name == name).ExtraTestID;
+                using (UnitOfWork uow = new UnitOfWork())
+                {
+                    exerciseID = uow.Exercises.GetAll().Single(e => e.Name == name).ExerciseID;
+                    extraTestID = uow.ExtraTests.GetAllExtraTests().Single(e => e.Name == manual).ExtraTestID;
+                }
+                Assert.Equal(new object[] { SeriesType.SERIES_STRENGTH, 1 },
+                             new object[] { GlobalData.ExerIDTestID_Series(exerciseID), GlobalData.ExerIDTestID_MachineID(exerciseID) });
 
-                // The delete meets ObservableCollection.Remove as in the clinic test, before it
-                // enables the save button.
+                // Nothing refers to them, so they are deleted. Each delete then meets
+                // ObservableCollection.Contains/Remove as in the clinic test, before it enables the
+                // save button.
+                exercises = Sheet<ManageExerciseVM>(screen, SettingsLevel2.GYM, SettingsLevel3.EXERCISE);
+                exercises.ExercisesStrength.Single(e => e.ExerciseID == exerciseID).DeleteExerciseCommand.Execute(null);
+                exercises.SaveExerciseCommand.Execute(null);
                 tests = Sheet<ManageExtraTestVM>(screen, SettingsLevel2.GYM, SettingsLevel3.MANUAL_TEST);
                 tests.ExtraTests.Single(e => e.ExtraTestID == extraTestID).DeleteExtraCommand.Execute(null);
                 tests.SaveManualCommand.Execute(null);
-                using (UnitOfWork uow = new UnitOfWork()) Assert.DoesNotContain(uow.ExtraTests.GetAllExtraTests(), e => e.ExtraTestID == extraTestID);
+            }
+            using (UnitOfWork uow = new UnitOfWork())
+            {
+                Assert.Null(uow.Exercises.GetByPrimaryKey(exerciseID));
+                Assert.DoesNotContain(uow.ExtraTests.GetAllExtraTests(), e => e.ExtraTestID == extraTestID);
             }
         }
 
@@ -437,6 +465,18 @@ namespace LorraZo.Tests
                 Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out int saved));
             }
             return indication.IndicationID;
+        }
+
+        /// <summary>Does what the create-exercise dialog's OK does after the user named the exercise.</summary>
+        private class CreateDialog
+        {
+            public string Name;
+            public void OnShow(CreateStrengthExerciseVM dialog)
+            {
+                dialog.NewExercise.Name = Name;
+                dialog.NewExercise.ShortName = "SLP";
+                dialog.DialogCreateStrengthCommand.Execute(null);
+            }
         }
     }
 }

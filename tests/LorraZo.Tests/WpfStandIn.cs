@@ -102,7 +102,18 @@ namespace System.Windows.Input {
     }
 }
 namespace System.Windows.Media.Imaging {
-    public class BitmapImage { }   // the type of icon fields of settings sheets, so their classes load
+    public enum BitmapCacheOption { Default = 0, OnDemand = 0, OnLoad = 1, None = 2 }
+    [Flags] public enum BitmapCreateOptions { None = 0, PreservePixelFormat = 1, DelayCreation = 2, IgnoreColorProfile = 4, IgnoreImageCache = 8 }
+    // An icon that holds nothing, for the settings sheets' icon fields and BitmapImageCreation; Mono's
+    // Freezable.Freeze throws, so BitmapImageCreation ends in its catch and hands back no icon.
+    public class BitmapImage : Freezable {
+        protected override Freezable CreateInstanceCore() { return new BitmapImage(); }
+        public void BeginInit() { }
+        public void EndInit() { }
+        public BitmapCacheOption CacheOption { get; set; }
+        public BitmapCreateOptions CreateOptions { get; set; }
+        public System.IO.Stream StreamSource { get; set; }
+    }
 }";
 
         private static readonly Dictionary<string, string> sources = new Dictionary<string, string>
