@@ -250,8 +250,9 @@ namespace LorraZo.Tests
             CreateDialog create = new CreateDialog { Name = name };
             using (SettingsViewModel screen = new SettingsViewModel())
             {
-                // The sheet's button names no machine (see the report); the leg press group is
-                // what the machine groups of the exercise list hand the command.
+                // The sheet's Create button (ManageExercise.xaml) passes no machine group, so
+                // AddExercise(null) fails on machine.MachineID; the command gets the leg press
+                // group, as a group header of the exercise list would hand it.
                 ManageExerciseVM exercises = Sheet<ManageExerciseVM>(screen, SettingsLevel2.GYM, SettingsLevel3.EXERCISE);
                 Msg.Messenger.Register<CreateStrengthExerciseVM>("SHOW_DIALOG_CREATE_STRENGTH_EXERCISE", create.OnShow);
                 try
