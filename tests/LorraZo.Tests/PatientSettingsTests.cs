@@ -1,24 +1,34 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using LorraZo.Business.DataPersistServices;
 using LorraZo.Common.Utilities;
 using LorraZo.Controller;
-using LorraZo.Controller.AppConfiguration;
 using LorraZo.Controller.RegistryHelper;
+using LorraZo.DataAccess;
 using LorraZo.DataAccess.Repositories;
+using LorraZo.Main.ViewModel;
 using LorraZo.Model;
+using LorraZo.StringResource;
 using Xunit;
+using static LorraZo.Model.DialogEnums;
 
 namespace LorraZo.Tests
 {
     /// <summary>
-    /// The patient and settings jobs (B, F) through the calls their view models make, against the
-    /// test database.
+    /// The patient jobs B1, B4 and B5 through the view models of the new-patient screen and the
+    /// patient details page, and the company details (F4), backup folder (F15) and service
+    /// information (F17) of the settings screen, against the test database.
     /// </summary>
     [Collection("Database")]
     public class PatientSettingsTests
     {
+        public PatientSettingsTests()
+        {
+            WpfStandIn.Install();
+            DatabaseTests.Start();
+        }
+
         internal static Patient NewPatient(string customID)
         {
             return new Patient
@@ -31,100 +41,204 @@ namespace LorraZo.Tests
         }
 
         [Fact]
-        public void CreatedPatientIsListedAndItsCustomIDIsTaken()
+        public void NewPatientScreenStoresThePatientAndOpensItsIndicationSheet()
         {
-            DatabaseTests.Start();
             string customID = "B1-" + Guid.NewGuid().ToString("N").Substring(0, 6);
-            ErrorCodeApp error;
-            using (UnitOfWork uow = new UnitOfWork()) Assert.False(uow.Patients.DoesCustomIDExist(customID));
-            int patientID = DB_Patient.SaveNewPatient(NewPatient(customID), out error);
-            Assert.True(patientID > 0, error.ToString());
-
+            using (CreatePatientViewModel create = new CreatePatientViewModel())
+            {
+                PatientViewModel sheet = Fill(create, customID, weight: "65");
+                Assert.True(create.SaveNewPatientCommand.CanExecute(null));
+                // SaveNewPatient ends in ApplicationController.SetViewModel, whose List.Contains calls
+                // DependencyObject.Equals, which Mono does not implement: its two steps run here.
+                Assert.True((bool)typeof(CreatePatientViewModel).GetMethod("SavePersonalData", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(create, null));
+                using (PatientDetailsViewModel details = new PatientDetailsViewModel(PatientSheetType.Indication, sheet.PatientID))
+                {
+                    Assert.True(details.IsVMOk);
+                    Assert.IsType<PatientIndicationsViewModel>(details.CurrentSheet);
+                }
+                Assert.False(create.SaveNewPatientCommand.CanExecute(null));
+            }
             using (UnitOfWork uow = new UnitOfWork())
             {
-                Assert.True(uow.Patients.DoesCustomIDExist(customID));
-                Assert.True(uow.Patients.IsCustomIDUniqueForPatient(customID, patientID));
-                Assert.False(uow.Patients.IsCustomIDUniqueForPatient(customID, patientID + 1));
-                List<PatientName> names;
-                Assert.Equal(ErrorCodeApp.NONE, uow.Patients.GetPatientNames(out names));
-                Assert.Contains(names, n => n.PatientID == patientID);
+                Patient stored = uow.Patients.GetPatientWithCustomID(customID);
+                Assert.Equal(new object[] { "Anna", "Smit", new DateTime(1980, 5, 1), Enums.Gender.FEMALE, (short)170, (short)65 },
+                             new object[] { stored.FirstName, stored.Surname, stored.DateOfBirth, stored.GenderEnum, stored.Height, stored.Weight });
             }
         }
 
         [Fact]
-        public void IndicationMakesThePatientLinkableAndKeepsItsPhysioInUse()
+        public void NewPatientWithoutWeightIsNotStoredAndTheUserIsToldToFillItIn()
         {
-            DatabaseTests.Start();
-            ErrorCodeApp error;
-            int patientID = DB_Patient.SaveNewPatient(NewPatient(""), out error);
-            int numSaved;
-            int physioID;
-            using (UnitOfWork uow = new UnitOfWork())
+            string customID = "B1-" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            using (StatusDialogs dialogs = new StatusDialogs())
+            using (new QuestionAnswers(DialogQuestionResult.BUTTON2))
+            using (CreatePatientViewModel create = new CreatePatientViewModel())
             {
-                Physio physio = new Physio { Name = "Physio of B5" };
-                uow.Physios.Insert(physio);
-                uow.SaveUow(out numSaved);
-                physioID = physio.PhysioID;
-                Assert.False(uow.Indications.PhysioIDInUse(physioID));
-                uow.Indications.Insert(new Indication { PatientID = patientID, CreationDate = DateTime.Today, InjuryID = 1, PhysioID = physioID, Remarks = "" });
-                Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out numSaved));
+                Fill(create, customID, weight: "");
+                Assert.False(create.SaveNewPatientCommand.CanExecute(null));
+                // The save button is disabled; Back, answered with No to the save question, saves.
+                create.BackCommand.Execute(null);
+                Assert.Equal(Strings.Info_FillInReqdInfo, Assert.Single(dialogs.Shown).StatusText);
             }
-            using (UnitOfWork uow = new UnitOfWork())
-            {
-                int indicationID;
-                Assert.Equal(ErrorCodeApp.NONE, uow.Indications.GetActiveIndicationIDForPatient(patientID, out indicationID));
-                Assert.True(indicationID > 0);
-                Assert.True(uow.Indications.PhysioIDInUse(physioID));
-                List<PatientName> linkable;
-                Assert.Equal(ErrorCodeApp.NONE, uow.Patients.GetPatientNamesWithActiveIndication(out linkable));
-                Assert.Contains(linkable, n => n.PatientID == patientID);
+            using (UnitOfWork uow = new UnitOfWork()) Assert.False(uow.Patients.DoesCustomIDExist(customID));
+        }
 
-                Indication indication = uow.Indications.GetIndicationByID(indicationID);
-                indication.EndDate = DateTime.Today;
-                uow.SaveUow(out numSaved);
+        [Fact]
+        public void PersonalDataIsSavedFromTheDetailsPageUnlessItsCustomIDIsTaken()
+        {
+            string tag = Guid.NewGuid().ToString("N").Substring(0, 6);
+            DB_Patient.SaveNewPatient(NewPatient("B4a" + tag), out ErrorCodeApp error);
+            int patientID = DB_Patient.SaveNewPatient(NewPatient("B4b" + tag), out error);
+            using (StatusDialogs dialogs = new StatusDialogs())
+            using (PatientDetailsViewModel details = new PatientDetailsViewModel(PatientSheetType.Patient, patientID))
+            {
+                PatientViewModel sheet = (PatientViewModel)details.CurrentSheet;
+                sheet.Surname = "Smit-Jansen";
+                sheet.CustomID = "B4a" + tag;
+                sheet.SavePersonalDataCommand.Execute(null);
+                Assert.Equal(Strings.Label_CustomID + " " + Strings.Info_mustBeUnique + ".", Assert.Single(dialogs.Shown).StatusText);
+                using (UnitOfWork uow = new UnitOfWork()) Assert.Equal("Smit", uow.Patients.GetByPrimaryKey(patientID).Surname);
+
+                sheet.CustomID = "B4c" + tag;
+                Assert.True(sheet.SavePersonalDataCommand.CanExecute(null));
+                sheet.SavePersonalDataCommand.Execute(null);
+                Assert.False(details.PatientDetailsSavePending);
+                Assert.Equal("Smit-Jansen, Anna", details.DisplayName);
             }
             using (UnitOfWork uow = new UnitOfWork())
             {
-                int indicationID;
-                uow.Indications.GetActiveIndicationIDForPatient(patientID, out indicationID);
-                Assert.True(indicationID <= 0);
+                Patient stored = uow.Patients.GetByPrimaryKey(patientID);
+                Assert.Equal(new[] { "Smit-Jansen", "B4c" + tag }, new[] { stored.Surname, stored.CustomID });
+            }
+        }
+
+        [Fact]
+        public void IndicationIsSavedClosedAndReopenedFromThePatientsIndicationSheet()
+        {
+            string tag = Guid.NewGuid().ToString("N").Substring(0, 6);
+            int patientID = DB_Patient.SaveNewPatient(NewPatient(""), out ErrorCodeApp error);
+            int injuryID, physioID;
+            using (UnitOfWork uow = new UnitOfWork())
+            {
+                Injury injury = new Injury { Name = "Knee B5 " + tag };
+                Physio physio = new Physio { Name = "Physio B5 " + tag };
+                uow.Injuries.Insert(injury);
+                uow.Physios.Insert(physio);
+                Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out int saved));
+                injuryID = injury.InjuryID;
+                physioID = physio.PhysioID;
+            }
+            GlobalData.InvalidateInjuries();
+            GlobalData.InvalidatePhysios();
+            using (PatientDetailsViewModel details = new PatientDetailsViewModel(PatientSheetType.Indication, patientID))
+            {
+                PatientIndicationsViewModel sheet = (PatientIndicationsViewModel)details.CurrentSheet;
+                PatientIndicationViewModel indication = sheet.SelectedIndication;
+                indication.SelectedInjury = indication.Injuries.Single(i => i.InjuryID == injuryID);
+                indication.SelectedPhysio = indication.Physios.Single(p => p.PhysioID == physioID);
+                indication.Remarks = "Left knee";
+                sheet.SaveIndicationCommand.Execute(null);
+                Assert.Equal(new[] { indication.IndicationID, indication.IndicationID }, new[] { Active(patientID), details.ActiveIndicationID });
+                Assert.True(indication.IndicationID > 0);
+                using (UnitOfWork uow = new UnitOfWork())
+                {
+                    Indication stored = uow.Indications.GetIndicationByID(indication.IndicationID);
+                    Assert.Equal(new object[] { injuryID, physioID, "Left knee" }, new object[] { stored.InjuryID, stored.PhysioID, stored.Remarks });
+                    Assert.True(uow.Indications.PhysioIDInUse(physioID));
+                }
+
+                indication.CloseIndicationCommand.Execute(null);
+                sheet.SaveIndicationCommand.Execute(null);
+                Assert.Equal(0, Active(patientID));
+                Assert.True(indication.CanReopenIndication);
+
+                indication.ReopenIndicationCommand.Execute(null);
+                sheet.SaveIndicationCommand.Execute(null);
+                Assert.Equal(indication.IndicationID, Active(patientID));
             }
         }
 
         [Fact]
         public void CompanyDetailsAndBackupFolderAreStoredAsUserSettings()
         {
-            DatabaseTests.Start();
-            int numSaved;
+            CompanyInfo company;
+            string folder;
             using (UnitOfWork uow = new UnitOfWork())
             {
-                CompanyInfo info = uow.UserSettings.GetCompanyInfo();
-                info.CompanyName = "Clinic " + Guid.NewGuid().ToString("N").Substring(0, 4);
-                uow.UserSettings.SetCompanyInfo(info);
-                uow.UserSettings.SetDBBackupDir("/tmp/lorrazo-backups");
-                Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out numSaved));
-                using (UnitOfWork again = new UnitOfWork())
+                company = uow.UserSettings.GetCompanyInfo();
+                folder = uow.UserSettings.GetDBBackupDir();
+            }
+            string name = "Clinic " + Guid.NewGuid().ToString("N").Substring(0, 4);
+            try
+            {
+                using (SettingsViewModel screen = new SettingsViewModel())
                 {
-                    Assert.Equal(info.CompanyName, again.UserSettings.GetCompanyInfo().CompanyName);
-                    Assert.Equal("/tmp/lorrazo-backups", again.UserSettings.GetDBBackupDir());
+                    screen.OnLevel2SheetSelected(SettingsLevel2.CLINICAL);
+                    screen.OnLevel3SheetSelected(SettingsLevel3.COMPANY);
+                    ManageCompanyVM details = (ManageCompanyVM)screen.CurrentSheet;
+                    details.CompanyName = name;
+                    details.SaveCompanyCommand.Execute(null);
+                    // The folder as SelectFolder sets it from its FolderBrowserDialog, which needs a display.
+                    screen.OnLevel2SheetSelected(SettingsLevel2.DATABASE);
+                    screen.OnLevel3SheetSelected(SettingsLevel3.DB_LOCATION);
+                    ManageDBLocationVM location = (ManageDBLocationVM)screen.CurrentSheet;
+                    location.BackupFolder = "/tmp/lorrazo-backups-" + name;
+                    location.SaveDBLocationCommand.Execute(null);
+                }
+                using (UnitOfWork uow = new UnitOfWork())
+                    Assert.Equal(new[] { name, "/tmp/lorrazo-backups-" + name }, new[] { uow.UserSettings.GetCompanyInfo().CompanyName, uow.UserSettings.GetDBBackupDir() });
+            }
+            finally
+            {
+                using (UnitOfWork uow = new UnitOfWork())
+                {
+                    CompanyInfo info = uow.UserSettings.GetCompanyInfo();
+                    info.CompanyName = company.CompanyName;
+                    uow.UserSettings.SetCompanyInfo(info);
+                    uow.UserSettings.SetDBBackupDir(folder);
+                    uow.SaveUow(out int saved);
                 }
             }
         }
 
         [Fact]
-        public void ServiceInformationShowsTheVersionsFromRegistryAndDatabaseAndTheConfiguredServer()
+        public void ServiceInformationShowsTheDatabaseVersionTheProgramRequiresAndTheServerItRunsOn()
         {
-            DatabaseTests.Start();
+            DBSettings settings = DatabaseTests.Start();
             GlobalSettings.InitDbConfigFilePath(ENT_CONSTANTS.DB_CONFIG_FULL_PATH);
-            string msg = "";
-            LorrazoSettings settings = RegistryMgr.GetLorrazoSettings(ref msg);
-            Assert.NotNull(settings);
-            string dbVersion;
-            using (UnitOfWork uow = new UnitOfWork()) dbVersion = uow.VersionDatas.GetDBVersion();
-            Assert.Equal(VersionType.MajorMinor(settings.DBVersion), VersionType.MajorMinor(dbVersion));
-            Assert.Equal("1.0", VersionType.MajorMinor("1.0.0.0"));
-            ErrorCodeApp code;
-            Assert.Equal("127.0.0.1", ConfigMgr.GetDatabaseSettings(GlobalSettings.DbConfigFilePath, out code, ref msg).Server);
+            using (SettingsViewModel screen = new SettingsViewModel())
+            {
+                screen.OnLevel2SheetSelected(SettingsLevel2.SERVICE);
+                SettingsServiceVM service = (SettingsServiceVM)screen.CurrentSheet;
+                string msg = "";
+                Assert.Equal(VersionType.MajorMinor(RegistryMgr.GetLorrazoRegistryValue("DBVersion", ref msg)), service.DBVersion);
+                Assert.Equal(new[] { settings.Server, settings.Port }, new[] { service.DBMachineName, service.DBPortNumber });
+            }
+        }
+
+        /// <summary>Fills the new-patient sheet as the user does.</summary>
+        private static PatientViewModel Fill(CreatePatientViewModel create, string customID, string weight)
+        {
+            PatientViewModel sheet = (PatientViewModel)create.PatientPersonalDataSheet;
+            sheet.CustomID = customID;
+            sheet.FirstName = "Anna";
+            sheet.Surname = "Smit";
+            sheet.SelectedYear = "1980";
+            sheet.SelectedMonth = "05";
+            sheet.SelectedDay = "01";
+            sheet.SelectedGender = sheet.GenderOptions.Single(o => o.Value == Enums.Gender.FEMALE);
+            sheet.BodyHeight = "170";
+            sheet.BodyWeight = weight;
+            return sheet;
+        }
+
+        private static int Active(int patientID)
+        {
+            using (UnitOfWork uow = new UnitOfWork())
+            {
+                Assert.Equal(ErrorCodeApp.NONE, uow.Indications.GetActiveIndicationIDForPatient(patientID, out int indicationID));
+                return indicationID;
+            }
         }
     }
 }

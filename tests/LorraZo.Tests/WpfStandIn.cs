@@ -29,7 +29,11 @@ namespace System.Windows {
         static readonly IDictionary properties = new Hashtable();   // one program: App's and Current's
         public static Application Current { get { return current; } }
         public IDictionary Properties { get { return properties; } }
+        protected virtual void OnStartup(StartupEventArgs e) { }   // what App overrides, so App loads
+        protected virtual void OnExit(ExitEventArgs e) { }
     }
+    public class StartupEventArgs : EventArgs { }
+    public class ExitEventArgs : EventArgs { }
     public class Window { }
 }
 namespace System.Windows.Data {
@@ -95,6 +99,20 @@ namespace System.Windows.Input {
     public static class CommandManager {
         public static event System.EventHandler RequerySuggested { add { } remove { } }
         public static void InvalidateRequerySuggested() { }
+    }
+}
+namespace System.Windows.Media.Imaging {
+    public enum BitmapCacheOption { Default = 0, OnDemand = 0, OnLoad = 1, None = 2 }
+    [Flags] public enum BitmapCreateOptions { None = 0, PreservePixelFormat = 1, DelayCreation = 2, IgnoreColorProfile = 4, IgnoreImageCache = 8 }
+    // An icon that holds nothing, for the settings sheets' icon fields and BitmapImageCreation; Mono's
+    // Freezable.Freeze throws, so BitmapImageCreation ends in its catch and hands back no icon.
+    public class BitmapImage : Freezable {
+        protected override Freezable CreateInstanceCore() { return new BitmapImage(); }
+        public void BeginInit() { }
+        public void EndInit() { }
+        public BitmapCacheOption CacheOption { get; set; }
+        public BitmapCreateOptions CreateOptions { get; set; }
+        public System.IO.Stream StreamSource { get; set; }
     }
 }";
 
