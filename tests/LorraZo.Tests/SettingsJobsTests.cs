@@ -250,9 +250,7 @@ namespace LorraZo.Tests
             CreateDialog create = new CreateDialog { Name = name };
             using (SettingsViewModel screen = new SettingsViewModel())
             {
-                // The sheet's Create button (ManageExercise.xaml) passes no machine group, so
-                // AddExercise(null) fails on machine.MachineID; the command gets the leg press
-                // group, as a group header of the exercise list would hand it.
+                // The Create button of a strength exercise's row hands the command that row's machine.
                 ManageExerciseVM exercises = Sheet<ManageExerciseVM>(screen, SettingsLevel2.GYM, SettingsLevel3.EXERCISE);
                 Msg.Messenger.Register<CreateStrengthExerciseVM>("SHOW_DIALOG_CREATE_STRENGTH_EXERCISE", create.OnShow);
                 try

@@ -60,8 +60,12 @@ namespace LorraZo.Tests
         {
             // The README's example on an installed database: every quantity already stands, so
             // each insert fails (caught by design) and the extra tests are saved after those failures.
-            int extraTests;
-            using (UnitOfWork uow = new UnitOfWork()) extraTests = uow.ExtraTests.GetAll().Count();
+            int extraTests, grips;
+            using (UnitOfWork uow = new UnitOfWork())
+            {
+                extraTests = uow.ExtraTests.GetAll().Count();
+                grips = uow.ExtraTests.GetAll().Count(t => t.Name == "Grip strength" && t.Unit == "kg");
+            }
 
             FileToDatabase.InsertQuantities();
             FileToDatabase.InsertExtraTests();
@@ -71,8 +75,7 @@ namespace LorraZo.Tests
                 Assert.Equal("Level Lev -", uow.Quantities.GetAll().Where(q => q.QuantityID == "LEVEL").Select(q => q.Name + " " + q.Symbol + " " + q.Unit).Single());
                 Assert.Single(uow.Quantities.GetAll(), q => q.QuantityID == "F_KG");   // the existing rows stay as they are
                 Assert.Equal(extraTests + 12, uow.ExtraTests.GetAll().Count());
-                Assert.Equal(new[] { "Grip strength kg", "Grip strength kg" },
-                             uow.ExtraTests.GetAll().Where(t => t.Name == "Grip strength").Select(t => t.Name + " " + t.Unit));
+                Assert.Equal(grips + 1, uow.ExtraTests.GetAll().Count(t => t.Name == "Grip strength" && t.Unit == "kg"));
             }
         }
 
