@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using LorraZo.Common.ByteManipulation;
 using LorraZo.Common.Extensions;
 using LorraZo.Common.HelperFunctions;
-using LorraZo.Controller;
 using LorraZo.Model;
 using Xunit;
 
@@ -27,7 +26,8 @@ namespace LorraZo.Tests
         [Fact]
         public void DeliversSynchronouslyAndUnregistersEveryHandlerOfTheTarget()
         {
-            Messenger messenger = Msg.Messenger;
+            // A messenger of its own: the program's Msg.Messenger carries the view models' handlers.
+            Messenger messenger = new Messenger();
             Listener listener = new Listener();
             Listener other = new Listener();
             listener.Register(messenger);
