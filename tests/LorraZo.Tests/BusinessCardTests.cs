@@ -1,14 +1,14 @@
 /*
- * The card jobs of the Business layer against MariaDB and the reader-and-card stand-in: writing a
- * training (C11/C12) or a physical test (D5), reading a card a machine has used (E1), and the
- * technical analysis helpers (F19). A machine's use of a card is imitated in the card image: result
+ * The card jobs of the Business layer against MariaDB and the reader-and-card stand-in: the rules of
+ * writing a card (a card with unread data, no card; the writes themselves are tested through their
+ * screens in TrainingTestJobsTests), reading a card a machine has used (E1), and the technical
+ * analysis helpers (F19). A machine's use of a card is imitated in the card image: result
  * values and done flags in the records, the header's data state, and each changed record's LRC.
  */
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text;
 using LorraZo.Business;
 using LorraZo.Business.DataPersistServices;
 using LorraZo.Common.ByteManipulation;
@@ -45,39 +45,6 @@ namespace LorraZo.Tests
         }
 
         [Fact]
-        public void AnonymousTrainingIsWrittenToTheCardAndMarkedWritten()
-        {
-            int trainingID = SaveTraining(0);
-            bool waitForCard;
-            UserResultStatus status = new TrainingCreation().CreateTrainingCard(trainingID, "Quick", 0, out waitForCard);
-
-            Assert.Equal(ResultStatusCode.SUCCESS, status.StatusCode);
-            Assert.False(waitForCard);
-            // A card the program wrote holds no results yet: not read as new data, rewritten without asking.
-            Assert.Equal(ErrorCodeTransferModule.E_NO_NEW_DATA, card.Module.ValidateForRetrieval());
-            Assert.Equal(ErrorCodeTransferModule.SUCCESS, card.Module.ValidateForTransfer());
-            ExportDataList read;
-            Assert.Equal(ErrorCodeTransferModule.SUCCESS, card.Module.RetrieveData(out read));
-            Assert.Equal(new object[] { 0, "Quick", (uint)trainingID, CardType.ONE_TREAT },
-                         new object[] { read.GetExportData<ExportPatient>().ClientID, read.GetExportData<ExportPatient>().Name,
-                                        read.GetExportData<ExportTraining>().UniqueID, read.GetExportData<ExportTraining>().CardType });
-            Assert.Equal(new[] { "1 SERIES_STRENGTH 20/12 20/10", "336 SERIES_CARDIO 100/600" },
-                         read.GetExportData<ExportExerciseList>().Exercises.Select(Describe));
-
-            // As the training program does after a successful write.
-            using (UnitOfWork uow = new UnitOfWork())
-            {
-                Assert.Equal(ErrorCodeApp.NONE, uow.Trainings.SetActivityState(trainingID, ActivityState.Written));
-                uow.SaveUow(out int saved);
-            }
-            using (UnitOfWork uow = new UnitOfWork())
-            {
-                Assert.Equal(ErrorCodeApp.NONE, uow.Trainings.GetActivityState(trainingID, out ActivityState state));
-                Assert.Equal(ActivityState.Written, state);
-            }
-        }
-
-        [Fact]
         public void CardWithUnreadDataIsOverwrittenOnlyWhenTheUserAgreesAndAMissingCardIsAwaited()
         {
             int trainingID = SaveTraining(0);
@@ -107,31 +74,6 @@ namespace LorraZo.Tests
                 Msg.Messenger.Unregister(answer);
                 card.InsertBlankCard();
             }
-        }
-
-        [Fact]
-        public void PhysicalTestIsSavedAndWrittenToTheCard()
-        {
-            int patientID = NewPatient(out int indicationID);
-            OngoingTest test = NewTest(indicationID);
-            test.AddExerciseID((int)CardioTestID.MILL_CONCONI);
-            bool waitForCard;
-            UserResultStatus status = new PhysicalTestCreation().CreatePhysicalTestCard(test, out waitForCard);
-
-            Assert.Equal(ResultStatusCode.SUCCESS, status.StatusCode);
-            using (UnitOfWork uow = new UnitOfWork())
-            {
-                uow.OngoingTests.GetExerciseIDList(test.OngoingTestID, out List<int> exerciseIDs);
-                Assert.Equal(new[] { LegPress, (int)CardioTestID.MILL_CONCONI }, exerciseIDs.OrderBy(id => id));
-            }
-            ExportDataList read;
-            Assert.Equal(ErrorCodeTransferModule.SUCCESS, card.Module.RetrieveData(out read));
-            Assert.Equal(new object[] { patientID, (uint)test.OngoingTestID, CardType.INTAKE },
-                         new object[] { read.GetExportData<ExportPatient>().ClientID, read.GetExportData<ExportTraining>().UniqueID,
-                                        read.GetExportData<ExportTraining>().CardType });
-            Assert.Equal(new[] { SeriesType.SERIES_STRENGTH, SeriesType.SERIES_MILL },
-                         read.GetExportData<ExportExerciseList>().Exercises.OrderBy(e => e.ExerciseID).Select(e => e.SeriesType).ToArray());
-            Assert.Contains(Strings.Mill_16char_Conconi, Encoding.ASCII.GetString(card.CardBytes()));   // the Conconi test's mill text
         }
 
         [Fact]
@@ -317,13 +259,6 @@ namespace LorraZo.Tests
             OngoingTest test = new OngoingTest { Name = "Intake", IndicationID = indicationID, WrittenDate = DateTime.Now };
             test.AddExerciseID(LegPress);
             return test;
-        }
-
-        private static string Describe(ExportExercise exercise)
-        {
-            return exercise.ExerciseID + " " + exercise.SeriesType + " " + string.Join(" ", exercise.SeriesList.Select(s =>
-                s is ExportSeries ? ((ExportSeries)s).TargetLoad + "/" + ((ExportSeries)s).TargetReps
-                                  : ((ExportSeriesCardio)s).TargetLoad + "/" + ((ExportSeriesCardio)s).TargetDuration));
         }
 
         /// <summary>

@@ -1,36 +1,36 @@
 /*
- * The training jobs (C1-C10, C12) and the physical-test jobs (D1-D6) through the lower-layer calls
- * their view models make, in the view models' order and with their arguments: repositories through
- * a UnitOfWork and SaveUow, DataAccessHelper and GlobalData, TrainingFormula, DB_Training,
- * TestCreation, TrainingCreation and PhysicalTestCreation. Where a view model turns its items into
- * model rows (TrainingItemCreation, CreateFavTrainingItem, CreateConceptTrainingItem) the rows are
- * built here with the same fields.
+ * The training jobs (C1-C12) and the physical-test jobs (D1-D6) through their view models, built as
+ * the program builds them: TrainingCreationViewModel and PhysicalTestCreationViewModel as the home
+ * page makes them, the patient's sheets through PatientDetailsViewModel. Their toolbox, list, detail
+ * and concept commands run against MariaDB (and the card stand-in); the dialogs they open are
+ * answered through their SHOW_* messages as the dialogs' buttons would. Mono's DependencyObject.Equals
+ * throws, so a step that finds a view model in a list by Equals (IndexOf, Contains, Remove) cannot
+ * run here: where a job ends in one, the test checks what was done before it.
  */
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using LorraZo.Business;
+using System.Text;
+using System.Threading;
+using System.Windows;
 using LorraZo.Business.DataPersistServices;
-using LorraZo.DataAccess;
+using LorraZo.Controller;
 using LorraZo.DataAccess.Repositories;
-using LorraZo.DBHelper;
-using LorraZo.Main.ViewModelHelper;
+using LorraZo.Main.ViewModel;
 using LorraZo.Model;
-using LorraZo.StringResource.StringHelpers;
+using LorraZo.StringResource;
 using LorraZo.TransferInterface;
-using MySql.Data.MySqlClient;
 using Xunit;
 using static LorraZo.Model.Enums;
+using static LorraZo.Model.DialogEnums;
 using ActivityState = LorraZo.Model.Enums.ActivityState;
-using TrainingTargetBasis = LorraZo.Model.Enums.TrainingTargetBasis;
-using TrainingClientAdjustment = LorraZo.Model.Enums.TrainingClientAdjustment;
 
 namespace LorraZo.Tests
 {
     [Collection("Database")]
     public class TrainingTestJobsTests
     {
-        private const int LegPress = 1, ChestPress = 2, MillHr = 70, MotionHr = 80, BikePower = 336, BikeHr = 338;
+        private const int LegPress = 1, ChestPress = 2, Mill = 26, Motion = 50, Bike = 100, MillConconi = 70;
 
         public TrainingTestJobsTests()
         {
@@ -39,472 +39,531 @@ namespace LorraZo.Tests
         }
 
         [Fact]
-        public void C1_EachToolboxSectionLoadsItsListFromTheDatabase()
+        public void C1_TrainingToolboxOpensOneSectionAtATimeWithItsList()
         {
-            using (UnitOfWork uow = new UnitOfWork())
+            TrainingOptionsViewModel options = new TrainingCreationViewModel().TrainingOptions;
+            options.SelectFavouriteCommand.Execute(null);
+            Assert.True(((TrainingGeneralFavsViewModel)options.TrainingFavs).IsVMOk);
+            options.SelectQuickstartCommand.Execute(null);
+            Assert.Null(options.TrainingFavs);
+            Assert.Contains(options.TrainingQuickstarts.DisplayQuickstarts, q => q.ExerciseID == LegPress);
+            options.SelectCustomiseCommand.Execute(null);
+            ILookup<string, int> equipment = options.TrainingCustomise.DisplayItems.ToLookup(i => i.GroupName, i => i.DeviceId);
+            Assert.Subset(new HashSet<int>(equipment[Strings.Label_Strength]), new HashSet<int> { LegPress, ChestPress });
+            Assert.Subset(new HashSet<int>(equipment[Strings.Label_Cardio]), new HashSet<int> { Mill, Motion, Bike, 130 });
+            options.SelectProtocolStrengthCommand.Execute(null);
+            List<string> groups = options.TrainingProtStrength.ProtStrengthGroups.Select(g => g.ProtGroupName).ToList();
+            options.SelectProtocolCardioCommand.Execute(null);
+            groups.AddRange(options.TrainingProtCardio.ProtCardioGroups.Select(g => g.ProtGroupName));
+            Assert.Equal(4, groups.Count(g => !string.IsNullOrEmpty(g)));
+            // Choosing the open section again closes it.
+            options.SelectProtocolCardioCommand.Execute(null);
+            Assert.Null(options.TrainingProtCardio);
+        }
+
+        [Fact]
+        public void C2_C6_C7_NewTrainingTakesAFreeNameAndIsSavedOverwrittenAndDeletedAsAFavourite()
+        {
+            string name = "Fav " + Tag(), other = "Fav " + Tag();
+            using (Dialogs dialogs = new Dialogs())
             {
-                // Favourites: the options' FavExists and TrainingGeneralFavsViewModel's list.
-                Assert.Equal(ErrorCodeApp.NONE, uow.FavTrainings.GetTrainings(out List<IFavTraining> favs));
-                Assert.Equal(favs.Count > 0, uow.FavTrainings.FavTrainingExists());
-                // Quickstart: TrainingQuickstartViewModel.
-                Assert.Equal(ErrorCodeApp.NONE, uow.QuickstartTrainings.GetQuickstartNames(out List<QuickstartName> quick));
-                Assert.Contains(quick, q => q.ExerciseID == LegPress);
-                // Equipment: TrainingEquipmentViewModel's strength and cardio groups.
-                ILookup<bool, int> equipment = uow.Machines.GetMachineIDsInGym().Where(uow.Machines.ContainsExercisesInGym)
-                                                  .ToLookup(id => uow.Machines.GetMachineType(id) == TypeDevice.STRENGTH);
-                Assert.Subset(new HashSet<int>(equipment[true]), new HashSet<int> { 1, 2 });
-                Assert.Subset(new HashSet<int>(equipment[false]), new HashSet<int> { 26, 50, 100, 130 });
-                // Protocols: one group per ProtGroup, named through ProtocolStrings.
-                Assert.Equal(ErrorCodeApp.NONE, uow.TrainingProtStrengths.GetProtStrengths(out List<ProtStrength> strength));
-                Assert.Equal(ErrorCodeApp.NONE, uow.TrainingProtCardios.GetProtCardios(out List<ProtCardio> cardio));
-                List<string> groups = strength.Select(p => p.ProtGroup).Concat(cardio.Select(p => p.ProtGroup)).Distinct().ToList();
-                Assert.Equal(4, groups.Count);
-                Assert.All(groups, g => Assert.NotEmpty(ProtocolStrings.GetName(g)));
+                TrainingCreationViewModel vm = new TrainingCreationViewModel();
+                dialogs.Names.Enqueue(name);
+                vm.TrainingOptions.CreateNewTrainingCommand.Execute(null);
+                AddMachine(vm, LegPress);
+                dialogs.FavName = name;
+                ((TrainingConceptViewModel)vm.TrainingConcept).SaveAsAnonymousCommand.Execute(null);
+                Assert.Equal(new[] { "1 TRAIN_POWER 70/12 70/12 70/12" }, FavouriteItems(name));
+                Assert.Null(vm.TrainingConcept);   // cleared, so hidden until it has a name again
+                Assert.Equal(name, ((TrainingViewModelBase)vm.TrainingOptions.TrainingFavs.CollectionView.CurrentItem).Name);
+
+                // C2: a listed name is asked for again.
+                dialogs.Names.Enqueue(name);
+                dialogs.Names.Enqueue(other);
+                vm.TrainingOptions.CreateNewTrainingCommand.Execute(null);
+                Assert.Equal(new[] { Strings.Label_NewFavourite, Strings.Label_NewFavourite, Strings.Info_FavExistsTryAgain }, dialogs.Titles);
+                Assert.Equal(other, vm.TrainingConcept.Name);
+
+                // C6: saving under a listed name asks, then replaces the favourite's rows.
+                AddMachine(vm, ChestPress);
+                ((TrainingConceptViewModel)vm.TrainingConcept).SaveAsAnonymousCommand.Execute(null);
+                Assert.Equal(DialogQuestionType.OVERWRITE_FAV, dialogs.Asked.Single());
+                Assert.Equal(new[] { "2 TRAIN_POWER 70/12 70/12 70/12" }, FavouriteItems(name));
+
+                // C7: the list's delete, confirmed, in the list as the screen loads it again (the
+                // overwrite's swap in the list did not run here).
+                TrainingViewModelBase favourite = new TrainingCreationViewModel().TrainingFavs.Trainings.Single(t => t.Name == name);
+                UpToViewModelCompare(() => favourite.DeleteFavCommand.Execute(null));
+                Assert.Equal(DialogQuestionType.DELETE_FAV, dialogs.Asked.Last());
+                using (UnitOfWork uow = new UnitOfWork()) Assert.False(uow.FavTrainings.FavTrainingNameExists(name));
             }
         }
 
         [Fact]
-        public void C2_C6_C7_ConceptIsSavedUnderAFreeNameOverwrittenByNameAndDeleted()
+        public void C3_C4_C5_MachineDetailsAddTheirDefaultsAndAFavouriteIsMergedIntoTheConcept()
         {
-            string name = "Fav " + Guid.NewGuid().ToString("N").Substring(0, 8);
-            // C2: the name dialog asks again while FavTrainingNameExists.
-            using (UnitOfWork uow = new UnitOfWork()) Assert.False(uow.FavTrainings.FavTrainingNameExists(name));
-            // TrainingGeneralFavsViewModel's own unit of work serves its list, its saves and its deletes.
-            using (UnitOfWork list = new UnitOfWork())
+            string name = "Merge " + Tag();
+            using (Dialogs dialogs = new Dialogs())
             {
-                Assert.Equal(ErrorCodeApp.NONE, list.FavTrainings.GetTrainings(out List<IFavTraining> favs));
-                int first = SaveFavourite(list, name, reps: 12, listed: false);
-                using (UnitOfWork uow = new UnitOfWork()) Assert.True(uow.FavTrainings.FavTrainingNameExists(name));
+                TrainingCreationViewModel vm = new TrainingCreationViewModel();
+                dialogs.Names.Enqueue(name);
+                vm.TrainingOptions.CreateNewTrainingCommand.Execute(null);
+                // C3: each series type's detail with its defaults (strength relative to the 1RM test,
+                // cardio's first pair in absolute values, mill and motion at 70 % of 220 bpm).
+                Assert.Equal(new[] { "StrengthMachineDetailViewModel TEST_RESULT 60s 1 TRAIN_POWER 70/12 70/12 70/12",
+                                     "CardioMachineDetailViewModel MACHINE_MAX 0s 336 TRAIN_POWER 100/600",
+                                     "MillMachineDetailViewModel MACHINE_MAX 0s 70 TRAIN_POWER 154/600",
+                                     "MotionMachineDetailViewModel MACHINE_MAX 0s 80 TRAIN_POWER 154/600" },
+                             new[] { LegPress, Bike, Mill, Motion }.Select(machine => AddMachine(vm, machine)));
+                TrainingConceptViewModelBase concept = vm.TrainingConcept;
+                Assert.Equal(new[] { 1, 2, 3, 4 }, concept.TrainingItems.Select(i => i.SeqNr));
+                Assert.Equal(new[] { LegPress, Mill, Motion, Bike }, vm.TrainingCustomise.DisplayItems.Where(i => i.IsSelected).Select(i => i.DeviceId));
 
-                // C6: saving under a listed name deletes the old favourite and inserts the new one.
-                int second = SaveFavourite(list, name, reps: 10, listed: true);
+                // C4: an item's edit opens its detail with the item's values; cancelling leaves the
+                // concept as it was. Confirming an edit, moving and deleting find the item in its
+                // list by Equals, which Mono cannot run.
+                concept.TrainingItems[1].RequestEditCommand.Execute(null);
+                Assert.Equal("CardioMachineDetailViewModel MACHINE_MAX 0s 336 TRAIN_POWER 100/600", Describe(vm.MachineDetail));
+                vm.MachineDetail.CancelTrainingItemCommand.Execute(null);
+                Assert.False(vm.SubSheetEnabled);
+
+                // C5: the concept saved as a favourite, then previewed and added to a new concept
+                // after the chest press already in it.
+                dialogs.FavName = name;
+                ((TrainingConceptViewModel)concept).SaveAsAnonymousCommand.Execute(null);
+                dialogs.Names.Enqueue("Merged " + Tag());
+                vm.TrainingOptions.CreateNewTrainingCommand.Execute(null);
+                AddMachine(vm, ChestPress);
+                vm.TrainingOptions.SelectFavouriteCommand.Execute(null);
+                vm.TrainingFavs.Trainings.Single(t => t.Name == name).ShowPreviewCommand.Execute(null);
+                Assert.Equal(4, vm.FavPreview.TrainingItems.Count);
+                vm.FavPreview.AddPreviewedTrainingCommand.Execute(null);
+                Assert.Equal(new[] { "2 TRAIN_POWER 70/12 70/12 70/12", "1 TRAIN_POWER 70/12 70/12 70/12", "336 TRAIN_POWER 100/600",
+                                     "70 TRAIN_POWER 154/600", "80 TRAIN_POWER 154/600" },
+                             vm.TrainingConcept.TrainingItems.OrderBy(i => i.SeqNr).Select(Describe));
                 using (UnitOfWork uow = new UnitOfWork())
                 {
-                    uow.FavTrainings.GetTrainings(out favs);
-                    Assert.Equal(second, favs.Single(f => f.Name == name).TrainingID);
-                    Assert.Null(uow.FavTrainings.GetTrainingItemListOrderedBySeqNr(first));
-                    Assert.Equal("1 TRAIN_POWER 70/10 70/10", Describe(uow.FavTrainings.GetTrainingItemListOrderedBySeqNr(second).First()));
+                    uow.FavTrainings.DeleteTrainingByName(name);
+                    uow.SaveUow(out int saved);
                 }
-
-                // C7: DB_DeleteTraining.
-                Assert.True(list.FavTrainings.DeleteTraining(second));
-                Assert.Equal(ErrorCodeApp.NONE, list.SaveUow(out int saved));
-                Assert.Equal(8, saved);   // favourite, 3 items, 4 series
             }
-            using (UnitOfWork uow = new UnitOfWork()) Assert.False(uow.FavTrainings.FavTrainingNameExists(name));
         }
 
         [Fact]
-        public void C3_MachineDetailGivesEachSeriesTypeItsDefaultSeries()
+        public void C8_QuickstartPreviewAddsItsExerciseInTheChosenStage()
         {
-            // Strength: relative basis, STRENGTH_TARGET_PERC % and STRENGTH_REPS, STRENGTH_SERIES series.
-            Assert.Equal("1 SERIES_STRENGTH TEST_RESULT 60s 70/12 70/12 70/12", MachineDetail(1));
-            // Cardio: the bike's first pair is power/time: BIKE_POWER and CARDIO_TIME, CARDIO_STEPS steps.
-            Assert.Equal("336 SERIES_CARDIO MACHINE_MAX 0s 100/600", MachineDetail(100));
-            // Mill and motion: heart rate first, MILL_/MOTION_PERC_MAX_HR % of the machine's 220 bpm.
-            Assert.Equal("70 SERIES_MILL MACHINE_MAX 0s 154/600", MachineDetail(26));
-            Assert.Equal("80 SERIES_MOTION MACHINE_MAX 0s 154/600", MachineDetail(50));
+            using (Dialogs dialogs = new Dialogs())
+            {
+                TrainingCreationViewModel vm = new TrainingCreationViewModel();
+                dialogs.Names.Enqueue("Quick " + Tag());
+                vm.TrainingOptions.CreateNewTrainingCommand.Execute(null);
+                vm.TrainingOptions.SelectQuickstartCommand.Execute(null);
+                vm.TrainingQuickstarts.DisplayQuickstarts.First(q => q.ExerciseID == LegPress).ShowQuickstartCommand.Execute(null);
+                QuickstartTrainPreviewVM preview = vm.QuickstartPreview;
+                Assert.Equal("1 TRAIN_POWER 70/12 70/12 70/12", Describe(preview.QuickstartDetail));
+                preview.SelectedTrainingStage = preview.TrainingStageOptions.Single(o => o.Value == TrainStage.WARMING_UP);
+                preview.OkQuickstartCommand.Execute(null);
+                Assert.Equal(new[] { "1 WARMING_UP 70/12 70/12 70/12" }, vm.TrainingConcept.WarmupItems.Select(Describe));
+                Assert.Equal(60, vm.TrainingConcept.WarmupItems.Single().SelectedPause);
+            }
         }
 
         [Fact]
-        public void C4_C12_EditedConceptIsKeptAsThePatientsDraftAndAddedToTheTrainingProgram()
+        public void C9_C10_ProtocolsAddTheirSeriesToEachChosenMachinesExercise()
+        {
+            using (Dialogs dialogs = new Dialogs())
+            {
+                TrainingCreationViewModel vm = new TrainingCreationViewModel();
+                dialogs.Names.Enqueue("Protocol " + Tag());
+                vm.TrainingOptions.CreateNewTrainingCommand.Execute(null);
+                // C9: MTT_3 is three series of 12 at 60 % of the 1RM with 90 s pauses.
+                vm.TrainingOptions.SelectProtocolStrengthCommand.Execute(null);
+                vm.TrainingProtStrength.ProtStrengthGroups.SelectMany(g => g.ProtStrengths).Single(p => p.ProtStrengthID == "MTT_3").ShowProtocolCommand.Execute(null);
+                ProtocolStrengthDetailVM strength = vm.ProtStrengthPreview.ProtStrengthDetail;
+                Assert.Equal(new[] { 60, 12, 3, 90 }, new[] { strength.Quantity1Value, strength.Quantity2Value, strength.NumSeriesValue, strength.PauseValue });
+                foreach (MachineDetailVM machine in vm.ProtStrengthEquip.ProtocolMachines) machine.IsSelected = true;
+                vm.ProtStrengthEquip.DialogOkCommand.Execute(null);
+                // C10: END_INT is four 240 s series at 85 % of the maximum heart rate, 120 s pauses.
+                vm.TrainingOptions.SelectProtocolCardioCommand.Execute(null);
+                vm.TrainingProtCardio.ProtCardioGroups.SelectMany(g => g.ProtCardios).Single(p => p.ProtCardioID == "END_INT").ShowProtocolCommand.Execute(null);
+                ProtocolCardioDetailVM cardio = vm.ProtCardioPreview.ProtCardioDetail;
+                Assert.Equal(new[] { 85, 240, 4, 120 }, new[] { cardio.Quantity1Value, cardio.Quantity2Value, cardio.NumSeriesValue, cardio.PauseValue });
+                dialogs.Exercises = new[] { 338 };   // the bike's heart-rate exercise, ticked in its exercise list
+                vm.ProtCardioEquip.ProtocolMachines.Single(m => m.ShortName == "BIKE").IsSelected = true;
+                vm.ProtCardioEquip.DialogOkCommand.Execute(null);
+
+                Assert.Null(vm.ProtCardioPreview);
+                Assert.Equal(new[] { "1 TRAIN_POWER 60/12 60/12 60/12", "2 TRAIN_POWER 60/12 60/12 60/12", "338 TRAIN_POWER 85/240 85/240 85/240 85/240" },
+                             vm.TrainingConcept.TrainingItems.Select(Describe));
+                Assert.Equal(new[] { 90, 90, 120 }, vm.TrainingConcept.TrainingItems.Select(i => i.SelectedPause));
+            }
+        }
+
+        [Fact]
+        public void C12_PatientsDraftIsKeptAndAddedToTheProgramWhereSessionsAreAddedCopiedAndDeleted()
         {
             int patientID = NewPatient(out int indicationID);
-            // C4 happens in the concept's lists: edits, deletes and moves change the items' stages and
-            // SeqNrs, which reach the database when the concept is saved. Here the bike was edited from
-            // cool-down into warm-up and the motion item (kept in its own set) moved up before the leg press.
-            Func<ConceptTraining> draft = () =>
+            using (Dialogs dialogs = new Dialogs())
             {
-                ConceptTraining concept = new ConceptTraining { Name = "", FixedOrder = 1, CreationDate = DateTime.Today };
-                concept.AddTrainingItem(Item(new ConceptTrainItem(), 1, BikePower, TrainStage.WARMING_UP, new ConceptCardioSerie(), 100, 600));
-                concept.AddTrainingItem(Item(new ConceptTrainItem(), 3, LegPress, TrainStage.TRAIN_POWER, new ConceptStrengthSerie(), 70, 12));
-                concept.AddTrainingItem(Item(new ConceptMotionTrainItem { SpeedMax = 800 }, 2, MotionHr, TrainStage.TRAIN_POWER, new ConceptMotionSerie(), 154, 600));
-                return concept;
-            };
-            // C12: PatientTrainingCreationViewModel.DB_SaveTrainingConcept, saved twice (overwrite).
-            for (int i = 0; i < 2; i++)
-            {
+                PatientDetailsViewModel patient = new PatientDetailsViewModel(PatientSheetType.Training, patientID);
+                PatientTrainingCreationViewModel sheet = (PatientTrainingCreationViewModel)patient.CurrentSheet;
+                AddMachine(sheet, LegPress);
+                sheet.SaveAsPatientCommand.Execute(null);
+                // Reopened, the patient's draft is there.
+                patient = new PatientDetailsViewModel(PatientSheetType.Training, patientID);
+                sheet = (PatientTrainingCreationViewModel)patient.CurrentSheet;
+                Assert.Equal(new[] { "1 TRAIN_POWER 70/12 70/12 70/12" }, sheet.TrainingConcept.TrainingItems.Select(Describe));
+
+                ((PatientTrainingConceptViewModel)sheet.TrainingConcept).AddToTrainingProgramCommand.Execute(null);
                 using (UnitOfWork uow = new UnitOfWork())
                 {
-                    Assert.True(uow.Patients.OverwriteConceptTraining(patientID, draft()));
-                    Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out int saved));
+                    uow.Patients.GetConceptTraining(patientID, out ConceptTraining draft);
+                    Assert.Null(draft);
+                }
+                TrainingProgramCreationViewModel programSheet = (TrainingProgramCreationViewModel)patient.CurrentSheet;
+                TrainingProgramViewModel program = programSheet.TrainingProgram;
+                program.CopyLastTrainingCommand.Execute(null);
+                // A new session opens in SessionEditVM, which takes a bike from the toolbox.
+                program.AddNewTrainingCommand.Execute(null);
+                AddMachine(programSheet, Bike);
+                ((SessionEditVM)programSheet.SessionDetail).AddEditsCommand.Execute(null);
+                program.Trainings.First().DeleteSessionCommand.Execute(null);
+                Assert.Equal(DialogQuestionType.DELETE_PERMANENTLY, dialogs.Asked.Single());
+                using (UnitOfWork uow = new UnitOfWork())
+                {
+                    List<Session> sessions = uow.Trainings.GetOrderedSessionsByIndicationID(indicationID);
+                    Assert.Equal(new[] { 1, 2 }, sessions.Select(s => s.SeqNr));
+                    Assert.Equal(new[] { "1 TRAIN_POWER 70/12 70/12 70/12" }, uow.Trainings.GetOrderedTrainItems(sessions[0].SessionID).Select(Describe));
+                    Assert.Equal(new[] { "336 TRAIN_POWER 100/600" }, uow.Trainings.GetOrderedTrainItems(sessions[1].SessionID).Select(Describe));
                 }
             }
-            // PatientTrainingConceptViewModel.InitConcept reads it back in SeqNr order with its series.
-            List<ITrainingItem> items;
-            using (UnitOfWork uow = new UnitOfWork())
-            {
-                Assert.Equal(ErrorCodeApp.NONE, uow.Patients.GetConceptTraining(patientID, out ConceptTraining concept));
-                Assert.Equal(ErrorCodeApp.NONE, uow.Patients.GetOrderedConceptTrainingItems(concept.ConceptTrainingID, out items));
-                Assert.Single(uow.Patients.GetByPrimaryKey(patientID).concept_trainings);
-            }
-            Assert.Equal(new[] { "336 WARMING_UP 100/600", "80 TRAIN_POWER 154/600", "1 TRAIN_POWER 70/12" }, items.Select(Describe));
-
-            // Add to the training program: CreateTrainingFromConcept(active indication) and DB_SaveNewTraining,
-            // then the draft is deleted.
-            int trainingID = SaveTraining(indicationID, items);
-            using (UnitOfWork uow = new UnitOfWork())
-            {
-                Assert.True(uow.Patients.DeleteConceptTraining(patientID));
-                Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out int saved));
-            }
-            using (UnitOfWork uow = new UnitOfWork())
-            {
-                uow.Patients.GetConceptTraining(patientID, out ConceptTraining none);
-                Assert.Null(none);
-                Assert.Equal(new[] { "336 WARMING_UP 100/600", "80 TRAIN_POWER 154/600", "1 TRAIN_POWER 70/12" },
-                             uow.Trainings.GetOrderedTrainItems(trainingID).Select(Describe));
-                Assert.Equal(1, uow.Trainings.GetLastTrainingSeqNr(indicationID));
-                // SessionVM.Description: exercises per stage.
-                Assert.True(uow.Trainings.GetExerciseCountPerStage(trainingID, out int warmup, out int main, out int cooldown));
-                Assert.Equal(new[] { 1, 2, 0 }, new[] { warmup, main, cooldown });
-            }
         }
 
         [Fact]
-        public void C5_FavouriteLoadsItsItemsInOrderWithTheirSeriesForTheMerge()
+        public void D1_TestToolboxListsEachSource()
         {
-            int favID;
-            using (UnitOfWork list = new UnitOfWork()) favID = SaveFavourite(list, "Merge " + Guid.NewGuid().ToString("N").Substring(0, 8), 12, false);
-            // FavTrainingViewModel.InitialiseTrainingItems, then each item's series as
-            // TrainItemViewModelBase loads them, and the in-gym check MergeTraining makes.
-            List<ITrainingItem> items;
-            using (UnitOfWork uow = new UnitOfWork()) items = uow.FavTrainings.GetTrainingItemListOrderedBySeqNr(favID);
-            Assert.Equal(new[] { "1 TRAIN_POWER 70/12 70/12", "80 TRAIN_POWER 154/600", "336 COOLING_DOWN 100/600" }, items.Select(Describe));
-            Assert.Equal(new[] { SeriesType.SERIES_STRENGTH, SeriesType.SERIES_MOTION, SeriesType.SERIES_CARDIO },
-                         items.Select(i => GlobalData.ExerIDTestID_Series(i.ExerciseID)).ToArray());
-            using (UnitOfWork uow = new UnitOfWork()) Assert.All(items, i => Assert.True(uow.Exercises.IsExerciseInGym(i.ExerciseID)));
+            PTOptionsViewModel options = new PhysicalTestCreationViewModel().PhysicalTestOptions;
+            options.SelectFavouriteCommand.Execute(null);
+            Assert.True(((PhysicalTestGeneralFavsViewModel)options.PhysicalTestFavs).IsVMOk);
+            options.SelectStrengthEquipCommand.Execute(null);
+            Dictionary<int, List<int>> strength = options.PTStrengthEquip.DisplayItems.ToDictionary(i => i.DeviceId, i => i.SelectedExerciseIDs);
+            Assert.Equal(new[] { LegPress }, strength[LegPress]);
+            Assert.Equal(new[] { ChestPress }, strength[ChestPress]);
+            options.SelectCardioEquipCommand.Execute(null);
+            Assert.Contains(options.PTCardioEquip.DisplayItems, i => i.DeviceId == Mill && i.TestId == MillConconi);
+            options.SelectQuickstartCommand.Execute(null);
+            PhysicalTestViewModel intake = options.PhysicalTestQuickstarts.PhysicalTests.Single(t => t.Name == "Intake test");
+            Assert.Equal(new[] { "STRENGTH 1:1", "STRENGTH 2:2", "CARDIO 100:65" },
+                         intake.DisplayItems.Select(i => i.DeviceType + " " + i.DeviceId + ":" + i.TestId));
+            options.SelectExtraTestsCommand.Execute(null);
+            Assert.Contains(options.PhysicalTestExtratest.ExtraTests, e => e.ExtraTestId == 1 && e.Quantity == "Weight");
         }
 
         [Fact]
-        public void C8_QuickstartLoadsItsExerciseAndSeriesForTheConcept()
+        public void D2_ToolboxClicksAddAndRemoveStrengthCardioAndExtraTests()
         {
-            QuickstartName name;
-            QuickstartTrainItem quickstart;
-            using (UnitOfWork uow = new UnitOfWork())
+            using (Dialogs dialogs = new Dialogs())
+            using (TwoExerciseMachine row = new TwoExerciseMachine())
             {
-                uow.QuickstartTrainings.GetQuickstartNames(out List<QuickstartName> names);
-                name = names.First(n => n.ExerciseID == LegPress);
-                // QuickstartTrainPreviewVM
-                Assert.Equal(ErrorCodeApp.NONE, uow.QuickstartTrainings.GetQuickstart(name.QuickstartID, out quickstart));
+                PhysicalTestCreationViewModel vm = new PhysicalTestCreationViewModel();
+                PTOptionsViewModel options = vm.PhysicalTestOptions;
+                options.SelectStrengthEquipCommand.Execute(null);
+                DisplayPTStrengthSelectVM legPress = options.PTStrengthEquip.DisplayItems.Single(i => i.DeviceId == LegPress);
+                Click(legPress, true);
+                // Several exercises: the dialog asks which; the second is ticked.
+                dialogs.Exercises = new[] { row.Exercises[1] };
+                Click(options.PTStrengthEquip.DisplayItems.Single(i => i.DeviceId == row.MachineID), true);
+                options.SelectCardioEquipCommand.Execute(null);
+                DisplayPTCardioSelectVM conconi = options.PTCardioEquip.DisplayItems.Single(i => i.DeviceId == Mill && i.TestId == MillConconi);
+                Click(conconi, true);
+                options.SelectExtraTestsCommand.Execute(null);
+                Click(options.PhysicalTestExtratest.ExtraTests.Single(e => e.ExtraTestId == 1), true);
+                Assert.Equal(new[] { LegPress, row.Exercises[1], MillConconi }, vm.PhysicalTestConcept.ExerciseIDs);
+                Assert.Equal(new[] { 1 }, vm.PhysicalTestConcept.ExtraTestIDs);
+                Assert.Equal(3, vm.PhysicalTestConcept.DisplayItems.Count);
+
+                Click(legPress, false);
+                Click(conconi, false);
+                Assert.Equal(new[] { row.Exercises[1] }, vm.PhysicalTestConcept.ExerciseIDs);
+                // Unticking the extra test removes it from the concept's list by Equals, which Mono
+                // cannot run.
             }
-            Assert.Equal(SeriesType.SERIES_STRENGTH, GlobalData.ExerIDTestID_Series(quickstart.ExerciseID));
-            Assert.Equal(new object[] { name.Name, TrainingTargetBasis.TEST_RESULT, 60, "1 TRAIN_POWER 70/12 70/12 70/12" },
-                         new object[] { quickstart.Name, quickstart.UseTestResultEnum, quickstart.Pause, Describe(quickstart) });
         }
 
         [Fact]
-        public void C9_C10_ProtocolsGiveDefaultsLimitsAndTheirMachinesExercises()
+        public void D3_D4_TemplatesAreMergedAndTheConceptSavedOverwrittenAndDeletedAsAFavourite()
         {
-            using (UnitOfWork uow = new UnitOfWork())
+            string name = "Test " + Tag();
+            using (Dialogs dialogs = new Dialogs())
             {
-                // ProtocolStrengthDetailVM and ProtocolStrengthEquipVM.
-                uow.TrainingProtStrengths.GetProtStrengthDefaults("MTT_3", out ProtStrengthDef strengthDef);
-                uow.TrainingProtStrengths.GetProtStrengthLimits("MTT_3", out ProtStrengthLimit strengthLimit);
-                Assert.Equal("60/12 x3 90s ONE_RM_PERC/REPS", strengthDef.Target1 + "/" + strengthDef.Target2 + " x" + strengthDef.Series + " " +
-                             strengthDef.Pause + "s " + strengthLimit.Quan1 + "/" + strengthLimit.Quan2);
-                Dictionary<int, int[]> strengthMachines = uow.Machines.GetStrengthProtocolMachinesInGym().ToDictionary(m => m.MachineID, m => m.ExerIDs.ToArray());
-                Assert.Equal(new[] { LegPress }, strengthMachines[1]);
-                Assert.Equal(new[] { ChestPress }, strengthMachines[2]);
+                PhysicalTestCreationViewModel vm = new PhysicalTestCreationViewModel();
+                vm.PhysicalTestOptions.SelectQuickstartCommand.Execute(null);
+                Include(vm.PhysicalTestQuickstarts.PhysicalTests.Single(t => t.Name == "Intake test"));
+                Assert.Equal("Intake test", vm.PhysicalTestConcept.Name);
+                Assert.Equal(new[] { 1, 2, 65 }, vm.PhysicalTestConcept.ExerciseIDs.OrderBy(id => id));
+                dialogs.FavName = name;
+                ((PhysicalTestConceptViewModel)vm.PhysicalTestConcept).SaveAsAnonymousCommand.Execute(null);
+                Assert.Equal("1 2 65 / 1 2", FavouriteTest(name));
+                Assert.True(vm.PhysicalTestConcept.IsEmpty);
 
-                // ProtocolCardioDetailVM and ProtocolCardioEquipVM; AddProtCardioToConcept picks the
-                // item class from GlobalData.
-                uow.TrainingProtCardios.GetProtCardioDefaults("END_INT", out ProtCardioDef cardioDef);
-                uow.TrainingProtCardios.GetProtCardioLimits("END_INT", out ProtCardioLimit cardioLimit);
-                Assert.Equal("85/240 x4 120s HR_MAX_PERC/TIME_S", cardioDef.Target1 + "/" + cardioDef.Target2 + " x" + cardioDef.Series + " " +
-                             cardioDef.Pause + "s " + cardioLimit.Quan1 + "/" + cardioLimit.Quan2);
-                Dictionary<int, int[]> cardioMachines = uow.Machines.GetCardioHRProtocolMachinesInGym().ToDictionary(m => m.MachineID, m => m.ExerIDs.ToArray());
-                Assert.Contains(BikeHr, cardioMachines[100]);
-                Assert.Equal(new[] { SeriesType.SERIES_CARDIO, SeriesType.SERIES_MILL, SeriesType.SERIES_MOTION },
-                             new[] { BikeHr, MillHr, MotionHr }.Select(id => GlobalData.ExerIDTestID_Series(id)).ToArray());
+                // Saved again under the listed name: asked, then the favourite's rows are replaced.
+                Include(vm.PhysicalTestQuickstarts.PhysicalTests.Single(t => t.Name == "Cardio test"));
+                ((PhysicalTestConceptViewModel)vm.PhysicalTestConcept).SaveAsAnonymousCommand.Execute(null);
+                Assert.Equal(DialogQuestionType.OVERWRITE_FAV, dialogs.Asked.Single());
+                Assert.Equal("70 / 5 6", FavouriteTest(name));
+
+                PhysicalTestViewModel favourite = vm.PhysicalTestFavs.PhysicalTests.Single(t => t.Name == name);
+                UpToViewModelCompare(() => favourite.DeleteFavCommand.Execute(null));
+                Assert.Equal(DialogQuestionType.DELETE_FAV, dialogs.Asked.Last());
+                Assert.Null(FavouriteTest(name));
             }
         }
 
         [Fact]
-        public void C12_SessionsAreAddedEditedCopiedAndDeleted()
-        {
-            NewPatient(out int indicationID);
-            // TrainingProgramViewModel.AddNewTraining: an empty session after the last SeqNr, then
-            // edited in SessionEditVM.
-            int first = SaveTraining(indicationID, new List<ITrainingItem>());
-            EditSession(first, Item(new TrainingItem { ActivityStateID = Initial }, 1, LegPress, TrainStage.TRAIN_POWER, new StrengthSerie(), 70, 12));
-            // CopyLastTraining: the last session's in-gym targets as a new Initial session.
-            Training copy;
-            using (UnitOfWork uow = new UnitOfWork()) copy = uow.Trainings.CopyTrainingTargetsInGym(first);
-            copy.SeqNr++;
-            int second = DB_Training.DB_SaveNewTraining(copy, out ErrorCodeApp error);
-            Assert.Equal(ErrorCodeApp.NONE, error);
-            int copiedItem;
-            using (UnitOfWork uow = new UnitOfWork())
-            {
-                Assert.Equal(new[] { "1 TRAIN_POWER 70/12" }, uow.Trainings.GetOrderedTrainItems(second).Select(Describe));
-                Assert.Equal(new[] { first, second }, uow.Trainings.GetOrderedSessionsByIndicationID(indicationID).Select(s => s.SessionID));
-                // SessionEditVM loads the copy's in-gym items for the edit.
-                copiedItem = uow.Trainings.GetOrderedTrainItemsInGym(second).Single().TrainingItemID;
-            }
-            // Editing the copy replaces its leg press, series included, by a bike.
-            EditSession(second, Item(new TrainingItem { ActivityStateID = Initial }, 1, BikePower, TrainStage.TRAIN_POWER, new CardioSerie(), 100, 600));
-            using (UnitOfWork uow = new UnitOfWork())
-                Assert.Equal(new[] { "336 TRAIN_POWER 100/600" }, uow.Trainings.GetOrderedTrainItems(second).Select(Describe));
-            Assert.Equal(0L, Count("strength_series WHERE TrainingItemID = " + copiedItem));
-            // DB_DeleteSession: delete, save, renumber, save.
-            using (UnitOfWork uow = new UnitOfWork())
-            {
-                Assert.True(uow.Trainings.DeleteTraining(first));
-                Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out int saved));
-                uow.Trainings.ResetSeqNrForIndication(indicationID);
-                Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out saved));
-            }
-            using (UnitOfWork uow = new UnitOfWork())
-            {
-                Session left = uow.Trainings.GetOrderedSessionsByIndicationID(indicationID).Single();
-                Assert.Equal(new[] { second, 1 }, new[] { left.SessionID, left.SeqNr });
-            }
-        }
-
-        [Fact]
-        public void D1_EachTestSourceLoadsItsList()
-        {
-            using (UnitOfWork uow = new UnitOfWork())
-            {
-                Assert.Equal(ErrorCodeApp.NONE, uow.FavTests.GetTests(out List<IPhysicalTest> favs));
-                // PTStrengthEquipViewModel and PTCardioEquipViewModel: the testable exercises per machine.
-                Dictionary<int, List<int>> strength = uow.Machines.GetMachineIDsInGym(TypeDevice.STRENGTH)
-                                                         .ToDictionary(id => id, id => uow.Tests.GetTestableExerIDsForMachineInGym(id));
-                Assert.Equal(new[] { LegPress }, strength[1]);
-                Assert.Equal(new[] { ChestPress }, strength[2]);
-                Dictionary<int, List<int>> cardio = uow.Machines.GetMachinesInGym(TypeDevice.CARDIO)
-                                                       .ToDictionary(m => m.MachineID, m => uow.Tests.GetTestableExerIDsForMachineInGym(m.MachineID));
-                Assert.Contains((int)CardioTestID.MILL_CONCONI, cardio[26]);
-                // PTCreationViewModelBase: templates; PhysicalTestExtratestViewModel: extra tests.
-                Assert.Equal(ErrorCodeApp.NONE, uow.TemplateTests.GetTests(out List<IPhysicalTest> templates));
-                IPhysicalTest intake = templates.First(t => t.Name == "Intake test");
-                uow.TemplateTests.GetExerciseIDList(intake.TestID, out List<int> exercises);
-                Assert.Equal(new[] { 1, 2, 65 }, exercises.OrderBy(id => id));
-                Assert.Equal(12, uow.ExtraTests.GetAllExtraTestsInGym().Count);
-            }
-        }
-
-        [Fact]
-        public void D2_D3_D4_FavouriteTestIsSavedOverwrittenUsedAndDeleted()
-        {
-            string name = "Test " + Guid.NewGuid().ToString("N").Substring(0, 8);
-            // PhysicalTestGeneralFavsViewModel.DB_SaveConceptTest: a new name inserts...
-            int testID;
-            using (UnitOfWork uow = new UnitOfWork())
-            {
-                FavTest test = new FavTest { Name = name, CreationDate = DateTime.Today };
-                uow.FavTests.Insert(test);
-                test.AddExerciseID(LegPress);
-                test.AddExerciseID((int)CardioTestID.MILL_CONCONI);
-                test.AddExtraTestID(1);
-                Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out int saved));
-                testID = test.TestID;
-            }
-            // ... a known name is found, cleared and refilled.
-            using (UnitOfWork uow = new UnitOfWork())
-            {
-                FavTest test = uow.FavTests.Find(p => p.Name == name).FirstOrDefault();
-                test.ClearAllExercises();
-                test.ClearAllExtraTests();
-                test.AddExerciseID(ChestPress);
-                test.AddExerciseID((int)CardioTestID.MILL_CONCONI);
-                test.AddExtraTestID(2);
-                Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out int saved));
-            }
-            // D3: PhysicalTestViewModel.InitialiseTestItems groups the exercises by machine type.
-            using (UnitOfWork uow = new UnitOfWork())
-            {
-                Assert.Equal(ErrorCodeApp.NONE, uow.FavTests.GetExerciseIDList(testID, out List<int> exercises));
-                Assert.Equal(ErrorCodeApp.NONE, uow.FavTests.GetExtraTestIDList(testID, out List<int> extras));
-                Assert.Equal(new[] { "CARDIO 26:70", "STRENGTH 2:2" },
-                             exercises.Select(id => GlobalData.ExerIDTestID_MachineID(id))
-                                      .Zip(exercises, (machine, id) => uow.Machines.GetMachineType(machine) + " " + machine + ":" + id).OrderBy(s => s));
-                Assert.Equal(new[] { 2 }, extras);
-            }
-            // D4: DB_DeletePhysicalTest.
-            using (UnitOfWork uow = new UnitOfWork())
-            {
-                uow.FavTests.Delete(testID);
-                Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out int saved));
-            }
-            using (UnitOfWork uow = new UnitOfWork()) Assert.Empty(uow.FavTests.Find(p => p.Name == name));
-        }
-
-        [Fact]
-        public void D6_PatientsDraftTestIsOverwrittenAndReadBack()
+        public void D6_PatientsDraftTestIsSavedAndReopened()
         {
             int patientID = NewPatient(out int indicationID);
-            // PatientPhysicalTestCreationViewModel: OverwriteConceptTest on save, GetConceptTest on open.
-            foreach (var draft in new[] { new { Exers = new List<int> { LegPress, 65 }, Extras = new List<int> { 1 } },
-                                          new { Exers = new List<int> { LegPress, ChestPress }, Extras = new List<int> { 1, 3 } } })
-            {
-                using (UnitOfWork uow = new UnitOfWork())
-                {
-                    Assert.True(uow.Patients.OverwriteConceptTest(patientID, draft.Exers, draft.Extras));
-                    Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out int saved));
-                }
-            }
-            using (UnitOfWork uow = new UnitOfWork())
-            {
-                Assert.Equal(ErrorCodeApp.NONE, uow.Patients.GetConceptTest(patientID, out List<int> exers, out List<int> extras));
-                Assert.Equal(new[] { LegPress, ChestPress }, exers.OrderBy(id => id));
-                Assert.Equal(new[] { 1, 3 }, extras.OrderBy(id => id));
-                Assert.False(uow.Patients.OverwriteConceptTest(-1, exers, extras));
-            }
+            PatientDetailsViewModel patient = new PatientDetailsViewModel(PatientSheetType.PhysicalTest, patientID);
+            PatientPhysicalTestCreationViewModel sheet = (PatientPhysicalTestCreationViewModel)patient.CurrentSheet;
+            sheet.PhysicalTestOptions.SelectStrengthEquipCommand.Execute(null);
+            Click(sheet.PTStrengthEquip.DisplayItems.Single(i => i.DeviceId == ChestPress), true);
+            sheet.PhysicalTestOptions.SelectExtraTestsCommand.Execute(null);
+            Click(sheet.PhysicalTestExtratest.ExtraTests.Single(e => e.ExtraTestId == 3), true);
+            sheet.SaveAsPatientCommand.Execute(null);
+
+            PTConceptViewModelBase reopened = ((PatientPhysicalTestCreationViewModel)new PatientDetailsViewModel(PatientSheetType.PhysicalTest, patientID).CurrentSheet).PhysicalTestConcept;
+            Assert.Equal(new[] { ChestPress }, reopened.ExerciseIDs);
+            Assert.Equal(new[] { 3 }, reopened.ExtraTestIDs);
         }
 
         // ---- helpers -----------------------------------------------------------------------
 
-        private static int Initial { get { return LorraZo.Model.ActivityState.Convert(ActivityState.Initial); } }
+        internal static string Tag()
+        {
+            return Guid.NewGuid().ToString("N").Substring(0, 8);
+        }
 
+        /// <summary>A patient with an open indication on an injury of its own, so the training and test sheets are offered.</summary>
         internal static int NewPatient(out int indicationID)
         {
             int patientID = DB_Patient.SaveNewPatient(PatientSettingsTests.NewPatient(""), out ErrorCodeApp error);
             Assert.Equal(ErrorCodeApp.NONE, error);
             using (UnitOfWork uow = new UnitOfWork())
             {
-                Indication indication = new Indication { PatientID = patientID, CreationDate = DateTime.Today, Remarks = "" };
-                uow.Indications.Insert(indication);
+                Injury injury = new Injury { Name = "Knee " + Tag() };
+                uow.Injuries.Insert(injury);
                 Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out int saved));
+                Indication indication = new Indication { PatientID = patientID, CreationDate = DateTime.Today, Remarks = "", InjuryID = injury.InjuryID };
+                uow.Indications.Insert(indication);
+                Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out saved));
                 indicationID = indication.IndicationID;
             }
             return patientID;
         }
 
         /// <summary>
-        /// Fills an item as the view models' item creation does, with one series per target pair;
-        /// the leg press in the main stage has the strength defaults (60 s pause, relative to the test
-        /// result), every other item no pause and absolute targets.
+        /// Runs a step that ends by finding a view model in a list (Collection.Remove): on WPF that is
+        /// reference equality, under Mono DependencyObject.Equals throws. The step's database work
+        /// is done before that.
         /// </summary>
-        private static T Item<T>(T item, int seqNr, int exerciseID, TrainStage stage, IFavSerie serie, params int[] targets) where T : ITrainingItem
+        internal static void UpToViewModelCompare(Action step)
         {
-            item.SeqNr = seqNr;
-            item.ExerciseID = exerciseID;
-            item.TrainingStageIDEnum = stage;
-            item.Pause = stage == TrainStage.TRAIN_POWER && exerciseID == LegPress ? 60 : 0;
-            item.ClientCanAdjustEnum = TrainingClientAdjustment.UNLIMITED;
-            item.UseTestResultEnum = exerciseID == LegPress ? TrainingTargetBasis.TEST_RESULT : TrainingTargetBasis.MACHINE_MAX;
-            for (int i = 0; i < targets.Length; i += 2)
+            try
             {
-                IFavSerie s = i == 0 ? serie : (IFavSerie)Activator.CreateInstance(serie.GetType());
-                s.SeqNr = i / 2 + 1;
-                s.Target1 = targets[i];
-                s.Target2 = targets[i + 1];
-                item.AddSeries(s);
+                step();
             }
-            return item;
-        }
-
-        /// <summary>
-        /// TrainingGeneralFavsViewModel.DB_SaveConceptTraining on the list's own unit of work (a
-        /// listed name is deleted first): a leg press (two series), a motion item and a bike in
-        /// cool-down.
-        /// </summary>
-        private static int SaveFavourite(UnitOfWork uow, string name, int reps, bool listed)
-        {
-            if (listed)
-                Assert.True(uow.FavTrainings.DeleteTrainingByName(name));
-            FavTraining fav = new FavTraining { Name = name, FixedOrder = 0, CreationDate = DateTime.Today };
-            uow.FavTrainings.Insert(fav);
-            fav.AddTrainingItem(Item(new FavTrainingItem(), 1, LegPress, TrainStage.TRAIN_POWER, new FavStrengthSerie(), 70, reps, 70, reps));
-            fav.AddTrainingItem(Item(new FavMotionTrainingItem { SpeedMax = 800 }, 2, MotionHr, TrainStage.TRAIN_POWER, new FavMotionSerie(), 154, 600));
-            fav.AddTrainingItem(Item(new FavTrainingItem(), 3, BikePower, TrainStage.COOLING_DOWN, new FavCardioSerie(), 100, 600));
-            Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out int saved));
-            return fav.TrainingID;
-        }
-
-        /// <summary>SessionEditVM.DB_SaveTrainingInProgram: the session's items replaced in one unit of work.</summary>
-        private static void EditSession(int trainingID, ITrainingItem item)
-        {
-            using (UnitOfWork uow = new UnitOfWork())
+            catch (NotImplementedException e) when (e.TargetSite.DeclaringType == typeof(DependencyObject))
             {
-                Assert.True(uow.Trainings.DeleteTrainingItems(trainingID));
-                Training session = uow.Trainings.GetByPrimaryKey(trainingID);
-                session.FixedOrder = 1;
-                session.AddTrainingItem(item);
-                Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out int saved));
             }
         }
 
-        /// <summary>Rows of a table the repositories give no count of.</summary>
-        private static long Count(string tableAndCondition)
+        /// <summary>The equipment tile clicked, its detail described, then confirmed with OK.</summary>
+        internal static string AddMachine(ITrainingEditor editor, int machineID)
         {
-            DBSettings settings = DatabaseTests.Start();
-            using (MySqlConnection connection = new MySqlConnection(MySqlHelpers.GenerateConnectionString(settings)))
-            using (MySqlCommand command = new MySqlCommand("SELECT COUNT(*) FROM `" + settings.Database + "`." + tableAndCondition, connection))
-            {
-                connection.Open();
-                return (long)command.ExecuteScalar();
-            }
+            if (editor.TrainingOptions.TrainingCustomise == null)   // the toolbox closes an open section
+                editor.TrainingOptions.SelectCustomiseCommand.Execute(null);
+            editor.TrainingOptions.TrainingCustomise.DisplayItems.Single(i => i.DeviceId == machineID).SelectItemCommand.Execute(null);
+            MachineDetailViewModelBase detail = editor is TrainingProgramCreationViewModel
+                ? ((TrainingProgramCreationViewModel)editor).MachineDetail : ((TrainingCreationViewModelBase)editor).MachineDetail;
+            string described = Describe(detail);
+            detail.OkTrainingItemCommand.Execute(null);
+            return described;
         }
 
-        /// <summary>
-        /// TrainingConceptViewModelBase.CreateTrainingFromConcept(indication) with
-        /// TrainingItemCreation's rows, saved by DB_Training.DB_SaveNewTraining.
-        /// </summary>
-        private static int SaveTraining(int indicationID, List<ITrainingItem> conceptItems)
+        /// <summary>A toolbox tile's CheckBox clicked: its two-way IsSelected binding, then its command.</summary>
+        internal static void Click(DisplayPTStrengthSelectVM item, bool selected) { item.IsSelected = selected; item.SelectItemCommand.Execute(null); }
+        internal static void Click(DisplayPTCardioSelectVM item, bool selected) { item.IsSelected = selected; item.SelectItemCommand.Execute(null); }
+        internal static void Click(ExtraTestSelectableViewModel item, bool selected) { item.IsSelected = selected; item.SelectExtraTestCommand.Execute(null); }
+
+        /// <summary>A listed test's CheckBox ticked.</summary>
+        private static void Include(PhysicalTestViewModel test) { test.IsIncluded = true; test.SelectFavCommand.Execute(null); }
+
+        private static string Describe(MachineDetailViewModelBase detail)
         {
-            int lastSeqNr;
-            using (UnitOfWork uow = new UnitOfWork()) lastSeqNr = uow.Trainings.GetLastTrainingSeqNr(indicationID);
-            Training training = new Training { IndicationID = indicationID, SeqNr = lastSeqNr + 1, CreationDate = DateTime.Now, FixedOrder = 0,
-                                               ActivityStateID = Initial, Name = "", Remarks = "", TestDone = 0 };
-            foreach (ITrainingItem c in conceptItems)
-            {
-                List<IFavSerie> series = DataAccessHelper.GetOrderedSeriesList(c, GlobalData.ExerIDTestID_Series(c.ExerciseID));
-                ITrainingItem item = c is IMotionTrainingItem ? (ITrainingItem)new MotionTrainingItem { ActivityStateID = Initial, SpeedMax = ((IMotionTrainingItem)c).SpeedMax }
-                                                               : new TrainingItem { ActivityStateID = Initial };
-                IFavSerie serie = GlobalData.ExerIDTestID_Series(c.ExerciseID) == SeriesType.SERIES_MOTION ? new MotionSerie()
-                                : GlobalData.ExerIDTestID_Series(c.ExerciseID) == SeriesType.SERIES_CARDIO ? (IFavSerie)new CardioSerie() : new StrengthSerie();
-                training.AddTrainingItem(Item(item, c.SeqNr, c.ExerciseID, c.TrainingStageIDEnum, serie,
-                                              series.SelectMany(s => new[] { s.Target1, s.Target2 }).ToArray()));
-            }
-            int trainingID = DB_Training.DB_SaveNewTraining(training, out ErrorCodeApp error);
-            Assert.Equal(ErrorCodeApp.NONE, error);
-            return trainingID;
+            return detail.GetType().Name + " " + detail.SelectedTrainingBaseValue + " " + detail.SelectedPause + "s " +
+                   detail.GetSelectedExerciseID() + " " + detail.SelectedTrainingStageValue + " " + Series(detail.SeriesList);
         }
 
-        /// <summary>"exercise stage target1/target2 ..." with the series as DataAccessHelper orders them.</summary>
-        private static string Describe(ITrainingItem item)
+        internal static string Describe(TrainItemViewModelBase item)
         {
-            List<IFavSerie> series = DataAccessHelper.GetOrderedSeriesList(item, GlobalData.ExerIDTestID_Series(item.ExerciseID));
+            return item.ExerciseID + " " + item.SelectedTrainingStageValue + " " + Series(item.SeriesList);
+        }
+
+        private static string Series(SeriesListViewModelBase series)
+        {
+            return string.Join(" ", series.SeriesList.Select(s => s.Quantity1Value + "/" + s.Quantity2Value));
+        }
+
+        /// <summary>"exercise stage target1/target2 ..." of a stored item, its series in SeqNr order.</summary>
+        internal static string Describe(ITrainingItem item)
+        {
+            List<IFavSerie> series = LorraZo.DataAccess.DataAccessHelper.GetOrderedSeriesList(item, LorraZo.DataAccess.GlobalData.ExerIDTestID_Series(item.ExerciseID));
             return item.ExerciseID + " " + item.TrainingStageIDEnum + " " + string.Join(" ", series.Select(s => s.Target1 + "/" + s.Target2));
         }
 
-        /// <summary>
-        /// A new machine detail (MachineDetailViewModelBase.InitialiseNewMachine, InitialiseOptions,
-        /// InitialiseNewTrainingItem, GenerateNewSeriesList with GetDefQuantity1/2 and GetDefNumSeries)
-        /// for a new training: "exercise series-type basis pause q1/q2 ...".
-        /// </summary>
-        private static string MachineDetail(int machineID)
+        private static IEnumerable<string> FavouriteItems(string name)
         {
             using (UnitOfWork uow = new UnitOfWork())
             {
-                Machine machine = uow.Machines.GetMachine(machineID);
-                bool strength = MachineLibrary.IsStrengthMachine(machine), cardio = MachineLibrary.IsCardioMachine(machine);
-                Exercise exercise = uow.Machines.GetExercisesInGymForMachine(machineID).OrderBy(e => e.ExerciseID).First();
-                QuantityID q1 = exercise.QuantityPrimaryEnum, q2 = exercise.QuantitySecondaryEnum;
-                TrainingTargetBasis basis = strength ? uow.TrainingDefaults.GetDefaultStrengthTrainBaseValue() : uow.TrainingDefaults.GetDefaultHrTrainBaseValue();
-                int pause = uow.TrainingDefaults.GetTrainingDefaultValue(strength ? TrainingDefaultEnum.STRENGTH_PAUSE : TrainingDefaultEnum.CARDIO_PAUSE);
-                SeriesType type = uow.Machines.GetSeriesTypeFromMachine(machineID);
-                int value1;
-                if (strength || (cardio && q1 == QuantityID.HR_BPM))
+                uow.FavTrainings.GetTrainings(out List<IFavTraining> favourites);
+                return uow.FavTrainings.GetTrainingItemListOrderedBySeqNr(favourites.Single(f => f.Name == name).TrainingID).Select(Describe).ToList();
+            }
+        }
+
+        /// <summary>"exercises / extra tests" of the favourite test of that name, or null.</summary>
+        private static string FavouriteTest(string name)
+        {
+            using (UnitOfWork uow = new UnitOfWork())
+            {
+                FavTest test = uow.FavTests.Find(t => t.Name == name).SingleOrDefault();
+                if (test == null)
+                    return null;
+                uow.FavTests.GetExerciseIDList(test.TestID, out List<int> exercises);
+                uow.FavTests.GetExtraTestIDList(test.TestID, out List<int> extras);
+                return string.Join(" ", exercises.OrderBy(id => id)) + " / " + string.Join(" ", extras.OrderBy(id => id));
+            }
+        }
+
+        /// <summary>
+        /// A strength machine in the gym with two weight exercises (no installed one has more than
+        /// one), under IDs of its own; removed again when disposed.
+        /// </summary>
+        private sealed class TwoExerciseMachine : IDisposable
+        {
+            public readonly int MachineID = 15000 + new Random().Next(900);
+            public readonly int[] Exercises;
+
+            public TwoExerciseMachine()
+            {
+                Exercises = new[] { MachineID * 10 + 1, MachineID * 10 + 2 };
+                using (UnitOfWork uow = new UnitOfWork())
                 {
-                    int relative = strength ? uow.TrainingDefaults.GetDefStrengthRelativeValue() : uow.TrainingDefaults.GetDefHRMaxRelativeValue(machineID);
-                    MachineQuantity mq = uow.MachineQuantities.GetByPrimaryKey(machineID, QuantityIDConversion.Convert(q1));
-                    value1 = basis == TrainingTargetBasis.TEST_RESULT ? relative : TrainingFormula.GetPercentOfAbsoluteValueForMachine(mq, relative, mq.MaxVal);
+                    uow.Machines.Insert(new Machine { MachineID = MachineID, Name = "Row " + MachineID, ShortName = "ROW", CategoryID = 1, Series = "Strength", Icon = "", InGym = 1 });
+                    foreach (int id in Exercises)
+                        uow.Exercises.Insert(new Exercise { ExerciseID = id, MachineID = MachineID, Name = "Row " + id, ShortName = "R" + id, Icon = "",
+                                                            QuantityPrimary = "F_KG", QuantitySecondary = "REPS", InGym = 1 });
+                    Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out int saved));
                 }
-                else
-                    value1 = uow.TrainingDefaults.GetDefCardioAbsoluteValue(machineID, q1);
-                int value2 = strength ? uow.TrainingDefaults.GetDefStrengthAbsoluteValue(q2) : uow.TrainingDefaults.GetDefCardioAbsoluteValue(machineID, q2);
-                int count = uow.TrainingDefaults.GetTrainingDefaultValue(type == SeriesType.SERIES_STRENGTH ? TrainingDefaultEnum.STRENGTH_SERIES : TrainingDefaultEnum.CARDIO_STEPS);
-                return exercise.ExerciseID + " " + type + " " + basis + " " + pause + "s " +
-                       string.Join(" ", Enumerable.Repeat(value1 + "/" + value2, count));
+            }
+
+            public void Dispose()
+            {
+                using (UnitOfWork uow = new UnitOfWork())
+                {
+                    foreach (int id in Exercises)
+                        uow.Exercises.Delete(id);
+                    uow.Machines.Delete(MachineID);
+                    uow.SaveUow(out int saved);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Answers the dialogs a screen opens through its SHOW_* messages as their OK (first) buttons
+        /// do, and signals the end of a card write (its success or status dialog); registered for one
+        /// test. The card's patient-data dialog is left unanswered: its defaults stand, as on OK.
+        /// </summary>
+        internal sealed class Dialogs : IDisposable
+        {
+            public readonly Queue<string> Names = new Queue<string>();   // typed into the text input dialogs in turn
+            public readonly List<string> Titles = new List<string>();
+            public string FavName;                                        // typed into the save-as dialogs
+            public readonly List<DialogQuestionType> Asked = new List<DialogQuestionType>();
+            public int[] Exercises = new int[0];                          // ticked in the exercise list dialog
+            private readonly ManualResetEventSlim cardWriteEnded = new ManualResetEventSlim();
+            private readonly List<string> statuses = new List<string>();
+            private bool cardWritten;
+
+            public Dialogs()
+            {
+                Msg.Messenger.Register<TextInputDialogVM>("SHOW_DIALOG_TEXT_INPUT", OnTextInput);
+                Msg.Messenger.Register<TrainingSaveAsViewModel>("SHOW_DIALOG_TRAINING_SAVEAS", OnTrainingSaveAs);
+                Msg.Messenger.Register<PhysicalTestSaveAsViewModel>("SHOW_DIALOG_TEST_SAVEAS", OnTestSaveAs);
+                Msg.Messenger.Register<DialogQuestion>("SHOW_DIALOG_QUESTION", OnQuestion);
+                Msg.Messenger.Register<ExerciseDialogViewModel>("SHOW_DIALOG_TEST_EXERCISE_LIST", OnExerciseList);
+                Msg.Messenger.Register<object>("SHOW_DIALOG_CC_STATUS", OnCardStatus);
+                Msg.Messenger.Register<GeneralStatusViewModel>("SHOW_DIALOG_STATUS", OnStatus);
+            }
+
+            /// <summary>Waits for the card write's background worker to report, and checks it succeeded.</summary>
+            public void AwaitCardWritten()
+            {
+                Assert.True(cardWriteEnded.Wait(TimeSpan.FromSeconds(30)));
+                Assert.True(cardWritten, string.Join("; ", statuses));
+            }
+
+            private void OnTextInput(TextInputDialogVM dialog)
+            {
+                Titles.Add(dialog.TitleName);
+                dialog.InputText = Names.Dequeue();
+                dialog.DialogOkCommand.Execute(null);
+            }
+
+            private void OnTrainingSaveAs(TrainingSaveAsViewModel dialog)
+            {
+                dialog.FavName = FavName;
+                UpToViewModelCompare(() => dialog.DialogOkCommand.Execute(null));
+            }
+
+            private void OnTestSaveAs(PhysicalTestSaveAsViewModel dialog)
+            {
+                dialog.FavName = FavName;
+                UpToViewModelCompare(() => dialog.DialogOkCommand.Execute(null));
+            }
+
+            private void OnQuestion(DialogQuestion question)
+            {
+                Asked.Add(question.QuestionType);
+                question.Result = DialogQuestionResult.BUTTON1;   // yes, overwrite, delete
+            }
+
+            private void OnExerciseList(ExerciseDialogViewModel dialog)
+            {
+                foreach (ExerciseViewModel exercise in dialog.Exercises)
+                    exercise.IsSelected = Exercises.Contains(exercise.ExerciseID);
+                dialog.DialogOkCommand.Execute(null);
+            }
+
+            private void OnCardStatus(object status)
+            {
+                cardWritten = true;
+                cardWriteEnded.Set();
+            }
+
+            private void OnStatus(GeneralStatusViewModel status)
+            {
+                statuses.Add(status.StatusText);
+                cardWriteEnded.Set();
+            }
+
+            public void Dispose()
+            {
+                Msg.Messenger.Unregister(this);
             }
         }
     }
 
-    /// <summary>The card-writing ends of C12 and D5, with the reader-and-card stand-in.</summary>
+    /// <summary>The card-writing jobs C11, C12 and D5 through their screens, with the reader-and-card stand-in.</summary>
     [Collection("ChipCard")]
     public class TrainingTestCardJobsTests
     {
@@ -519,70 +578,93 @@ namespace LorraZo.Tests
         }
 
         [Fact]
+        public void C11_AnonymousTrainingIsSavedAndWrittenToTheCard()
+        {
+            using (TrainingTestJobsTests.Dialogs dialogs = new TrainingTestJobsTests.Dialogs())
+            {
+                TrainingCreationViewModel vm = new TrainingCreationViewModel();
+                dialogs.Names.Enqueue("Card " + TrainingTestJobsTests.Tag());
+                vm.TrainingOptions.CreateNewTrainingCommand.Execute(null);
+                TrainingTestJobsTests.AddMachine(vm, 1);
+                TrainingTestJobsTests.AddMachine(vm, 100);
+                Assert.True(vm.CreateTrainingCardAnonymousCommand.CanExecute(null));
+                vm.CreateTrainingCardAnonymousCommand.Execute(null);
+                dialogs.AwaitCardWritten();
+            }
+            // A card the program wrote holds no results yet: not read as new data, rewritten without asking.
+            Assert.Equal(new object[] { ErrorCodeTransferModule.E_NO_NEW_DATA, ErrorCodeTransferModule.SUCCESS },
+                         new object[] { card.Module.ValidateForRetrieval(), card.Module.ValidateForTransfer() });
+            Assert.Equal(ErrorCodeTransferModule.SUCCESS, card.Module.RetrieveData(out ExportDataList read));
+            int trainingID = (int)read.GetExportData<ExportTraining>().UniqueID;
+            Assert.Equal(new object[] { 0, CardType.ONE_TREAT }, new object[] { read.GetExportData<ExportPatient>().ClientID, read.GetExportData<ExportTraining>().CardType });
+            // The leg press at 70 % of its default 1RM weighted for the patient-data dialog's defaults
+            // (a man of 50), left as they are.
+            Assert.Equal(new[] { "1 SERIES_STRENGTH 46/12 46/12 46/12", "336 SERIES_CARDIO 100/600" },
+                         read.GetExportData<ExportExerciseList>().Exercises.Select(e => e.ExerciseID + " " + e.SeriesType + " " + string.Join(" ", e.SeriesList.Select(x =>
+                             x is ExportSeries ? ((ExportSeries)x).TargetLoad + "/" + ((ExportSeries)x).TargetReps
+                                               : ((ExportSeriesCardio)x).TargetLoad + "/" + ((ExportSeriesCardio)x).TargetDuration))));
+            using (UnitOfWork uow = new UnitOfWork())
+                Assert.Equal(new[] { "1 TRAIN_POWER 70/12 70/12 70/12", "336 TRAIN_POWER 100/600" },
+                             uow.Trainings.GetOrderedTrainItems(trainingID).Select(TrainingTestJobsTests.Describe));
+        }
+
+        [Fact]
         public void C12_NextSessionIsWrittenToThePatientsCardAndMarkedWritten()
         {
             int patientID = TrainingTestJobsTests.NewPatient(out int indicationID);
-            int[] ids = new int[2];
-            for (int i = 0; i < 2; i++)
+            using (TrainingTestJobsTests.Dialogs dialogs = new TrainingTestJobsTests.Dialogs())
             {
-                Training session = new Training { IndicationID = indicationID, SeqNr = i + 1, CreationDate = DateTime.Now, Name = "", Remarks = "",
-                                                  ActivityStateID = LorraZo.Model.ActivityState.Convert(ActivityState.Initial) };
-                // The first session's leg press is relative: 70 % of the patient's 1RM.
-                TrainingItem item = new TrainingItem { SeqNr = 1, ExerciseID = 1, TrainingStageID = 2, Pause = 60, ActivityStateID = session.ActivityStateID,
-                                                       UseTestResult = (sbyte)(i == 0 ? 1 : 0) };
-                item.strength_serieses.Add(new StrengthSerie { SeqNr = 1, Target1 = 70 - i, Target2 = 12 });
-                session.training_items.Add(item);
-                ids[i] = DB_Training.DB_SaveNewTraining(session, out ErrorCodeApp error);
-            }
-            // TrainingProgramViewModel.GetNextSessionForCC: the Initial session with the lowest SeqNr.
-            int next;
-            using (UnitOfWork uow = new UnitOfWork())
-                next = uow.Trainings.GetOrderedSessionsByIndicationID(indicationID)
-                          .Where(s => s.ActivityStateID == LorraZo.Model.ActivityState.Convert(ActivityState.Initial)).OrderBy(s => s.SeqNr).First().SessionID;
-            Assert.Equal(ids[0], next);
-            // WriteCC: the card, then SetActivityState(Written) and the save.
-            UserResultStatus status = new TrainingCreation().CreateTrainingCard(next, "", patientID, out bool removed);
-            Assert.Equal(ResultStatusCode.SUCCESS, status.StatusCode);
-            using (UnitOfWork uow = new UnitOfWork())
-            {
-                Assert.Equal(ErrorCodeApp.NONE, uow.Trainings.SetActivityState(next, ActivityState.Written));
-                Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out int saved));
+                PatientDetailsViewModel patient = new PatientDetailsViewModel(PatientSheetType.Training, patientID);
+                PatientTrainingCreationViewModel sheet = (PatientTrainingCreationViewModel)patient.CurrentSheet;
+                TrainingTestJobsTests.AddMachine(sheet, 1);
+                ((PatientTrainingConceptViewModel)sheet.TrainingConcept).AddToTrainingProgramCommand.Execute(null);
+                TrainingProgramViewModel program = ((TrainingProgramCreationViewModel)patient.CurrentSheet).TrainingProgram;
+                program.CopyLastTrainingCommand.Execute(null);
+                program.CreateTrainingCardCommand.Execute(null);
+                dialogs.AwaitCardWritten();
             }
             Assert.Equal(ErrorCodeTransferModule.SUCCESS, card.Module.RetrieveData(out ExportDataList read));
-            // No test yet: the exercise's default 1RM, 100 kg for a woman in her forties, so 70 kg.
-            Assert.Equal(new object[] { patientID, (uint)next, 70 },
-                         new object[] { read.GetExportData<ExportPatient>().ClientID, read.GetExportData<ExportTraining>().UniqueID,
-                                        ((ExportSeries)read.GetExportData<ExportExerciseList>().Exercises.Single().SeriesList.Single()).TargetLoad });
             using (UnitOfWork uow = new UnitOfWork())
-                Assert.Equal(ids[1], uow.Trainings.GetOrderedSessionsByIndicationID(indicationID)
-                                        .Where(s => s.ActivityStateID == LorraZo.Model.ActivityState.Convert(ActivityState.Initial)).Single().SessionID);
+            {
+                List<Session> sessions = uow.Trainings.GetOrderedSessionsByIndicationID(indicationID);
+                Assert.Equal(new[] { ActivityState.Written, ActivityState.Initial }.Select(LorraZo.Model.ActivityState.Convert), sessions.Select(s => s.ActivityStateID));
+                // No test yet: the exercise's default 1RM, 100 kg for a woman in her forties, so 70 kg.
+                Assert.Equal(new object[] { patientID, (uint)sessions[0].SessionID, 70 },
+                             new object[] { read.GetExportData<ExportPatient>().ClientID, read.GetExportData<ExportTraining>().UniqueID,
+                                            ((ExportSeries)read.GetExportData<ExportExerciseList>().Exercises.Single().SeriesList.First()).TargetLoad });
+            }
         }
 
         [Fact]
         public void D5_PatientsTestIsCreatedForTheIndicationAndWrittenToTheCard()
         {
             int patientID = TrainingTestJobsTests.NewPatient(out int indicationID);
-            // PatientPhysicalTestCreationViewModel.CreateTestCardPatient: TestCreation, then the card.
-            OngoingTest test = TestCreation.CreateOngoingTest(indicationID, new List<int> { 1, 1, (int)CardioTestID.MILL_CONCONI, 0 }, new List<int> { 1 });
-            UserResultStatus status = new PhysicalTestCreation().CreatePhysicalTestCard(test, out bool waitForCard);
-
-            Assert.Equal(ResultStatusCode.SUCCESS, status.StatusCode);
-            using (UnitOfWork uow = new UnitOfWork())
+            using (TrainingTestJobsTests.Dialogs dialogs = new TrainingTestJobsTests.Dialogs())
             {
-                uow.OngoingTests.GetExerciseIDList(test.OngoingTestID, out List<int> exercises);
-                uow.OngoingTests.GetExtraTestIDList(test.OngoingTestID, out List<int> extras);
-                uow.OngoingTests.GetIndicationIDByTestID(test.OngoingTestID, out int storedIndication);
-                Assert.Equal(new object[] { "1 70", "1", indicationID },
-                             new object[] { string.Join(" ", exercises.OrderBy(id => id)), string.Join(" ", extras), storedIndication });
+                PatientPhysicalTestCreationViewModel sheet = (PatientPhysicalTestCreationViewModel)new PatientDetailsViewModel(PatientSheetType.PhysicalTest, patientID).CurrentSheet;
+                sheet.PhysicalTestOptions.SelectStrengthEquipCommand.Execute(null);
+                TrainingTestJobsTests.Click(sheet.PTStrengthEquip.DisplayItems.Single(i => i.DeviceId == 1), true);
+                sheet.PhysicalTestOptions.SelectCardioEquipCommand.Execute(null);
+                TrainingTestJobsTests.Click(sheet.PTCardioEquip.DisplayItems.Single(i => i.TestId == (int)CardioTestID.MILL_CONCONI), true);
+                ((PatientPhysicalTestConceptViewModel)sheet.PhysicalTestConcept).CreateTestCardPatientCommand.Execute(null);
+                dialogs.AwaitCardWritten();
             }
             Assert.Equal(ErrorCodeTransferModule.SUCCESS, card.Module.RetrieveData(out ExportDataList read));
-            Assert.Equal(new object[] { patientID, (uint)test.OngoingTestID, CardType.INTAKE },
-                         new object[] { read.GetExportData<ExportPatient>().ClientID, read.GetExportData<ExportTraining>().UniqueID,
-                                        read.GetExportData<ExportTraining>().CardType });
+            int testID = (int)read.GetExportData<ExportTraining>().UniqueID;
+            Assert.Equal(new object[] { patientID, CardType.INTAKE }, new object[] { read.GetExportData<ExportPatient>().ClientID, read.GetExportData<ExportTraining>().CardType });
+            Assert.Equal(new object[] { SeriesType.SERIES_STRENGTH, SeriesType.SERIES_MILL },
+                         read.GetExportData<ExportExerciseList>().Exercises.OrderBy(e => e.ExerciseID).Select(e => (object)e.SeriesType));
+            Assert.Contains(Strings.Mill_16char_Conconi, Encoding.ASCII.GetString(card.CardBytes()));   // the Conconi test's mill text
             // ExportDataGatherer: a patient without a test starts at 75 % of the exercise's default
             // 1RM weighted for age and sex (100 kg x 1 for a woman in her forties).
             Assert.Equal(75, ((ExportSeries)read.GetExportData<ExportExerciseList>().Exercises.Single(e => e.ExerciseID == 1).SeriesList.First()).TargetLoad);
-            Assert.Null(TestCreation.CreateOngoingTest(indicationID, new List<int> { 0 }, null));
+            using (UnitOfWork uow = new UnitOfWork())
+            {
+                uow.OngoingTests.GetExerciseIDList(testID, out List<int> exercises);
+                uow.OngoingTests.GetIndicationIDByTestID(testID, out int storedIndication);
+                Assert.Equal(new object[] { "1 70", indicationID }, new object[] { string.Join(" ", exercises.OrderBy(id => id)), storedIndication });
+            }
+            Assert.Null(LorraZo.Main.ViewModelHelper.TestCreation.CreateOngoingTest(indicationID, new List<int> { 0 }, null));
         }
     }
 }

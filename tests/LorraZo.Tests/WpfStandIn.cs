@@ -5,7 +5,8 @@
  * and handed to the runtime when it asks for them: an Application whose Current has Properties
  * (without UI_DISPATCHER in them the code's dispatcher branches are skipped), a bare Window, a
  * CollectionViewSource whose default view filters, sorts and keeps a current item over the source
- * list, and a CommandManager. On Windows the real assemblies load and this resolver is never asked.
+ * list, a CommandManager and a bare BitmapImage (the tiles' icon type; no icon file exists here, so
+ * none is decoded). On Windows the real assemblies load and this resolver is never asked.
  */
 using System;
 using System.CodeDom.Compiler;
@@ -95,6 +96,18 @@ namespace System.Windows.Input {
     public static class CommandManager {
         public static event System.EventHandler RequerySuggested { add { } remove { } }
         public static void InvalidateRequerySuggested() { }
+    }
+}
+namespace System.Windows.Media.Imaging {
+    public enum BitmapCacheOption { Default, OnDemand, OnLoad, None }
+    public enum BitmapCreateOptions { None, PreservePixelFormat, DelayCreation, IgnoreColorProfile, IgnoreImageCache }
+    public class BitmapImage {
+        public BitmapCacheOption CacheOption { get; set; }
+        public BitmapCreateOptions CreateOptions { get; set; }
+        public System.IO.Stream StreamSource { get; set; }
+        public void BeginInit() { }
+        public void EndInit() { }
+        public void Freeze() { }
     }
 }";
 
