@@ -5,7 +5,8 @@
  * and handed to the runtime when it asks for them: an Application whose Current has Properties
  * (without UI_DISPATCHER in them the code's dispatcher branches are skipped), a bare Window, a
  * CollectionViewSource whose default view filters, sorts and keeps a current item over the source
- * list, and a CommandManager. On Windows the real assemblies load and this resolver is never asked.
+ * list, a CommandManager and a bare BitmapImage (the tiles' icon type; no icon file exists here, so
+ * none is decoded). On Windows the real assemblies load and this resolver is never asked.
  */
 using System;
 using System.CodeDom.Compiler;
@@ -102,17 +103,15 @@ namespace System.Windows.Input {
     }
 }
 namespace System.Windows.Media.Imaging {
-    public enum BitmapCacheOption { Default = 0, OnDemand = 0, OnLoad = 1, None = 2 }
-    [Flags] public enum BitmapCreateOptions { None = 0, PreservePixelFormat = 1, DelayCreation = 2, IgnoreColorProfile = 4, IgnoreImageCache = 8 }
-    // An icon that holds nothing, for the settings sheets' icon fields and BitmapImageCreation; Mono's
-    // Freezable.Freeze throws, so BitmapImageCreation ends in its catch and hands back no icon.
-    public class BitmapImage : Freezable {
-        protected override Freezable CreateInstanceCore() { return new BitmapImage(); }
-        public void BeginInit() { }
-        public void EndInit() { }
+    public enum BitmapCacheOption { Default, OnDemand, OnLoad, None }
+    public enum BitmapCreateOptions { None, PreservePixelFormat, DelayCreation, IgnoreColorProfile, IgnoreImageCache }
+    public class BitmapImage {
         public BitmapCacheOption CacheOption { get; set; }
         public BitmapCreateOptions CreateOptions { get; set; }
         public System.IO.Stream StreamSource { get; set; }
+        public void BeginInit() { }
+        public void EndInit() { }
+        public void Freeze() { }
     }
 }";
 
