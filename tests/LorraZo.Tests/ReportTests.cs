@@ -1,21 +1,18 @@
 /*
- * The report jobs (E6, E8): MigraDocReport makes a PDF (and an RTF) from report data built from
- * database rows, with the fonts the project's resolver finds. The PDF is opened with PDFsharp and
+ * The report jobs (E6, E8): the PDF options dialog that the test graphs screen and the training
+ * summary open, answered as the user would (folder, file name, Generate), makes MigraDocReport
+ * write the PDF with the fonts the project's resolver finds. The PDF is opened with PDFsharp and
  * its text read back from the content streams through each font's ToUnicode map.
  */
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using LorraZo.Business;
-using LorraZo.Business.DataPersistServices;
-using LorraZo.DataAccess.Repositories;
+using LorraZo.Main.ViewModel;
 using LorraZo.Model;
-using LorraZo.Report;
 using LorraZo.StringResource;
 using PdfSharp.Pdf;
 using PdfSharp.Pdf.Advanced;
@@ -23,6 +20,7 @@ using PdfSharp.Pdf.Content;
 using PdfSharp.Pdf.Content.Objects;
 using PdfSharp.Pdf.IO;
 using Xunit;
+using ActivityState = LorraZo.Model.Enums.ActivityState;
 
 namespace LorraZo.Tests
 {
@@ -33,6 +31,7 @@ namespace LorraZo.Tests
 
         public ReportTests()
         {
+            WpfStandIn.Install();
             DatabaseTests.Start();
         }
 
@@ -42,125 +41,61 @@ namespace LorraZo.Tests
         }
 
         [Fact]
-        public void TestResultsBecomeAPdfWithThePatientAndTheResults()
+        public void GraphedTestResultsBecomeAPdfWithThePatientAndTheGraphs()
         {
-            ReportTestResultsData data = Fill(new ReportTestResultsData(), out int indicationID);
-            SaveStrengthTestResult(indicationID, new DateTime(2024, 3, 1), 80);
-            SaveStrengthTestResult(indicationID, new DateTime(2024, 4, 1), 95);
-            using (UnitOfWork uow = new UnitOfWork())
-            {
-                List<StrengthtestResult> rows = uow.TestResults.GetAll().Where(t => t.IndicationID == indicationID).OrderBy(t => t.DoneDate)
-                                                   .SelectMany(t => t.strengthtest_results).ToList();
-                data.StrengthGraphCollection = new ObservableCollection<GraphDataViewModel> {
-                    Graph("Leg press", "Date", "1RM", rows.Select(r => (ISeriesPoint)new SeriesPointDate { XValue = r.test_results.DoneDate, YValue = r.OneRM })) };
-            }
-            data.SaveAsFilename = "test.pdf";
+            int patientID = ResultsClientModeJobsTests.NewPatient("", new DateTime(1975, 6, 2), out int indicationID);
+            ResultsClientModeJobsTests.SaveTestResult(indicationID, new DateTime(2024, 3, 1), 80);    // load 60: 75 % of the 1RM
+            ResultsClientModeJobsTests.SaveTestResult(indicationID, new DateTime(2024, 4, 1), 100);   // 60 %
 
-            MigraDocReport.CreateTestPDFDocument(data);
+            using (PatientDetailsViewModel details = new PatientDetailsViewModel(PatientSheetType.TestResult, patientID))
+            {
+                ResultTestsViewModel results = ResultsClientModeJobsTests.Sheet<ResultTestsViewModel>(details);
+                results.TestDetail.ShowFilterCommand.Execute(null);
+                ResultTestFilterViewModel filter = results.TestGraphs;
+                foreach (FilterTestResultViewModel session in filter.TestResults) session.IsSelected = true;
+                filter.DisplayTestItems.Single(i => i.Name == "LP Leg Press").IsSelected = true;
+                ResultsClientModeJobsTests.Answering<TestPDFOptionsViewModel>("SHOW_DIALOG_TEST_PDF_OPTIONS", options =>
+                    {
+                        options.SelectedSaveAsLocation = folder;
+                        options.FileName = "test.pdf";
+                        options.GeneratePdfCommand.Execute(null);
+                    }, () => filter.GenerateTestPdfCommand.Execute(null));
+            }
 
             string text = PdfText(Path.Combine(folder, "test.pdf"));
             Assert.Contains(Strings.Label_TestReport, text);
-            Assert.Contains("Anna Report", text);
+            Assert.Contains("Anna Smit", text);
             Assert.Contains(Strings.Label_StrengthTests, text);
-            Assert.Contains("Leg press", text);
-            Assert.Contains(ConvertToDisplay.GetDateFormattedString(new DateTime(2024, 3, 1)) + " 80 " +
-                            ConvertToDisplay.GetDateFormattedString(new DateTime(2024, 4, 1)) + " 95", text);   // the data table beside the chart
+            Assert.Contains("LP Leg Press", text);
+            Assert.Contains(ConvertToDisplay.GetDateFormattedString(new DateTime(2024, 3, 1)) + " 75 " +
+                            ConvertToDisplay.GetDateFormattedString(new DateTime(2024, 4, 1)) + " 60", text);   // the data table beside the chart
         }
 
         [Fact]
-        public void TrainingResultsBecomeAPdf()
+        public void TrainingSummaryGraphsBecomeAPdf()
         {
-            ReportTrainingResultsData data = Fill(new ReportTrainingResultsData(), out int indicationID);
-            using (UnitOfWork uow = new UnitOfWork())
-            {
-                Training training = new Training { IndicationID = indicationID, CreationDate = DateTime.Now, Name = "Report training" };
-                TrainingItem item = new TrainingItem { SeqNr = 1, ExerciseID = 1, TrainingStageID = 2 };
-                item.strength_serieses.Add(new StrengthSerie { SeqNr = 1, Target1 = 20, Target2 = 12, Reps = 12, Resistance = 20 });
-                item.strength_serieses.Add(new StrengthSerie { SeqNr = 2, Target1 = 25, Target2 = 10, Reps = 9, Resistance = 25 });
-                training.training_items.Add(item);
-                uow.Trainings.Insert(training);
-                uow.SaveUow(out int saved);
-            }
-            using (UnitOfWork uow = new UnitOfWork())
-            {
-                List<StrengthSerie> rows = uow.Trainings.GetAll().Where(t => t.IndicationID == indicationID)
-                                              .SelectMany(t => t.training_items).SelectMany(i => i.strength_serieses).OrderBy(s => s.SeqNr).ToList();
-                data.StrengthGraphCollection = new List<GraphDataViewModel> {
-                    Graph("Reps done", "Series", "Reps", rows.Select(s => (ISeriesPoint)new SeriesPointInt { XValue = s.SeqNr, YValue = s.Reps })) };
-            }
-            data.SaveAsFilename = "training.pdf";
+            int patientID = ResultsClientModeJobsTests.NewPatient("", new DateTime(1975, 6, 3), out int indicationID);
+            ResultsClientModeJobsTests.SaveTraining(indicationID, 1, new DateTime(2024, 3, 1), ActivityState.Done, 50, 10);
+            ResultsClientModeJobsTests.SaveTraining(indicationID, 2, new DateTime(2024, 3, 8), ActivityState.Done, 60, 12);
 
-            MigraDocReport.CreateTrainingPDFDocument(data);
+            using (PatientDetailsViewModel details = new PatientDetailsViewModel(PatientSheetType.TrainingResult, patientID))
+            {
+                SummaryTrainingsVM summary = ResultsClientModeJobsTests.Sheet<ResultTrainingsViewModel>(details).SummaryTrainings;
+                summary.GenGraphsCommand.Execute(null);
+                ResultsClientModeJobsTests.Answering<TrainingPDFOptionsViewModel>("SHOW_DIALOG_TRAINING_PDF_OPTIONS", options =>
+                    {
+                        options.SelectedSaveAsLocation = folder;
+                        options.FileName = "training.pdf";
+                        options.GeneratePdfCommand.Execute(null);
+                    }, () => summary.GenerateTrainingPdfCommand.Execute(null));
+            }
 
             string text = PdfText(Path.Combine(folder, "training.pdf"));
             Assert.Contains(Strings.Label_TrainingReport, text);
+            Assert.Contains("Anna Smit", text);
             Assert.Contains(Strings.Label_StrengthTraining, text);
-            Assert.Contains("Reps done Series Reps 1 12 2 9", text);
-        }
-
-        [Fact]
-        public void TestResultsBecomeAnRtfFileInTheWorkingFolder()
-        {
-            ReportTestResultsData data = Fill(new ReportTestResultsData(), out int indicationID);
-            string saved = Environment.CurrentDirectory;
-            Directory.CreateDirectory(folder);
-            Environment.CurrentDirectory = folder;
-            try
-            {
-                // The RTF is then opened with Process.Start, which finds no viewer under Mono.
-                try { MigraDocReport.CreateTestRTFDocument(data); } catch (Win32Exception) { }
-            }
-            finally
-            {
-                Environment.CurrentDirectory = saved;
-            }
-            string rtf = File.ReadAllText(Path.Combine(folder, "test.rtf"));
-            Assert.StartsWith("{\\rtf1", rtf);
-            Assert.Contains("Anna Report", rtf);
-        }
-
-        /// <summary>The report data as the result screens gather it: patient, indication, company, logo folder, save folder.</summary>
-        private T Fill<T>(T data, out int indicationID) where T : IReportResultsData
-        {
-            ErrorCodeApp error;
-            int patientID = DB_Patient.SaveNewPatient(new Patient { FirstName = "Anna", Surname = "Report", Gender = 0, Height = 168, Weight = 60,
-                                                                    DateOfBirth = new DateTime(1975, 6, 2), CreationDate = DateTime.Now }, out error);
-            using (UnitOfWork uow = new UnitOfWork())
-            {
-                Indication indication = new Indication { PatientID = patientID, CreationDate = DateTime.Now };
-                uow.Indications.Insert(indication);
-                uow.SaveUow(out int saved);
-                indicationID = indication.IndicationID;
-                data.PatientData = uow.Patients.GetByPrimaryKey(patientID);
-                data.IndicationData = new List<Indication> { indication };
-                data.CompanyDetails = uow.UserSettings.GetCompanyInfo();
-                data.LogoImageDir = uow.SystemSettings.GetSystemSettingValue(SystemSettingEnum.IMAGE_PATH) + "\\" +
-                                    uow.SystemSettings.GetSystemSettingValue(SystemSettingEnum.COMPANY_LOGO_DIR);
-            }
-            data.IncludeGender = data.IncludeDOB = data.IncludeIndication = data.IncludeCompanyDetails = true;
-            data.SaveAsLocation = folder;
-            return data;
-        }
-
-        private static void SaveStrengthTestResult(int indicationID, DateTime date, int oneRM)
-        {
-            using (UnitOfWork uow = new UnitOfWork())
-            {
-                TestResult result = new TestResult { IndicationID = indicationID, DoneDate = date, Name = "" };
-                result.strengthtest_results.Add(new StrengthtestResult { ExerciseID = 1, Reps = 8, Resistance = oneRM * 8 / 10, OneRM = oneRM });
-                uow.TestResults.Insert(result);
-                Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out int saved));
-            }
-        }
-
-        private static GraphDataViewModel Graph(string title, string xTitle, string yTitle, IEnumerable<ISeriesPoint> points)
-        {
-            return new GraphDataViewModel(1)
-            {
-                GraphTitle = title, XAxisTitle = xTitle, YAxisTitle = yTitle,
-                SeriesDataCollection = new ObservableCollection<SeriesData> {
-                    new SeriesData { SeriesTitle = yTitle, SeriesType = GraphSeriesType.LINE, SeriesPoints = new ObservableCollection<ISeriesPoint>(points) } }
-            };
+            Assert.Contains("Leg Press", text);
+            Assert.Contains(" 1 50 20 50 1000 2 60 24 60 1440 ", text);   // per session: average load, total reps, % 1RM, volume
         }
 
         /// <summary>

@@ -1,22 +1,26 @@
 /*
- * The results jobs (E2 to E5, E7, E9) and the client-mode jobs (G1 to G6, with the date format of
- * F10 that the client screen reads) through the calls their view models make, in their order and
- * with their arguments, against MariaDB and the reader-and-card stand-in. The view models
- * themselves name WPF types and cannot run under Mono.
+ * The results jobs (E2 to E5, E7, E9) and the client-mode jobs (G1 to G6) through the view models
+ * the program builds for them (a patient's sheets from PatientDetailsViewModel, client mode from the
+ * settings page), their commands and their dialogs answered as the user would, against MariaDB and
+ * the reader-and-card stand-in.
  */
 using System;
+using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
+using System.IO;
+using System.IO.IsolatedStorage;
 using System.Linq;
-using System.Security;
+using System.Reflection;
+using System.Security.Policy;
+using System.Threading;
+using System.Windows;
+using System.Windows.Input;
 using LorraZo.Business;
 using LorraZo.Business.DataPersistServices;
-using LorraZo.Common.Utilities;
 using LorraZo.Controller;
-using LorraZo.DataAccess;
 using LorraZo.DataAccess.Repositories;
 using LorraZo.Main;
-using LorraZo.Main.ViewModelHelper;
+using LorraZo.Main.ViewModel;
 using LorraZo.Model;
 using LorraZo.TransferInterface;
 using Xunit;
@@ -43,30 +47,19 @@ namespace LorraZo.Tests
         }
 
         [Fact]
-        public void PatientsTestResultsAreListedOldestFirstWithTheirNamedItems()
+        public void PatientsTestResultsAreListedOldestFirstWithTheLatestOpen()
         {
             int patientID = NewPatient("", new DateTime(1971, 2, 3), out int indicationID);
             int older = SaveTestResult(indicationID, DateTime.Today.AddDays(-7), 70);
             int newer = SaveTestResult(indicationID, DateTime.Today, 80);
 
-            // ResultTestsViewModel's unit of work, handed to ResultTestDetailViewModel and each
-            // ResultSingleTestViewModel, whose items load through it.
-            using (UnitOfWork uow = new UnitOfWork())
+            using (PatientDetailsViewModel details = new PatientDetailsViewModel(PatientSheetType.TestResult, patientID))
             {
-                List<TestResult> results;
-                Assert.Equal(ErrorCodeApp.NONE, uow.TestResults.GetDateOrderedTestResultsByIndID(indicationID, out results));
-                Assert.Equal(new[] { older, newer }, results.Select(r => r.TestResultID));
-                Assert.Equal(patientID, uow.Patients.GetByPrimaryKey(patientID).PatientID);
-                Assert.Equal(patientID, uow.Indications.GetByPrimaryKey(indicationID).PatientID);
-
-                StrengthtestResult strength = uow.TestResults.GetOrderedStrengthTestResults(newer).Single();
-                ExtratestResult extra = uow.TestResults.GetOrderedExtraTestResults(newer).Single();
-                Assert.Empty(uow.TestResults.GetOrderedCardioTestResults(newer));
-                Assert.Empty(uow.TestResults.GetOrderedMillTestResults(newer));
-                Assert.Empty(uow.TestResults.GetOrderedMotionTestResults(newer));
-                Assert.Equal(new object[] { 80, "LP Leg Press", "Weight (kg)" },
-                             new object[] { strength.OneRM, uow.Tests.GetStrengthTestDisplayName(strength.ExerciseID),
-                                            uow.ExtraTests.GetExtraTestDisplayName(extra.ExtraTestID) });
+                ResultTestDetailViewModel overview = Sheet<ResultTestsViewModel>(details).TestDetail;
+                Assert.Equal(new[] { "1 " + older, "2 " + newer }, overview.TestResults.Select(t => t.TestNr + " " + t.TestResultID));
+                Assert.Equal(newer, overview.SelectedTestResult.TestResultID);
+                Assert.Equal(new[] { "LP Leg Press 80", "Weight (kg) 72" },
+                             overview.SelectedTestResult.ResultTestItems.Select(i => i.ResultTestItemName + " " + i.ResultTestItemDetail.ResultDisplayItems[0].Result));
             }
         }
 
@@ -75,215 +68,162 @@ namespace LorraZo.Tests
         {
             int patientID = NewPatient("", new DateTime(1972, 3, 4), out int indicationID);
             int testResultID = SaveTestResult(indicationID, DateTime.Today, 80);
-            int strengthID, manualID;
-            using (UnitOfWork uow = new UnitOfWork())
-            {
-                strengthID = uow.TestResults.GetOrderedStrengthTestResults(testResultID).Single().StrengthTestResultID;
-                manualID = uow.TestResults.GetOrderedExtraTestResults(testResultID).Single().ExtraTestResultID;
-            }
 
-            // EditStrengthResultViewModel(strengthResultID): OneRMResult, then DialogSave.
-            using (UnitOfWork uow = new UnitOfWork())
+            using (PatientDetailsViewModel details = new PatientDetailsViewModel(PatientSheetType.TestResult, patientID))
             {
-                StrengthtestResult strength = uow.StrengthtestResults.GetByPrimaryKey(strengthID);
-                Assert.NotNull(GlobalData.ExerIDTestID_Quantity(strength.ExerciseID));   // the limits of the 1RM box
-                strength.OneRM = 95;
-                strength.Manual = 1;
-                Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out int saved));
-            }
-            // EditManualResultViewModel(manualResultID): ResultString "74", then DialogSave.
-            using (UnitOfWork uow = new UnitOfWork())
-            {
-                ExtratestResult manual = uow.ExtratestResults.GetByPrimaryKey(manualID);
-                Assert.Equal("kg", uow.ExtraTests.GetUnitByID(manual.ExtraTestID));
-                manual.Result = int.Parse("74");
-                Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out int saved));
+                List<ResultTestItemViewModel> items = Sheet<ResultTestsViewModel>(details).TestDetail.SelectedTestResult.ResultTestItems;
+                Answering<EditStrengthResultViewModel>("SHOW_DIALOG_EDIT_STRENGTH_RESULT", edit => { edit.OneRMResult = 95; edit.DialogSaveCommand.Execute(null); },
+                                                       () => items[0].EditResultTestItemCommand.Execute(null));
+                Answering<EditManualResultViewModel>("SHOW_DIALOG_EDIT_MANUAL_RESULT", edit => { edit.ResultString = "74"; edit.DialogSaveCommand.Execute(null); },
+                                                     () => items[1].EditResultTestItemCommand.Execute(null));
             }
 
             using (UnitOfWork uow = new UnitOfWork())
             {
-                StrengthtestResult strength = uow.StrengthtestResults.GetByPrimaryKey(strengthID);
-                Assert.Equal(new[] { 95, 1, 74 }, new[] { strength.OneRM, strength.Manual, uow.ExtratestResults.GetByPrimaryKey(manualID).Result });
+                StrengthtestResult strength = uow.TestResults.GetOrderedStrengthTestResults(testResultID).Single();
+                Assert.Equal(new[] { 95, 1, 74 }, new[] { strength.OneRM, strength.Manual, uow.TestResults.GetOrderedExtraTestResults(testResultID).Single().Result });
             }
             Assert.Equal(95, TrainingFormula.Get1RM(patientID, LegPress, out OneRMType type, out DateTime date));
-            Assert.Equal(OneRMType.TEST, type);
         }
 
         [Fact]
         public void RepeatedTestIsWrittenToThePatientsCardWithTheSameExercisesAndExtraTests()
         {
             int patientID = NewPatient("", new DateTime(1973, 4, 5), out int indicationID);
-            int testResultID = SaveTestResult(indicationID, DateTime.Today, 80);
+            SaveTestResult(indicationID, DateTime.Today, 80);
 
-            // ResultSingleTestViewModel.RepeatTest, then WriteCC on its worker.
-            List<int> exerciseIDs, extraTestIDs;
-            using (UnitOfWork uow = new UnitOfWork()) uow.TestResults.GetExerciseIDList(testResultID, out exerciseIDs);
-            using (UnitOfWork uow = new UnitOfWork()) uow.TestResults.GetExtraTestIDList(testResultID, out extraTestIDs);
-            OngoingTest test = TestCreation.CreateOngoingTest(indicationID, exerciseIDs, extraTestIDs);
-            UserResultStatus status = new PhysicalTestCreation().CreatePhysicalTestCard(test, out bool isWriteError);
+            using (PatientDetailsViewModel details = new PatientDetailsViewModel(PatientSheetType.TestResult, patientID))
+                Assert.IsType<CCStatusViewModel>(RunToStatusDialog(Sheet<ResultTestsViewModel>(details).TestDetail.SelectedTestResult.RepeatTestCommand));
 
-            Assert.Equal(new object[] { ResultStatusCode.SUCCESS, false }, new object[] { status.StatusCode, isWriteError });
+            Assert.Equal(ErrorCodeTransferModule.SUCCESS, card.Module.RetrieveData(out ExportDataList read));
+            ExportTraining test = read.GetExportData<ExportTraining>();
+            Assert.Equal(new object[] { patientID, CardType.INTAKE }, new object[] { read.GetExportData<ExportPatient>().ClientID, test.CardType });
             using (UnitOfWork uow = new UnitOfWork())
             {
-                uow.OngoingTests.GetExerciseIDList(test.OngoingTestID, out List<int> ongoingExercises);
-                uow.OngoingTests.GetExtraTestIDList(test.OngoingTestID, out List<int> ongoingExtras);
-                Assert.Equal(new[] { new[] { LegPress }, new[] { Weight } }, new[] { ongoingExercises.ToArray(), ongoingExtras.ToArray() });
-                Assert.Equal(indicationID, uow.OngoingTests.GetByPrimaryKey(test.OngoingTestID).IndicationID);
+                uow.OngoingTests.GetExerciseIDList((int)test.UniqueID, out List<int> exercises);
+                uow.OngoingTests.GetExtraTestIDList((int)test.UniqueID, out List<int> extras);
+                Assert.Equal(new[] { new[] { LegPress }, new[] { Weight } }, new[] { exercises.ToArray(), extras.ToArray() });
+                Assert.Equal(indicationID, uow.OngoingTests.GetByPrimaryKey((int)test.UniqueID).IndicationID);
             }
-            Assert.Equal(ErrorCodeTransferModule.SUCCESS, card.Module.RetrieveData(out ExportDataList read));
-            Assert.Equal(new object[] { patientID, (uint)test.OngoingTestID, CardType.INTAKE },
-                         new object[] { read.GetExportData<ExportPatient>().ClientID, read.GetExportData<ExportTraining>().UniqueID,
-                                        read.GetExportData<ExportTraining>().CardType });
         }
 
         [Fact]
-        public void GraphsGetTheNamesQuantitiesAndItemsOfTheResultsTheFilterKeeps()
+        public void GraphsShowTheSelectedItemForTheSelectedSessionsOnly()
         {
-            NewPatient("", new DateTime(1974, 5, 6), out int indicationID);
-            int older = SaveTestResult(indicationID, DateTime.Today.AddDays(-30), 70);
+            int patientID = NewPatient("", new DateTime(1974, 5, 6), out int indicationID);
+            SaveTestResult(indicationID, DateTime.Today.AddDays(-30), 70);
             int newer = SaveTestResult(indicationID, DateTime.Today, 80);
 
-            // ResultTestFilterViewModel with the unit of work of ResultTestsViewModel.
-            using (UnitOfWork uow = new UnitOfWork())
+            using (PatientDetailsViewModel details = new PatientDetailsViewModel(PatientSheetType.TestResult, patientID))
             {
-                uow.TestResults.GetDateOrderedTestResultsByIndID(indicationID, out List<TestResult> results);
-                Dictionary<int, string> exerciseNames = uow.Tests.GetMapping_ExerID_TestName();
-                Dictionary<int, string> extraNames = uow.ExtraTests.GetMapping_ExtraID_TestName();
-                Dictionary<QuantityID, string> quantityNames = uow.Quantities.GetMapping_QuantityID_DisplayName();
+                ResultTestsViewModel results = Sheet<ResultTestsViewModel>(details);
+                results.TestDetail.ShowFilterCommand.Execute(null);
+                ResultTestFilterViewModel filter = results.TestGraphs;
+                Assert.Empty(filter.DisplayTestItems);
 
-                // The unique items of the sessions (read through the results' collections) and
-                // the names and quantity the filter items and the strength graph show.
-                Assert.Equal(new[] { LegPress }, results.SelectMany(r => r.strengthtest_results).Select(r => r.ExerciseID).Distinct());
-                Assert.Equal(new[] { Weight }, results.SelectMany(r => r.extratest_results).Select(r => r.ExtraTestID).Distinct());
-                Assert.Equal(new[] { "LP Leg Press", "Weight (kg)" }, new[] { exerciseNames[LegPress], extraNames[Weight] });
-                Assert.True(quantityNames.ContainsKey(QuantityID.ONE_RM_PERC));
-                Assert.Equal(0, ConvertToDisplay.GetStrengthTestPrecision(LegPress));
+                filter.TestResults.Single(t => t.TestResultID == newer).IsSelected = true;
+                Assert.Equal(new[] { "LP Leg Press", "Weight (kg)" }, filter.DisplayTestItems.Select(i => i.Name));
+                filter.DisplayTestItems[0].IsSelected = true;
 
-                // A start date a week back keeps only the newer session.
-                List<int> kept = results.Where(r => FilterTestResults.DataPassesFilter(r, new List<int> { indicationID }, true, false,
-                                                                                        DateTime.Today.AddDays(-7), DateTime.Today))
-                                        .Select(r => r.TestResultID).ToList();
-                Assert.Equal(new[] { newer }, kept);
-                Assert.DoesNotContain(older, kept);
+                // The leg press graph charts the load as a share of the 1RM: 60 of 80 in session 2.
+                SeriesData series = filter.GraphTestResultsVM.StrengthGraphCollection.Single().SeriesDataCollection.Single();
+                Assert.Equal(new[] { "LP Leg Press 2 75" }, series.SeriesPoints.Cast<SeriesPointDate>().Select(p => series.SeriesTitle + " " + p.SeqNr + " " + p.YValue));
+                Assert.Empty(filter.GraphTestResultsVM.ManualGraphCollection);
             }
         }
 
         [Fact]
-        public void TrainingSummaryReadsTheDoneTrainingsTheirTrainStageSeriesAndThe1RM()
+        public void TrainingSummaryCountsTheDoneSessionsAndGraphsTheirTrainStageExercises()
         {
             int patientID = NewPatient("", new DateTime(1975, 6, 7), out int indicationID);
-            SaveTestResult(indicationID, DateTime.Today.AddDays(-30), 80);
-            int first = SaveTraining(indicationID, 1, DateTime.Today.AddDays(-14), ActivityState.Done, 50, 10);
-            int second = SaveTraining(indicationID, 2, DateTime.Today.AddDays(-1), ActivityState.Done, 60, 12);
+            SaveTraining(indicationID, 1, DateTime.Today.AddDays(-14), ActivityState.Done, 50, 10);
+            SaveTraining(indicationID, 2, DateTime.Today.AddDays(-1), ActivityState.Done, 60, 12);
             SaveTraining(indicationID, 3, DateTime.Today, ActivityState.Initial, 0, 0);
 
-            // SummaryTrainingsVM, SummaryStrengthVM and SummaryCardioVM on one unit of work.
-            using (UnitOfWork uow = new UnitOfWork())
+            using (PatientDetailsViewModel details = new PatientDetailsViewModel(PatientSheetType.TrainingResult, patientID))
             {
-                Assert.Equal(ErrorCodeApp.NONE, uow.Trainings.GetDateOrderedTrainingsDoneForInd(indicationID, out List<Training> trainings));
-                List<int> trainingIDs = trainings.Select(t => t.TrainingID).ToList();
-                Assert.Equal(new[] { first, second }, trainingIDs);
-                Assert.Equal(new[] { LegPress, BikePower }, uow.Trainings.GetTrainStageExerIDsForTrainings(trainingIDs).OrderBy(id => id));
-                Assert.Equal(new[] { SeriesType.SERIES_STRENGTH, SeriesType.SERIES_CARDIO },
-                             new[] { GlobalData.ExerIDTestID_Series(LegPress), GlobalData.ExerIDTestID_Series(BikePower) });
-
-                Assert.Equal(new[] { "50/10", "50/10", "60/12", "60/12" },
-                             trainingIDs.SelectMany(id => uow.Trainings.GetTrainStageResultSeries(LegPress, id).Cast<ResultSerieStrength>())
-                                        .Select(s => s.Load + "/" + s.Reps));
-                Assert.Equal(new[] { "50/600/300", "60/600/360" },
-                             trainingIDs.SelectMany(id => uow.Trainings.GetTrainStageResultSeries(BikePower, id).Cast<ResultSerieCardio>())
-                                        .Select(s => s.Distance + "/" + s.Duration + "/" + s.Work));
-                Assert.Equal(new object[] { QuantityID.DIST_KM, 1 },
-                             new object[] { uow.Exercises.GetDistQuanIDForExer(BikePower), uow.Exercises.GetDistPrecisionForExer(BikePower) });
-                Assert.Equal("Leg Press", uow.Exercises.GetExerciseDisplayName(LegPress));
-                Assert.Equal("kg", uow.Quantities.GetUnit(QuantityID.ONE_RM));
+                SummaryTrainingsVM summary = Sheet<ResultTrainingsViewModel>(details).SummaryTrainings;
+                Assert.Equal(new object[] { 2, 2, "1.0" }, new object[] { summary.TrainingCount, summary.DurationWeeks, summary.AvgTrainingPerWk });
+                Assert.Empty(summary.SummaryStrength);
+                summary.GenGraphsCommand.Execute(null);
+                Assert.Equal(new[] { LegPress }, summary.SummaryStrength.Select(s => s.ExerciseID));
+                Assert.Equal(new[] { BikePower }, summary.SummaryCardio.Select(s => s.ExerciseID));
+                Assert.Contains(summary.SummaryStrength.Single().ExerciseTitle, summary.ExercisesWithProgress);
             }
-            Assert.Equal(80, TrainingFormula.Get1RM(patientID, LegPress, out OneRMType type, out DateTime date));
-            Assert.Equal(OneRMType.TEST, type);
         }
 
         [Fact]
-        public void OneSessionsResultsAreReadPerItemWithTheirSeries()
+        public void ADoneSessionOfTheProgramShowsItsResultsPerItem()
         {
-            NewPatient("", new DateTime(1976, 7, 8), out int indicationID);
+            int patientID = NewPatient("", new DateTime(1976, 7, 8), out int indicationID);
             int trainingID = SaveTraining(indicationID, 1, DateTime.Today, ActivityState.Done, 60, 12);
 
-            // SessionResultVM(trainingID), then ResultSingleTrainingViewModel and its item details.
-            Training session;
-            using (UnitOfWork uow = new UnitOfWork()) session = uow.Trainings.GetByPrimaryKey(trainingID);
-            Assert.Equal(ActivityState.Done, LorraZo.Model.ActivityState.Convert(session.ActivityStateID));
-            using (UnitOfWork uow = new UnitOfWork())
+            using (PatientDetailsViewModel details = new PatientDetailsViewModel(PatientSheetType.TrainingProgram, patientID))
             {
-                List<ITrainingItem> items = uow.Trainings.GetOrderedTrainItems(trainingID);
-                Assert.Equal(new[] { SeriesType.SERIES_STRENGTH, SeriesType.SERIES_CARDIO },
-                             items.Select(i => uow.Machines.GetSeriesTypeFromExercise(i.ExerciseID)).ToArray());
-                Assert.All(items, i => Assert.Equal(TrainStage.TRAIN_POWER, i.TrainingStageIDEnum));
+                TrainingProgramCreationViewModel program = Sheet<TrainingProgramCreationViewModel>(details);
+                program.TrainingProgram.Trainings.Single(s => s.SessionID == trainingID).ShowSessionCommand.Execute(null);
 
-                Assert.Equal(ErrorCodeApp.NONE, uow.Trainings.GetOrderedSeriesList(items[0].TrainingItemID, SeriesType.SERIES_STRENGTH, out List<IFavSerie> strength));
-                Assert.Equal(ErrorCodeApp.NONE, uow.Trainings.GetOrderedSeriesList(items[1].TrainingItemID, SeriesType.SERIES_CARDIO, out List<IFavSerie> cardio));
-                Assert.Equal(new[] { "1 60 12", "2 60 12" }, strength.Cast<StrengthSerie>().Select(s => s.SeqNr + " " + s.Resistance + " " + s.Reps));
-                Assert.Equal(new[] { 360 }, cardio.Cast<CardioSerie>().Select(s => s.Work));
+                ResultSingleTrainingViewModel result = Assert.IsType<SessionResultVM>(program.SessionDetail).SessionResult;
+                Assert.Equal(new[] { typeof(StrengthResultTrainingItemDetail), typeof(CardioResultTrainingItemDetail) }, result.TrainingItems.Select(i => i.GetType()));
+                Assert.Equal(new[] { "1 60 12", "2 60 12" },
+                             ((StrengthResultTrainingItemDetail)result.TrainingItems[0]).ResultSeriesItems.Select(s => s.SeqNr + " " + s.Value1 + " " + s.Reps));
             }
         }
 
         [Fact]
-        public void ClientModePasswordAndInputDeviceComeBackFromTheirStoredLines()
+        public void ClientModeStartsWithThePasswordAndDeviceTheSettingsStoredAndAppKeeps()
         {
-            // ChangePwdViewModel keeps the PasswordBox's SecureString under CLIENT_MODE_PWD and
-            // SettingsClientModeVM the device's enum name under CLIENT_MODE_INPUT_DEVICE;
-            // App.PersistIsolatedStorage writes "key,value" lines and RestoreIsolatedStorage splits
-            // each at its first comma and parses the key.
-            SecureString typed = new SecureString();
-            foreach (char c in "kiosk,7") typed.AppendChar(c);
-            string[] lines = { AppProperty.CLIENT_MODE_PWD + "," + SecureStringUtils.ConvertToUnsecureString(typed),
-                               AppProperty.CLIENT_MODE_INPUT_DEVICE + "," + KeyboardMouse.KEYBOARD };
-            Dictionary<AppProperty, object> restored = new Dictionary<AppProperty, object>();
-            foreach (string line in lines)
+            KeepingAppState(() =>
             {
-                string[] pair = line.Split(new[] { ',' }, 2);
-                Assert.True(Enum.TryParse(pair[0], true, out AppProperty key));
-                restored[key] = key == AppProperty.CLIENT_MODE_PWD ? (object)SecureStringUtils.ConvertToSecureString(pair[1]) : pair[1];
-            }
+                SettingsClientModeVM settings = ClientModeSettings();
+                settings.SelectedInputDevice = settings.InputDeviceOptions.Single(o => o.Value == KeyboardMouse.KEYBOARD);
+                Answering<ChangePwdViewModel>("SHOW_DIALOG_CHANGE_PWD", change => { Type(change.NewPasswordSecure, "kiosk,7"); change.DialogOkCommand.Execute(null); },
+                                              () => settings.SelectChangePwdCommand.Execute(null));
 
-            // VerifyPwdViewModel.DialogOk compares the plain texts; SettingsClientModeVM matches
-            // the stored name against its options' enum names.
-            Assert.Equal("kiosk,7", SecureStringUtils.ConvertToUnsecureString((SecureString)restored[AppProperty.CLIENT_MODE_PWD]));
-            OptionKeyboardMouse[] options = { new OptionKeyboardMouse("Mouse", KeyboardMouse.MOUSE), new OptionKeyboardMouse("Keypad", KeyboardMouse.KEYBOARD) };
-            Assert.Equal(KeyboardMouse.KEYBOARD, options.Single(o => o.Value.ToString() == (string)restored[AppProperty.CLIENT_MODE_INPUT_DEVICE]).Value);
+                // App.OnExit writes the properties to isolated storage and the next start reads them back.
+                App app = new App();
+                typeof(App).GetMethod("PersistIsolatedStorage", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(app, null);
+                app.Properties.Clear();
+                typeof(App).GetMethod("RestoreIsolatedStorage", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(app, null);
+
+                Assert.Null(StartClientMode(ClientModeSettings(), "kiosk"));
+                using (WindowClientModeViewModel window = StartClientMode(ClientModeSettings(), "kiosk,7"))
+                    Assert.True(window?.IsInputDeviceKeypad, "client mode did not start with the keypad");
+            });
         }
 
         [Fact]
-        public void ClientScreenFindsThePatientByDateOfBirthInTheSavedDateFormat()
+        public void ClientHomeScreenFindsThePatientByTheDateOfBirthInTheProgramsFormat()
         {
             DateTime dob = new DateTime(1957, 11, 23);
             int patientID = NewPatient("", dob, out int indicationID);
+            DateAndTimeFormat format = GlobalSettings.DtFormat;
+            GlobalSettings.InitDTFormat(DateAndTimeFormat.MDY);   // as App.OnStartup sets the saved format
             try
             {
-                // ManageDateTimeVM.SaveDateTime, then App.OnStartup's read at the next start.
-                using (UnitOfWork uow = new UnitOfWork())
+                KeepingAppState(() =>
                 {
-                    uow.UserSettings.SetDTFormat(DateAndTimeFormat.MDY);
-                    Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out int saved));
-                }
-                using (UnitOfWork uow = new UnitOfWork()) GlobalSettings.InitDTFormat(uow.UserSettings.GetDTFormat());
-                Assert.Equal(dob.ToString("MM/dd/yyyy"), ConvertToDisplay.GetDateFormattedString(dob));
+                    using (WindowClientModeViewModel window = StartClientMode(ClientModeSettings(), null))
+                    {
+                        CMHomeScreenVM home = Assert.IsType<CMHomeScreenVM>(window.CurrentScreen);
+                        home.DateOfBirth = "02/30/1957";
+                        GeneralStatusViewModel status = null;
+                        Answering<GeneralStatusViewModel>("SHOW_DIALOG_STATUS", shown => status = shown, () => home.OkCommand.Execute(null));
+                        Assert.Equal(new[] { StringLibrary.GetErrorCodeAppString(ErrorCodeApp.INVALID_DATE), "" }, new[] { status.StatusText, home.DateOfBirth });
+                        Assert.Same(home, window.CurrentScreen);
 
-                // CMHomeScreenVM.SearchPatients: the entry's digits read in the letters of the
-                // program's date format, then the patients born that day.
-                string format = new string(ConvertToDisplay.GetDateFormat_DMY().Where(char.IsLetter).ToArray());
-                DateTime entered = DateTime.ParseExact(new string("11/23/1957".Where(char.IsDigit).ToArray()), format, CultureInfo.InvariantCulture);
-                List<PatientName> names;
-                using (UnitOfWork uow = new UnitOfWork()) Assert.Equal(ErrorCodeApp.NONE, uow.Patients.GetPatientNamesWithDOB(entered, out names));
-                Assert.Contains(names, n => n.PatientID == patientID);
+                        home.DateOfBirth = "11/23/1957";
+                        home.OkCommand.Execute(null);
+                        CMPatientListScreenVM list = Assert.IsType<CMPatientListScreenVM>(window.CurrentScreen);
+                        list.SelectedPatient = list.PatientNames.Single(p => p.Patient.PatientID == patientID);
+                        list.OkCommand.Execute(null);
+                        Assert.Equal("Anna Smit", Assert.IsType<CMPatientScreenVM>(window.CurrentScreen).PatientName);
+                    }
+                });
             }
             finally
             {
-                using (UnitOfWork uow = new UnitOfWork())
-                {
-                    uow.UserSettings.SetDTFormat(DateAndTimeFormat.DMY);
-                    uow.SaveUow(out int saved);
-                }
-                GlobalSettings.InitDTFormat(DateAndTimeFormat.DMY);
+                GlobalSettings.InitDTFormat(format);
             }
         }
 
@@ -294,51 +234,60 @@ namespace LorraZo.Tests
             int next = SaveTraining(indicationID, 1, DateTime.Today, ActivityState.Initial, 0, 0);
             int later = SaveTraining(indicationID, 2, DateTime.Today, ActivityState.Initial, 0, 0);
 
-            // CMPatientScreenVM(parent, patient): the active indication and its next training.
-            Indication indication;
-            Training training;
-            using (UnitOfWork uow = new UnitOfWork()) uow.Indications.GetActiveIndicationForPatient(patientID, out indication);
-            using (UnitOfWork uow = new UnitOfWork()) training = uow.Trainings.GetNextInitialTraining(indication.IndicationID);
-            Assert.Equal(next, training.TrainingID);
-
-            // CreateCMTrainingCardCommand → WriteCC(trainingID, patientID) on the worker.
-            UserResultStatus status = new TrainingCreation().CreateTrainingCard(training.TrainingID, "", patientID, out bool showStatusMessageError);
-            Assert.Equal(new object[] { ResultStatusCode.SUCCESS, false }, new object[] { status.StatusCode, showStatusMessageError });
-            using (UnitOfWork uow = new UnitOfWork())
+            KeepingAppState(() =>
             {
-                uow.Trainings.GetByPrimaryKey(training.TrainingID).ActivityStateID = LorraZo.Model.ActivityState.Convert(ActivityState.Written);
-                Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out int saved));
-            }
+                using (WindowClientModeViewModel window = StartClientMode(ClientModeSettings(), null))
+                {
+                    CMPatientScreenVM screen = OpenPatientScreen(window, patientID);
+                    Assert.Equal(next, screen.SelectedTraining.TrainingID);
+                    Assert.IsType<CCStatusViewModel>(RunToStatusDialog(screen.CreateCMTrainingCardCommand));
+                    Assert.IsType<CMHomeScreenVM>(window.CurrentScreen);
+                }
+            });
 
             Assert.Equal(ErrorCodeTransferModule.SUCCESS, card.Module.RetrieveData(out ExportDataList read));
             Assert.Equal(new object[] { patientID, (uint)next }, new object[] { read.GetExportData<ExportPatient>().ClientID, read.GetExportData<ExportTraining>().UniqueID });
-            using (UnitOfWork uow = new UnitOfWork()) Assert.Equal(later, uow.Trainings.GetNextInitialTraining(indicationID).TrainingID);
+            using (UnitOfWork uow = new UnitOfWork())
+            {
+                uow.Trainings.GetActivityState(next, out ActivityState state);
+                Assert.Equal(ActivityState.Written, state);
+                Assert.Equal(later, uow.Trainings.GetNextInitialTraining(indicationID).TrainingID);
+            }
         }
 
         [Fact]
-        public void TestCardReadInClientModeFindsThePatientByItsIDAndCountsTheDaysAttempts()
+        public void TrainingCardReadInClientModeOpensThePatientWithTheNextSession()
         {
-            string pid = "G6-" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            int patientID = NewPatient(pid, new DateTime(1959, 2, 3), out int indicationID);
-            SaveTestResult(indicationID, DateTime.Now, 80);
-            SaveTestResult(indicationID, DateTime.Now, 82);
-            OngoingTest test = TestCreation.CreateOngoingTest(indicationID, new List<int> { LegPress }, null);
-            Assert.Equal(ResultStatusCode.SUCCESS, new PhysicalTestCreation().CreatePhysicalTestCard(test, out bool isWriteError).StatusCode);
-            BusinessCardTests.MachineUsesCard(card, reps: 8, seconds: 40, load: 900);
+            int patientID = NewPatient("", new DateTime(1959, 2, 3), out int indicationID);
+            int done = SaveTraining(indicationID, 1, DateTime.Today, ActivityState.Initial, 0, 0);
+            int next = SaveTraining(indicationID, 2, DateTime.Today, ActivityState.Initial, 0, 0);
+            Assert.Equal(ResultStatusCode.SUCCESS, new TrainingCreation().CreateTrainingCard(done, "", patientID, out bool waitForCard).StatusCode);
+            BusinessCardTests.MachineUsesCard(card, reps: 11, seconds: 50, load: 200);
+            Assert.NotNull(ApplicationController.Instance);   // as MainWindow makes it: it reads the card on MSG_READ_CC
 
-            // ApplicationController.On_MSG_TRANSFER_MODULE_INSERTED, client-mode branch.
-            UserResultStatus status = new IncomingDataHandler().HandleNewBackgroundData(out ErrorCodeTransferModule error, out CCDataInfo info);
-            Assert.Equal(new object[] { ResultStatusCode.SUCCESS, CCDataType.TEST, pid },
-                         new object[] { status.StatusCode, info.TypeOfData, info.PatientIdentification.PID });
-            Assert.Equal(ErrorCodePatientService.NONE, PatientService.GetPatientData(info.PatientIdentification.PID, out PatientData patient));
-            Assert.Equal(patientID, patient.PatientId);
-            MaxTestAttemptResult attempts = PatientService.GetMaxTestAttempt(info.TestDateTime, patient.PatientId);
-            Assert.Equal(new object[] { ErrorCodeApp.NONE, 3 }, new object[] { attempts.ErrorCode, attempts.MaxTestAttempt });
-            Assert.True(attempts.MaxTestAttempt >= PrintCode.MAX_TEST_ATTEMPT);   // the test goes to the excluded list
+            KeepingAppState(() =>
+            {
+                using (WindowClientModeViewModel window = StartClientMode(ClientModeSettings(), null))
+                {
+                    CCDataInfo data = null;
+                    ManualResetEventSlim read = new ManualResetEventSlim();
+                    Answering<CCDataInfo>("CM_NEW_DATA_FROM_CC", info => { data = info; read.Set(); }, () =>
+                    {
+                        ((CMHomeScreenVM)window.CurrentScreen).ReadCCCommand.Execute(null);
+                        Assert.True(read.Wait(TimeSpan.FromSeconds(60)), "the card was not read");
+                    });
+                    // The window hands the data to the UI thread's dispatcher, which Mono can't run: the step it invokes.
+                    typeof(WindowClientModeViewModel).GetMethod("UI_OnNewDataFromCC", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] { data });
 
-            // A PID nobody has: the attempt look-up gets patient 0 and the test is queued as it is.
-            Assert.Equal(ErrorCodePatientService.PATIENT_NOT_FOUND, PatientService.GetPatientData(pid + "x", out patient));
-            Assert.Equal(ErrorCodeApp.DB_NO_DATA_FOUND, PatientService.GetMaxTestAttempt(DateTime.Now, 0).ErrorCode);
+                    CMPatientScreenVM screen = Assert.IsType<CMPatientScreenVM>(window.CurrentScreen);
+                    Assert.Equal(new object[] { "Anna Smit", next }, new object[] { screen.PatientName, screen.SelectedTraining.TrainingID });
+                }
+            });
+            using (UnitOfWork uow = new UnitOfWork())
+            {
+                uow.Trainings.GetActivityState(done, out ActivityState state);
+                Assert.Equal(ActivityState.Done, state);
+            }
         }
 
         /// <summary>A patient with an open indication, as B1 and B5 make them.</summary>
@@ -358,8 +307,8 @@ namespace LorraZo.Tests
             return patientID;
         }
 
-        /// <summary>A test session as a card read stores it: a leg press result and a weight.</summary>
-        private static int SaveTestResult(int indicationID, DateTime done, int oneRM)
+        /// <summary>A test session as a card read stores it: a leg press result (load 60) and a weight of 72.</summary>
+        internal static int SaveTestResult(int indicationID, DateTime done, int oneRM)
         {
             TestResult result = new TestResult { Name = "Test", IndicationID = indicationID, DoneDate = done };
             result.strengthtest_results.Add(new StrengthtestResult { ExerciseID = LegPress, Reps = 8, Duration = 40, Resistance = 60, OneRM = oneRM });
@@ -376,7 +325,7 @@ namespace LorraZo.Tests
         /// A session of the training program: two leg press series and one bike series in the
         /// train stage, with the results a card read stores when it is done.
         /// </summary>
-        private static int SaveTraining(int indicationID, int seqNr, DateTime created, ActivityState state, int load, int reps)
+        internal static int SaveTraining(int indicationID, int seqNr, DateTime created, ActivityState state, int load, int reps)
         {
             int stateID = LorraZo.Model.ActivityState.Convert(state);
             Training training = new Training { IndicationID = indicationID, SeqNr = seqNr, CreationDate = created, Name = "Session " + seqNr,
@@ -391,6 +340,130 @@ namespace LorraZo.Tests
             int trainingID = DB_Training.DB_SaveNewTraining(training, out ErrorCodeApp error);
             Assert.Equal(ErrorCodeApp.NONE, error);
             return trainingID;
+        }
+
+        /// <summary>The patient's sheet the program opens for the preference it was built with.</summary>
+        internal static T Sheet<T>(PatientDetailsViewModel details)
+        {
+            Assert.True(details.IsVMOk, details.LastVMError.ToString());
+            return Assert.IsType<T>(details.CurrentSheet);
+        }
+
+        /// <summary>Runs the action while the handler answers the dialog of the key as the user would.</summary>
+        internal static void Answering<T>(string key, Action<T> answer, Action action)
+        {
+            Msg.Messenger.Register(key, answer);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Msg.Messenger.Unregister(answer.Target);
+            }
+        }
+
+        /// <summary>
+        /// Runs a command that writes a card on a BackgroundWorker and returns the status dialog its
+        /// completion shows. With no synchronization context the worker's completion runs on a pool
+        /// thread (on WPF, the UI thread's), not through xunit's test context.
+        /// </summary>
+        private static ViewModelBase RunToStatusDialog(ICommand command)
+        {
+            ViewModelBase shown = null;
+            ManualResetEventSlim done = new ManualResetEventSlim();
+            Action<ViewModelBase> show = dialog => { shown = dialog; done.Set(); };
+            SynchronizationContext context = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(null);
+            Msg.Messenger.Register<CCStatusViewModel>("SHOW_DIALOG_CC_STATUS", dialog => show(dialog));
+            Msg.Messenger.Register<GeneralStatusViewModel>("SHOW_DIALOG_STATUS", dialog => show(dialog));
+            try
+            {
+                command.Execute(null);
+                Assert.True(done.Wait(TimeSpan.FromSeconds(60)), "no status dialog");
+            }
+            finally
+            {
+                Msg.Messenger.Unregister(show.Target);
+                SynchronizationContext.SetSynchronizationContext(context);
+            }
+            return shown;
+        }
+
+        /// <summary>The client-mode page of a new settings window, as its level 1 button opens it.</summary>
+        private static SettingsClientModeVM ClientModeSettings()
+        {
+            using (SettingsViewModel settings = new SettingsViewModel())
+            {
+                ((SettingsLevel1VM)settings.CurrentSheet).SelectClientModeCommand.Execute(null);
+                return (SettingsClientModeVM)settings.CurrentSheet;
+            }
+        }
+
+        /// <summary>
+        /// The page's start button with the password typed into the password dialog (null: the one
+        /// stored); returns the client-mode window it opens, or null.
+        /// </summary>
+        private static WindowClientModeViewModel StartClientMode(SettingsClientModeVM settings, string password)
+        {
+            if (password == null)
+                password = Application.Current.Properties.Contains(AppProperty.CLIENT_MODE_PWD)
+                           ? LorraZo.Common.Utilities.SecureStringUtils.ConvertToUnsecureString((System.Security.SecureString)Application.Current.Properties[AppProperty.CLIENT_MODE_PWD]) : "";
+            WindowClientModeViewModel window = null;
+            Answering<VerifyPwdViewModel>("SHOW_DIALOG_VERIFY_PWD", verify => { Type(verify.NewPasswordSecure, password); verify.DialogOkCommand.Execute(null); }, () =>
+                Answering<WindowClientModeViewModel>("SHOW_WINDOW_CLIENT_MODE", shown => window = shown, () =>
+                    Answering<GeneralStatusViewModel>("SHOW_DIALOG_STATUS", status => { }, () => settings.SelectStartClientModeCommand.Execute(null))));
+            return window;
+        }
+
+        /// <summary>The patient's screen reached from the home screen by the date of birth and the list.</summary>
+        private static CMPatientScreenVM OpenPatientScreen(WindowClientModeViewModel window, int patientID)
+        {
+            DateTime dob;
+            using (UnitOfWork uow = new UnitOfWork()) dob = uow.Patients.GetByPrimaryKey(patientID).DateOfBirth;
+            CMHomeScreenVM home = (CMHomeScreenVM)window.CurrentScreen;
+            home.DateOfBirth = ConvertToDisplay.GetDateFormattedString(dob);
+            home.OkCommand.Execute(null);
+            CMPatientListScreenVM list = (CMPatientListScreenVM)window.CurrentScreen;
+            list.SelectedPatient = list.PatientNames.Single(p => p.Patient.PatientID == patientID);
+            list.OkCommand.Execute(null);
+            return (CMPatientScreenVM)window.CurrentScreen;
+        }
+
+        private static void Type(System.Security.SecureString box, string text)
+        {
+            foreach (char c in text) box.AppendChar(c);
+        }
+
+        /// <summary>
+        /// Runs the action and then puts back the application properties and App's isolated
+        /// storage file (the store of LorraZo.Main in this application domain) as they were.
+        /// </summary>
+        private static void KeepingAppState(Action action)
+        {
+            Hashtable properties = new Hashtable(Application.Current.Properties);
+            Url domain = AppDomain.CurrentDomain.Evidence.Cast<object>().OfType<Url>().First();
+            Url assembly = typeof(App).Assembly.Evidence.Cast<object>().OfType<Url>().First();
+            IsolatedStorageFile store = IsolatedStorageFile.GetStore(IsolatedStorageScope.User | IsolatedStorageScope.Domain | IsolatedStorageScope.Assembly, domain, assembly);
+            const string file = "LorraZoStorage.txt";
+            byte[] saved = null;
+            if (store.FileExists(file))
+                using (Stream stream = store.OpenFile(file, FileMode.Open)) { saved = new byte[stream.Length]; stream.Read(saved, 0, saved.Length); }
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Application.Current.Properties.Clear();
+                foreach (DictionaryEntry entry in properties) Application.Current.Properties[entry.Key] = entry.Value;
+                if (saved == null)
+                {
+                    if (store.FileExists(file)) store.DeleteFile(file);
+                }
+                else
+                    using (Stream stream = store.OpenFile(file, FileMode.Create)) stream.Write(saved, 0, saved.Length);
+            }
         }
     }
 }

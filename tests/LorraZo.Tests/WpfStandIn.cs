@@ -29,7 +29,11 @@ namespace System.Windows {
         static readonly IDictionary properties = new Hashtable();   // one program: App's and Current's
         public static Application Current { get { return current; } }
         public IDictionary Properties { get { return properties; } }
+        protected virtual void OnStartup(StartupEventArgs e) { }   // App overrides both
+        protected virtual void OnExit(ExitEventArgs e) { }
     }
+    public class StartupEventArgs : EventArgs { }
+    public class ExitEventArgs : EventArgs { }
     public class Window { }
 }
 namespace System.Windows.Data {
