@@ -4,10 +4,9 @@
  * there. For the tests, stand-in assemblies holding only what those view models touch are compiled
  * and handed to the runtime when it asks for them: an Application whose Current has Properties
  * (without UI_DISPATCHER in them the code's dispatcher branches are skipped) and the two methods
- * App overrides, a bare Window, a
- * CollectionViewSource whose default view filters, sorts and keeps a current item over the source
- * list, a CommandManager and a bare BitmapImage (the tiles' icon type; no icon file exists here, so
- * none is decoded). On Windows the real assemblies load and this resolver is never asked.
+ * App overrides, a bare Window, a CollectionViewSource whose default view filters, sorts and keeps a
+ * current item over the source list, a CommandManager and a bare BitmapImage (the tiles' icon type;
+ * no icon file exists here, so none is decoded). On Windows the real assemblies load and this resolver is never asked.
  */
 using System;
 using System.CodeDom.Compiler;
