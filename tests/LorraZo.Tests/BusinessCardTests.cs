@@ -50,12 +50,10 @@ namespace LorraZo.Tests
             int trainingID = SaveTraining(0);
             card.InsertWrittenCard();
             byte[] before = card.CardBytes();
-            Answer answer = new Answer();
-            Msg.Messenger.Register<DialogQuestion>("SHOW_DIALOG_QUESTION", answer.OnQuestion);
+            QuestionAnswers answer = new QuestionAnswers(DialogQuestionResult.BUTTON2);
             try
             {
                 bool waitForCard;
-                answer.Result = DialogQuestionResult.BUTTON2;
                 UserResultStatus status = new TrainingCreation().CreateTrainingCard(trainingID, "Quick", 0, out waitForCard);
                 Assert.Equal(new object[] { ResultStatusCode.ERROR, Strings.ErrApp_Cancel, false, DialogQuestionType.CC_OVERWRITE },
                              new object[] { status.StatusCode, status.StatusMsg, waitForCard, answer.Asked.QuestionType });
@@ -71,7 +69,7 @@ namespace LorraZo.Tests
             }
             finally
             {
-                Msg.Messenger.Unregister(answer);
+                answer.Dispose();
                 card.InsertBlankCard();
             }
         }
@@ -79,7 +77,7 @@ namespace LorraZo.Tests
         [Fact]
         public void MachineResultsOnATestCardBecomeATestResultAndTheCardIsFormatted()
         {
-            NewPatient(out int indicationID);
+            ResultsClientModeJobsTests.NewPatient("", new DateTime(1980, 3, 1), out int indicationID);
             OngoingTest test = NewTest(indicationID);
             Assert.Equal(ResultStatusCode.SUCCESS, new PhysicalTestCreation().CreatePhysicalTestCard(test, out bool waitForCard).StatusCode);
             MachineUsesCard(reps: 8, seconds: 40, load: 900);
@@ -105,7 +103,7 @@ namespace LorraZo.Tests
         [Fact]
         public void ResultsOfAnAnonymousTestAreLinkedToThePatientTheUserPicks()
         {
-            int patientID = NewPatient(out int indicationID);
+            int patientID = ResultsClientModeJobsTests.NewPatient("", new DateTime(1980, 3, 1), out int indicationID);
             Assert.Equal(ResultStatusCode.SUCCESS, new PhysicalTestCreation().CreatePhysicalTestCard(NewTest(0), out bool waitForCard).StatusCode);
             MachineUsesCard(reps: 6, seconds: 30, load: 700);
             Link link = new Link { PatientID = patientID };
@@ -131,7 +129,7 @@ namespace LorraZo.Tests
         [Fact]
         public void MachineResultsOnATrainingCardAreStoredOnThePatientsTraining()
         {
-            int patientID = NewPatient(out int indicationID);
+            int patientID = ResultsClientModeJobsTests.NewPatient("", new DateTime(1980, 3, 1), out int indicationID);
             int trainingID = SaveTraining(indicationID);
             Assert.Equal(ResultStatusCode.SUCCESS, new TrainingCreation().CreateTrainingCard(trainingID, "", patientID, out bool waitForCard).StatusCode);
             MachineUsesCard(reps: 11, seconds: 50, load: 200);
@@ -157,7 +155,7 @@ namespace LorraZo.Tests
         [Fact]
         public void CardsWithoutNewDataOfAnUnknownPatientOrCorruptAreNotStored()
         {
-            int patientID = NewPatient(out int indicationID);
+            int patientID = ResultsClientModeJobsTests.NewPatient("", new DateTime(1980, 3, 1), out int indicationID);
             int trainingID = SaveTraining(indicationID);
             ErrorCodeTransferModule error;
             CCDataInfo info;
@@ -238,22 +236,6 @@ namespace LorraZo.Tests
             return trainingID;
         }
 
-        private static int NewPatient(out int indicationID)
-        {
-            ErrorCodeApp error;
-            int patientID = DB_Patient.SaveNewPatient(new Patient { FirstName = "Card", Surname = "Tester", Gender = 1, Height = 170, Weight = 65,
-                                                                    DateOfBirth = new DateTime(1980, 3, 1), CreationDate = DateTime.Now }, out error);
-            Assert.Equal(ErrorCodeApp.NONE, error);
-            using (UnitOfWork uow = new UnitOfWork())
-            {
-                Indication indication = new Indication { PatientID = patientID, CreationDate = DateTime.Now };
-                uow.Indications.Insert(indication);
-                Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out int saved));
-                indicationID = indication.IndicationID;
-            }
-            return patientID;
-        }
-
         private static OngoingTest NewTest(int indicationID)
         {
             OngoingTest test = new OngoingTest { Name = "Intake", IndicationID = indicationID, WrittenDate = DateTime.Now };
@@ -323,13 +305,6 @@ namespace LorraZo.Tests
         {
             public int PatientID;
             public void OnLink(UserInputGroup group) { group.Items.OfType<UserInputItem<int>>().Single(i => i.ItemType == UserInputItemName.PatientID).Value = PatientID; }
-        }
-
-        private class Answer
-        {
-            public DialogQuestionResult Result;
-            public DialogQuestion Asked;
-            public void OnQuestion(DialogQuestion question) { Asked = question; question.Result = Result; }
         }
     }
 }

@@ -175,12 +175,13 @@ namespace LorraZo.Tests
         public void Dispose() { Msg.Messenger.Unregister(Shown); }
     }
 
-    /// <summary>Answers the question dialogs (SHOW_DIALOG_QUESTION) asked while it is open.</summary>
+    /// <summary>Answers the question dialogs (SHOW_DIALOG_QUESTION) asked while it is open with Result.</summary>
     internal sealed class QuestionAnswers : IDisposable
     {
-        private readonly DialogQuestionResult result;
-        public QuestionAnswers(DialogQuestionResult result) { this.result = result; Msg.Messenger.Register<DialogQuestion>("SHOW_DIALOG_QUESTION", OnQuestion); }
-        private void OnQuestion(DialogQuestion question) { question.Result = result; }
+        public DialogQuestionResult Result;
+        public DialogQuestion Asked;
+        public QuestionAnswers(DialogQuestionResult result) { Result = result; Msg.Messenger.Register<DialogQuestion>("SHOW_DIALOG_QUESTION", OnQuestion); }
+        private void OnQuestion(DialogQuestion question) { Asked = question; question.Result = Result; }
         public void Dispose() { Msg.Messenger.Unregister(this); }
     }
 }

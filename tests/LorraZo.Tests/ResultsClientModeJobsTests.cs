@@ -290,7 +290,7 @@ namespace LorraZo.Tests
             }
         }
 
-        /// <summary>A patient with an open indication, as B1 and B5 make them.</summary>
+        /// <summary>A patient with an open indication on an injury, so the training and test sheets are offered.</summary>
         internal static int NewPatient(string customID, DateTime dateOfBirth, out int indicationID)
         {
             Patient patient = PatientSettingsTests.NewPatient(customID);

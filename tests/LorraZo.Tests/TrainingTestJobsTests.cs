@@ -202,7 +202,7 @@ namespace LorraZo.Tests
         [Fact]
         public void C12_PatientsDraftIsKeptAndAddedToTheProgramWhereSessionsAreAddedCopiedAndDeleted()
         {
-            int patientID = NewPatient(out int indicationID);
+            int patientID = ResultsClientModeJobsTests.NewPatient("", new DateTime(1980, 5, 1), out int indicationID);
             using (Dialogs dialogs = new Dialogs())
             {
                 PatientDetailsViewModel patient = new PatientDetailsViewModel(PatientSheetType.Training, patientID);
@@ -322,7 +322,7 @@ namespace LorraZo.Tests
         [Fact]
         public void D6_PatientsDraftTestIsSavedAndReopened()
         {
-            int patientID = NewPatient(out int indicationID);
+            int patientID = ResultsClientModeJobsTests.NewPatient("", new DateTime(1980, 5, 1), out int indicationID);
             PatientDetailsViewModel patient = new PatientDetailsViewModel(PatientSheetType.PhysicalTest, patientID);
             PatientPhysicalTestCreationViewModel sheet = (PatientPhysicalTestCreationViewModel)patient.CurrentSheet;
             sheet.PhysicalTestOptions.SelectStrengthEquipCommand.Execute(null);
@@ -341,24 +341,6 @@ namespace LorraZo.Tests
         internal static string Tag()
         {
             return Guid.NewGuid().ToString("N").Substring(0, 8);
-        }
-
-        /// <summary>A patient with an open indication on an injury of its own, so the training and test sheets are offered.</summary>
-        internal static int NewPatient(out int indicationID)
-        {
-            int patientID = DB_Patient.SaveNewPatient(PatientSettingsTests.NewPatient(""), out ErrorCodeApp error);
-            Assert.Equal(ErrorCodeApp.NONE, error);
-            using (UnitOfWork uow = new UnitOfWork())
-            {
-                Injury injury = new Injury { Name = "Knee " + Tag() };
-                uow.Injuries.Insert(injury);
-                Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out int saved));
-                Indication indication = new Indication { PatientID = patientID, CreationDate = DateTime.Today, Remarks = "", InjuryID = injury.InjuryID };
-                uow.Indications.Insert(indication);
-                Assert.Equal(ErrorCodeApp.NONE, uow.SaveUow(out saved));
-                indicationID = indication.IndicationID;
-            }
-            return patientID;
         }
 
         /// <summary>
@@ -611,7 +593,7 @@ namespace LorraZo.Tests
         [Fact]
         public void C12_NextSessionIsWrittenToThePatientsCardAndMarkedWritten()
         {
-            int patientID = TrainingTestJobsTests.NewPatient(out int indicationID);
+            int patientID = ResultsClientModeJobsTests.NewPatient("", new DateTime(1980, 5, 1), out int indicationID);
             using (TrainingTestJobsTests.Dialogs dialogs = new TrainingTestJobsTests.Dialogs())
             {
                 PatientDetailsViewModel patient = new PatientDetailsViewModel(PatientSheetType.Training, patientID);
@@ -638,7 +620,7 @@ namespace LorraZo.Tests
         [Fact]
         public void D5_PatientsTestIsCreatedForTheIndicationAndWrittenToTheCard()
         {
-            int patientID = TrainingTestJobsTests.NewPatient(out int indicationID);
+            int patientID = ResultsClientModeJobsTests.NewPatient("", new DateTime(1980, 5, 1), out int indicationID);
             using (TrainingTestJobsTests.Dialogs dialogs = new TrainingTestJobsTests.Dialogs())
             {
                 PatientPhysicalTestCreationViewModel sheet = (PatientPhysicalTestCreationViewModel)new PatientDetailsViewModel(PatientSheetType.PhysicalTest, patientID).CurrentSheet;
