@@ -298,6 +298,7 @@ namespace LorraZo.Upgrade
             mach.MachineID = machineID;
             mach.ShortName = machineShortName;
             mach.Name = machineLongName;
+            mach.Icon = "";              // no icon, as the GUI writes it
 
             // The category is what CreateExercise checks to choose the Force branch: SERIES_STRENGTH maps
             // to Amplitude and every other series type, cardio ones included, maps to Motion.
@@ -437,6 +438,7 @@ namespace LorraZo.Upgrade
             exer.ExerciseID = exerciseID;
             exer.ShortName = exerciseShortName;
             exer.Name = exerciseDescription;
+            exer.Icon = "";              // no icon, as the GUI writes it
             exer.DefaultTestResult = m_defaultForce;
             // Links the exercise to the machine already saved by the caller, so the machine row
             // exists before the exercise is inserted.

@@ -6,6 +6,7 @@ using System;
 using System.IO;
 using System.Linq;
 using LorraZo.DataAccess.Repositories;
+using LorraZo.Main.ViewModel;
 using LorraZo.Model;
 using LorraZo.Upgrade;
 using Xunit;
@@ -18,6 +19,7 @@ namespace LorraZo.Tests
     {
         public UpgradeTests()
         {
+            WpfStandIn.Install();
             DatabaseTests.Start();
         }
 
@@ -52,6 +54,15 @@ namespace LorraZo.Tests
                 Assert.Equal(new[] { "41 F_KG 5 150 5", "42 POWER_W 10 400 5" },
                              uow.MachineQuantities.GetAll().Where(q => q.MachineID == 41 || q.MachineID == 42).OrderBy(q => q.MachineID)
                                 .Select(q => string.Join(" ", q.MachineID, q.QuantityID, q.MinVal, q.MaxVal, q.Step)));
+            }
+
+            // The settings screen's equipment sheet lists the imported machines, with no icon.
+            using (SettingsViewModel screen = new SettingsViewModel())
+            {
+                screen.OnLevel3SheetSelected(SettingsLevel3.EQUIP);
+                ManageEquipVM equip = (ManageEquipVM)screen.CurrentSheet;
+                Assert.Equal("ROW ", equip.MachinesStrength.Where(m => m.MachineID == 41).Select(m => m.ShortName + " " + m.IconName).Single());
+                Assert.Equal("ERGO ", equip.MachinesCardio.Where(m => m.MachineID == 42).Select(m => m.ShortName + " " + m.IconName).Single());
             }
         }
 
