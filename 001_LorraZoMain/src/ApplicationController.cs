@@ -351,6 +351,12 @@ namespace LorraZo.Main
         /// </summary>
         public void GoToHomeViewModel()
         {
+            // Register the home view model for messages again if it was covered
+            if (this.CurrentPageViewModel != _pageViewModels[0])
+            {
+                _pageViewModels[0].ReregisterForMessages();
+            }
+
             // Set the CurrentPageViewModel            
             this.CurrentPageViewModel = _pageViewModels[0];
 
@@ -539,7 +545,7 @@ namespace LorraZo.Main
                         }
                         catch (Exception ex)
                         {
-
+                            ErrorLogFile.LogException(ex);
                         }
                     }
                 }
