@@ -29,8 +29,8 @@ namespace LorraZo.Main.UserControls
         public CMHomeScreen()
         {
             this.InitializeComponent();
-            // Registration happens only in the constructor, while Unloaded removes it, so an
-            // instance that is unloaded and loaded again does not get the message again.
+            // Unloaded removes this registration and Loaded makes it again, so an instance that
+            // is unloaded and loaded again still gets the message.
             Messenger.Register(MsgTypes.CLIENT_MODE_HOME_ACTIVE, OnCMHomeScreenActive);
         }
         #endregion
@@ -45,6 +45,8 @@ namespace LorraZo.Main.UserControls
 
         private void CMHome_Loaded(object sender, RoutedEventArgs e)
         {
+            Messenger.Unregister(this);
+            Messenger.Register(MsgTypes.CLIENT_MODE_HOME_ACTIVE, OnCMHomeScreenActive);
             try
             {
                 //regain focus after a couple of milli secs
