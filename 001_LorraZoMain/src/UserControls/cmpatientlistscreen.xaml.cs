@@ -36,12 +36,31 @@ namespace LorraZo.Main.UserControls
             Messenger.Register(
                 "CLIENT_MODE_PATIENT_LIST_ACTIVE",
                 new Action(OnCMPatientListScreenActive));
+            this.Loaded += CMPatientList_Loaded;
+        }
+
+        private void CMPatientList_Loaded(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                // Registers again when the control is loaded after an earlier Unloaded; existing
+                // registrations are removed first so the handler is never registered twice.
+                Messenger.Unregister(this);
+                Messenger.Register(
+                    "CLIENT_MODE_PATIENT_LIST_ACTIVE",
+                    new Action(OnCMPatientListScreenActive));
+            }
+            catch (Exception ex)
+            {
+                ErrorLogFile.LogRaw("*** Exception occurred in : " + this + " : CMPatientList_Loaded()");
+                ErrorLogFile.LogException(ex);
+            }
         }
 
         private void CMPatientList_Unloaded(object sender, RoutedEventArgs e)
         {
             // Removes this instance's message registrations, pairing with the registration made in
-            // the constructor.
+            // the constructor or on Loaded.
             Messenger.Unregister(this);
         }
 
