@@ -205,7 +205,7 @@ namespace LorraZo.Main.ViewModel
 
         bool CanCreateCMTrainingCard
         {
-            get { return !(_selectedTraining == null); }
+            get { return !(_selectedTraining == null) && !(bgWorker != null && bgWorker.IsBusy); }
         }
 
         void CreateCMTrainingCard()
@@ -214,7 +214,7 @@ namespace LorraZo.Main.ViewModel
             // the worker and completion handlers.
             Logger.ErrorLogFile.LogRaw("CreateCMTrainingCard ThreadID: " + Thread.CurrentThread.GetHashCode().ToString());
 
-            if (_selectedTraining == null)
+            if (_selectedTraining == null || (bgWorker != null && bgWorker.IsBusy))
                 return;
 
             // A new worker is built for each write rather than reused.
