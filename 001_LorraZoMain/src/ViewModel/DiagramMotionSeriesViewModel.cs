@@ -104,7 +104,7 @@ namespace LorraZo.Main.ViewModel
             int unterer_0_Wert = (int)(CANVAS_BORDER_TOP + ((double)_yAngleMax / (double)_yAngleTotal) * (double)canvasHeight);
             // The y axis covers the full angle height, and the horizontal line marks angle zero
             // rather than the bottom.
-            LineViewModel line = new LineViewModel(CANVAS_BORDER_LEFT, CANVAS_BORDER_TOP - 5, 0, CANVAS_BORDER_TOP + canvasHeight);
+            LineViewModel line = new LineViewModel(CANVAS_BORDER_LEFT, CANVAS_BORDER_TOP - 5, CANVAS_BORDER_LEFT, CANVAS_BORDER_TOP + canvasHeight);
             _angleLines.Add(line);
             line = new LineViewModel(CANVAS_BORDER_LEFT, unterer_0_Wert, CANVAS_BORDER_LEFT + CANVAS_WIDTH + CANVAS_BORDER_RIGHT - 5, unterer_0_Wert);
             _angleLines.Add(line);
