@@ -103,7 +103,7 @@ namespace LorraZo.Main.ViewModel
             {
                 foreach (ISeriesViewModel series in seriesList)
                 {
-                    double rectHeightCanvasAbs = (double)series.Quantity1Value / (double)_Q1Max * _canvasHeight;
+                    double rectHeightCanvasAbs = _Q1Max == 0 ? 0 : (double)series.Quantity1Value / (double)_Q1Max * _canvasHeight;
                     // Canvas y grows downwards, so the top is the baseline (CANVAS_BORDER_TOP +
                     // _canvasHeight) minus the bar height.
                     double rectHeightCanvasRel = CANVAS_BORDER_TOP + _canvasHeight - rectHeightCanvasAbs;
