@@ -25,7 +25,7 @@ namespace LorraZo.Main.ViewModel
         private readonly List<TestResult> _dbTestResults;
         private readonly Dictionary<int, int> _TestResultID_SeqNr;
         private readonly Dictionary<int, System.DateTime> _TestResultID_DoneDate;
-        private Dictionary<int, bool> _ExerciseID_IsInit;
+        private Dictionary<int, bool> _ExerciseID_IsInit = new Dictionary<int, bool>();
         /// <summary>
         /// Grows with each newly loaded exercise and holds the points of all of them together.
         /// </summary>
@@ -95,13 +95,13 @@ namespace LorraZo.Main.ViewModel
                 System.DateTime dd;
                 if (!_TestResultID_DoneDate.TryGetValue(t.TestResultID, out dd))
                 {
-                    return;
+                    continue;
                 }
 
                 int seqNr;
                 if (!_TestResultID_SeqNr.TryGetValue(t.TestResultID, out seqNr))
                 {
-                    return;
+                    continue;
                 }
 
                 // Date and sequence number are looked up by the result's TestResultID in the
