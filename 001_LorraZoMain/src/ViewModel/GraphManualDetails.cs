@@ -44,7 +44,7 @@ namespace LorraZo.Main.ViewModel
         {
             bool isInitialised;
 
-            if (!_ExtraID_IsInit.TryGetValue(extraTestID, out isInitialised))
+            if (_ExtraID_IsInit == null || !_ExtraID_IsInit.TryGetValue(extraTestID, out isInitialised))
             {
                 return;
             }
@@ -67,11 +67,11 @@ namespace LorraZo.Main.ViewModel
             {
                 if (!_TestResultID_DoneDate.TryGetValue(extraTestResult.TestResultID, out dateDone))
                 {
-                    return; // Cannot initialise
+                    continue; // Cannot place this result
                 }
                 if (!_TestResultID_SeqNr.TryGetValue(extraTestResult.TestResultID, out seqNr))
                 {
-                    return; // Cannot initialise
+                    continue; // Cannot place this result
                 }
 
                 GraphManual item = new GraphManual(extraTestResult) { DateDone = dateDone, SeqNr = seqNr };
@@ -81,7 +81,7 @@ namespace LorraZo.Main.ViewModel
                 }
             }
 
-            // Set only after every result was converted, so later calls for the same ID stop at
+            // Set only after the results were processed, so later calls for the same ID stop at
             // the check above instead of adding the same points a second time.
             _ExtraID_IsInit[extraTestID] = true;
         }
