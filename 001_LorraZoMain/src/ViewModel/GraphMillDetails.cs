@@ -81,13 +81,13 @@ namespace LorraZo.Main.ViewModel
                 // Each point needs both a done date and a sequence number from the lookups.
                 if (_TestResultID_DoneDate.TryGetValue(millRes.TestResultID, out testDateDone) == false)
                 {
-                    return;
+                    continue;
                 }
 
                 int testSeqNr;
                 if (_TestResultID_SeqNr.TryGetValue(millRes.TestResultID, out testSeqNr) == false)
                 {
-                    return;
+                    continue;
                 }
 
                 GraphMill dataItem = new GraphMill(millRes) { DateDone = testDateDone, SeqNr = testSeqNr };
