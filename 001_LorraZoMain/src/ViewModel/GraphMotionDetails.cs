@@ -26,7 +26,7 @@ namespace LorraZo.Main.ViewModel
         private readonly List<TestResult> _dbTestResults;
         private readonly Dictionary<int, int> _TestResultID_SeqNr;
         private readonly Dictionary<int, System.DateTime> _TestResultID_DoneDate;
-        private Dictionary<int, bool> _ExerciseID_IsInit;
+        private Dictionary<int, bool> _ExerciseID_IsInit = new Dictionary<int, bool>();
         /// <summary>
         /// Accumulates points for every exercise loaded so far; queries select one exercise out of
         /// it.
@@ -98,13 +98,13 @@ namespace LorraZo.Main.ViewModel
                 System.DateTime dd;
                 if (!_TestResultID_DoneDate.TryGetValue(t.TestResultID, out dd))
                 {
-                    return;
+                    continue;
                 }
 
                 int seqNr;
                 if (!_TestResultID_SeqNr.TryGetValue(t.TestResultID, out seqNr))
                 {
-                    return;
+                    continue;
                 }
 
                 // The date and sequence number come from the lookups under this result's
