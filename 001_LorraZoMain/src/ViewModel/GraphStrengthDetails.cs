@@ -20,7 +20,7 @@ namespace LorraZo.Main.ViewModel
         readonly List<TestResult> _dbTestResults;
         readonly Dictionary<int, int> _TestResultID_SeqNr;
         readonly Dictionary<int, System.DateTime> _TestResultID_DoneDate;
-        Dictionary<int, bool> _ExerciseID_IsInit;
+        Dictionary<int, bool> _ExerciseID_IsInit = new Dictionary<int, bool>();
 
         List<GraphStrength> _strengthItems;  // only to be filled if this ViewModel is in use.
 
@@ -71,6 +71,8 @@ namespace LorraZo.Main.ViewModel
                 .Where(r => r.ExerciseID == exerciseID).ToList();
 
             if (_StrengthTestResults == null) {return;}
+
+            _strengthItems.RemoveAll(i => i.ExerciseID == exerciseID);
 
             foreach (StrengthtestResult s in _StrengthTestResults)
             {
