@@ -83,6 +83,7 @@ private ExerciseDialogViewModel ExerciseDialog {
 public void ResetSelection() {
     _isSelected = false;
     _exerciseDialog = null;
+    this.OnPropertyChanged("IsSelected");
     }
   }
 }
