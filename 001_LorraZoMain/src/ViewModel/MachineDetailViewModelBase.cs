@@ -668,7 +668,7 @@ namespace LorraZo.Main.ViewModel
                 _selectedPause = value;
                 OnPropertyChanged("SelectedPause");
 
-                _seriesList.OnPauseChanged();
+                if (_seriesList != null) _seriesList.OnPauseChanged();
             }
         }
 
@@ -916,7 +916,7 @@ namespace LorraZo.Main.ViewModel
         {
             get
             {
-                return _seriesList.ContainsMultipleSeries;
+                return _seriesList != null && _seriesList.ContainsMultipleSeries;
             }
         }
 
@@ -924,7 +924,7 @@ namespace LorraZo.Main.ViewModel
         {
             get
             {
-                return _seriesList.TotalQ2String;
+                return _seriesList != null ? _seriesList.TotalQ2String : "";
             }
         }
 
@@ -1407,8 +1407,11 @@ namespace LorraZo.Main.ViewModel
 
             // Returns null if the item's pair is not among this machine's current exercises.
             _selectedQuantityCombo = GetQuantityComboFromIDs(item.SelectedQuantity1_ID, item.SelectedQuantity2_ID);
-            // Searched in the variant list built for the first pair during InitialiseOptions; a
-            // name not found there becomes an empty string.
+            _listExtraOption = (from e in _exerciseOptions
+                                where e.Quantity1ID == SelectedQuantity1_ID && e.Quantity2ID == SelectedQuantity2_ID
+                                orderby e.ExerciseID select e.Name).ToList();
+            // Searched in the variant list built for the item's pair; a name not found there
+            // becomes an empty string.
             _selectedExtraOption = GetExtraOptionFromName(item.SelectedExtraOption);
             _selectedPause = item.SelectedPause;
             _selectedTrainingBase = GetSelectedTrainingBase(TrainingBaseOptions, item.SelectedTrainingBaseValue);
