@@ -91,7 +91,7 @@ namespace LorraZo.Main.ViewModel
             }
             catch (Exception ex) { ErrorLogFile.LogException(ex); }
 
-            _tempCardioTestIconDir = _cardioTestIconDir + @"\Temp";
+            _tempCardioTestIconDir = _cardioTestIconDir.Length > 0 ? _cardioTestIconDir + @"\Temp" : "";
             // The temporary folder is made up front so children can copy icons into it; a failure
             // to create it is silently ignored.
             if (!Directory.Exists(_tempCardioTestIconDir))
