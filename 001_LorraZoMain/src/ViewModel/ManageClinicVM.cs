@@ -37,8 +37,8 @@ namespace LorraZo.Main.ViewModel
 	    /// <summary>
 	    /// If the load returns an error code, IsVMOk is set false and the constructor returns
 	    /// before the list and the input fields are created, so ReferClinics is null in that case.
-	    /// If the load throws, the exception is only logged, and construction goes on with an empty
-	    /// list and IsVMOk true.
+	    /// If the load throws, the exception is logged, IsVMOk is set false and the constructor
+	    /// returns in the same way.
 	    /// </summary>
 	    public ManageClinicVM(SettingsViewModel parent)
         {
@@ -65,13 +65,16 @@ namespace LorraZo.Main.ViewModel
             {
 
                 ErrorLogFile.LogException(ex);
+                IsVMOk = false;
+                LastVMError = ErrorCodeApp.GEN_EXCEPTION;
+                return;
             
             }
 
             // refer-clinic
             _referClinics = new ObservableCollection<ReferClinicViewModel>();
-            // The list is still built after a thrown load, because referClinic_list then stays
-            // null and this check skips the loop.
+            // If the load handed back no list, referClinic_list stays null and this check skips
+            // the loop.
             if (referClinic_list != null)
             {
                 foreach (ReferClinic n in referClinic_list)
