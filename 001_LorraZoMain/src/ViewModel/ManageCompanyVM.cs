@@ -107,8 +107,8 @@ namespace LorraZo.Main.ViewModel
             _companyInfo = null;
 
             #region Logos
-            // Errors while reading the settings are logged and construction carries on, leaving
-            // _companyInfo and _logoImageDir as they were before the failing call.
+            // Errors while reading the settings are logged and construction stops with IsVMOk
+            // false, leaving no temp folder set up.
             try
             {
                 _companyInfo = _UoW.UserSettings.GetCompanyInfo();
@@ -119,6 +119,9 @@ namespace LorraZo.Main.ViewModel
             catch (Exception ex)
             {
                 ErrorLogFile.LogException(ex);
+                IsVMOk = false;
+                LastVMError = ErrorCodeApp.GEN_EXCEPTION;
+                return;
             }
 
             // For example, a logo directory of Images\Logos gives Images\Logos\Temp.
@@ -167,7 +170,7 @@ namespace LorraZo.Main.ViewModel
             _iconChanged = false;
             #endregion // logos
 
-            // Always true once the constructor finishes; errors caught above are only logged.
+            // True once the constructor gets this far; a settings read error above returns early.
             IsVMOk = true;
 
         }   // constructor
