@@ -279,8 +279,8 @@ namespace LorraZo.Main.ViewModel
         {
             try
             {
-                FolderBrowserDialog browseDlg = new FolderBrowserDialog();
-
+                using (FolderBrowserDialog browseDlg = new FolderBrowserDialog())
+                {
                 browseDlg.Description = StringResource.Strings.Button_SelectBackupFolder;
                 browseDlg.SelectedPath = selectedPath;
 
@@ -290,6 +290,7 @@ namespace LorraZo.Main.ViewModel
                     return browseDlg.SelectedPath;
                 else
                     return "";
+                }
 
             }
             catch (Exception e)
