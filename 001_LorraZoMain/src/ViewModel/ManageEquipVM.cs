@@ -68,8 +68,9 @@ namespace LorraZo.Main.ViewModel
                 ErrorLogFile.LogException(exc);
             }
 
-            // The temp folder is always a Temp subfolder of the master icon directory.
-            _tempMachineIconDir = _machineIconDir + "\\Temp";
+            // The temp folder is a Temp subfolder of the master icon directory, and stays empty
+            // when the master directory could not be read.
+            _tempMachineIconDir = string.IsNullOrEmpty(_machineIconDir) ? "" : _machineIconDir + "\\Temp";
 
             if (!Directory.Exists(_tempMachineIconDir))
             {
