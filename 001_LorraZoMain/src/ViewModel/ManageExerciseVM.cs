@@ -82,7 +82,7 @@ namespace LorraZo.Main.ViewModel
 
             // Temp holds icon files picked while editing until SaveExercise copies them into the
             // icon folder; Dispose deletes the folder together with its contents.
-            _tempExerciseIconDir = _exerciseIconDir + "\\" + "Temp";
+            _tempExerciseIconDir = (null != _exerciseIconDir) ? _exerciseIconDir + "\\" + "Temp" : null;
             if (!System.IO.Directory.Exists(_tempExerciseIconDir))
             {
                 try
