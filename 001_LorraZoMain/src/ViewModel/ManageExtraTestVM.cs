@@ -56,8 +56,8 @@ namespace LorraZo.Main.ViewModel
 
             List<ExtraTest> extraTests = null;
 
-            // A failing load is only logged: the list stays empty and IsVMOk is still set to true
-            // below.
+            // A failing load is logged and IsVMOk is set to false, so the sheet is not used with
+            // missing data.
             try
             {
                 extraTests = _UoW.ExtraTests.GetAllExtraTests();
@@ -65,6 +65,13 @@ namespace LorraZo.Main.ViewModel
             catch (Exception ex)
             {
                 ErrorLogFile.LogException(ex);
+            }
+            // GetAllExtraTests gives null on a failed load; an empty table gives an empty list.
+            if (extraTests == null)
+            {
+                this.IsVMOk = false;
+                this.LastVMError = ErrorCodeApp.EF_CONNECT_FAIL;
+                return;
             }
 
             _extraTests = new ObservableCollection<ExtraViewModel>();
