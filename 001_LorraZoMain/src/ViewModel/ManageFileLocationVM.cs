@@ -587,20 +587,22 @@ namespace LorraZo.Main.ViewModel
         {
             try
             {
-                FolderBrowserDialog fbDialog = new FolderBrowserDialog();
-                // Set the help text description for the FolderBrowserDialog.
-                fbDialog.Description = title;
-                // Preselects the given folder so the browse opens there.
-                fbDialog.SelectedPath = selectedPath;
-
-                DialogResult dResult = fbDialog.ShowDialog();
-                // Any result other than OK returns an empty string, which callers treat as
-                // "nothing chosen".
-                if (dResult == DialogResult.OK)
+                using (FolderBrowserDialog fbDialog = new FolderBrowserDialog())
                 {
-                    return fbDialog.SelectedPath;
+                    // Set the help text description for the FolderBrowserDialog.
+                    fbDialog.Description = title;
+                    // Preselects the given folder so the browse opens there.
+                    fbDialog.SelectedPath = selectedPath;
+
+                    DialogResult dResult = fbDialog.ShowDialog();
+                    // Any result other than OK returns an empty string, which callers treat as
+                    // "nothing chosen".
+                    if (dResult == DialogResult.OK)
+                    {
+                        return fbDialog.SelectedPath;
+                    }
+                    return "";
                 }
-                return "";
             }
             catch (Exception Ex)
             {
