@@ -41,11 +41,12 @@ namespace LorraZo.Tests
         {
             int knownID = Insert(PatientSettingsTests.NewPatient("B8a" + tag));
             string file = Path.Combine(Path.GetTempPath(), "lorrazo-export-" + tag + ".txt");
-            File.WriteAllLines(file, new[] {
+            string[] lines = {
                 "\"B8a" + tag + "\";\"Jansen\";\"\";\"\";\"Dorpsstraat\";\"12\";\"1234 AB\";\"Dorp\";\"\";\"0612\";\"19800501\";\"\";\"\";\"171\";\"0\";\"1\";",
                 "\"B8b" + tag + "\";\"Berg\";\"van\";\"Bo\";\"\";\"\";\"\";\"\";\"0456\";\"\";\"19650315\";\"\";\"\";\"180\";\"80\";\"0\";",
                 "",
-                "\"B8c" + tag + "\";\"Cee\";\"\";\"Cy\";\"\";\"\";\"\";\"\";\"\";\"\";\"\";\"\";\"\";\"\";\"\";\"1\";" });
+                "\"B8c" + tag + "\";\"Cee\";\"\";\"Cy\";\"\";\"\";\"\";\"\";\"\";\"\";\"\";\"\";\"\";\"\";\"\";\"1\";" };
+            File.WriteAllLines(file, lines);
             try
             {
                 using (SettingsViewModel screen = new SettingsViewModel())
@@ -55,6 +56,11 @@ namespace LorraZo.Tests
                     // SelectFile asks for the file in an OpenFileDialog, which Mono's WPF lacks: the
                     // two steps it runs on the chosen file run here, then the user's ticks and Import.
                     object[] check = { file, null };
+                    // A file whose separator is | is checked with that separator, not with | read as an
+                    // alternative that matches any line.
+                    File.WriteAllLines(file, new[] { string.Join("|", Enumerable.Repeat("\"x\"", 16)) + "|", "not an export line" });
+                    Assert.False((bool)Call(import, "IsValidOldENTExportData", check));
+                    File.WriteAllLines(file, lines);
                     Assert.True((bool)Call(import, "IsValidOldENTExportData", check));
                     import.ExtractSuccess = (bool)Call(import, "ExtractPatientsFromFile", file, check[1]);
                     Assert.Equal(new[] { 1, 1, 1 }, new[] { import.CountExistingPatients, import.CountNewPatients, import.CountIncompletePatients });

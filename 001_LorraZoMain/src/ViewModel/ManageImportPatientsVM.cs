@@ -655,7 +655,7 @@ namespace LorraZo.Main.ViewModel
             // With separator ";" the pattern is ^("[^"]*";){15}, so a line must start with 15
             // quoted fields, each followed by the separator; it is handed to IsFileValid with
             // validateAll set.
-            string match = "^" + "(" + exportPath + separator + "){" + count + "}";
+            string match = "^" + "(" + exportPath + Regex.Escape(separator) + "){" + count + "}";
 
             bool fileValid = PatientFileImport.IsFileValid(fileName, match, validateAll:true, concat:false);
             return fileValid;
