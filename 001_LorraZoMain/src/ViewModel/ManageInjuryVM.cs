@@ -75,9 +75,12 @@ namespace LorraZo.Main.ViewModel
             }
             catch (Exception ex)
             {
-               // An exception is only logged; loading goes on with InjuryList still null, which
-               // gives an empty list and IsVMOk true.
+               // An exception is logged and the constructor returns early with IsVMOk false, as
+               // for an error code.
                ErrorLogFile.LogException(ex);
+               IsVMOk = false;
+               LastVMError = ErrorCodeApp.GEN_EXCEPTION;
+               return;
             }
 
             // Get Key Data 
