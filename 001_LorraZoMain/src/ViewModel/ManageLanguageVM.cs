@@ -268,13 +268,16 @@ namespace LorraZo.Main.ViewModel
                     //only update if local DB is correctly installed
                     if (InitialiseLocalDatabase() == true)
                     {
-                        UpdateDBLanguage(newLanguage);
+                        if (UpdateDBLanguage(newLanguage) == false)
+                        {
+                            return;
+                        }
                     }
                         
                     ErrorLogFile.LogDate("NEW DB LANGUAGE: " + LanguageCode.Convert(newLanguage));
                 }
                                 
-                // Reached only if nothing above threw. An exception is logged by the catch below
+                // Reached only if nothing above threw and any local database update succeeded. An exception is logged by the catch below
                 // and leaves the pending flag set, so the save stays available for another try.
                 _savePending = false;
 
