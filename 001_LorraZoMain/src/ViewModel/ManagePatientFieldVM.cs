@@ -100,7 +100,9 @@ namespace LorraZo.Main.ViewModel
             _deleteDBExtra2 = false;
 
 
-            IsVMOk = true;
+            IsVMOk = (_extraFields != null);
+            if (!IsVMOk)
+                LastVMError = ErrorCodeApp.EF_CONNECT_FAIL;
         }
 
 
@@ -631,8 +633,8 @@ namespace LorraZo.Main.ViewModel
 
 
         /// <summary>
-        /// Plain auto-properties: the constructor sets IsVMOk to true, and nothing else in this
-        /// class changes either value.
+        /// Plain auto-properties: the constructor sets IsVMOk to whether the field settings loaded,
+        /// and nothing else in this class changes either value.
         /// </summary>
         public bool IsVMOk { get; set; }
 
