@@ -662,8 +662,9 @@ namespace LorraZo.Main.ViewModel
         }
 
         /// <summary>
-        /// Replaces every store with a new empty instance and raises DisplayItems, ExtraTests and
-        /// IsEmpty so bindings re-read them; the parent is told of the reset last.
+        /// Replaces the strength, cardio and display stores with new empty instances, empties the
+        /// extra tests in place so their sorted view stays attached, and raises DisplayItems,
+        /// ExtraTests and IsEmpty so bindings re-read them; the parent is told of the reset last.
         /// ConceptSavePending is not touched here, so callers set it themselves.
         /// </summary>
         private void ClearAllTestItems()
@@ -671,7 +672,7 @@ namespace LorraZo.Main.ViewModel
             _strengthTest = new Dictionary<int, List<int>>();
             _cardioTest = new Dictionary<int, List<int>>();
             _displayEquipItem = new ObservableCollection<DisplayItemDeletableViewModel>();
-            _extraTest = new ObservableCollection<ExtraTestDeletableViewModel>();
+            _extraTest.Clear();
             OnPropertyChanged("DisplayItems");
             OnPropertyChanged("ExtraTests");
             OnPropertyChanged("IsEmpty");
