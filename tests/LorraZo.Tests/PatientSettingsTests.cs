@@ -159,6 +159,24 @@ namespace LorraZo.Tests
         }
 
         [Fact]
+        public void IndicationIsSavedAfterTheTestResultsSheetWasOpened()
+        {
+            int patientID = ResultsClientModeJobsTests.NewPatient("", new DateTime(1975, 6, 7), out int indicationID);
+            ResultsClientModeJobsTests.SaveTestResult(indicationID, DateTime.Today, 80);
+            using (PatientDetailsViewModel details = new PatientDetailsViewModel(PatientSheetType.Indication, patientID))
+            {
+                PatientIndicationsViewModel sheet = ResultsClientModeJobsTests.Sheet<PatientIndicationsViewModel>(details);
+                details.SelectableButtons.Single(b => b.SheetType == PatientSheetType.TestResult).Command.Execute(null);
+                Assert.IsType<ResultTestsViewModel>(details.CurrentSheet);
+                details.SelectableButtons.Single(b => b.SheetType == PatientSheetType.Indication).Command.Execute(null);
+                sheet.SelectedIndication.Remarks = "Right knee";
+                // The saved indication drops the cached results sheet; the save goes on past it.
+                Assert.True(details.OnSaveRequest());
+                Assert.False(details.PatientDetailsSavePending);
+            }
+        }
+
+        [Fact]
         public void CompanyDetailsAndBackupFolderAreStoredAsUserSettings()
         {
             CompanyInfo company;

@@ -556,8 +556,9 @@ namespace LorraZo.Main.ViewModel
                     {
                         if (_sheets != null && _sheets.Values != null)
                         {
-                            foreach (var vm in _sheets.Values)
+                            foreach (var key in _sheets.Keys.ToList())
                             {
+                                var vm = _sheets[key];
                                 // if have any errors then this is because user has not elected to go next so this should always be TRUE!
                                 if (vm != null && vm.PatientSavePending)
                                 {
@@ -587,7 +588,7 @@ namespace LorraZo.Main.ViewModel
                         // A save may have created an indication or changed its status, so the
                         // cached IDs are copied from the indication sheet. An active ID of 0 is
                         // stored when none is active.
-                        _selectedIndicationID = indSheet.SelectedIndication.IndicationID;
+                        _selectedIndicationID = (indSheet.SelectedIndication != null) ? indSheet.SelectedIndication.IndicationID : 0;
                         _activeIndicationID = (indSheet.ActiveIndication != null) ? indSheet.ActiveIndication.IndicationID : 0;
                     }
                     // Buttons are recomputed from the updated IDs, which may for example reveal
