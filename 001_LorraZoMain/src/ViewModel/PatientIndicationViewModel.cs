@@ -330,6 +330,7 @@ namespace LorraZo.Main.ViewModel
                 _patientIndication.CreationDate = value;
                 SavePending = true;
                 OnPropertyChanged("CreationDate");
+                OnPropertyChanged("DisplayName");
             }
         }
 
