@@ -292,11 +292,11 @@ namespace LorraZo.Main.ViewModel
         // Create TestCard for later linking
         private bool CanCreateTestCardAnonymous
         {
-            // Disabled while a sub-sheet is enabled or the concept is empty. The completion
-            // handler calls InvalidateRequerySuggested so WPF re-evaluates this after a write.
+            // Disabled while a sub-sheet is enabled, the concept is empty or a card write is running.
+            // The completion handler calls InvalidateRequerySuggested so WPF re-evaluates this after a write.
             get
             {
-                return !SubSheetEnabled && !_physicalTestConcept.IsEmpty;
+                return bgWorker == null && !SubSheetEnabled && !_physicalTestConcept.IsEmpty;
             }
         }
 
