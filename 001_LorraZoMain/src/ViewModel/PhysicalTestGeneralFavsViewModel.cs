@@ -317,7 +317,9 @@ namespace LorraZo.Main.ViewModel {
 			}
 
             // Writes the insert or the changes in a single save through the shared unit of work.
-            ApplicationController.Instance.SaveUowAndInformUser(_PTListUoW);
+            if (!ApplicationController.Instance.SaveUowAndInformUser(_PTListUoW)) {
+                return null;
+            }
 
             return test;
         }
