@@ -176,22 +176,22 @@ namespace LorraZo.Main.ViewModel
         }
         public int Quantity1Min
         {
-            get { return this._prop1.Min; }
+            get { return this._prop1 == null ? 0 : this._prop1.Min; }
         }
         public int Quantity1Max
         {
-            get { return this._prop1.Max; }
+            get { return this._prop1 == null ? 0 : this._prop1.Max; }
         }
         public int Quantity1Step
         {
-            get { return this._prop1.Step; }
+            get { return this._prop1 == null ? 0 : this._prop1.Step; }
         }
         /// <summary>
         /// Passed to every series; the constructor always sets it to 0.
         /// </summary>
         public int Quantity1Prec
         {
-            get { return this._prop1.Prec; }
+            get { return this._prop1 == null ? 0 : this._prop1.Prec; }
         }
         public string Quantity1Header
         {
@@ -217,15 +217,15 @@ namespace LorraZo.Main.ViewModel
         }
         public int Quantity2Min
         {
-            get { return this._prop2.Min; }
+            get { return this._prop2 == null ? 0 : this._prop2.Min; }
         }
         public int Quantity2Max
         {
-            get { return this._prop2.Max; }
+            get { return this._prop2 == null ? 0 : this._prop2.Max; }
         }
         public int Quantity2Step
         {
-            get { return this._prop2.Step; }
+            get { return this._prop2 == null ? 0 : this._prop2.Step; }
         }
         public string Quantity2Header
         {
