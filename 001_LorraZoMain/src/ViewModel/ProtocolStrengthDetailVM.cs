@@ -216,7 +216,7 @@ namespace LorraZo.Main.ViewModel
         /// </summary>
         public int Quantity1Min
         {
-            get { return _prop1.Min; }
+            get { return _prop1 == null ? 0 : _prop1.Min; }
         }
 
         /// <summary>
@@ -224,7 +224,7 @@ namespace LorraZo.Main.ViewModel
         /// </summary>
         public int Quantity1Max
         {
-            get { return _prop1.Max; }
+            get { return _prop1 == null ? 0 : _prop1.Max; }
         }
 
         /// <summary>
@@ -232,7 +232,7 @@ namespace LorraZo.Main.ViewModel
         /// </summary>
         public int Quantity1Step
         {
-            get { return _prop1.Step; }
+            get { return _prop1 == null ? 0 : _prop1.Step; }
         }
 
         /// <summary>
@@ -242,7 +242,7 @@ namespace LorraZo.Main.ViewModel
         {
             // Always 0 as set in the constructor; it is passed to every series and used for the Q1
             // range header.
-            get { return _prop1.Prec; }
+            get { return _prop1 == null ? 0 : _prop1.Prec; }
         }
 
         /// <summary>
@@ -284,7 +284,7 @@ namespace LorraZo.Main.ViewModel
         /// </summary>
         public int Quantity2Min
         {
-            get { return _prop2.Min; }
+            get { return _prop2 == null ? 0 : _prop2.Min; }
         }
 
         /// <summary>
@@ -292,7 +292,7 @@ namespace LorraZo.Main.ViewModel
         /// </summary>
         public int Quantity2Max
         {
-            get { return _prop2.Max; }
+            get { return _prop2 == null ? 0 : _prop2.Max; }
         }
 
         /// <summary>
@@ -300,7 +300,7 @@ namespace LorraZo.Main.ViewModel
         /// </summary>
         public int Quantity2Step
         {
-            get { return _prop2.Step; }
+            get { return _prop2 == null ? 0 : _prop2.Step; }
         }
 
         /// <summary>
