@@ -200,6 +200,7 @@ namespace LorraZo.Main.ViewModel
                         StringLibrary.GetErrorCodeAppString(detailsVm.LastVMError));
 
                     Messenger.NotifyColleagues("SHOW_DIALOG_STATUS", dialogStatusVM);
+                    detailsVm.Dispose();
                 }
             }
         }

@@ -133,6 +133,7 @@ namespace LorraZo.Main.ViewModel
             {
                 GeneralStatusViewModel vm = new GeneralStatusViewModel(Strings.ErrENT_Error, StringLibrary.GetErrorCodeAppString(patientDetails.LastVMError));
                 Messenger.NotifyColleagues("SHOW_DIALOG_STATUS", vm);
+                patientDetails.Dispose();
             }
         }
 
