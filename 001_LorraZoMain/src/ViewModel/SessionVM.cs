@@ -115,6 +115,8 @@ namespace LorraZo.Main.ViewModel
 					int cntPre;
 					int cnt;
 					int cntPost;
+					if (_session == null)
+						return "";
 					// Returns the exercise counts for the warm-up, main and cool-down stages. When
 					// the query fails, the description is empty.
 					bool ok = uow.Trainings.GetExerciseCountPerStage(_session.SessionID, out cntPre, out cnt, out cntPost);
