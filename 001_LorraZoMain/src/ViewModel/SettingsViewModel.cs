@@ -320,6 +320,8 @@ namespace LorraZo.Main.ViewModel
             else
             {
                 InformUserOfError(sheet.LastVMError);
+                if (sheet is IDisposable)
+                    ((IDisposable)sheet).Dispose();
             }
         }
 
@@ -396,6 +398,9 @@ namespace LorraZo.Main.ViewModel
 
                         if (_level1Sheet != null)
                             ((IDisposable)_level1Sheet).Dispose();
+
+                        if (_currentLevel3 is IDisposable)
+                            ((IDisposable)_currentLevel3).Dispose();
                     }
 
                     disposed = true;
