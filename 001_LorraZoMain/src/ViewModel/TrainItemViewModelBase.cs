@@ -999,6 +999,9 @@ namespace LorraZo.Main.ViewModel
         {
             get
             {
+                if (_seriesList == null)
+                    return false;
+
                 return _seriesList.ContainsMultipleSeries;
             }
         }
@@ -1023,6 +1026,9 @@ namespace LorraZo.Main.ViewModel
         {
             get
             {
+                if (_seriesList == null)
+                    return "";
+
                 return _seriesList.TotalQ2String;
             }
         }
