@@ -445,6 +445,8 @@ namespace LorraZo.Main.ViewModel
         private void CreateTrainingCardAnonymous()
         {
             ErrorLogFile.LogRaw("CreateTrainingCardAnonymous ThreadID: " + Thread.CurrentThread.GetHashCode().ToString()); 
+            if (bgWorker != null)
+                return;
             InitBgWorker();
             bgWorker.RunWorkerAsync(_trainingConcept);
         }
