@@ -264,7 +264,7 @@ namespace LorraZo.Main.ViewModel
         /// NOTE: The FavTrainingItems only contain the QuantityIDs and TrainingStageID. Later when the FavTraining
         /// is shown, we must get the string representation of those ID's via extra function calls.
         /// </summary>
-        /// <returns>The saved training, or null if there is no concept training.</returns>
+        /// <returns>The saved training, or null if there is no concept training or the save fails.</returns>
         private IFavTraining DB_SaveConceptTraining()
         {
             // Returns null with no database change when there is no concept.
@@ -322,7 +322,10 @@ namespace LorraZo.Main.ViewModel
 
             // A single save on the shared UnitOfWork covers the earlier delete, the insert and the
             // attached items.
-            ApplicationController.Instance.SaveUowAndInformUser(this._trainingListUoW);
+            if (!ApplicationController.Instance.SaveUowAndInformUser(this._trainingListUoW))
+            {
+                return null;
+            }
             
             return favTraining;
         }
