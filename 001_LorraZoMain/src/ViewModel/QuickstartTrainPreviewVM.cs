@@ -284,6 +284,8 @@ namespace LorraZo.Main.ViewModel
                 try
                 {
                     // Release...
+                    if (disposing && QuickstartDetail != null)
+                        QuickstartDetail.Dispose();
                     disposed = true; // set wence Dispose(true) called
                 }
                 catch (Exception ex)

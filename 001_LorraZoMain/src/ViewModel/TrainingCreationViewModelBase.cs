@@ -609,6 +609,8 @@ namespace LorraZo.Main.ViewModel
 				if (this is PatientTrainingCreationViewModel)
 
 					patID = (this as PatientTrainingCreationViewModel).PatientID;
+                if (null != QuickstartPreview)
+                    QuickstartPreview.Dispose();
                 QuickstartPreview = new QuickstartTrainPreviewVM(this, item.QuickstartID, patID);
 
             }
@@ -994,7 +996,11 @@ namespace LorraZo.Main.ViewModel
 				patID = (this as PatientTrainingCreationViewModel).PatientID;
 				
 			if (QuickstartPreview == null || QuickstartPreview.QuickstartID != quickstart.QuickstartID)
+			{
+				if (null != QuickstartPreview)
+					QuickstartPreview.Dispose();
 				QuickstartPreview = new QuickstartTrainPreviewVM(this, quickstart.QuickstartID, patID);
+			}
 			
 			CancelFavPreview();
 			CancelMachineDetailMode();

@@ -814,6 +814,8 @@ namespace LorraZo.Main.ViewModel
                 {
                     if (null == QuickstartPreview || QuickstartPreview.QuickstartID != item.QuickstartID)
                     {
+                        if (null != QuickstartPreview)
+                            QuickstartPreview.Dispose();
                         QuickstartPreview = new QuickstartTrainPreviewVM(this, item.QuickstartID, _patientID);
                     }
                 }
