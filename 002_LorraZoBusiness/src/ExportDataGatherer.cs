@@ -85,6 +85,7 @@ namespace LorraZo.Business
             _patientID = patientID;
             _name = trainingName;
             _uniqueID = uniqueTrainingID;
+            _exportData = new ExportDataList();
 
             // The patient part comes first because the exercise builders read age and gender from
             // it. For an unrecorded client, the maximum heart rate and the default one-repetition
@@ -149,10 +150,11 @@ namespace LorraZo.Business
         public ExportDataList GatherPhysicalTestData(CardType cardType, List<int> exerciseIDs, int patientID, string testName, int uniqueTestID)
         {
             _cardType = cardType;
-            _exerciseIDs = exerciseIDs;
+            _exerciseIDs = exerciseIDs ?? new List<int>();
             _patientID = patientID;
             _name = testName;
             _uniqueID = uniqueTestID;
+            _exportData = new ExportDataList();
 
             _patientExportData = CreatePatientExportData();
             _trainingExportData = CreateTrainingExportData();
