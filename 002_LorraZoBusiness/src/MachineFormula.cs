@@ -155,7 +155,7 @@ namespace LorraZo.Business
             int count = 5;//表示5个等级 1.低下2.一般3.普通4.良好5.优秀
             // For 125 this is 1 + 55*3/60 = 1 + 2 = 3, and for 100 it is 2.
             int index = 1 + (normPercentage - median + minus) * (count - 2) / (2 * minus);
-            if (index <= 0)
+            if (index <= 0 || normPercentage < median - minus)
             {
                 // Below the scale the reported range runs from 0 up to 70.
                 normMin = 0;
@@ -274,7 +274,7 @@ namespace LorraZo.Business
             // The index is 1 + (percentage - 50)*3/20, so 74 gives 1 + 72/20 = 4 and 60 gives 2.
             int index = 1 + (percentage - median + minus) * (count - 2) / (2 * minus);
             // Anything from 70 up reaches the top index and is clamped to 4.
-            if (index <= 0)
+            if (index <= 0 || percentage < median - minus)
                 return 0;
             else if (index >= count - 1)
                 return count - 1;

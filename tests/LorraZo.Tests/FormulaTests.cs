@@ -122,6 +122,7 @@ namespace LorraZo.Tests
             Assert.Equal(255, MachineFormula.SerieMotion_TwoKmWalkingPercentage(40, Gender.FEMALE, 120, 22000, 15));
             Assert.Equal(new[] { 3, 110, 130 }, new[] { MachineFormula.SerieMotion_TwoKmWalkingIndex(125, out min, out max), min, max });
             Assert.Equal(new[] { 0, 0, 70 }, new[] { MachineFormula.SerieMotion_TwoKmWalkingIndex(40, out min, out max), min, max });
+            Assert.Equal(new[] { 0, 0, 70 }, new[] { MachineFormula.SerieMotion_TwoKmWalkingIndex(60, out min, out max), min, max });
             Assert.Equal(new[] { 4, 130, 0 }, new[] { MachineFormula.SerieMotion_TwoKmWalkingIndex(130, out min, out max), min, max });
 
             // Cooper: a distance equal to a threshold reaches the next rating; ages 30-39 and 12 and under have their own tables.
@@ -134,6 +135,7 @@ namespace LorraZo.Tests
             Assert.Equal(new[] { 4, 2, 0 }, new[] { MachineFormula.SerieMotion_SixMinutesWalkingFitnessIndex(74),
                                                     MachineFormula.SerieMotion_SixMinutesWalkingFitnessIndex(60),
                                                     MachineFormula.SerieMotion_SixMinutesWalkingFitnessIndex(40) });
+            Assert.Equal(0, MachineFormula.SerieMotion_SixMinutesWalkingFitnessIndex(45));
         }
 
         [Fact]
