@@ -256,6 +256,8 @@ namespace LorraZo.ChipCard.Business
             foreach (var ExerciseItem in ExerciseRecords)
             {
                 ExportExercise Exercise = CreateExerciseExportData(ExerciseItem);
+                if (Exercise == null)
+                    continue;
 
                 // The device's bTableType selects one of the series tables, so exercises on
                 // different machine types draw their series from different tables.
