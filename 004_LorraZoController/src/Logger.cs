@@ -48,7 +48,8 @@ namespace LorraZo.Controller
         /// Tries three folders in turn, creating each and keeping the first that then exists:
         /// registry ProductDataDir plus Log, then the product data folder plus Log, then that same
         /// location built from its parts. If all fail the value stays empty and the next read
-        /// retries; an exception from CreateDirectory ends the getter early.
+        /// retries; an exception from CreateDirectory for the registry folder moves on to the next
+        /// folder, while one from a later folder ends the getter early.
         /// </summary>
         public static string LogDir
         {
@@ -64,7 +65,13 @@ namespace LorraZo.Controller
                     if (regProdDataDir != String.Empty) // Registry read succeeded
                     {
                         logDir = regProdDataDir + "\\" + "Log";
-                        System.IO.Directory.CreateDirectory(logDir);
+                        try
+                        {
+                            System.IO.Directory.CreateDirectory(logDir);
+                        }
+                        catch (Exception)
+                        {
+                        }
                         if (FileUtils.DoesDirectoryExist(logDir, ref dummyStr))
                         {
                             _logDir = logDir;
