@@ -578,6 +578,9 @@ namespace LorraZo.Controller.RegistryHelper
                         RegistryKey tstKey1 = baseKey.OpenSubKey(subKeyPath, RegistryKeyPermissionCheck.Default);
                         RegistryKey tstKey2 = baseKey.OpenSubKey(subKeyPath, RegistryKeyPermissionCheck.ReadSubTree);
                         RegistryKey tstKey3 = baseKey.OpenSubKey(subKeyPath, RegistryKeyPermissionCheck.ReadWriteSubTree, System.Security.AccessControl.RegistryRights.WriteKey);
+                        tstKey1?.Dispose();
+                        tstKey2?.Dispose();
+                        tstKey3?.Dispose();
 
 
 
@@ -595,7 +598,7 @@ namespace LorraZo.Controller.RegistryHelper
                             foreach (string subKeyName in baseKey.GetSubKeyNames())
                             {
                                 statusMsg += "\r\n\r\n   Subkey: " + subKeyName;
-                                RegistryKey openedKey = baseKey.OpenSubKey(subKeyName);
+                                using (RegistryKey openedKey = baseKey.OpenSubKey(subKeyName))
                                 if (openedKey != null)
                                 {
                                     statusMsg += "\r\nOpened Registry key " + openedKey.Name + ".";
@@ -625,8 +628,8 @@ namespace LorraZo.Controller.RegistryHelper
                             // not fail; the nested path call finds ENTDatabase already present
                             // from the line before.
                             baseKey.SetValue("ENTTestvalue", 0);
-                            baseKey.CreateSubKey("ENTDatabase");
-                            baseKey.CreateSubKey("ENTDatabase\\DBVer");
+                            baseKey.CreateSubKey("ENTDatabase")?.Dispose();
+                            baseKey.CreateSubKey("ENTDatabase\\DBVer")?.Dispose();
                         }
                         catch (Exception exc)
                         {
@@ -671,6 +674,7 @@ namespace LorraZo.Controller.RegistryHelper
                 RegistryView regView = RegistryView.Registry32;
                 string baseKeyPath = @"SOFTWARE\ObnoVex\";
                 RegistryKey baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, regView).OpenSubKey(baseKeyPath, true);
+                baseKey?.Dispose();
                 // InheritanceFlags.None and PropagationFlags.None make the rule apply to the new
                 // key itself only, not to subkeys created under it later.
                 RegistrySecurity rs = new RegistrySecurity();
@@ -682,7 +686,7 @@ namespace LorraZo.Controller.RegistryHelper
 
                 // Creates or opens RegistryRightsExample under HKEY_CURRENT_USER, passing the
                 // security object built above.
-                Registry.CurrentUser.CreateSubKey("RegistryRightsExample", RegistryKeyPermissionCheck.Default, rs);
+                Registry.CurrentUser.CreateSubKey("RegistryRightsExample", RegistryKeyPermissionCheck.Default, rs)?.Dispose();
 
             }
             catch (Exception ex)
@@ -735,7 +739,7 @@ namespace LorraZo.Controller.RegistryHelper
 
             //The code identifies the computer hosting the registry we wish to access
             RegistryKey compKey = Registry.LocalMachine;
-            RegistryKey uninstallKey = compKey.OpenSubKey(baseKeyPath);
+            using (RegistryKey uninstallKey = compKey.OpenSubKey(baseKeyPath))
             // A missing key returns string.Empty, the same result as a missing value in the else
             // branch.
             if (uninstallKey == null)
