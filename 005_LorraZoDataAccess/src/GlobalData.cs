@@ -145,7 +145,7 @@ namespace LorraZo.DataAccess
                 cardioMapping = _unitOfWork.Tests.GetMapping_CardioTestID_MachineID(); //cardioID-machineID mapping
             }
 
-            if (cardioMapping != null)
+            if (_exerTest_MachineID != null && cardioMapping != null)
             {
                 foreach (KeyValuePair<int, int> cardioMachine in cardioMapping)
                 {
@@ -195,7 +195,7 @@ namespace LorraZo.DataAccess
                 cardioMapping = _unitOfWork.Tests.GetMapping_CardioTest_PrimaryQuantity(); //test-quantity mapping
             }
 
-            if (cardioMapping != null)
+            if (_exerTest_Quantity != null && cardioMapping != null)
             {
                 foreach (KeyValuePair<int, MachineQuantity> cardioMachine in cardioMapping)
                 {
@@ -253,14 +253,16 @@ namespace LorraZo.DataAccess
         {
             using (UnitOfWork _unitOfWork = new UnitOfWork())
             {
-                // Neither result code is inspected and the flag is set regardless, so whatever the
-                // two calls left in the out fields, null included, is served until
-                // InvalidateInjuries.
+                // Neither result code is inspected; the flag is set only when both out fields were
+                // filled, so a load that left either null is tried again on the next call.
                 ErrorCodeApp result = _unitOfWork.Injuries.GetInjury_ID_Name(out _injuries);
                 result = _unitOfWork.Injuries.GetInjuries(out _injuryList);
             }
 
-            _isInjuryInit = true;
+            if (_injuries != null && _injuryList != null)
+            {
+                _isInjuryInit = true;
+            }
         }
         #endregion
 
@@ -313,7 +315,10 @@ namespace LorraZo.DataAccess
                 result = _unitOfWork.Physios.GetPhysios(out _physioList);
             }
 
-            _isPhysioInit = true;
+            if (_physios != null && _physioList != null)
+            {
+                _isPhysioInit = true;
+            }
         }
         #endregion
 
@@ -365,12 +370,15 @@ namespace LorraZo.DataAccess
             using (UnitOfWork _unitOfWork = new UnitOfWork())
             {
                 // The ID-to-clinic dictionary and the full list are loaded in one unit of work,
-                // and the flag is set whatever the result codes say.
+                // and the flag is set only when both were filled.
                 ErrorCodeApp result = _unitOfWork.ReferClinics.GetReferClinic_ID_Clinic(out _referClinics);
                 result = _unitOfWork.ReferClinics.GetReferClinics(out _referClinicList);
             }
 
-            _isReferClinicInit = true;
+            if (_referClinics != null && _referClinicList != null)
+            {
+                _isReferClinicInit = true;
+            }
         }
         #endregion
     }
