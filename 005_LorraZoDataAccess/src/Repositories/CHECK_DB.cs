@@ -128,12 +128,14 @@ namespace LorraZo.DataAccess.Repositories
 
 
                         // IMPORTANT: Must use "persist security info=True" in the connection string. Otherwise it won't work
-                        connection.ConnectionString = "server=" + dbSettings.Server
-                                                      + ";user id=" + dbSettings.Username
-                                                      + ";password=" + dbSettings.Password
-                                                      + ";persist security info=True"
-                                                      + ";port=" + dbSettings.Port
-                                                      + ";database=" + dbSettings.Database;
+                        DbConnectionStringBuilder builtConnection = new DbConnectionStringBuilder();
+                        builtConnection["server"] = dbSettings.Server;
+                        builtConnection["user id"] = dbSettings.Username;
+                        builtConnection["password"] = dbSettings.Password;
+                        builtConnection["persist security info"] = "True";
+                        builtConnection["port"] = dbSettings.Port;
+                        builtConnection["database"] = dbSettings.Database;
+                        connection.ConnectionString = builtConnection.ConnectionString;
 
                         // Open is the actual test; any failure throws here and skips the success
                         // line.
