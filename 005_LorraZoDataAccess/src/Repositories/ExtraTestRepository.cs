@@ -4,7 +4,7 @@
  * ongoing tests, concepts, favourites and templates. Lookups by ID come in two styles:
  * GetExtraTestByID returns null for an unknown ID, while the name and unit getters that use Find
  * throw inside their try and return an empty string. Every failure is logged and replaced by null,
- * an empty string or false.
+ * an empty string, or true for the in-use check.
  */
 using System;
 using System.Collections.Generic;
@@ -200,14 +200,13 @@ namespace LorraZo.DataAccess.Repositories
             catch (System.Data.Entity.Core.EntityException entityEx)
             {
               ErrorLogFile.LogException(entityEx);
-              // A failed query is reported as not in use, which is the same answer an unreferenced
-              // test gets.
-              return false;
+              // A failed query is reported as in use, so the test is not treated as free to remove.
+              return true;
             }
             catch (Exception ex)
             {
               ErrorLogFile.LogException(ex);
-              return false;
+              return true;
             }
 
             return false;
