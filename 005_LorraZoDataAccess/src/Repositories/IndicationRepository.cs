@@ -369,7 +369,7 @@ namespace LorraZo.DataAccess.Repositories
             {
                 Indication ind = Context.Indications.Find(indicationID);
 
-                consistent = ind.PatientID == patientID;;
+                consistent = ind != null && ind.PatientID == patientID;
 
                 return ErrorCodeApp.NONE;
             }
