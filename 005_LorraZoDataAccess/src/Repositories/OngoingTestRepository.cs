@@ -89,6 +89,11 @@ namespace LorraZo.DataAccess.Repositories
             try
             {
                 OngoingTest ongoingTest = Context.OngoingTests.Find(testID);
+                if (ongoingTest == null)
+                {
+                    exerIDs = null;
+                    return ErrorCodeApp.NONE;
+                }
                 ICollection<OngoingTestExercise> ongoingTestExercise = ongoingTest.ongoingtest_exercises;
                 // Each link row is projected to its ExerciseID. A test linked to exercises 4 and 9
                 // yields [4, 9], in the collection's order.
@@ -125,6 +130,11 @@ namespace LorraZo.DataAccess.Repositories
             try
             {
                 OngoingTest ongoingTest = Context.OngoingTests.Find(testID);
+                if (ongoingTest == null)
+                {
+                    extraIDs = null;
+                    return ErrorCodeApp.NONE;
+                }
                 ICollection<OngoingTestExtratest> extraTests = ongoingTest.ongoingtest_extratests;
                 extraIDs = extraTests.Select(t => t.ExtraTestID).ToList();
 
