@@ -521,7 +521,7 @@ namespace LorraZo.DataAccess.Repositories
                 // The old concept, with its items and series, must be marked for removal before
                 // the new one is attached; otherwise the patient would end up with two concepts
                 // and GetConceptTraining would return only the first.
-                ClearConceptTraining(patientID);
+                if (!ClearConceptTraining(patientID)) return false;
                 patient.concept_trainings.Add(conceptTraining);
                 return true;
             }
