@@ -49,7 +49,11 @@ namespace LorraZo.DataAccess.Repositories
 				foreach (var item in list)
 				{
 					string name = item.Name;
-					if (item.Unit != "" && item.Unit != "-")
+					if (item.QuantityIDEnum == QuantityID.TIME_S)
+					{
+						name = name + " (" + Strings.Unit_Minute + ")";
+					}
+					else if (item.Unit != "" && item.Unit != "-")
 					{
 						name = name + " (" + item.Unit + ")";
 					}
