@@ -312,11 +312,16 @@ namespace LorraZo.DBHelper
                     string output = process.StandardOutput.ReadToEnd();
                     writer.WriteLine(output);
                     process.WaitForExit();
+                    int exitCode = process.ExitCode;
                     process.Close();
+                    if (exitCode != 0)
+                    {
+                        statusMsg += "\r\nFAIL: The MySQL dump program exited with code " + exitCode + ".";
+                        return ErrorCodeDBBackup.FAIL_BACKUP_DB;
+                    }
                 }
                 statusMsg += "\r\nDATABASE BACKUP SUCCESSFUL.";
-                // Success means the output was captured and the process exited; the tool's exit
-                // code is not read.
+                // Success means the output was captured and the process exited with code zero.
                 return ErrorCodeDBBackup.NONE;
             }
             catch (Exception ex)

@@ -145,6 +145,8 @@ namespace LorraZo.Tests
             DBSettings settings = Start();
             string msg = "", sqlFile;
             Assert.Equal(ErrorCodeDBBackup.NO_MYSQL_DUMP_EXE, MySqlHelpers.BackupDatabase(settings, settings.Database, "", Path.GetTempPath(), "M", out sqlFile, ref msg));
+            // mysqldump fails on a database that does not exist, and that backup is not reported as made.
+            Assert.Equal(ErrorCodeDBBackup.FAIL_BACKUP_DB, MySqlHelpers.BackupDatabase(settings, settings.Database + "_missing", ManageDBHelper.GetMySqlDumpFile(), Path.GetTempPath(), "M", out sqlFile, ref msg));
             string file = Path.GetTempFileName();
             File.WriteAllText(file, "CREATE DATABASE other;\nUSE `other`;\n");
             Assert.False(ManageDBHelper.IsSqlBackupFileValid(file));
