@@ -84,7 +84,7 @@ namespace LorraZo.Model
                     // Collects the X values from every series, not only the first one, so the
                     // interval covers the longest series.
                     List<int> xvalues =
-                        SeriesDataCollection.SelectMany(s => s.SeriesPoints).Select(p => (p as SeriesPointInt).XValue).
+                        SeriesDataCollection.Where(s => s.SeriesPoints != null).SelectMany(s => s.SeriesPoints).OfType<SeriesPointInt>().Select(p => p.XValue).
                             ToList();
                     if (xvalues != null && xvalues.Count > 0)
                     {
