@@ -181,7 +181,7 @@ namespace LorraZo.Report
                     }
                     else
                     {
-                        chart.DisplayBlanksAs = BlankType.Zero;
+                        chart.DisplayBlanksAs = BlankType.NotPlotted;
                         if (values != null)
                         {
                             foreach (double val in values)
