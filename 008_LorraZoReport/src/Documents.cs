@@ -588,9 +588,9 @@ namespace LorraZo.Report
             // leaves a gap after its chart.
             chartWidthAdj = ((double)containerWidth - (double)chartWidth) / (maxColNum - 1);
 
-            // Example in portrait: 5 graphs give 5 / 2 + 5 % 2 = 3 rows, enough for graph indexes
+            // Example in portrait: 5 graphs give (5 + 2 - 1) / 2 = 3 rows, enough for graph indexes
             // 0 to 4.
-            int numRows = graphs.Count / maxColNum + (graphs.Count % maxColNum);
+            int numRows = (graphs.Count + maxColNum - 1) / maxColNum;
 
             // Create a 'container' table that contains multiple rows with 2 columns (chart + spacing column)
             Table containerTable = new Table();
