@@ -24,6 +24,7 @@ namespace LorraZo.Report
             // Coordinates are points from the top-left of the page: x 50, y 500, 450 wide, 150
             // high, with a 10-point outline.
             gfx.DrawRectangle(pen, myBrush, 50, 500, 450, 150);
+            gfx.Dispose();
         }
     }
 }
