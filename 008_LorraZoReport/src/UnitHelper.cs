@@ -239,7 +239,10 @@ namespace LorraZo.Report
             if (text == null || font == null) return 0;
             // Measures in a PDFsharp measure context; the width is in points and converts to a Unit
             // as points.
-            return XGraphics.CreateMeasureContext(new XSize(2000, 2000), XGraphicsUnit.Point, XPageDirection.Downwards).MeasureString(text, font).Width;
+            using (XGraphics gfx = XGraphics.CreateMeasureContext(new XSize(2000, 2000), XGraphicsUnit.Point, XPageDirection.Downwards))
+            {
+                return gfx.MeasureString(text, font).Width;
+            }
         }
         
         /// <summary>
@@ -256,7 +259,7 @@ namespace LorraZo.Report
             
             // Example: 483 / 96.6 = 5 columns fit across the page; one is kept for the X values,
             // leaving 4 graph columns per table.
-            maxColsPerTable = (int)(pageWidthAvailable / colWidth) - 1; //subtract 1 for table that contains the values
+            maxColsPerTable = Math.Max(1, (int)(pageWidthAvailable / colWidth) - 1); //subtract 1 for table that contains the values
             // Ceiling division: 10 graph columns at 4 per table give 2 full tables plus 1 for the
             // remaining 2, so 3.
             int numTables = colCount / maxColsPerTable + ((colCount % maxColsPerTable > 0) ? 1 : 0);
