@@ -109,7 +109,7 @@ namespace LorraZo.TransferInterface
 
                     sb.AppendLine("ExportExercise[" + i + "]");
                     sb.AppendLine("-----------------");
-                    sb.Append(e.ToString());
+                    sb.Append(e);
                     
                     sb.AppendLine();
                     sb.AppendLine();
