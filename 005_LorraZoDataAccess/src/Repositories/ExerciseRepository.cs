@@ -587,13 +587,13 @@ namespace LorraZo.DataAccess.Repositories
                     return true;
                 }
 
-                // Reaching here means no table referenced the ID; a failed query also returns
-                // false through the catch clauses, the same answer as for an unused ID.
+                // Reaching here means no table referenced the ID; a failed query returns true
+                // through the catch clauses, so the exercise is not treated as free to remove.
                 return false;
             }
             //on DB error
-            catch (System.Data.Entity.Core.EntityException err) { ErrorLogFile.LogException(err); return false; }
-            catch (Exception err) { ErrorLogFile.LogException(err); return false; }
+            catch (System.Data.Entity.Core.EntityException err) { ErrorLogFile.LogException(err); return true; }
+            catch (Exception err) { ErrorLogFile.LogException(err); return true; }
         }
 
 
