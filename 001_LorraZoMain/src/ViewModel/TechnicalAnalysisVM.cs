@@ -898,17 +898,19 @@ namespace LorraZo.Main.ViewModel
         {
             try
             {
-                System.Windows.Forms.FolderBrowserDialog dlg = new System.Windows.Forms.FolderBrowserDialog();
-                dlg.Description = "Select the directory.";
-                dlg.SelectedPath = selectedPath;
-                System.Windows.Forms.DialogResult result = dlg.ShowDialog();
-                if (result == System.Windows.Forms.DialogResult.OK)
+                using (System.Windows.Forms.FolderBrowserDialog dlg = new System.Windows.Forms.FolderBrowserDialog())
                 {
-                    return dlg.SelectedPath;
-                }
-                else
-                {
-                    return "";
+                    dlg.Description = "Select the directory.";
+                    dlg.SelectedPath = selectedPath;
+                    System.Windows.Forms.DialogResult result = dlg.ShowDialog();
+                    if (result == System.Windows.Forms.DialogResult.OK)
+                    {
+                        return dlg.SelectedPath;
+                    }
+                    else
+                    {
+                        return "";
+                    }
                 }
             }
             catch (Exception ex)
@@ -1324,17 +1326,19 @@ namespace LorraZo.Main.ViewModel
         {
             try
             {
-                System.Windows.Forms.FolderBrowserDialog dlg = new System.Windows.Forms.FolderBrowserDialog();
-                dlg.Description = "Select the directory where you want to save.";
-                dlg.SelectedPath = GetDefaultDirectory();
-                System.Windows.Forms.DialogResult result = dlg.ShowDialog();
-                if (result == System.Windows.Forms.DialogResult.OK)
+                using (System.Windows.Forms.FolderBrowserDialog dlg = new System.Windows.Forms.FolderBrowserDialog())
                 {
-                    return dlg.SelectedPath;
-                }
-                else
-                {
-                    return "";
+                    dlg.Description = "Select the directory where you want to save.";
+                    dlg.SelectedPath = GetDefaultDirectory();
+                    System.Windows.Forms.DialogResult result = dlg.ShowDialog();
+                    if (result == System.Windows.Forms.DialogResult.OK)
+                    {
+                        return dlg.SelectedPath;
+                    }
+                    else
+                    {
+                        return "";
+                    }
                 }
             }
             catch (Exception ex)
