@@ -274,6 +274,9 @@ namespace LorraZo.Main.ViewModel
                 return;
             }
 
+            // A write that is still running is not started a second time.
+            if (bgWorker != null)
+                return;
             // Each write gets a new worker with its own handlers, so handlers are never attached
             // twice to one worker.
             InitBgWorker();
