@@ -566,6 +566,9 @@ namespace LorraZo.Main.ViewModel
             SessionVM session = GetNextSessionForCC();
             if (session == null) return;
 
+            // A write that is still running is not started a second time.
+            if (bgWorker != null)
+                return;
             // A fresh worker with its handlers is built for every run and replaces any earlier
             // reference.
             InitBgWorker();
