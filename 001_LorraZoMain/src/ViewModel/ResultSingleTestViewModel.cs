@@ -301,6 +301,9 @@ namespace LorraZo.Main.ViewModel
                 return;
             }
 
+            // A write that is still running is not started a second time.
+            if (bgWorker != null)
+                return;
             // A new worker is created for every run, so its handlers belong to this run only.
             InitBgWorker();
             bgWorker.RunWorkerAsync(test);
