@@ -21,7 +21,7 @@
  * The variables are read at every call, so a test can insert, remove or swap the card between
  * calls. Every memory access opens the file anew, so the file is the whole card state.
  *
- * Interface as the DllImports in 003_LorraZoChipCard/src/Service declare it: status codes are
+ * Interface as the DllImports in LorraZo.ChipCard/src/Service declare it: status codes are
  * 32-bit (uint), handles pointer-sized, strings of SCardListReaders are UTF-16 (CharSet.Unicode),
  * the reader name of SCardConnect and MCardInitialize is an ANSI char*, LoadLibrary takes UTF-16.
  * Status, state and attribute numbers are those of SmartcardTypes.cs and MCardTypes.cs.

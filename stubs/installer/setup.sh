@@ -16,11 +16,11 @@ db_user=lorrazo
 db_password=lorrazo
 app_user=lorrazouser
 app_password='<DB_PASSWORD>'
-db_version=$(sed -n "s/.*('VERSION', *'\([^']*\)').*/\1/p" "$root/005_LorraZoDataAccess/Database/lorrazo.sql" | head -n 1)
+db_version=$(sed -n "s/.*('VERSION', *'\([^']*\)').*/\1/p" "$root/LorraZo.DataAccess/Database/lorrazo.sql" | head -n 1)
 data_dir=/var/lib/lorrazo
 
 mysql -uroot -e "DROP DATABASE IF EXISTS lorrazo"
-mysql -uroot < "$root/005_LorraZoDataAccess/Database/lorrazo.sql"
+mysql -uroot < "$root/LorraZo.DataAccess/Database/lorrazo.sql"
 mysql -uroot -e "CREATE USER IF NOT EXISTS '$db_user'@'localhost' IDENTIFIED BY '$db_password';
                  CREATE USER IF NOT EXISTS '$db_user'@'127.0.0.1' IDENTIFIED BY '$db_password';
                  GRANT ALL PRIVILEGES ON *.* TO '$db_user'@'localhost';
