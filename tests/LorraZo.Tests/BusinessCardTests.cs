@@ -1,8 +1,8 @@
 /*
  * The card jobs of the Business layer against MariaDB and the reader-and-card stand-in: the rules of
  * writing a card (a card with unread data, no card; the writes themselves are tested through their
- * screens in TrainingTestJobsTests), reading a card a machine has used (E1), and the technical
- * analysis helpers (F19). A machine's use of a card is imitated in the card image: result
+ * screens in TrainingTestJobsTests), reading a card a machine has used, and the technical
+ * analysis helpers. A machine's use of a card is imitated in the card image: result
  * values and done flags in the records, the header's data state, and each changed record's LRC.
  */
 using System;

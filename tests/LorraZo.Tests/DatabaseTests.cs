@@ -16,7 +16,7 @@ using static LorraZo.Model.DialogEnums;
 namespace LorraZo.Tests
 {
     /// <summary>
-    /// The start (A1) through App's own start steps, and the database jobs of the libraries,
+    /// The start through App's own start steps, and the database jobs of the libraries,
     /// against the MariaDB database that test.sh makes with the installer stand-in
     /// (stubs/installer/setup.sh).
     /// </summary>

@@ -16,9 +16,9 @@ using static LorraZo.Model.DialogEnums;
 namespace LorraZo.Tests
 {
     /// <summary>
-    /// The patient jobs B1, B4 and B5 through the view models of the new-patient screen and the
-    /// patient details page, and the company details (F4), backup folder (F15) and service
-    /// information (F17) of the settings screen, against the test database.
+    /// The patient jobs through the view models of the new-patient screen and the
+    /// patient details page, and the company details, backup folder and service
+    /// information of the settings screen, against the test database.
     /// </summary>
     [Collection("Database")]
     public class PatientSettingsTests

@@ -1,5 +1,5 @@
 /*
- * The report jobs (E6, E8): the PDF options dialog that the test graphs screen and the training
+ * The report jobs: the PDF options dialog that the test graphs screen and the training
  * summary open, answered as the user would (folder, file name, Generate), makes MigraDocReport
  * write the PDF with the fonts the project's resolver finds. The PDF is opened with PDFsharp and
  * its text read back from the content streams through each font's ToUnicode map.

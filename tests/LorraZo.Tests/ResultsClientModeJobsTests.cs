@@ -1,5 +1,5 @@
 /*
- * The results jobs (E2 to E5, E7, E9) and the client-mode jobs (G1 to G6) through the view models
+ * The results jobs and the client-mode jobs through the view models
  * the program builds for them (a patient's sheets from PatientDetailsViewModel, client mode from the
  * settings page), their commands and their dialogs answered as the user would, against MariaDB and
  * the reader-and-card stand-in.

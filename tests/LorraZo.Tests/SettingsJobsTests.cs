@@ -1,5 +1,5 @@
 /*
- * The settings jobs F2, F3, F5 to F9, F11 and F12 and the patient import B8 through the sheets of
+ * The settings jobs and the patient import through the sheets of
  * the settings screen as SettingsViewModel opens them, against the test database. Each test puts
  * back the settings rows it changes, since the database is shared by every test.
  */

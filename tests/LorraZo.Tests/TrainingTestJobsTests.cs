@@ -1,5 +1,5 @@
 /*
- * The training jobs (C1-C12) and the physical-test jobs (D1-D6) through their view models, built as
+ * The training jobs and the physical-test jobs through their view models, built as
  * the program builds them: TrainingCreationViewModel and PhysicalTestCreationViewModel as the home
  * page makes them, the patient's sheets through PatientDetailsViewModel. Their toolbox, list, detail
  * and concept commands run against MariaDB (and the card stand-in); the dialogs they open are
@@ -77,20 +77,20 @@ namespace LorraZo.Tests
                 Assert.Null(vm.TrainingConcept);   // cleared, so hidden until it has a name again
                 Assert.Equal(name, ((TrainingViewModelBase)vm.TrainingOptions.TrainingFavs.CollectionView.CurrentItem).Name);
 
-                // C2: a listed name is asked for again.
+                // A listed name is asked for again.
                 dialogs.Names.Enqueue(name);
                 dialogs.Names.Enqueue(other);
                 vm.TrainingOptions.CreateNewTrainingCommand.Execute(null);
                 Assert.Equal(new[] { Strings.Label_NewFavourite, Strings.Label_NewFavourite, Strings.Info_FavExistsTryAgain }, dialogs.Titles);
                 Assert.Equal(other, vm.TrainingConcept.Name);
 
-                // C6: saving under a listed name asks, then replaces the favourite's rows.
+                // Saving under a listed name asks, then replaces the favourite's rows.
                 AddMachine(vm, ChestPress);
                 ((TrainingConceptViewModel)vm.TrainingConcept).SaveAsAnonymousCommand.Execute(null);
                 Assert.Equal(DialogQuestionType.OVERWRITE_FAV, dialogs.Asked.Single());
                 Assert.Equal(new[] { "2 TRAIN_POWER 70/12 70/12 70/12" }, FavouriteItems(name));
 
-                // C7: the list's delete, confirmed, in the list as the screen loads it again (the
+                // The list's delete, confirmed, in the list as the screen loads it again (the
                 // overwrite's swap in the list did not run here).
                 TrainingViewModelBase favourite = new TrainingCreationViewModel().TrainingFavs.Trainings.Single(t => t.Name == name);
                 UpToViewModelCompare(() => favourite.DeleteFavCommand.Execute(null));
@@ -108,7 +108,7 @@ namespace LorraZo.Tests
                 TrainingCreationViewModel vm = new TrainingCreationViewModel();
                 dialogs.Names.Enqueue(name);
                 vm.TrainingOptions.CreateNewTrainingCommand.Execute(null);
-                // C3: each series type's detail with its defaults (strength relative to the 1RM test,
+                // Each series type's detail with its defaults (strength relative to the 1RM test,
                 // cardio's first pair in absolute values, mill and motion at 70 % of 220 bpm).
                 Assert.Equal(new[] { "StrengthMachineDetailViewModel TEST_RESULT 60s 1 TRAIN_POWER 70/12 70/12 70/12",
                                      "CardioMachineDetailViewModel MACHINE_MAX 0s 336 TRAIN_POWER 100/600",
@@ -119,7 +119,7 @@ namespace LorraZo.Tests
                 Assert.Equal(new[] { 1, 2, 3, 4 }, concept.TrainingItems.Select(i => i.SeqNr));
                 Assert.Equal(new[] { LegPress, Mill, Motion, Bike }, vm.TrainingCustomise.DisplayItems.Where(i => i.IsSelected).Select(i => i.DeviceId));
 
-                // C4: an item's edit opens its detail with the item's values; cancelling leaves the
+                // An item's edit opens its detail with the item's values; cancelling leaves the
                 // concept as it was. Confirming an edit, moving and deleting find the item in its
                 // list by Equals, which Mono cannot run.
                 concept.TrainingItems[1].RequestEditCommand.Execute(null);
@@ -127,7 +127,7 @@ namespace LorraZo.Tests
                 vm.MachineDetail.CancelTrainingItemCommand.Execute(null);
                 Assert.False(vm.SubSheetEnabled);
 
-                // C5: the concept saved as a favourite, then previewed and added to a new concept
+                // The concept saved as a favourite, then previewed and added to a new concept
                 // after the chest press already in it.
                 dialogs.FavName = name;
                 ((TrainingConceptViewModel)concept).SaveAsAnonymousCommand.Execute(null);
@@ -176,14 +176,14 @@ namespace LorraZo.Tests
                 TrainingCreationViewModel vm = new TrainingCreationViewModel();
                 dialogs.Names.Enqueue("Protocol " + Tag());
                 vm.TrainingOptions.CreateNewTrainingCommand.Execute(null);
-                // C9: MTT_3 is three series of 12 at 60 % of the 1RM with 90 s pauses.
+                // MTT_3 is three series of 12 at 60 % of the 1RM with 90 s pauses.
                 vm.TrainingOptions.SelectProtocolStrengthCommand.Execute(null);
                 vm.TrainingProtStrength.ProtStrengthGroups.SelectMany(g => g.ProtStrengths).Single(p => p.ProtStrengthID == "MTT_3").ShowProtocolCommand.Execute(null);
                 ProtocolStrengthDetailVM strength = vm.ProtStrengthPreview.ProtStrengthDetail;
                 Assert.Equal(new[] { 60, 12, 3, 90 }, new[] { strength.Quantity1Value, strength.Quantity2Value, strength.NumSeriesValue, strength.PauseValue });
                 foreach (MachineDetailVM machine in vm.ProtStrengthEquip.ProtocolMachines) machine.IsSelected = true;
                 vm.ProtStrengthEquip.DialogOkCommand.Execute(null);
-                // C10: END_INT is four 240 s series at 85 % of the maximum heart rate, 120 s pauses.
+                // END_INT is four 240 s series at 85 % of the maximum heart rate, 120 s pauses.
                 vm.TrainingOptions.SelectProtocolCardioCommand.Execute(null);
                 vm.TrainingProtCardio.ProtCardioGroups.SelectMany(g => g.ProtCardios).Single(p => p.ProtCardioID == "END_INT").ShowProtocolCommand.Execute(null);
                 ProtocolCardioDetailVM cardio = vm.ProtCardioPreview.ProtCardioDetail;
@@ -545,7 +545,7 @@ namespace LorraZo.Tests
         }
     }
 
-    /// <summary>The card-writing jobs C11, C12 and D5 through their screens, with the reader-and-card stand-in.</summary>
+    /// <summary>The card-writing jobs through their screens, with the reader-and-card stand-in.</summary>
     [Collection("ChipCard")]
     public class TrainingTestCardJobsTests
     {

@@ -1,5 +1,5 @@
 /*
- * LorraZo.Upgrade (H1): the machine tables filled from a folder of .DEV files, each with a subfolder
+ * LorraZo.Upgrade: the machine tables filled from a folder of .DEV files, each with a subfolder
  * of .EXR files named after it, and the quantity and extra test rows it inserts.
  */
 using System;
