@@ -39,7 +39,7 @@ namespace LorraZo.Tests
         }
 
         [Fact]
-        public void C1_TrainingToolboxOpensOneSectionAtATimeWithItsList()
+        public void TrainingToolboxOpensOneSectionAtATimeWithItsList()
         {
             TrainingOptionsViewModel options = new TrainingCreationViewModel().TrainingOptions;
             options.SelectFavouriteCommand.Execute(null);
@@ -62,7 +62,7 @@ namespace LorraZo.Tests
         }
 
         [Fact]
-        public void C2_C6_C7_NewTrainingTakesAFreeNameAndIsSavedOverwrittenAndDeletedAsAFavourite()
+        public void NewTrainingTakesAFreeNameAndIsSavedOverwrittenAndDeletedAsAFavourite()
         {
             string name = "Fav " + Tag(), other = "Fav " + Tag();
             using (Dialogs dialogs = new Dialogs())
@@ -100,7 +100,7 @@ namespace LorraZo.Tests
         }
 
         [Fact]
-        public void C3_C4_C5_MachineDetailsAddTheirDefaultsAndAFavouriteIsMergedIntoTheConcept()
+        public void MachineDetailsAddTheirDefaultsAndAFavouriteIsMergedIntoTheConcept()
         {
             string name = "Merge " + Tag();
             using (Dialogs dialogs = new Dialogs())
@@ -150,7 +150,7 @@ namespace LorraZo.Tests
         }
 
         [Fact]
-        public void C8_QuickstartPreviewAddsItsExerciseInTheChosenStage()
+        public void QuickstartPreviewAddsItsExerciseInTheChosenStage()
         {
             using (Dialogs dialogs = new Dialogs())
             {
@@ -169,7 +169,7 @@ namespace LorraZo.Tests
         }
 
         [Fact]
-        public void C9_C10_ProtocolsAddTheirSeriesToEachChosenMachinesExercise()
+        public void ProtocolsAddTheirSeriesToEachChosenMachinesExercise()
         {
             using (Dialogs dialogs = new Dialogs())
             {
@@ -200,7 +200,7 @@ namespace LorraZo.Tests
         }
 
         [Fact]
-        public void C12_PatientsDraftIsKeptAndAddedToTheProgramWhereSessionsAreAddedCopiedAndDeleted()
+        public void PatientsDraftIsKeptAndAddedToTheProgramWhereSessionsAreAddedCopiedAndDeleted()
         {
             int patientID = ResultsClientModeJobsTests.NewPatient("", new DateTime(1980, 5, 1), out int indicationID);
             using (Dialogs dialogs = new Dialogs())
@@ -240,7 +240,7 @@ namespace LorraZo.Tests
         }
 
         [Fact]
-        public void D1_TestToolboxListsEachSource()
+        public void TestToolboxListsEachSource()
         {
             PTOptionsViewModel options = new PhysicalTestCreationViewModel().PhysicalTestOptions;
             options.SelectFavouriteCommand.Execute(null);
@@ -260,7 +260,7 @@ namespace LorraZo.Tests
         }
 
         [Fact]
-        public void D2_ToolboxClicksAddAndRemoveStrengthCardioAndExtraTests()
+        public void ToolboxClicksAddAndRemoveStrengthCardioAndExtraTests()
         {
             using (Dialogs dialogs = new Dialogs())
             using (TwoExerciseMachine row = new TwoExerciseMachine())
@@ -291,7 +291,7 @@ namespace LorraZo.Tests
         }
 
         [Fact]
-        public void D3_D4_TemplatesAreMergedAndTheConceptSavedOverwrittenAndDeletedAsAFavourite()
+        public void TemplatesAreMergedAndTheConceptSavedOverwrittenAndDeletedAsAFavourite()
         {
             string name = "Test " + Tag();
             using (Dialogs dialogs = new Dialogs())
@@ -320,7 +320,7 @@ namespace LorraZo.Tests
         }
 
         [Fact]
-        public void D6_PatientsDraftTestIsSavedAndReopened()
+        public void PatientsDraftTestIsSavedAndReopened()
         {
             int patientID = ResultsClientModeJobsTests.NewPatient("", new DateTime(1980, 5, 1), out int indicationID);
             PatientDetailsViewModel patient = new PatientDetailsViewModel(PatientSheetType.PhysicalTest, patientID);
@@ -560,7 +560,7 @@ namespace LorraZo.Tests
         }
 
         [Fact]
-        public void C11_AnonymousTrainingIsSavedAndWrittenToTheCard()
+        public void AnonymousTrainingIsSavedAndWrittenToTheCard()
         {
             using (TrainingTestJobsTests.Dialogs dialogs = new TrainingTestJobsTests.Dialogs())
             {
@@ -591,7 +591,7 @@ namespace LorraZo.Tests
         }
 
         [Fact]
-        public void C12_NextSessionIsWrittenToThePatientsCardAndMarkedWritten()
+        public void NextSessionIsWrittenToThePatientsCardAndMarkedWritten()
         {
             int patientID = ResultsClientModeJobsTests.NewPatient("", new DateTime(1980, 5, 1), out int indicationID);
             using (TrainingTestJobsTests.Dialogs dialogs = new TrainingTestJobsTests.Dialogs())
@@ -618,7 +618,7 @@ namespace LorraZo.Tests
         }
 
         [Fact]
-        public void D5_PatientsTestIsCreatedForTheIndicationAndWrittenToTheCard()
+        public void PatientsTestIsCreatedForTheIndicationAndWrittenToTheCard()
         {
             int patientID = ResultsClientModeJobsTests.NewPatient("", new DateTime(1980, 5, 1), out int indicationID);
             using (TrainingTestJobsTests.Dialogs dialogs = new TrainingTestJobsTests.Dialogs())
