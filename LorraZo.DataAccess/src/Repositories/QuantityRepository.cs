@@ -131,7 +131,7 @@ namespace LorraZo.DataAccess.Repositories
 
 				string result = quantity.Name;
 
-				if (quantityID == QuantityID.TIME_S || quantityID == QuantityID.TIME_S)
+				if (quantityID == QuantityID.TIME_S)
 				{
 					result = result + Environment.NewLine + "(" + Strings.Unit_Minute + ")";
 				}
@@ -166,7 +166,7 @@ namespace LorraZo.DataAccess.Repositories
 
 				string result = quantity.Name;
 
-				if (quantityID == QuantityID.TIME_S || quantityID == QuantityID.TIME_S)
+				if (quantityID == QuantityID.TIME_S)
 				{
 					result = result + " (" + Strings.Unit_Minute + ")";
 				}
@@ -202,7 +202,7 @@ namespace LorraZo.DataAccess.Repositories
                 // The checks run in order. TIME_S gives the minute string, and REPS
                 // gives the localized Quantity_Reps string whatever its stored unit. Other
                 // quantities give their stored unit, and an empty string when they have none.
-                if (quantityID == QuantityID.TIME_S || quantityID == QuantityID.TIME_S)
+                if (quantityID == QuantityID.TIME_S)
                 {
                     return Strings.Unit_Minute;
                 }

@@ -122,7 +122,7 @@ namespace LorraZo.Main.ViewModel
         {
             // The y axis starts 5 above the top border and ends at the baseline. The x axis runs
             // along the baseline and stops 5 short of the right border.
-            LineViewModel line = new LineViewModel(CANVAS_BORDER_LEFT, CANVAS_BORDER_TOP - 5, 0, CANVAS_BORDER_TOP + _canvasHeight);
+            LineViewModel line = new LineViewModel(CANVAS_BORDER_LEFT, CANVAS_BORDER_TOP - 5, CANVAS_BORDER_LEFT, CANVAS_BORDER_TOP + _canvasHeight);
             _lines.Add(line);
             line = new LineViewModel(CANVAS_BORDER_LEFT, CANVAS_BORDER_TOP + _canvasHeight, CANVAS_BORDER_LEFT + CANVAS_WIDTH + CANVAS_BORDER_RIGHT - 5, CANVAS_BORDER_TOP + _canvasHeight);
             _lines.Add(line);
