@@ -153,7 +153,7 @@ namespace LorraZo.Main.UserControls
                 // it.
                 e.Handled = true;
             }
-            else if (e.Key == Key.Return || e.Key == Key.Return)
+            else if (e.Key == Key.Return)
             {
                 // Enter confirms the current input through the view model.
                 if (this.DataContext is CMHomeScreenVM) (this.DataContext as CMHomeScreenVM).ButPressReturn();

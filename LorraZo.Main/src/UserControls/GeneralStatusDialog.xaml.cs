@@ -30,7 +30,7 @@ namespace LorraZo.Main.UserControls
         {
             // Only Return is handled, and only when the data context is a GeneralStatusViewModel;
             // all other keys and contexts are ignored.
-            if (e.Key == Key.Return || e.Key == Key.Return)
+            if (e.Key == Key.Return)
             {
                 if (this.DataContext is GeneralStatusViewModel)
                 {

@@ -95,7 +95,7 @@ namespace LorraZo.Main.UserControls
                 // Return calls ButPressReturn, Decimal, Delete or Escape call ButPressDelete, and
                 // Multiply or F5 call ButPressReadCC. Other keys are ignored, and e.Handled is
                 // never set, so every key keeps routing after this handler.
-                if (e.Key == Key.Return || e.Key == Key.Return)
+                if (e.Key == Key.Return)
                 {
                     if (this.DataContext is VerifyPwdViewModel)
                     {
