@@ -56,9 +56,9 @@ namespace LorraZo.Business
     {
       // read target directory for logging
       string directory;
-      using (var unitOwWork = new UnitOfWork())
+      using (var unitOfWork = new UnitOfWork())
       {
-        directory = unitOwWork.SystemSettings.GetSystemSettingValue(SystemSettingEnum.LOG_FILE_PATH);
+        directory = unitOfWork.SystemSettings.GetSystemSettingValue(SystemSettingEnum.LOG_FILE_PATH);
       }
 
       // One timestamp is shared by all files of this call, so logs of the same read carry the same
@@ -110,9 +110,9 @@ namespace LorraZo.Business
           string directory = "";
           // An empty filename is replaced by a timestamped name, and because filename is passed by
           // ref, the caller gets that name back even when the card read later fails.
-          using (var unitOwWork = new UnitOfWork())
+          using (var unitOfWork = new UnitOfWork())
           {
-            directory = unitOwWork.SystemSettings.GetSystemSettingValue(SystemSettingEnum.LOG_FILE_PATH);
+            directory = unitOfWork.SystemSettings.GetSystemSettingValue(SystemSettingEnum.LOG_FILE_PATH);
           }
 
           string logGenerationString = string.Format("{0:yyyyMMdd HH.mm.ss}", DateTime.Now);

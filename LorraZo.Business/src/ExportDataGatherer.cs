@@ -391,8 +391,8 @@ namespace LorraZo.Business
                 using (UnitOfWork uoW = new UnitOfWork())
                 {
                     uoW.Trainings.SetTestResultForTrainingItem(item.TrainingItemID, export.SeriesType, base1RM);
-                    int transc;
-                    uoW.SaveUow(out transc);
+                    int rowCount;
+                    uoW.SaveUow(out rowCount);
                 }
             }
             // Age 50 and male are used when the patient part is not an ExportPatient.

@@ -244,7 +244,7 @@ namespace LorraZo.Business
                 }
 
                 // passive mode, automatically format card after reading data
-                ErrorCodeTransferModule fcard = tm.FormatCard();
+                ErrorCodeTransferModule formatResult = tm.FormatCard();
                 // Reached only after a test, training or physical test card was saved with OK
                 // status. The read is reported as successful and the status code stays the one the
                 // save set.
@@ -705,9 +705,9 @@ namespace LorraZo.Business
             // The analyser works on the parsed fields. A false return or a null result is reported
             // as no data, before any database access.
             PhysicalTestAnalyser analyser = new PhysicalTestAnalyser(_cardheaderData, _exerciseData, _patientData, _trainingData);
-            bool result1Ok = analyser.Analyse(out testResults);
+            bool analysisOk = analyser.Analyse(out testResults);
 
-            if (!result1Ok || testResults == null)
+            if (!analysisOk || testResults == null)
             {
                 result.StatusCode = ResultStatusCode.ERROR;
                 result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.CARD_ERROR_READ);
@@ -756,10 +756,10 @@ namespace LorraZo.Business
                 // The extra test list is loaded only when the exercise list loaded without error.
                 // On any error the lists stay null, and the matching part of the merge is skipped
                 // without a message.
-                ErrorCodeApp gwError = uow.OngoingTests.GetExerciseIDList(matchingOngoingTestID, out testPlan);
-                if (gwError == ErrorCodeApp.NONE)
+                ErrorCodeApp loadError = uow.OngoingTests.GetExerciseIDList(matchingOngoingTestID, out testPlan);
+                if (loadError == ErrorCodeApp.NONE)
                 {
-                    gwError = uow.OngoingTests.GetExtraTestIDList(matchingOngoingTestID, out extraTestPlan);
+                    loadError = uow.OngoingTests.GetExtraTestIDList(matchingOngoingTestID, out extraTestPlan);
                 }
             }
 
@@ -901,11 +901,11 @@ namespace LorraZo.Business
             int trainingID = (int)_trainingData.UniqueID;
             using (UnitOfWork uow = new UnitOfWork())
             {
-                ErrorCodeApp gwError = uow.Trainings.GetByPrimaryKey(trainingID, out matching_Training);
-                if (gwError != ErrorCodeApp.NONE)
+                ErrorCodeApp loadError = uow.Trainings.GetByPrimaryKey(trainingID, out matching_Training);
+                if (loadError != ErrorCodeApp.NONE)
                 {
                     result.StatusCode = ResultStatusCode.ERROR;
-                    result.StatusMsg = StringLibrary.GetErrorCodeAppString(gwError);
+                    result.StatusMsg = StringLibrary.GetErrorCodeAppString(loadError);
                     return result;
                 }
 
@@ -917,11 +917,11 @@ namespace LorraZo.Business
                 }
 
                 TrainingAnalyser analyser = new TrainingAnalyser(_cardheaderData, _exerciseData, _patientData, _trainingData);
-                bool result1Ok = analyser.Analyse(matching_Training);
+                bool analysisOk = analyser.Analyse(matching_Training);
 
                 // A failed analysis is reported as inconsistent data, and nothing is saved because
                 // SaveUow is never reached.
-                if (!result1Ok)
+                if (!analysisOk)
                 {
                     result.StatusCode = ResultStatusCode.ERROR;
                     result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.CARD_DB_MISMATCH);
@@ -1002,11 +1002,11 @@ namespace LorraZo.Business
                 int numberOfRecordsUpdated;
                 // With a known patient or indication, the training row already has its link, so
                 // the changes are saved as they are.
-                ErrorCodeApp gwError = uow.SaveUow(out numberOfRecordsUpdated);
-                if (gwError != ErrorCodeApp.NONE)
+                ErrorCodeApp saveError = uow.SaveUow(out numberOfRecordsUpdated);
+                if (saveError != ErrorCodeApp.NONE)
                 {
                     result.StatusCode = ResultStatusCode.ERROR;
-                    result.StatusMsg = StringLibrary.GetErrorCodeAppString(gwError);
+                    result.StatusMsg = StringLibrary.GetErrorCodeAppString(saveError);
                     return result;
                 }
             }

@@ -83,15 +83,15 @@ namespace LorraZo.Business
 
             string name = newPhysicalTest.Name;
 
-            ErrorCodeApp errorCode2;
+            ErrorCodeApp saveErrorCode;
 
             // The save comes first because the new ID is passed into the export data. A 0 means
             // failure, and the generic and specific messages are joined on two lines.
-            int newTestID = DataPersistServices.DB_PhysicalTest.SaveOngoingTest(newPhysicalTest, out errorCode2);
+            int newTestID = DataPersistServices.DB_PhysicalTest.SaveOngoingTest(newPhysicalTest, out saveErrorCode);
             if (newTestID == 0)
             {
                 result.StatusCode = ResultStatusCode.ERROR;
-                result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.DB_SAVE_ENTITY_INVALID) + "\r\n" + StringLibrary.GetErrorCodeAppString(errorCode2);
+                result.StatusMsg = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.DB_SAVE_ENTITY_INVALID) + "\r\n" + StringLibrary.GetErrorCodeAppString(saveErrorCode);
                 return result;
             }
 

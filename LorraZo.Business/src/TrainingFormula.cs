@@ -355,7 +355,7 @@ namespace LorraZo.Business
           case CardioMachineID.MILL:
             using (var unitOfWork = new UnitOfWork())
             {
-              var millTestResult = unitOfWork.TestResults.GetPatientLastMillTestResult(patientID, 70);
+              var millTestResult = unitOfWork.TestResults.GetPatientLastMillTestResult(patientID, (int)CardioTestID.MILL_CONCONI);
 
               if (millTestResult!= null && millTestResult.Hr > 0)
               {
@@ -366,7 +366,7 @@ namespace LorraZo.Business
           case CardioMachineID.MOTION:
             using (var unitOfWork = new UnitOfWork())
             {
-              var motionTestResult = unitOfWork.TestResults.GetPatientLastMotionTestResult(patientID, 85);
+              var motionTestResult = unitOfWork.TestResults.GetPatientLastMotionTestResult(patientID, (int)CardioTestID.MOTION_CONCONI);
 
               if (motionTestResult != null && motionTestResult.HrMeasure > 0)
               {

@@ -142,9 +142,9 @@ namespace LorraZo.Controller
                         
                         if (_CCLogFile == null)
                         {
-                            string errorLogFilePath;
-                            errorLogFilePath = LogDir + "\\ChipcardBase.log";
-                            _CCLogFile = new LogFile(errorLogFilePath, LogFile.LogLevel.All);
+                            string logFilePath;
+                            logFilePath = LogDir + "\\ChipcardBase.log";
+                            _CCLogFile = new LogFile(logFilePath, LogFile.LogLevel.All);
                         }
                     }
                 }

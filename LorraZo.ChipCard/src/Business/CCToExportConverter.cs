@@ -68,42 +68,42 @@ namespace LorraZo.ChipCard.Business
             VERWIJZING IndicationRecord = null;
             BEHANDELING TrainingRecord = null;
             List<EXERCISE2> ExerciseRecords = new List<EXERCISE2>();
-            List<ICCRecord> temp;
+            List<ICCRecord> records;
 
             // Initialize the needed records which has to be at index 0
-            if (DataTables.TryGetValue(CCTableType.TAB_KLANT, out temp))
+            if (DataTables.TryGetValue(CCTableType.TAB_KLANT, out records))
             {
                 // A table that is present but empty leaves the record null. So does a first entry
                 // of another type, through the as cast. Entries after index 0 are never read.
-                if (temp.Count > 0)
-                    ClientRecord = temp[0] as KLANT;
+                if (records.Count > 0)
+                    ClientRecord = records[0] as KLANT;
             }
-            if (DataTables.TryGetValue(CCTableType.TAB_KLANTINFO, out temp))
+            if (DataTables.TryGetValue(CCTableType.TAB_KLANTINFO, out records))
             {
-                if (temp.Count > 0)
-                    ClientInfoRecord = temp[0] as KLANTINFO;
+                if (records.Count > 0)
+                    ClientInfoRecord = records[0] as KLANTINFO;
             }
-            if (DataTables.TryGetValue(CCTableType.TAB_KLANTINFO2, out temp))
+            if (DataTables.TryGetValue(CCTableType.TAB_KLANTINFO2, out records))
             {
-                if (temp.Count > 0)
-                    ClientInfo2Record = temp[0] as KLANTINFO2;
+                if (records.Count > 0)
+                    ClientInfo2Record = records[0] as KLANTINFO2;
             }
-            if (DataTables.TryGetValue(CCTableType.TAB_VERWIJZING, out temp))
+            if (DataTables.TryGetValue(CCTableType.TAB_VERWIJZING, out records))
             {
-                if (temp.Count > 0)
-                    IndicationRecord = temp[0] as VERWIJZING;
+                if (records.Count > 0)
+                    IndicationRecord = records[0] as VERWIJZING;
             }
-            if (DataTables.TryGetValue(CCTableType.TAB_BEHANDELING, out temp))
+            if (DataTables.TryGetValue(CCTableType.TAB_BEHANDELING, out records))
             {
-                if (temp.Count > 0)
-                    TrainingRecord = temp[0] as BEHANDELING;
+                if (records.Count > 0)
+                    TrainingRecord = records[0] as BEHANDELING;
             }
-            if (DataTables.TryGetValue(CCTableType.TAB_EXERCISE2, out temp))
+            if (DataTables.TryGetValue(CCTableType.TAB_EXERCISE2, out records))
             {
                 // Unlike the single-record tables, every EXERCISE2 entry is kept, in table order,
                 // and entries of another type are skipped. A missing table leaves the list empty
                 // rather than null.
-                foreach (var item in temp)
+                foreach (var item in records)
                 {
                     EXERCISE2 e2 = item as EXERCISE2;
                     if ( e2 != null)
@@ -147,17 +147,17 @@ namespace LorraZo.ChipCard.Business
 
             //APPARAATDEF record
             List<APPARAATDEF> ApparaatDefRecords = new List<APPARAATDEF>();
-            List<ICCRecord> temp;
+            List<ICCRecord> records;
 
             // Collects every APPARAATDEF record in table order. A missing table gives an empty
             // machine list, not null.
-            if (DataTables.TryGetValue(CCTableType.TAB_APPARAATDEF, out temp))
+            if (DataTables.TryGetValue(CCTableType.TAB_APPARAATDEF, out records))
             {
-                foreach (var item in temp)
+                foreach (var item in records)
                 {
-                    APPARAATDEF e2 = item as APPARAATDEF;
-                    if (e2 != null)
-                        ApparaatDefRecords.Add(e2);
+                    APPARAATDEF apparaatDef = item as APPARAATDEF;
+                    if (apparaatDef != null)
+                        ApparaatDefRecords.Add(apparaatDef);
                 }
             }
 
@@ -593,15 +593,15 @@ namespace LorraZo.ChipCard.Business
         /// </summary>
         private APPARAAT2 GetDeviceRecordAtIndex(int index)
         {
-            List<ICCRecord> temp;
+            List<ICCRecord> records;
             // Looks the device up by its position in the TAB_APPARAAT2 table, not by device ID.
             // An index at or past the end, a missing table or an entry of another type returns
             // null.
-            if (DataTables.TryGetValue(CCTableType.TAB_APPARAAT2, out temp))
+            if (DataTables.TryGetValue(CCTableType.TAB_APPARAAT2, out records))
             {
-                if (index < temp.Count)
+                if (index < records.Count)
                 {
-                    APPARAAT2 app = temp[index] as APPARAAT2;
+                    APPARAAT2 app = records[index] as APPARAAT2;
                     return app;
                 }
             }
@@ -619,12 +619,12 @@ namespace LorraZo.ChipCard.Business
         {
             List<ISeries> seriesList = new List<ISeries>() ;
 
-            List<ICCRecord> temp;
-            if (DataTables.TryGetValue(tableType, out temp))
+            List<ICCRecord> records;
+            if (DataTables.TryGetValue(tableType, out records))
             {
-                if (temp != null)
+                if (records != null)
                 {
-                    foreach (var SeriesRecord in temp)
+                    foreach (var SeriesRecord in records)
                     {
                         ISeries sr = SeriesRecord as ISeries;
                         if ( sr != null )
@@ -646,12 +646,12 @@ namespace LorraZo.ChipCard.Business
         {
             // Linear scan that returns the first RANGE with a matching usExerId. Later records
             // with the same ID are never reached, and null means no match.
-            List<ICCRecord> temp;
-            if (DataTables.TryGetValue(CCTableType.TAB_RANGE, out temp))
+            List<ICCRecord> records;
+            if (DataTables.TryGetValue(CCTableType.TAB_RANGE, out records))
             {
-                if (temp != null)
+                if (records != null)
                 {
-                    foreach (var rangeItem in temp)
+                    foreach (var rangeItem in records)
                     {
                         RANGE rg = rangeItem as RANGE;
                         if (rg != null)
@@ -669,13 +669,13 @@ namespace LorraZo.ChipCard.Business
         /// </summary>
         private OEFTEKST GetExerTextRecordWithExerciseID(int exerciseID)
         {
-            List<ICCRecord> temp;
+            List<ICCRecord> records;
             // Uses the same first-match scan as the range lookup, over the TAB_OEFTEKST table.
-            if (DataTables.TryGetValue(CCTableType.TAB_OEFTEKST, out temp))
+            if (DataTables.TryGetValue(CCTableType.TAB_OEFTEKST, out records))
             {
-                if (temp != null)
+                if (records != null)
                 {
-                    foreach (var exerTextItem in temp)
+                    foreach (var exerTextItem in records)
                     {
                         OEFTEKST et = exerTextItem as OEFTEKST;
                         if (et != null)

@@ -288,7 +288,7 @@ namespace LorraZo.ChipCard.Business
 
             // Any non-success code marks the reader as not responding and leaves an invalid
             // context in the field.
-            if((uint)_lastErrorCode != (uint)SmartcardErrorCode.SCARD_S_SUCCESS){
+            if(_lastErrorCode != SmartcardErrorCode.SCARD_S_SUCCESS){
                 _CCReaderStatus = ErrorCodeTransferModule.E_PCSC_RES_MGR;
                 return false;
             }
@@ -320,13 +320,13 @@ namespace LorraZo.ChipCard.Business
                                                                                               ref pcchReaders);
             }
 
-            if((uint)_lastErrorCode != (uint)SmartcardErrorCode.SCARD_S_SUCCESS){
+            if(_lastErrorCode != SmartcardErrorCode.SCARD_S_SUCCESS){
                 _CCReaderStatus = ErrorCodeTransferModule.E_NO_READERS;
                 return null;
             }
 
             //Retrieve all readers
-            string mszGroups = new string('\0', pcchReaders); //Create string with nulls
+            string mszReaders = new string('\0', pcchReaders); //Create string with nulls
             
             // The string was pre-filled with nulls at the reported length, so the native call can
             // write the reader names into it.
@@ -334,11 +334,11 @@ namespace LorraZo.ChipCard.Business
             {
                 _lastErrorCode = (SmartcardErrorCode)UnsafeWinscardMethods.SCardListReaders(_scardContext,
                                                                                             null,
-                                                                                            mszGroups,
+                                                                                            mszReaders,
                                                                                             ref pcchReaders);
             }
 
-            if ((uint)_lastErrorCode != (uint)SmartcardErrorCode.SCARD_S_SUCCESS)
+            if (_lastErrorCode != SmartcardErrorCode.SCARD_S_SUCCESS)
             {
                 // A failure at the fill step is reported exactly like a failure at the length
                 // step.
@@ -352,12 +352,12 @@ namespace LorraZo.ChipCard.Business
             // "A\0B\0\0" builds "A", adds it at the first null, builds "B", adds it at the second,
             // and skips the last null because the name is empty.
             string readerName = string.Empty;
-            for (int i = 0; i < mszGroups.Length; i++)
+            for (int i = 0; i < mszReaders.Length; i++)
             {
 
                 // Separating chars are '\0', so if we hit a null and we have
                 // an actual reader string, we have found a reader in the list.
-                if (mszGroups[i] == 0)
+                if (mszReaders[i] == 0)
                 {
                     if (readerName.Length > 0)
                     {
@@ -381,7 +381,7 @@ namespace LorraZo.ChipCard.Business
 
                 // Otherwise, this is a character in the this reader name
                 // that we are building.
-                readerName += new String(mszGroups[i], 1);
+                readerName += new String(mszReaders[i], 1);
             }
 
             // An empty result is turned into null, so callers only need to check null or count.
@@ -451,7 +451,7 @@ namespace LorraZo.ChipCard.Business
             // contexts open.
             _mcardContext = new MemorycardSafeContext();
 
-            uint cbat = 0;
+            uint dllVersion = 0;
             // Takes the reader name from _readerState, which InitialiseReader sets before
             // TryToInitialiseReader calls this.
             IntPtr rdrName = Marshal.StringToHGlobalAnsi(_readerState.Reader);
@@ -461,7 +461,7 @@ namespace LorraZo.ChipCard.Business
                 _lastErrorCode = (SmartcardErrorCode)UnsafeMCardAPIMethods.MCardInitialize(_scardContext,
                                                                                    rdrName,
                                                                                    ref _mcardContext,
-                                                                                   ref cbat);
+                                                                                   ref dllVersion);
             }
 
             Marshal.FreeHGlobal(rdrName);
@@ -469,7 +469,7 @@ namespace LorraZo.ChipCard.Business
 
             // Failure marks the reader status as card-not-connected and leaves the new MCard
             // context invalid.
-            if ((uint)_lastErrorCode != (uint)SmartcardErrorCode.MCARD_S_SUCCESS)
+            if (_lastErrorCode != SmartcardErrorCode.MCARD_S_SUCCESS)
             {
                 _CCReaderStatus = ErrorCodeTransferModule.E_MCARD_INIT;
                 return false;
@@ -517,7 +517,7 @@ namespace LorraZo.ChipCard.Business
                 return false;
             }
 
-            if ((uint) _lastErrorCode != (uint) SmartcardErrorCode.MCARD_S_SUCCESS)
+            if (_lastErrorCode != SmartcardErrorCode.MCARD_S_SUCCESS)
             {
                 _CCCardStatus = ErrorCodeTransferModule.E_MCARD_CONNECT;
                 return false;
@@ -560,7 +560,7 @@ namespace LorraZo.ChipCard.Business
 
             // If the marker cannot be written, no read is tried and the read is reported as
             // invalid.
-            if ((uint)_lastErrorCode != (uint)SmartcardErrorCode.MCARD_S_SUCCESS)
+            if (_lastErrorCode != SmartcardErrorCode.MCARD_S_SUCCESS)
             {
                 _CCCardStatus = ErrorCodeTransferModule.E_READ_FAIL;
                 return false;
@@ -571,7 +571,7 @@ namespace LorraZo.ChipCard.Business
 
             //Next - Read data from Address to Address + Offset
             if (MCardReadBlockMemory(bMemZone, CCBufOffset, ref readBuffer, readLength) == false &&
-                (uint)_lastErrorCode != (uint)SmartcardErrorCode.MCARD_S_SUCCESS)
+                _lastErrorCode != SmartcardErrorCode.MCARD_S_SUCCESS)
             {
                 // A failed chunk read leaves a non-success code in _lastErrorCode, so the whole
                 // read fails with E_TM_CARDREAD_INVALID.
@@ -643,7 +643,7 @@ namespace LorraZo.ChipCard.Business
                                                           readBufferPart,
                                                           ref readLengthPart);
                     }
-                    if ((uint)_lastErrorCode != (uint)SmartcardErrorCode.MCARD_S_SUCCESS)
+                    if (_lastErrorCode != SmartcardErrorCode.MCARD_S_SUCCESS)
                     {
                         return false;
                     }
@@ -675,7 +675,7 @@ namespace LorraZo.ChipCard.Business
                                                       ref readLengthPart);
                 }
 
-                if ((uint)_lastErrorCode != (uint)SmartcardErrorCode.MCARD_S_SUCCESS)
+                if (_lastErrorCode != SmartcardErrorCode.MCARD_S_SUCCESS)
                 {
                     return false;
                 }
@@ -711,7 +711,7 @@ namespace LorraZo.ChipCard.Business
                                                                                         ref writeLength);
             }
   
-            if ((uint)_lastErrorCode != (uint)SmartcardErrorCode.MCARD_S_SUCCESS)
+            if (_lastErrorCode != SmartcardErrorCode.MCARD_S_SUCCESS)
             {
                 this._CCCardStatus = ErrorCodeTransferModule.E_WRITE_FAIL;
                 return false;
@@ -723,7 +723,7 @@ namespace LorraZo.ChipCard.Business
             // Verifies by reading the same range back through the chunked reader. A read error
             // marks the write as failed.
             if (MCardReadBlockMemory(bMemZone, CCBufOffset, ref readBuffer, writeLength) == false && 
-                (uint)_lastErrorCode != (uint)SmartcardErrorCode.MCARD_S_SUCCESS)
+                _lastErrorCode != SmartcardErrorCode.MCARD_S_SUCCESS)
             {
                 this._CCCardStatus = ErrorCodeTransferModule.E_WRITE_FAIL;
                 return false;
@@ -761,7 +761,7 @@ namespace LorraZo.ChipCard.Business
                                                                                            ref pcbAttrLen);
             }
                                   
-            if ((uint)_lastErrorCode != (uint)SmartcardErrorCode.MCARD_S_SUCCESS)
+            if (_lastErrorCode != SmartcardErrorCode.MCARD_S_SUCCESS)
             {
                 // An attribute read failure is reported with the card-read-failed status.
                 _CCCardStatus = ErrorCodeTransferModule.ERROR_GET_MCARD_ATTRIB;
@@ -788,7 +788,7 @@ namespace LorraZo.ChipCard.Business
                                                                                           pcbAttrLen);
             }
 
-            if ((uint)_lastErrorCode != (uint)SmartcardErrorCode.MCARD_S_SUCCESS)
+            if (_lastErrorCode != SmartcardErrorCode.MCARD_S_SUCCESS)
             {
                 // An attribute write failure has its own status, separate from the memory write
                 // status.
@@ -1029,7 +1029,7 @@ namespace LorraZo.ChipCard.Business
                 // pass it is above 10, so the thread is aborted.
                 int iMaxCounter = 10;
                 int iCounter = 0;
-                bool threadAborted = false;
+                bool threadEnded = false;
 
                 //Specify local method to stop current thread
                 m_bRunCardDetection = false;
@@ -1045,14 +1045,14 @@ namespace LorraZo.ChipCard.Business
 
                     // Both the aborted and the stopped state count as finished.
                     if (m_thread.ThreadState == ThreadState.Aborted)
-                        threadAborted = true;
+                        threadEnded = true;
                     if (m_thread.ThreadState == ThreadState.Stopped)
-                        threadAborted = true;
+                        threadEnded = true;
 
                     Thread.Sleep(200);
 
                     iCounter++;
-                } while (threadAborted == false);
+                } while (threadEnded == false);
 
                 // Cleared on every path, so StartCardEvents can create a new thread afterwards.
                 m_thread = null;

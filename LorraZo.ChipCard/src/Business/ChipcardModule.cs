@@ -191,7 +191,7 @@ namespace LorraZo.ChipCard.Business
             }
 
             // Return an error if the number of bytes to be written > 2046
-            if (ccDataByteCount > 2046)
+            if (ccDataByteCount > CCConstants.CARD_SIZE)
                 return ErrorCodeTransferModule.E_CARD_FULL;
 
             // Store converted structures in ChipcardModule data members
@@ -499,7 +499,7 @@ namespace LorraZo.ChipCard.Business
             ErrorCodeTransferModule Result = ErrorCodeTransferModule.SUCCESS;
 
             int start = 0;
-            int length = 2046;
+            int length = CCConstants.CARD_SIZE;
             bytes = new byte[length];
 
             if (!this.IsMCardValid())
@@ -676,7 +676,7 @@ namespace LorraZo.ChipCard.Business
             // Overwrites the same 2046-byte range that TransferData can write, setting every byte
             // to 0xFF. The write goes through WriteByteArrayToCard, so it uses the same card
             // checks and error codes.
-            int CCDataByteCount = 2046;
+            int CCDataByteCount = CCConstants.CARD_SIZE;
             Byte[] writeBuffer = new Byte[CCDataByteCount];
             ByteArrayConversion.WriteBytesToArray(writeBuffer, 0xFF, CCDataByteCount);
             return WriteByteArrayToCard(writeBuffer, CCDataByteCount);
@@ -1164,8 +1164,8 @@ namespace LorraZo.ChipCard.Business
                 return false;
             }
             if (header.bHdrSize == Marshal.SizeOf(typeof(CARDHEADER)) &&
-                header.bImgVersion == 32 &&
-                header.bDimSet == 0 &&
+                header.bImgVersion == CCConstants.IMAGE_VERSION &&
+                header.bDimSet == CCConstants.DIMENSION_SET &&
                 IsValidLRC<CARDHEADER>(header))
             {
                 return true;
@@ -1270,37 +1270,37 @@ namespace LorraZo.ChipCard.Business
 
             // Each test checks one bit on its own, so several names can come back. For example,
             // 0x0011 yields ERR_CARDHEADER and ERR_BEHANDELING.
-            if ((lrcErrors & 0x0001) == (ushort)0x0001)
+            if ((lrcErrors & 0x0001) == 0x0001)
                 LRCErrors.Add(CCLrcErrorCode.ERR_CARDHEADER.ToString());
 
-            if ((lrcErrors & 0x0002) == (ushort)0x0002)
+            if ((lrcErrors & 0x0002) == 0x0002)
                 LRCErrors.Add(CCLrcErrorCode.ERR_TAT.ToString());
 
-            if ((lrcErrors & 0x0004) == (ushort)0x0004)
+            if ((lrcErrors & 0x0004) == 0x0004)
                 LRCErrors.Add(CCLrcErrorCode.ERR_SERIE.ToString());
 
-            if ((lrcErrors & 0x0008) == (ushort)0x0008)
+            if ((lrcErrors & 0x0008) == 0x0008)
                 LRCErrors.Add(CCLrcErrorCode.ERR_EXERCISE.ToString());
 
-            if ((lrcErrors & 0x0010) == (ushort)0x0010)
+            if ((lrcErrors & 0x0010) == 0x0010)
                 LRCErrors.Add(CCLrcErrorCode.ERR_BEHANDELING.ToString());
 
-            if ((lrcErrors & 0x0020) == (ushort)0x0020)
+            if ((lrcErrors & 0x0020) == 0x0020)
                 LRCErrors.Add(CCLrcErrorCode.ERR_VERWIJZING.ToString());
 
-            if ((lrcErrors & 0x0040) == (ushort)0x0040)
+            if ((lrcErrors & 0x0040) == 0x0040)
                 LRCErrors.Add(CCLrcErrorCode.ERR_APPARAAT.ToString());
 
-            if ((lrcErrors & 0x0080) == (ushort)0x0080)
+            if ((lrcErrors & 0x0080) == 0x0080)
                 LRCErrors.Add(CCLrcErrorCode.ERR_ENDYN_STRING.ToString());
 
-            if ((lrcErrors & 0x0100) == (ushort)0x0100)
+            if ((lrcErrors & 0x0100) == 0x0100)
                 LRCErrors.Add(CCLrcErrorCode.ERR_KLANT.ToString());
 
-            if ((lrcErrors & 0x0200) == (ushort)0x0200)
+            if ((lrcErrors & 0x0200) == 0x0200)
                 LRCErrors.Add(CCLrcErrorCode.ERR_RANGE.ToString());
 
-            if ((lrcErrors & 0x0400) == (ushort)0x0400)
+            if ((lrcErrors & 0x0400) == 0x0400)
                 LRCErrors.Add(CCLrcErrorCode.ERR_OEFTEKST.ToString());
 
             return LRCErrors;

@@ -426,8 +426,8 @@ namespace LorraZo.ChipCard.Business
             // The header size is the marshalled size of CARDHEADER, and the directory begins right
             // after it, which is why usTATAddr is set to the same value below.
             header.bHdrSize = (byte)System.Runtime.InteropServices.Marshal.SizeOf(typeof(CARDHEADER));
-            header.bImgVersion = 32;
-            header.bDimSet = 0;
+            header.bImgVersion = CCConstants.IMAGE_VERSION;
+            header.bDimSet = CCConstants.DIMENSION_SET;
             header.bNumTATRecords = (byte)numTATRecords;
             header.usTATAddr = header.bHdrSize;
             header.CardType = CCConvert.ConvertCardType(trainingData.CardType);
@@ -504,9 +504,9 @@ namespace LorraZo.ChipCard.Business
             List<ICCRecord> dictList;
             if ( !dict.TryGetValue( newTableType, out dictList ) )
             {
-                List<ICCRecord> expType = new List<ICCRecord>();
-                expType.Add(newRecord);
-                dict.Add(newTableType, expType);
+                List<ICCRecord> newList = new List<ICCRecord>();
+                newList.Add(newRecord);
+                dict.Add(newTableType, newList);
             }
             else
             {

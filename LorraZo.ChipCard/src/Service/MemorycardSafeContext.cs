@@ -37,8 +37,8 @@ namespace LorraZo.ChipCard.Service
         #region Methods
         protected override bool ReleaseHandle()
         {
-            SmartcardErrorCode z = (SmartcardErrorCode)UnsafeMCardAPIMethods.MCardShutdown(this.handle);
-            return z == SmartcardErrorCode.NONE;
+            SmartcardErrorCode result = (SmartcardErrorCode)UnsafeMCardAPIMethods.MCardShutdown(this.handle);
+            return result == SmartcardErrorCode.NONE;
         }
         #endregion
     }
