@@ -36,11 +36,11 @@ namespace LorraZo.DataAccess
                 // EnumerateFiles is lazy, so access or path-length errors can also be thrown
                 // partway through the loop. The catches below then return the names collected up
                 // to that point.
-                var enumerateFlies = Directory.EnumerateFiles(path, searchPattern, searchOption);
+                var enumeratedFiles = Directory.EnumerateFiles(path, searchPattern, searchOption);
 
-                if (enumerateFlies != null)
+                if (enumeratedFiles != null)
                 {
-                    foreach (var file in enumerateFlies)
+                    foreach (var file in enumeratedFiles)
                     {
                         Match m = rPath.Match(file);
                         if (m.Success)
@@ -113,8 +113,7 @@ namespace LorraZo.DataAccess
             {
                 // A missing file returns this message text in place of the content, so callers
                 // cannot tell the two apart by type.
-                string result = "file does not exist";
-                return result;
+                return "file does not exist";
             }
 
             string strFileContent;

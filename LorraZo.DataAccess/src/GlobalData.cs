@@ -197,9 +197,9 @@ namespace LorraZo.DataAccess
 
             if (_exerTest_Quantity != null && cardioMapping != null)
             {
-                foreach (KeyValuePair<int, MachineQuantity> cardioMachine in cardioMapping)
+                foreach (KeyValuePair<int, MachineQuantity> cardioQuantity in cardioMapping)
                 {
-                    _exerTest_Quantity.AddDictElementIfNotExist<MachineQuantity>(cardioMachine.Key, cardioMachine.Value); //combine into one mapping
+                    _exerTest_Quantity.AddDictElementIfNotExist<MachineQuantity>(cardioQuantity.Key, cardioQuantity.Value); //combine into one mapping
                 }
             }
 

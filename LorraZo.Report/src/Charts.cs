@@ -186,14 +186,13 @@ namespace LorraZo.Report
                         {
                             foreach (double val in values)
                             {
-                                double v = (double)val;
-                                if (v == 0)
+                                if (val == 0)
                                 {
                                     series.AddBlank();
                                 }
                                 else
                                 {
-                                    series.Add(v);
+                                    series.Add(val);
                                 }
                             }
                         }

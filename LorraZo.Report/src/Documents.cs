@@ -262,20 +262,20 @@ namespace LorraZo.Report
                     string title = reportTestResults.StrengthOverviewGraph.GraphTitle;
                     AddHeading1(document, title);
 
-                    // Always try to use the full section width to create the chart, but is it's vertical legend then increase the height ....
-                    Unit dataLabelWidth = UnitHelper.GetAvailableWidth(document);
+                    // Always try to use the full section width to create the chart, but if it's vertical legend then increase the height ....
+                    Unit chartWidth = UnitHelper.GetAvailableWidth(document);
 
-                    Unit dataLabelHeight = CHART_FULL_SIZE_HEIGHT;
+                    Unit chartHeight = CHART_FULL_SIZE_HEIGHT;
                     // Add some more height to accommodate vertical legend, if present ....
                     if (reportTestResults.StrengthOverviewGraph.HasMultipleSeries)
                     {
                         int numSeries = reportTestResults.StrengthOverviewGraph.NumSeries;
                         // Example: 3 series give 11 cm + 3 × 9 pt + 2 × 5 pt = 11 cm + 37 pt. A
                         // single series keeps the plain 11 cm.
-                        dataLabelHeight = dataLabelHeight + LEGEND_ENTRY_HEIGHT * numSeries + LEGEND_ENTRY_SPACING * (numSeries - 1);
+                        chartHeight = chartHeight + LEGEND_ENTRY_HEIGHT * numSeries + LEGEND_ENTRY_SPACING * (numSeries - 1);
                     }
 
-                    Chart chart = Charts.DefineChart(reportTestResults.StrengthOverviewGraph, dataLabelWidth, dataLabelHeight);
+                    Chart chart = Charts.DefineChart(reportTestResults.StrengthOverviewGraph, chartWidth, chartHeight);
                     // Charts.DefineChart can return null; in that case the heading stays on the
                     // page without a chart.
                     if (chart != null) { document.LastSection.Add(chart); }

@@ -121,7 +121,7 @@ namespace LorraZo.Report
             try
             {
                 // Create seriesPoints count
-                int rowCount = (int)graphs[0].SeriesDataCollection[0].SeriesPoints.Count;
+                int rowCount = graphs[0].SeriesDataCollection[0].SeriesPoints.Count;
 
                 // Create a table and it's column definitions, first specify the style in which the table mostly should look
                 Table table = new Table();

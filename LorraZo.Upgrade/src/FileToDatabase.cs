@@ -291,7 +291,7 @@ namespace LorraZo.Upgrade
             // new machines (with stepsize) are not added to the database 
             // until the backend Excel interface is adjusted, to 
             // prevent situations of non-matching cardioParam filenames
-            if (machineID >= 16000) return null;
+            if (machineID >= MachineConstants.DEVICE_ENFREE_DEF) return null;
 
             // Reached only for IDs below 16000; for 16000 and up the null return makes the caller
             // skip the machine and all its exercises, while _seriesType is still set.

@@ -154,10 +154,10 @@ namespace LorraZo.DataAccess.Repositories {
 
                 // This is the same pass as for machines, keyed on ExerciseID against the exercises
                 // set. Only Name is taken from the main row.
-                foreach (ILangExercise locMachine in exList) {
-                    Exercise exRow = this.context.exercises.Find(locMachine.ExerciseID);
+                foreach (ILangExercise locExercise in exList) {
+                    Exercise exRow = this.context.exercises.Find(locExercise.ExerciseID);
                     if (exRow != null) {
-                        locMachine.Name = exRow.Name;
+                        locExercise.Name = exRow.Name;
                     }
                 }
 
@@ -202,13 +202,13 @@ namespace LorraZo.DataAccess.Repositories {
                         break;
                 }
 
-                foreach (ILangCardioTest locMachine in testList) {
+                foreach (ILangCardioTest locTest in testList) {
                     // The key passed to Find is the value the language row holds in ExerciseID,
                     // looked up as the primary key of CardioTests. A value with no CardioTest of
                     // that key leaves the language row unchanged.
-                    CardioTest testRow = this.context.CardioTests.Find(locMachine.ExerciseID);
+                    CardioTest testRow = this.context.CardioTests.Find(locTest.ExerciseID);
                     if (testRow != null) {
-                        locMachine.Name = testRow.Name;
+                        locTest.Name = testRow.Name;
                     }
                 }
 
@@ -254,12 +254,12 @@ namespace LorraZo.DataAccess.Repositories {
                         break;
                 }
 
-                foreach (ILangExtraTest locMachine in exList) {
+                foreach (ILangExtraTest locTest in exList) {
                     // Rows are paired on ExtraTestID, and as in the other passes, unmatched
                     // language rows are left as they are.
-                    ExtraTest exRow = this.context.ExtraTests.Find(locMachine.ExtraTestID);
+                    ExtraTest exRow = this.context.ExtraTests.Find(locTest.ExtraTestID);
                     if (exRow != null) {
-                        locMachine.Name = exRow.Name;
+                        locTest.Name = exRow.Name;
                     }
                 }
 
@@ -304,15 +304,15 @@ namespace LorraZo.DataAccess.Repositories {
                         break;
                 }
 
-                foreach (ILangQuantity locMachine in exList) {
-                    Quantity exRow = this.context.Quantities.Find(locMachine.QuantityID);
+                foreach (ILangQuantity locQuantity in exList) {
+                    Quantity exRow = this.context.Quantities.Find(locQuantity.QuantityID);
                     if (exRow != null) {
                         // Quantities are the only type with a second localized field, so Name and
                         // Unit are both overwritten. For example, a main row with Name "Weight"
                         // and Unit "kg" replaces both fields of the matching language row, even if
                         // only one of them differs.
-                        locMachine.Name = exRow.Name;
-                        locMachine.Unit = exRow.Unit;
+                        locQuantity.Name = exRow.Name;
+                        locQuantity.Unit = exRow.Unit;
                     }
                 }
 
@@ -470,12 +470,12 @@ namespace LorraZo.DataAccess.Repositories {
                         break;
                 }
 
-                foreach (ILangExercise locMachine in exList) {
-                    Exercise langRow = this.context.exercises.Find(locMachine.ExerciseID);
-                    if (langRow != null) {
+                foreach (ILangExercise locExercise in exList) {
+                    Exercise exRow = this.context.exercises.Find(locExercise.ExerciseID);
+                    if (exRow != null) {
                         // The exercise name is overwritten with whatever the language row holds,
                         // null included, because the copied text is not checked.
-                        langRow.Name = locMachine.Name;
+                        exRow.Name = locExercise.Name;
                     }
                 }
 
@@ -523,9 +523,9 @@ namespace LorraZo.DataAccess.Repositories {
                 foreach (ILangCardioTest locTest in testList) {
                     // As in the cardio backup, the language row's ExerciseID is the key used to
                     // find the CardioTest.
-                    CardioTest langRow = this.context.CardioTests.Find(locTest.ExerciseID);
-                    if (langRow != null) {
-                        langRow.Name = locTest.Name;
+                    CardioTest testRow = this.context.CardioTests.Find(locTest.ExerciseID);
+                    if (testRow != null) {
+                        testRow.Name = locTest.Name;
                     }
                 }
 
@@ -572,11 +572,11 @@ namespace LorraZo.DataAccess.Repositories {
                 }
 
                 foreach (ILangExtraTest locTest in testList) {
-                    ExtraTest langRow = this.context.ExtraTests.Find(locTest.ExtraTestID);
-                    if (langRow != null) {
+                    ExtraTest exRow = this.context.ExtraTests.Find(locTest.ExtraTestID);
+                    if (exRow != null) {
                         // Only Name is written back; no other ExtraTest column is read from the
                         // language table.
-                        langRow.Name = locTest.Name;
+                        exRow.Name = locTest.Name;
                     }
                 }
 
@@ -623,14 +623,14 @@ namespace LorraZo.DataAccess.Repositories {
                         break;
                 }
 
-                foreach (ILangQuantity locTest in quanList) {
-                    Quantity langRow = this.context.Quantities.Find(locTest.QuantityID);
-                    if (langRow != null) {
+                foreach (ILangQuantity locQuantity in quanList) {
+                    Quantity exRow = this.context.Quantities.Find(locQuantity.QuantityID);
+                    if (exRow != null) {
                         // Name and Unit are written together, mirroring BackupQuantityToLangTable.
                         // A Backup followed by a Move of the same language, with no edits in
                         // between, leaves both fields of a quantity as they were.
-                        langRow.Name = locTest.Name;
-                        langRow.Unit = locTest.Unit;
+                        exRow.Name = locQuantity.Name;
+                        exRow.Unit = locQuantity.Unit;
                     }
                 }
 
@@ -651,36 +651,36 @@ namespace LorraZo.DataAccess.Repositories {
         /// <returns>true/false</returns>
         public bool MoveLangTableToTemplateTest(LanguageEnum lang) {
             try {
-                List<ILangTemplateTest> quanList = new List<ILangTemplateTest>();
+                List<ILangTemplateTest> testList = new List<ILangTemplateTest>();
 
                 switch (lang) {
                     case LanguageEnum.ENGLISH:
-                        quanList = this.context.en_TemplateTests.ToList<ILangTemplateTest>();
+                        testList = this.context.en_TemplateTests.ToList<ILangTemplateTest>();
                         break;
                     case LanguageEnum.DUTCH:
-                        quanList = this.context.nl_TemplateTests.ToList<ILangTemplateTest>();
+                        testList = this.context.nl_TemplateTests.ToList<ILangTemplateTest>();
                         break;
                     case LanguageEnum.FRENCH:
-                        quanList = this.context.fr_TemplateTests.ToList<ILangTemplateTest>();
+                        testList = this.context.fr_TemplateTests.ToList<ILangTemplateTest>();
                         break;
                     case LanguageEnum.GERMAN:
-                        quanList = this.context.de_TemplateTests.ToList<ILangTemplateTest>();
+                        testList = this.context.de_TemplateTests.ToList<ILangTemplateTest>();
                         break;
                     case LanguageEnum.CHINESE:
-                        quanList = this.context.zh_TemplateTests.ToList<ILangTemplateTest>();
+                        testList = this.context.zh_TemplateTests.ToList<ILangTemplateTest>();
                         break;
                     case LanguageEnum.RUSSIAN:
-                        quanList = this.context.ru_TemplateTests.ToList<ILangTemplateTest>();
+                        testList = this.context.ru_TemplateTests.ToList<ILangTemplateTest>();
                         break;
                 }
 
-                foreach (ILangTemplateTest langRow in quanList) {
+                foreach (ILangTemplateTest langRow in testList) {
                     // Pairing by Code costs one query per language row. If a Code is not unique in
                     // TemplateTests, only one of the rows sharing it gets the name, and the others
                     // keep the text of the previous language.
-                    TemplateTest eNRow = this.context.TemplateTests.FirstOrDefault(t => t.Code == langRow.Code);
-                    if (eNRow != null) {
-                        eNRow.Name = langRow.Name;
+                    TemplateTest exRow = this.context.TemplateTests.FirstOrDefault(t => t.Code == langRow.Code);
+                    if (exRow != null) {
+                        exRow.Name = langRow.Name;
                     }
                 }
 

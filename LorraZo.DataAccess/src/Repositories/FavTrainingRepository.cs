@@ -75,9 +75,9 @@ namespace LorraZo.DataAccess.Repositories
                     // converts to SERIES_CARDIO sends the item down the cardio branch. A missing
                     // exercise or machine throws here, and the catch makes the whole call return
                     // false.
-                    SeriesType algoName = SeriesTypeConversion.Convert(Context.exercises.Find(item.ExerciseID).machine.Series);
+                    SeriesType seriesType = SeriesTypeConversion.Convert(Context.exercises.Find(item.ExerciseID).machine.Series);
                     List<IFavSerie> listSeries;
-                    ErrorCodeApp result = GetOrderedSeriesList(item.FavTrainingItemID, algoName, out listSeries);
+                    ErrorCodeApp result = GetOrderedSeriesList(item.FavTrainingItemID, seriesType, out listSeries);
 
                     // GetOrderedSeriesList answers Successful with a null list for a non-positive
                     // ID or an unhandled type, hence the null check.
@@ -86,7 +86,7 @@ namespace LorraZo.DataAccess.Repositories
                         // Each branch casts to the concrete series class for its type. Types
                         // without a case here, such as motion, are left alone in this loop; motion
                         // series are removed through the motion items below.
-                        switch (algoName)
+                        switch (seriesType)
                         {
                             case SeriesType.SERIES_STRENGTH:
                                 foreach (IFavSerie serie in listSeries)

@@ -603,20 +603,20 @@ namespace LorraZo.DataAccess.Repositories
                 switch (seriesType)
                 {
                     case Enums.SeriesType.SERIES_STRENGTH:
-                        var series1 = Context.ConceptTrainItems.Find(conceptItemID).concept_strengthserieses;
-                        orderedItems = series1.OrderBy(s => s.SeqNr).ToList<IFavSerie>();
+                        var strengthSeries = Context.ConceptTrainItems.Find(conceptItemID).concept_strengthserieses;
+                        orderedItems = strengthSeries.OrderBy(s => s.SeqNr).ToList<IFavSerie>();
                         break;
                     case Enums.SeriesType.SERIES_CARDIO:
-                        var series2 = Context.ConceptTrainItems.Find(conceptItemID).concept_cardioserieses;
-                        orderedItems = series2.OrderBy(s => s.SeqNr).ToList<IFavSerie>();
+                        var cardioSeries = Context.ConceptTrainItems.Find(conceptItemID).concept_cardioserieses;
+                        orderedItems = cardioSeries.OrderBy(s => s.SeqNr).ToList<IFavSerie>();
                         break;
                     case Enums.SeriesType.SERIES_MILL:
-                        var series3 = Context.ConceptTrainItems.Find(conceptItemID).concept_millserieses;
-                        orderedItems = series3.OrderBy(s => s.SeqNr).ToList<IFavSerie>();
+                        var millSeries = Context.ConceptTrainItems.Find(conceptItemID).concept_millserieses;
+                        orderedItems = millSeries.OrderBy(s => s.SeqNr).ToList<IFavSerie>();
                         break;
                     case Enums.SeriesType.SERIES_MOTION:
-                        var series4 = Context.ConceptMotionTrainItems.Find(conceptItemID).concept_motionserieses;
-                        orderedItems = series4.OrderBy(s => s.SeqNr).ToList<IFavSerie>();
+                        var motionSeries = Context.ConceptMotionTrainItems.Find(conceptItemID).concept_motionserieses;
+                        orderedItems = motionSeries.OrderBy(s => s.SeqNr).ToList<IFavSerie>();
                         break;
                     // An unhandled series type yields a null list but still returns NoError.
                     default:
@@ -702,8 +702,8 @@ namespace LorraZo.DataAccess.Repositories
 
                 // Motion items keep their series in their own collection, so they get a separate
                 // pass with the same order: series first, then items.
-                var subItems2 = concept.concept_motiontrainitems.ToList();
-                foreach (ConceptMotionTrainItem c in subItems2)
+                var motionSubItems = concept.concept_motiontrainitems.ToList();
+                foreach (ConceptMotionTrainItem c in motionSubItems)
                 {
                     var series = c.concept_motionserieses.ToList();
                     foreach (ConceptMotionSerie s in series)
@@ -711,7 +711,7 @@ namespace LorraZo.DataAccess.Repositories
                         Context.ConceptMotionSeries.Remove(s);
                     }
                 }
-                foreach (ConceptMotionTrainItem c in subItems2)
+                foreach (ConceptMotionTrainItem c in motionSubItems)
                 {
                     Context.ConceptMotionTrainItems.Remove(c);
                 }

@@ -65,8 +65,8 @@ namespace LorraZo.DataAccess.Repositories
             if (testID <= 0) { extraIDs = null; return ErrorCodeApp.NONE; }
             try
             {
-                var exercises = this.Context.TemplateTests.Find(testID).templatetest_extratests;
-                extraIDs = exercises.Select(t => t.ExtraTestID).ToList();
+                var extraTests = this.Context.TemplateTests.Find(testID).templatetest_extratests;
+                extraIDs = extraTests.Select(t => t.ExtraTestID).ToList();
                 return ErrorCodeApp.NONE;
             }
             catch (EntityException entityex)

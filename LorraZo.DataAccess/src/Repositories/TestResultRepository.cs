@@ -274,12 +274,11 @@ namespace LorraZo.DataAccess.Repositories
         public List<LorraZo.Model.StrengthtestResult> GetOrderedStrengthTestResults(int testResultID)
         {
             // There is no try/catch here, so database errors propagate to the caller. An unknown
-            // testResultID gives an empty list. The variable ids holds whole result entities, not
-            // IDs.
-            var ids = (from t in Context.StrengthtestResults where 
+            // testResultID gives an empty list.
+            var results = (from t in Context.StrengthtestResults where 
                          t.TestResultID == testResultID orderby t.ExerciseID select t).ToList();
 
-            return ids;
+            return results;
         }
 
         /// <summary>
@@ -291,10 +290,10 @@ namespace LorraZo.DataAccess.Repositories
         {
             // Same pattern as the strength getter: errors propagate, and an unknown parent ID
             // gives an empty list.
-            var ids = (from t in Context.CardiotestResults where 
+            var results = (from t in Context.CardiotestResults where 
                          t.TestResultID == testResultID orderby t.ExerciseID select t).ToList();
 
-            return ids;
+            return results;
         }
 
         /// <summary>
@@ -305,10 +304,10 @@ namespace LorraZo.DataAccess.Repositories
         public List<LorraZo.Model.MilltestResult> GetOrderedMillTestResults(int testResultID)
         {
             // Same pattern for mill results, sorted by ExerciseID.
-            var ids = (from t in Context.MilltestResults where 
+            var results = (from t in Context.MilltestResults where 
                          t.TestResultID == testResultID orderby t.ExerciseID select t).ToList();
 
-            return ids;
+            return results;
         }
 
         /// <summary>
@@ -319,10 +318,10 @@ namespace LorraZo.DataAccess.Repositories
         public List<LorraZo.Model.MotiontestResult> GetOrderedMotionTestResults(int testResultID)
         {
             // Same pattern for motion results, sorted by ExerciseID.
-            var ids = (from t in Context.MotiontestResults where 
+            var results = (from t in Context.MotiontestResults where 
                          t.TestResultID == testResultID orderby t.ExerciseID select t).ToList();
 
-            return ids;
+            return results;
         }
 
         /// <summary>
@@ -334,10 +333,10 @@ namespace LorraZo.DataAccess.Repositories
         {
             // Extra results are keyed by ExtraTestID rather than ExerciseID, so they are sorted by
             // that ID instead.
-            var ids = (from t in Context.ExtratestResults where 
+            var results = (from t in Context.ExtratestResults where 
                          t.TestResultID == testResultID orderby t.ExtraTestID select t).ToList();
 
-            return ids;
+            return results;
         }
         #endregion
 

@@ -38,8 +38,7 @@ namespace LorraZo.DataAccess.Repositories
                 // The key is the enum member's name, so
                 // TrainingDefaultEnum.STRENGTH_TRAIN_BASE looks up the row
                 // "STRENGTH_TRAIN_BASE". Renaming an enum member breaks the lookup.
-                var settingValue = Context.TrainingDefaults.Find(settingName.ToString());
-                return settingValue;
+                return Context.TrainingDefaults.Find(settingName.ToString());
             }
             catch (EntityException exception)
             {

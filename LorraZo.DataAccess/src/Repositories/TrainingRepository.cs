@@ -775,11 +775,11 @@ namespace LorraZo.DataAccess.Repositories
                 // The second Find returns the entity already tracked by the first call instead of
                 // querying again. If no training has this ID, the property access throws and the
                 // catch returns null.
-                List<ITrainingItem> ti1 = Context.Trainings.Find(trainingID).training_items.ToList<ITrainingItem>();
-                List<ITrainingItem> ti2 = Context.Trainings.Find(trainingID).motiontraining_items.ToList<ITrainingItem>();
+                List<ITrainingItem> trainingItems = Context.Trainings.Find(trainingID).training_items.ToList<ITrainingItem>();
+                List<ITrainingItem> motionItems = Context.Trainings.Find(trainingID).motiontraining_items.ToList<ITrainingItem>();
                 List<ITrainingItem> tiLarge = new List<ITrainingItem>();
-                tiLarge.AddRange(ti1);
-                tiLarge.AddRange(ti2);
+                tiLarge.AddRange(trainingItems);
+                tiLarge.AddRange(motionItems);
                 List<ITrainingItem> titems = tiLarge.OrderBy(t => t.SeqNr).ToList<ITrainingItem>();
                 return titems;
             }
@@ -811,17 +811,17 @@ namespace LorraZo.DataAccess.Repositories
             }
             try
             {
-                List<ITrainingItem> ti1 = Context.Trainings.Find(trainingID).training_items.ToList<ITrainingItem>();
-                List<ITrainingItem> ti2 = Context.Trainings.Find(trainingID).motiontraining_items.ToList<ITrainingItem>();
+                List<ITrainingItem> trainingItems = Context.Trainings.Find(trainingID).training_items.ToList<ITrainingItem>();
+                List<ITrainingItem> motionItems = Context.Trainings.Find(trainingID).motiontraining_items.ToList<ITrainingItem>();
                 List<ITrainingItem> tiLarge = new List<ITrainingItem>();
-                foreach (ITrainingItem item in ti1)
+                foreach (ITrainingItem item in trainingItems)
                 {
                     if (IsExerciseInGym(item.ExerciseID))
                     {
                         tiLarge.Add(item);
                     }
                 }
-                foreach (ITrainingItem item in ti2)
+                foreach (ITrainingItem item in motionItems)
                 {
                     if (IsExerciseInGym(item.ExerciseID))
                     {
@@ -1438,9 +1438,9 @@ namespace LorraZo.DataAccess.Repositories
             }
             if (oldItem.cardio_serieses != null)
             {
-                foreach (CardioSerie wserie in oldItem.cardio_serieses)
+                foreach (CardioSerie cserie in oldItem.cardio_serieses)
                 {
-                    CardioSerie newSerie = CopySerieTargets(wserie);
+                    CardioSerie newSerie = CopySerieTargets(cserie);
                     if (newSerie != null)
                     {
                         newItem.cardio_serieses.Add(newSerie);

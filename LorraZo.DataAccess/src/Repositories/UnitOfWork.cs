@@ -136,10 +136,10 @@ namespace LorraZo.DataAccess.Repositories
 				";persist security info=True;port=" + dbSettings.Port + ";database=" + dbSettings.Database + ";Connect Timeout=100;CHARSET=utf8;";
 			// Base name of the embedded model resources; the template repeats it for the .csdl,
 			// .ssdl and .msl parts.
-			var context = "Model.ENTModel";
+			var modelName = "Model.ENTModel";
 			const string template = "metadata=res://*/{0}.csdl|res://*/{0}.ssdl|res://*/{0}.msl;provider=MySql.Data.MySqlClient;provider connection string='{1}'";
 
-			return string.Format(template, context, connectionString);
+			return string.Format(template, modelName, connectionString);
 		}
 
 
