@@ -70,13 +70,13 @@ namespace LorraZo.Main.ViewModel
             get
             {
                 // number of exercises
-                int countWarmup, countMain, countCooldowm;
+                int countWarmup, countMain, countCooldown;
                 bool ok;
 
                 using (UnitOfWork uow = new UnitOfWork())
                 {
                     ok = uow.Trainings.GetExerciseCountPerStage(_training.TrainingID,
-                                                    out countWarmup, out countMain, out countCooldowm);
+                                                    out countWarmup, out countMain, out countCooldown);
                 }
                 if (!ok)
                     return "";
@@ -87,7 +87,7 @@ namespace LorraZo.Main.ViewModel
                     strDesc += countMain + " " + Strings.Button_Exercises;
  
                     strDesc += countWarmup > 0 ? " + " + Strings.TrainStage_Warmup : "";
-                    strDesc += countCooldowm > 0 ? " + " + Strings.TrainStage_CoolDown : "";
+                    strDesc += countCooldown > 0 ? " + " + Strings.TrainStage_CoolDown : "";
                     return strDesc;
                 }
 

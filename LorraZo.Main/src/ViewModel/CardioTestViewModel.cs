@@ -94,11 +94,11 @@ namespace LorraZo.Main.ViewModel
             // that copy rather than from the icon directory.
             if (_cardioTest.Icon != String.Empty)
             {
-                var sourceFuleName = Path.Combine(_cardioTestIconDir, _cardioTest.Icon);
-                var extension = Path.GetExtension(sourceFuleName);
+                var sourceFileName = Path.Combine(_cardioTestIconDir, _cardioTest.Icon);
+                var extension = Path.GetExtension(sourceFileName);
                 var destFileName = this.DEFAULT_ICON_FILENAME + extension;
 
-                this._tempIconPath = CopyIconToTempFile(sourceFuleName, destFileName);
+                this._tempIconPath = CopyIconToTempFile(sourceFileName, destFileName);
                 this._iconBitmapImage = BitmapImageCreation.CreateNewBitmapImage(this._tempIconPath);
             }
             else
@@ -190,12 +190,12 @@ namespace LorraZo.Main.ViewModel
             get { return (this._cardioTest.InGym != 0) ? true : false; }
             set
             {
-                var temp = (value == true) ? (sbyte)1 : (sbyte)0;
+                var newInGym = (value == true) ? (sbyte)1 : (sbyte)0;
 
-                if (temp == this._cardioTest.InGym)
+                if (newInGym == this._cardioTest.InGym)
                     return;
 
-                this._cardioTest.InGym = temp;
+                this._cardioTest.InGym = newInGym;
                 OnCardioTestSavePending();
 
                 this.OnPropertyChanged("IsSelected");

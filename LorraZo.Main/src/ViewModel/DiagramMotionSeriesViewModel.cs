@@ -75,7 +75,7 @@ namespace LorraZo.Main.ViewModel
 
             double xCanvas = CANVAS_BORDER_LEFT;
 
-            double ySetFactor = CANVAS_BORDER_TOP + (double)_yAngleMax / (double)_yAngleTotal * canvasHeight;
+            double zeroLineY = CANVAS_BORDER_TOP + (double)_yAngleMax / (double)_yAngleTotal * canvasHeight;
 
             if (motionSeriesList != null)
             {
@@ -85,7 +85,7 @@ namespace LorraZo.Main.ViewModel
 
                     // Zero or negative angles start at the zero line and extend down. Positive
                     // angles end at it, so their top is the height above it.
-                    double rectHeightCanvasRel = motionSeries.AngleValue <= 0 ? ySetFactor : ySetFactor - rectHeightCanvasAbs;
+                    double rectHeightCanvasRel = motionSeries.AngleValue <= 0 ? zeroLineY : zeroLineY - rectHeightCanvasAbs;
 
                     double rectWidthCanvas = GetCanvasWidthOfSegment(totalQ2AndPause, motionSeries.Quantity2Value);
 
@@ -99,14 +99,14 @@ namespace LorraZo.Main.ViewModel
 
         private void InitialiseAngleLines(int canvasHeight)
         {
-            // unterer_0_Wert is the same zero line as ySetFactor, truncated to int. For the
-            // example range it is 190.
-            int unterer_0_Wert = (int)(CANVAS_BORDER_TOP + ((double)_yAngleMax / (double)_yAngleTotal) * (double)canvasHeight);
+            // zeroLineY is the same zero line as in InitialiseAngleRectangles, truncated to int. For
+            // the example range it is 190.
+            int zeroLineY = (int)(CANVAS_BORDER_TOP + ((double)_yAngleMax / (double)_yAngleTotal) * (double)canvasHeight);
             // The y axis covers the full angle height, and the horizontal line marks angle zero
             // rather than the bottom.
             LineViewModel line = new LineViewModel(CANVAS_BORDER_LEFT, CANVAS_BORDER_TOP - 5, CANVAS_BORDER_LEFT, CANVAS_BORDER_TOP + canvasHeight);
             _angleLines.Add(line);
-            line = new LineViewModel(CANVAS_BORDER_LEFT, unterer_0_Wert, CANVAS_BORDER_LEFT + CANVAS_WIDTH + CANVAS_BORDER_RIGHT - 5, unterer_0_Wert);
+            line = new LineViewModel(CANVAS_BORDER_LEFT, zeroLineY, CANVAS_BORDER_LEFT + CANVAS_WIDTH + CANVAS_BORDER_RIGHT - 5, zeroLineY);
             _angleLines.Add(line);
         }
         

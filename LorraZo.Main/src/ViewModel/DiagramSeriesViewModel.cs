@@ -205,8 +205,7 @@ namespace LorraZo.Main.ViewModel
         /// </summary>
         protected static double GetCanvasWidthOfSegment(double allSegments, double segment) 
         {
-            double result = segment == 0 ? 0 : (double)segment / allSegments * CANVAS_WIDTH;
-            return result;
+            return segment == 0 ? 0 : segment / allSegments * CANVAS_WIDTH;
         }
 
         #endregion

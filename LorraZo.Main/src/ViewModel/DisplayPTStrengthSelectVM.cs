@@ -168,7 +168,7 @@ namespace LorraZo.Main.ViewModel
     bool AreAnyExercisesInGym(sbyte machineInGym, List<int> exerIDs)
     {
       // First check the machine in gym
-      if (machineInGym == (sbyte)0 || exerIDs == null)
+      if (machineInGym == 0 || exerIDs == null)
       {
         return false;
       }

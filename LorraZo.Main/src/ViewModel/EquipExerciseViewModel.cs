@@ -366,7 +366,7 @@ namespace LorraZo.Main.ViewModel
             {
                 // An entity whose CanDelete is 0 is never deletable; otherwise deletion is allowed
                 // only while not in edit mode.
-                if (_exercise.CanDelete == (sbyte)0) return false;
+                if (_exercise.CanDelete == 0) return false;
                 return (!_editMode);
             }
         }

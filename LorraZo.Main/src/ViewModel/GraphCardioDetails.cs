@@ -79,18 +79,18 @@ namespace LorraZo.Main.ViewModel
             }
 
             // Initialise this exercise
-            List<CardiotestResult> temp = _dbTestResults
+            List<CardiotestResult> cardioResults = _dbTestResults
                 .SelectMany(r => r.cardiotest_results)
                 .Where(r => r.ExerciseID == exerciseID).ToList();
 
 
-           if (temp == null)
+           if (cardioResults == null)
             {
                 return;
             }
 
             // Has tests
-            foreach (CardiotestResult t in temp)
+            foreach (CardiotestResult t in cardioResults)
             {
                 System.DateTime dd;
                 if (!_TestResultID_DoneDate.TryGetValue(t.TestResultID, out dd))
@@ -106,15 +106,15 @@ namespace LorraZo.Main.ViewModel
 
                 // Date and sequence number are looked up by the result's TestResultID in the
                 // constructor's dictionaries.
-                GraphCardio gm = new GraphCardio(t)
+                GraphCardio dataItem = new GraphCardio(t)
                 {
                     DateDone = dd,
                     SeqNr = seqNr
                 };
 
-                if (gm != null)
+                if (dataItem != null)
                 {
-                    _cardioItems.Add(gm);
+                    _cardioItems.Add(dataItem);
                 }
             }
 

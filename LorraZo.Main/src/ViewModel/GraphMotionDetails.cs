@@ -83,17 +83,17 @@ namespace LorraZo.Main.ViewModel
             }
 
             // Initialise this exercise
-            List<MotiontestResult> temp = _dbTestResults
+            List<MotiontestResult> motionResults = _dbTestResults
                 .SelectMany(r => r.motiontest_results)
                 .Where(r => r.ExerciseID == exerciseID).ToList();
 
-           if (temp == null)
+           if (motionResults == null)
             {
                 return;
             }
 
             // Has tests
-            foreach (MotiontestResult t in temp)
+            foreach (MotiontestResult t in motionResults)
             {
                 System.DateTime dd;
                 if (!_TestResultID_DoneDate.TryGetValue(t.TestResultID, out dd))

@@ -280,7 +280,7 @@ namespace LorraZo.Main.ViewModel
                     // Turns result IDs into occasion numbers. For example, results 17 and 12
                     // mapped to SeqNr 3 and 1 give the sorted list 1, 3. An ID that is missing
                     // from the map throws.
-                    sortedSeqNr.Add((int)_TestResultID_SeqNr[id]);
+                    sortedSeqNr.Add(_TestResultID_SeqNr[id]);
                 }
             }
             sortedSeqNr.Sort();

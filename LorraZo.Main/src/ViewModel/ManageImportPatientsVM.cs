@@ -640,12 +640,12 @@ namespace LorraZo.Main.ViewModel
             string part_text = @"[^""]*";
             string part_separator = @"[^""]+";
 
-            string exportPath = "\"" + part_text + "\"";
+            string fieldPattern = "\"" + part_text + "\"";
 
             int count;
             // GetFirstFieldSeparator reports a separator string and a count; an empty separator
             // rejects the file at once.
-            separator = PatientFileImport.GetFirstFieldSeparator(fileName, exportPath, part_separator, out count);
+            separator = PatientFileImport.GetFirstFieldSeparator(fileName, fieldPattern, part_separator, out count);
             if (separator.IsStringEmpty()) return false;
 
             // A count below 15 also rejects the file.
@@ -655,7 +655,7 @@ namespace LorraZo.Main.ViewModel
             // With separator ";" the pattern is ^("[^"]*";){15}, so a line must start with 15
             // quoted fields, each followed by the separator; it is handed to IsFileValid with
             // validateAll set.
-            string match = "^" + "(" + exportPath + Regex.Escape(separator) + "){" + count + "}";
+            string match = "^" + "(" + fieldPattern + Regex.Escape(separator) + "){" + count + "}";
 
             bool fileValid = PatientFileImport.IsFileValid(fileName, match, validateAll:true, concat:false);
             return fileValid;
@@ -679,7 +679,7 @@ namespace LorraZo.Main.ViewModel
                 // Sixteen quoted fields in fixed order, each captured into a named group, with any
                 // run of non-quote characters accepted between them; a quote inside a field makes
                 // the line fail to match.
-                string exportPath = "^" + "\"(?<_CustomID>" + part_text + ")\"" +
+                string linePattern = "^" + "\"(?<_CustomID>" + part_text + ")\"" +
                                     part_separator + "\"(?<_Surname>" + part_text + ")\"" +
                                     part_separator + "\"(?<_MiddleName>" + part_text + ")\"" +
                                     part_separator + "\"(?<_FirstName>" + part_text + ")\"" +
@@ -696,7 +696,7 @@ namespace LorraZo.Main.ViewModel
                                     part_separator + "\"(?<_Weight>" + part_text + ")\"" +
                                     part_separator + "\"(?<_Gender>" + part_text + ")\"";
 
-                Regex pattern = new Regex(exportPath);
+                Regex pattern = new Regex(linePattern);
                 // Open a stream that can be used to read the contents of the file:
                 using(System.IO.StreamReader streamReader = new System.IO.StreamReader(fileName, System.Text.Encoding.Default))
                 {

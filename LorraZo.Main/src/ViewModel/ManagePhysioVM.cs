@@ -108,14 +108,14 @@ namespace LorraZo.Main.ViewModel
             _savePending = false;
 
             // initialise the physio data
-            List<Physio> psysGroups = null;
+            List<Physio> physioList = null;
             // A repository error code marks the view model as not OK and returns before _physios
             // is created, so Physios stays null. An exception is only logged: construction goes
-            // on, and if psysGroups is still null the list starts empty.
+            // on, and if physioList is still null the list starts empty.
             try
             {
                 // populate list of physio objects
-                var errorCodeApp = _UoW.Physios.GetPhysios(out psysGroups);
+                var errorCodeApp = _UoW.Physios.GetPhysios(out physioList);
                 if (errorCodeApp != ErrorCodeApp.NONE)
                 {
                     IsVMOk = false;
@@ -135,9 +135,9 @@ namespace LorraZo.Main.ViewModel
 
             // A null load result gives an empty collection instead of a null one, so the add and
             // delete paths can use _physios.
-            if (psysGroups != null)
+            if (physioList != null)
             {
-                foreach (var item in psysGroups)
+                foreach (var item in physioList)
                 {
                     PhysioViewModel physioVM = new PhysioViewModel(this, item);
                     if (physioVM != null)
@@ -357,10 +357,10 @@ namespace LorraZo.Main.ViewModel
                 var newPhysio = new Physio { Name = _physioName};
 
                 _UoW.Physios.Insert(newPhysio);
-                PhysioViewModel phyioVM = new PhysioViewModel(this, newPhysio);
-                if (phyioVM != null)
+                PhysioViewModel physioVM = new PhysioViewModel(this, newPhysio);
+                if (physioVM != null)
                 {
-                    _physios.Add(phyioVM);
+                    _physios.Add(physioVM);
                 }
                 _savePending = true;
 

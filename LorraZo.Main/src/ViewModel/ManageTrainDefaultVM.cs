@@ -320,7 +320,7 @@ namespace LorraZo.Main.ViewModel
                 MachineQuantity mq;
                 // Keyed by 100, the first of the ids whose names form BikeName, and by the
                 // converted POWER quantity id.
-                mq = uow.MachineQuantities.GetByPrimaryKey(100, QuantityIDConversion.Convert(QuantityID.POWER_W));
+                mq = uow.MachineQuantities.GetByPrimaryKey((int)CardioMachineID.BIKE, QuantityIDConversion.Convert(QuantityID.POWER_W));
                 // When the row is missing, Min, Max, Step and Prec stay 0 and the unit stays null.
                 // The same holds for every lookup in this block.
                 if (mq != null)
@@ -333,7 +333,7 @@ namespace LorraZo.Main.ViewModel
                 }
 
                 // Torque limits come from the same key 100 with the CYCLE_TORQUE quantity.
-                mq = uow.MachineQuantities.GetByPrimaryKey(100, QuantityIDConversion.Convert(QuantityID.TORQUE_NM));
+                mq = uow.MachineQuantities.GetByPrimaryKey((int)CardioMachineID.BIKE, QuantityIDConversion.Convert(QuantityID.TORQUE_NM));
                 if (mq != null)
                 {
                     BikeTorqueMin = mq.MinVal;
@@ -345,7 +345,7 @@ namespace LorraZo.Main.ViewModel
 
                 // Bike distance limits, also read from 100 only, although BikeName joins the names
                 // of 100, 101 and 102.
-                mq = uow.MachineQuantities.GetByPrimaryKey(100, QuantityIDConversion.Convert(QuantityID.DIST_KM));
+                mq = uow.MachineQuantities.GetByPrimaryKey((int)CardioMachineID.BIKE, QuantityIDConversion.Convert(QuantityID.DIST_KM));
                 if (mq != null)
                 {
                     BikeDistMin = mq.MinVal;
@@ -356,7 +356,7 @@ namespace LorraZo.Main.ViewModel
                 }
 
                 // The stepper level has no Prec or Unit; only the range and the step are read.
-                mq = uow.MachineQuantities.GetByPrimaryKey(130, QuantityIDConversion.Convert(QuantityID.LEVEL));
+                mq = uow.MachineQuantities.GetByPrimaryKey((int)CardioMachineID.STEPPER, QuantityIDConversion.Convert(QuantityID.LEVEL));
                 if (mq != null)
                 {
                     StepLevelMin = mq.MinVal;
@@ -365,7 +365,7 @@ namespace LorraZo.Main.ViewModel
                 }
 
                 // Stepper distance from 130, the first id in StepName.
-                mq = uow.MachineQuantities.GetByPrimaryKey(130, QuantityIDConversion.Convert(QuantityID.DIST_M));
+                mq = uow.MachineQuantities.GetByPrimaryKey((int)CardioMachineID.STEPPER, QuantityIDConversion.Convert(QuantityID.DIST_M));
                 if (mq != null)
                 {
                     StepDistMin = mq.MinVal;
@@ -376,7 +376,7 @@ namespace LorraZo.Main.ViewModel
                 }
 
                 // Motion speed limits from 50, the id whose name is QualaFenName.
-                mq = uow.MachineQuantities.GetByPrimaryKey(50, QuantityIDConversion.Convert(QuantityID.V_KMH));
+                mq = uow.MachineQuantities.GetByPrimaryKey((int)CardioMachineID.MOTION, QuantityIDConversion.Convert(QuantityID.V_KMH));
                 if (mq != null)
                 {
                     MotionSpeedMin = mq.MinVal;
@@ -388,7 +388,7 @@ namespace LorraZo.Main.ViewModel
 
                 // Motion distance is read with the DIST_M quantity for 50, the same
                 // quantity used for MotionDistanceName below.
-                mq = uow.MachineQuantities.GetByPrimaryKey(50, QuantityIDConversion.Convert(QuantityID.DIST_M));
+                mq = uow.MachineQuantities.GetByPrimaryKey((int)CardioMachineID.MOTION, QuantityIDConversion.Convert(QuantityID.DIST_M));
                 if (mq != null)
                 {
                     MotionDistMin = mq.MinVal;
@@ -404,7 +404,7 @@ namespace LorraZo.Main.ViewModel
 
                 // The energy row for 50 supplies the kcal limits and the precision used for every
                 // later kcal/kJ conversion.
-                mq = uow.MachineQuantities.GetByPrimaryKey(50, QuantityIDConversion.Convert(QuantityID.ENERGY_KCAL));
+                mq = uow.MachineQuantities.GetByPrimaryKey((int)CardioMachineID.MOTION, QuantityIDConversion.Convert(QuantityID.ENERGY_KCAL));
                 if (mq != null)
                 {
                     _kcalPrecision = mq.Prec;
@@ -457,7 +457,7 @@ namespace LorraZo.Main.ViewModel
                 }
 
                 // Treadmill speed from 26, the id whose name is ENMillName.
-                mq = uow.MachineQuantities.GetByPrimaryKey(26, QuantityIDConversion.Convert(QuantityID.V_KMH));
+                mq = uow.MachineQuantities.GetByPrimaryKey((int)CardioMachineID.MILL, QuantityIDConversion.Convert(QuantityID.V_KMH));
                 if (mq != null)
                 {
                     MillSpeedMin = mq.MinVal;
@@ -470,12 +470,12 @@ namespace LorraZo.Main.ViewModel
                 // Fixed minute unit text, not read from the database.
                 TimeUnit = LorraZo.StringResource.Strings.Unit_Minute;
                 //load machine names and combine if more than one equipment is affected
-                BikeName = uow.Machines.GetMachineName(100) + " / " + uow.Machines.GetMachineName(101) + " / " + uow.Machines.GetMachineName(102);
+                BikeName = uow.Machines.GetMachineName((int)CardioMachineID.BIKE) + " / " + uow.Machines.GetMachineName((int)CardioMachineID.CROSSWALKER) + " / " + uow.Machines.GetMachineName((int)CardioMachineID.CRUISER);
                 // Stepper label joins the names of 130 and 131, in the same way the bike label
                 // above joins three.
-                StepName = uow.Machines.GetMachineName(130) + " / " + uow.Machines.GetMachineName(131);
-                ENMillName = uow.Machines.GetMachineName(26);
-                QualaFenName = uow.Machines.GetMachineName(50);
+                StepName = uow.Machines.GetMachineName((int)CardioMachineID.STEPPER) + " / " + uow.Machines.GetMachineName((int)CardioMachineID.STAIRS);
+                ENMillName = uow.Machines.GetMachineName((int)CardioMachineID.MILL);
+                QualaFenName = uow.Machines.GetMachineName((int)CardioMachineID.MOTION);
                 // Percent unit plus the 1RM label with a space between, for the strength target
                 // field.
                 Perc1RMName = PercentUnit + " " + Strings.Quantity_1RM;
@@ -1729,7 +1729,7 @@ namespace LorraZo.Main.ViewModel
                     // bounds rather than the kJ display limits.
                     using (UnitOfWork uow = new UnitOfWork())
                     {
-                        mq = uow.MachineQuantities.GetByPrimaryKey(50, QuantityIDConversion.Convert(QuantityID.ENERGY_KCAL));
+                        mq = uow.MachineQuantities.GetByPrimaryKey((int)CardioMachineID.MOTION, QuantityIDConversion.Convert(QuantityID.ENERGY_KCAL));
                     }
                     // Without the row the kcal value is stored unclamped.
                     if (mq != null)

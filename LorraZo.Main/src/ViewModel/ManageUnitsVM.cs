@@ -52,11 +52,11 @@ namespace LorraZo.Main.ViewModel
             _savePending = false;
             _unitEnergyOptions = InitialiseUnitEnergyOptions();
 
-            QuantityID tmp = _UoW.UserSettings.GetUnitEnergy();
+            QuantityID storedUnitEnergy = _UoW.UserSettings.GetUnitEnergy();
             // FirstOrDefault yields null when the stored unit is neither of the two option values;
             // the sheet then starts with no selection and SelectedUnitEnergyValue falls back to
             // kJ.
-            _selectedUnitEnergy = GetSelectedUnitEnergy(_unitEnergyOptions, tmp);
+            _selectedUnitEnergy = GetSelectedUnitEnergy(_unitEnergyOptions, storedUnitEnergy);
             EnergyName = _UoW.Quantities.GetName(QuantityID.ENERGY_KJ) + " / " + _UoW.Quantities.GetName(QuantityID.ENERGY_KCAL);
             IsVMOk = true;
         }

@@ -136,7 +136,7 @@ namespace LorraZo.Main.ViewModel
             using (var uow = new UnitOfWork())
             {
                 // First get the proper maxspeed from machineQuantity (machine 50).
-                MachineQuantity maxSpeedConfig = uow.MachineQuantities.GetByPrimaryKey(50, QuantityIDConversion.Convert(QuantityID.V_KMH));
+                MachineQuantity maxSpeedConfig = uow.MachineQuantities.GetByPrimaryKey((int)CardioMachineID.MOTION, QuantityIDConversion.Convert(QuantityID.V_KMH));
                 // The lookup always uses key 50 with the MaxSpeed quantity, whatever machineID
                 // this viewmodel was built for. When no row exists, all limits keep their int
                 // default 0 and the unit stays null, so the summary strings end in a bare space

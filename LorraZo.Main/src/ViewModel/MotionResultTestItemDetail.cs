@@ -39,9 +39,9 @@ namespace LorraZo.Main.ViewModel
 
             // The setting must be read before CreateResultDisplayItems runs. If the items were
             // built first, ConditionalAddItem would call Contains on a null list and throw.
-            using (UnitOfWork uof = new UnitOfWork())
+            using (UnitOfWork uow = new UnitOfWork())
             {
-                _excludedQuanIDs = uof.UserSettings.GetExcludedMotionTestQuanIDs();
+                _excludedQuanIDs = uow.UserSettings.GetExcludedMotionTestQuanIDs();
             }
 
 
