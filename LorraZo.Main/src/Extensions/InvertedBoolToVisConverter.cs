@@ -20,10 +20,10 @@ namespace LorraZo.Main.Extensions
         public object ConvertBack(object value, Type targetType, object parameter, 
                                   System.Globalization.CultureInfo culture)
         {
-            Visibility isVisible = (Visibility)value;
+            Visibility visibility = (Visibility)value;
             
             // Going back, only Visible gives false, so both Collapsed and Hidden give true.
-            if (isVisible == Visibility.Visible)
+            if (visibility == Visibility.Visible)
                 return false;
             else
                 return true;

@@ -28,10 +28,10 @@ namespace LorraZo.Main.HelperFunctions
         {
             base.OnRender(drawingContext);
  
-            Size arrowSize = this.AdornedElement.RenderSize;
+            Size headerSize = this.AdornedElement.RenderSize;
             // Elements narrower than 20 units get no arrow, because the arrow sits in the
             // rightmost 15 units.
-            if (arrowSize.Width < 20)
+            if (headerSize.Width < 20)
                 return;
  
             // For a 100 by 25 header, the 10 by 5 triangle is shifted to (85, 10), which places it

@@ -89,10 +89,10 @@ namespace LorraZo.Main.UserControls
                 if (Application.Current.Properties.Contains(AppProperty.UI_DISPATCHER))
                 {                    
                     //Back to caling thread to call method which is developed in WPF
-                    Dispatcher dispather = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
+                    Dispatcher dispatcher = (Dispatcher)Application.Current.Properties[AppProperty.UI_DISPATCHER];
                     // Invoke blocks the sending thread until the focus work has finished on the UI
                     // thread.
-                    dispather.Invoke(DispatcherPriority.Normal, new Action(delegate
+                    dispatcher.Invoke(DispatcherPriority.Normal, new Action(delegate
                     {
                         UI_OnCMHomeScreenActive();
                     }));

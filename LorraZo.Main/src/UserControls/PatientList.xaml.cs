@@ -80,10 +80,10 @@ namespace LorraZo.Main.UserControls
                 // with no selection nothing happens.
                 if (index >= 0 && index < ListViewPatients.Items.Count)
                 {
-                    PatientNameViewModel patget = ListViewPatients.Items[index] as PatientNameViewModel;
-                    if (patget == null)
+                    PatientNameViewModel patient = ListViewPatients.Items[index] as PatientNameViewModel;
+                    if (patient == null)
                         return;
-                    ListViewPatients.ScrollIntoView(patget);
+                    ListViewPatients.ScrollIntoView(patient);
                 }
             }
             catch (Exception ex)

@@ -102,13 +102,13 @@ namespace LorraZo.Main.UserControls
                 {
                     // ContainerFromIndex returns null when no container exists for that row, and
                     // focus is then left where it was.
-                    ListBoxItem isel = this.listboxPatientNames.ItemContainerGenerator.ContainerFromIndex(idx) as ListBoxItem;
-                    if (isel != null)
+                    ListBoxItem item = this.listboxPatientNames.ItemContainerGenerator.ContainerFromIndex(idx) as ListBoxItem;
+                    if (item != null)
                     {
                         // Both calls are made so the row gets logical focus within its scope as
                         // well as the keyboard focus that Enter and the other keys act on.
-                        isel.Focus();
-                        Keyboard.Focus(isel);
+                        item.Focus();
+                        Keyboard.Focus(item);
                     }
                 }
                 else

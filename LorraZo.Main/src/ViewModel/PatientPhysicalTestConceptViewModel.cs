@@ -38,18 +38,18 @@ namespace LorraZo.Main.ViewModel
                     int testID = GlobalData.ExerIDTestID_MachineID(exerID);
                     if (testID != 0)
                     {
-                        TypeDevice cc;
+                        TypeDevice deviceType;
                         using (UnitOfWork uow = new UnitOfWork())
                         {
-                            cc = uow.Machines.GetMachineType(testID);
+                            deviceType = uow.Machines.GetMachineType(testID);
                         }
 
                         // Device types other than strength and cardio are dropped without notice.
-                        if (cc == TypeDevice.STRENGTH)
+                        if (deviceType == TypeDevice.STRENGTH)
                         {
                             _strengthTest.AddDictElement(testID, new List<int> { exerID });
                         }
-                        else if (cc == TypeDevice.CARDIO)
+                        else if (deviceType == TypeDevice.CARDIO)
                         {
                             _cardioTest.AddDictElement(testID, new List<int> { exerID });
                         }

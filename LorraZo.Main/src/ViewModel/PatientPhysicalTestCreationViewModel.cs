@@ -121,10 +121,10 @@ namespace LorraZo.Main.ViewModel
             _generalFavs = new PhysicalTestListViewModel(this, Strings.Label_Favourites, tests);
             // True only when the favourites list exists and holds at least one test; the options
             // sheet receives this flag.
-            bool _hasGeneralFavs = _generalFavs != null && _generalFavs.PhysicalTests != null ? _generalFavs.PhysicalTests.Count > 0 : false;
+            bool hasGeneralFavs = _generalFavs != null && _generalFavs.PhysicalTests != null ? _generalFavs.PhysicalTests.Count > 0 : false;
 
             //Options
-            _options = new PTOptionsViewModel(this, _hasGeneralFavs);
+            _options = new PTOptionsViewModel(this, hasGeneralFavs);
 
             // Both sheets go into the base class's _sheets map, keyed by sheet type.
             _sheets.Add(PhysicalTestSheetType.CreateOptions, _options);

@@ -238,7 +238,7 @@ namespace LorraZo.Main.ViewModel
             {
                 // All strength machines share this single group, which has ID 0.
                 GroupViewModel strGroup = new GroupViewModel(Strings.Label_Strength, 0);
-                DisplayItemViewModel succ;
+                DisplayItemViewModel strengthItem;
 
                 // Create DisplayItemViewModel for each Machine
                 if (_strengthTest != null)
@@ -247,15 +247,15 @@ namespace LorraZo.Main.ViewModel
                     {
                         // Creates one row per strength machine, carrying all of that machine's
                         // exercise IDs.
-                        succ = new DisplayItemViewModel(machine.Key, machine.Value, strGroup);
-                        if (succ != null)
+                        strengthItem = new DisplayItemViewModel(machine.Key, machine.Value, strGroup);
+                        if (strengthItem != null)
                         {
-                            _displayEquipItem.Add(succ);
+                            _displayEquipItem.Add(strengthItem);
                         }
                     }
                 }
 
-                DisplayItemViewModel succ2;
+                DisplayItemViewModel cardioItem;
                 Machine machineDB;
                 string machineName;
                 GroupViewModel cardGroup;
@@ -282,10 +282,10 @@ namespace LorraZo.Main.ViewModel
                             foreach (int exerID in machine.Value)
                             {
                                 // Create DisplayItemViewModel for each Cardio Exercise
-                                succ2 = new DisplayItemViewModel(machine.Key, exerID, cardGroup);
-                                if (succ2 != null)
+                                cardioItem = new DisplayItemViewModel(machine.Key, exerID, cardGroup);
+                                if (cardioItem != null)
                                 {
-                                    _displayEquipItem.Add(succ2);
+                                    _displayEquipItem.Add(cardioItem);
                                 }
                             }
                         }

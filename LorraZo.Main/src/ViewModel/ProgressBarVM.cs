@@ -47,7 +47,7 @@ namespace LorraZo.Main.ViewModel
         /// </summary>
         public void Reset()
         {
-            Value = (double)Min;
+            Value = Min;
         }
     }
 }

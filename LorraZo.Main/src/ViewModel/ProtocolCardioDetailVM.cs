@@ -132,7 +132,7 @@ namespace LorraZo.Main.ViewModel
                 this._numSeriesValue = infoProtCardioDef.Series;
                 this.NumSeriesMin = infoProtCardioLimit.MinSeries;
                 this.NumSeriesMax = infoProtCardioLimit.MaxSeries;
-                this.NumSeriesStep = 1;
+                this.NumSeriesStep = MachineConstants.STEP_NUM_SERIES;
                 this.NumSeriesHeader = this.QuantityTitle(Strings.Label_Series, NumSeriesMin, NumSeriesMax, 0);
 
                 // The pause also steps by 5 and its header range is shown as time.

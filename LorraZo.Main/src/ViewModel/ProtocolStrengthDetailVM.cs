@@ -156,7 +156,7 @@ namespace LorraZo.Main.ViewModel
             // single series.
             NumSeriesMin = stLimits.MinSeries;
             NumSeriesMax = stLimits.MaxSeries;
-            NumSeriesStep = 1;
+            NumSeriesStep = MachineConstants.STEP_NUM_SERIES;
             NumSeriesHeader = QuantityTitle(Strings.Label_Series, NumSeriesMin, NumSeriesMax, 0);
 
             // Pause

@@ -121,10 +121,10 @@ namespace LorraZo.Main.ViewModel {
 
             var quantity1ID = exercise.Quantity1ID;
             var quantity2ID = exercise.Quantity2ID;
-            var exerciseType = exercise.ExerciseID;
+            var exerciseID = exercise.ExerciseID;
 
             // Lists built from an exercise always keep at least one series.
-            _numSeriesMin = 1;
+            _numSeriesMin = MachineConstants.MIN_NUM_SERIES;
 
             var seriesType = default(SeriesType);
             // The unit of work is disposed as soon as the series type has been read.
@@ -135,17 +135,17 @@ namespace LorraZo.Main.ViewModel {
             // There is no default branch, so any other series type leaves _numSeriesMax at 0.
             switch (seriesType) {
                 case SeriesType.SERIES_STRENGTH:
-                    _numSeriesMax = 9;
+                    _numSeriesMax = MachineConstants.MAX_NUM_SERIES_STRENGTH;
                     break;
                 case SeriesType.SERIES_CARDIO:
-                    _numSeriesMax = 9;
+                    _numSeriesMax = MachineConstants.MAX_NUM_SERIES_CARDIO;
                     break;
                 case SeriesType.SERIES_MILL:
-                    _numSeriesMax = 9;
+                    _numSeriesMax = MachineConstants.MAX_NUM_SERIES_MILL;
                     break;
 
                 case SeriesType.SERIES_MOTION:
-                    _numSeriesMax = 30;
+                    _numSeriesMax = MachineConstants.MAX_NUM_SERIES_MOTION;
                     break;
             }
 
@@ -625,9 +625,9 @@ namespace LorraZo.Main.ViewModel {
             // Predefined values.
             var prop = new QuantityProperty {
                         QuantityID = q1,
-                        Min = 5,
-                        Max = 100,
-                        Step = 1,
+                        Min = MachineConstants.MIN_TARGET_PERC,
+                        Max = MachineConstants.MAX_TARGET_PERC,
+                        Step = MachineConstants.STEP_TARGET_PERC,
                         Prec = 0
                     };
 
@@ -693,9 +693,9 @@ namespace LorraZo.Main.ViewModel {
                 case QuantityID.REPS:
                     prop = new QuantityProperty {
                                     QuantityID = q2,
-                                    Min = 1,
-                                    Max = 199,
-                                    Step = 1,
+                                    Min = MachineConstants.MIN_REPS_STRENGTH,
+                                    Max = MachineConstants.MAX_REPS_STRENGTH,
+                                    Step = MachineConstants.STEP_REPS_STRENGTH,
                                     Prec = 0
                                 };
                     break;
@@ -704,7 +704,7 @@ namespace LorraZo.Main.ViewModel {
                     prop = new QuantityProperty {
                                     QuantityID = q2,
                                     Min = 5,
-                                    Max = 90 * 60, // 90 min
+                                    Max = MachineConstants.MAX_SERIE_TIME, // 90 min
                                     Step = 5,
                                     Prec = 0
                                 };
@@ -723,8 +723,8 @@ namespace LorraZo.Main.ViewModel {
                 // steps.
                 prop = new QuantityProperty {
                     QuantityID = q2,
-                    Min = 30,
-                    Max = 99 * 60 + 55,
+                    Min = MachineConstants.MIN_CARDIO_DURATION,
+                    Max = MachineConstants.MAX_CARDIO_DURATION,
                     Step = 5,
                     Prec = 0
                 };

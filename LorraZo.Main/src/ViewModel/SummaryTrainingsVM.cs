@@ -551,14 +551,14 @@ namespace LorraZo.Main.ViewModel
                 if (_summaryStrength == null)
                     return;
  
-                foreach (SummaryStrengthVM stength in _summaryStrength)
+                foreach (SummaryStrengthVM strength in _summaryStrength)
                 {
                     // Every exercise summary of that kind is told to show or hide the same graph
                     // ID, so one toggle affects all exercises at once.
                     if (item.IsSelected)
-                        stength.OnShowGraphID(item.GraphID);
+                        strength.OnShowGraphID(item.GraphID);
                     else
-                        stength.OnHideGraphID(item.GraphID);
+                        strength.OnHideGraphID(item.GraphID);
                 }
             }
             else if (_graphCardioParams != null &&

@@ -136,17 +136,17 @@ namespace LorraZo.Main.ViewModel
                 ? (dbItem as IActiveTrainingItem).TestResult : 0;
 
             _results = new List<String_MotionSeries>();
-            String_MotionSeries str_;
+            String_MotionSeries seriesItem;
             if (dbSeries != null)
             {
                 foreach (IFavSerie serie in dbSeries)
                 {
-                    str_ = new String_MotionSeries(
+                    seriesItem = new String_MotionSeries(
                         serie as MotionSerie, resultTestID,
                         machineID, primary, secondary);
                     // One display row per stored series, in the same order. A null series list
                     // leaves the results empty rather than null.
-                    _results.Add(str_);
+                    _results.Add(seriesItem);
                 }
             }
 

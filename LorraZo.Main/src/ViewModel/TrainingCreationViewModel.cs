@@ -395,10 +395,10 @@ namespace LorraZo.Main.ViewModel
                 return true;
             if (_trainingConcept.ConceptSavePending && !_trainingConcept.IsEmpty)
             {
-                DialogQuestion debt = new DialogQuestion(
+                DialogQuestion question = new DialogQuestion(
                     DialogQuestionType.SAVE_EDITS, Strings.Misc_Yes, Strings.Misc_No);
-                Messenger.NotifyColleagues("SHOW_DIALOG_QUESTION", debt);
-                if (debt.Result == DialogQuestionResult.BUTTON2)
+                Messenger.NotifyColleagues("SHOW_DIALOG_QUESTION", question);
+                if (question.Result == DialogQuestionResult.BUTTON2)
                     return false;
                 else
                     return true;
@@ -587,7 +587,7 @@ namespace LorraZo.Main.ViewModel
                 return result;
             }
 
-            ProgressBar programBar = null;
+            ProgressBar progressBar = null;
             Training training;
             ErrorCodeApp errorApp = ErrorCodeApp.NONE;
 
@@ -595,8 +595,8 @@ namespace LorraZo.Main.ViewModel
             {
                 Application.Current.Properties[AppProperty.BUSY_CC_WRITE] = true;
 
-                programBar = new ProgressBar(Strings.Label_LoadingCC, Strings.Label_Busy, 10);
-                Messenger.NotifyColleagues("SHOW_DIALOG_PROGRESS", programBar);
+                progressBar = new ProgressBar(Strings.Label_LoadingCC, Strings.Label_Busy, 10);
+                Messenger.NotifyColleagues("SHOW_DIALOG_PROGRESS", progressBar);
 
                 training = trainingConcept.CreateTrainingFromConcept(0);
                 // DB_SaveNewTraining fills errorApp by reference. An ID of 0 means the save
@@ -622,10 +622,10 @@ namespace LorraZo.Main.ViewModel
                     result = trainingCreation.CreateTrainingCard(trainingID, training.Name, 0, out retry);
                     if (retry)
                     {   //ask user to put in a card...
-                        GeneralStatusViewModel debt = new GeneralStatusViewModel(
+                        GeneralStatusViewModel statusVM = new GeneralStatusViewModel(
                             Strings.TitleStatus_CreateTrainingCard,
                             result.StatusMsg);
-                        Messenger.NotifyColleagues("SHOW_DIALOG_STATUS", debt);
+                        Messenger.NotifyColleagues("SHOW_DIALOG_STATUS", statusVM);
                         result = trainingCreation.CreateTrainingCard(trainingID, training.Name, 0, out retry);
                         if (retry)
                         {  //should never enter here...
@@ -702,9 +702,9 @@ namespace LorraZo.Main.ViewModel
                         {
                             if (result.StatusMsg != string.Empty)
                             {
-                                GeneralStatusViewModel hlr_status = new GeneralStatusViewModel(
+                                GeneralStatusViewModel statusVM = new GeneralStatusViewModel(
                                     Strings.TitleStatus_CreateTrainingCard, result.StatusMsg);
-                                Messenger.NotifyColleagues("SHOW_DIALOG_STATUS", hlr_status);
+                                Messenger.NotifyColleagues("SHOW_DIALOG_STATUS", statusVM);
                             }
                         }
                     }
@@ -754,10 +754,10 @@ namespace LorraZo.Main.ViewModel
         /// </summary>
         private string GetTextInput(string title, string label, string input)
         {
-            TextInputDialogVM debt = new TextInputDialogVM(title, label + ": ", input);
-            Messenger.NotifyColleagues("SHOW_DIALOG_TEXT_INPUT", debt);
-            if (debt.InputConfirmed)
-                return debt.InputText;
+            TextInputDialogVM textDialog = new TextInputDialogVM(title, label + ": ", input);
+            Messenger.NotifyColleagues("SHOW_DIALOG_TEXT_INPUT", textDialog);
+            if (textDialog.InputConfirmed)
+                return textDialog.InputText;
             else
                 return null;
         }

@@ -772,10 +772,10 @@ namespace LorraZo.Main.ViewModel
 			{
 				ErrorLogFile.LogException(e);
 				
-				GeneralStatusViewModel log = new GeneralStatusViewModel("ERROR ....", 
+				GeneralStatusViewModel statusVM = new GeneralStatusViewModel("ERROR ....", 
                                                                              "Error occurred in application. Please see log file for details.");
 				
-				Messenger.NotifyColleagues("SHOW_DIALOG_STATUS", log);
+				Messenger.NotifyColleagues("SHOW_DIALOG_STATUS", statusVM);
 			}
 		}
 

@@ -25,7 +25,7 @@ namespace LorraZo.Main.ViewModel
         /// Backing delegate for PropertyChanged; only the event accessors write it, and
         /// OnPropertyChanged reads it.
         /// </summary>
-        private PropertyChangedEventHandler cp;
+        private PropertyChangedEventHandler propertyChanged;
         /// <summary>
         /// Set once the base dispose has run; each subclass keeps its own private flag as well.
         /// </summary>
@@ -81,13 +81,13 @@ namespace LorraZo.Main.ViewModel
                 // holds that snapshot; if another thread changed it meanwhile, CompareExchange
                 // returns the newer value and the loop retries with it, so no concurrent
                 // subscription is lost.
-                PropertyChangedEventHandler oldHandler, curHandler = this.cp;
+                PropertyChangedEventHandler oldHandler, curHandler = this.propertyChanged;
                 do
                 {
                     oldHandler = curHandler;
                     PropertyChangedEventHandler newHandler = (PropertyChangedEventHandler)
                     Delegate.Combine(oldHandler, value);
-                    curHandler = System.Threading.Interlocked.CompareExchange<PropertyChangedEventHandler>(ref this.cp, newHandler, oldHandler);
+                    curHandler = System.Threading.Interlocked.CompareExchange<PropertyChangedEventHandler>(ref this.propertyChanged, newHandler, oldHandler);
                 } while (curHandler != oldHandler);
             }
 
@@ -95,13 +95,13 @@ namespace LorraZo.Main.ViewModel
             {
                 // Same retry loop as add, using Delegate.Remove; removing a handler that was never
                 // added leaves the list unchanged.
-                PropertyChangedEventHandler oldHandler, curHandler = this.cp;
+                PropertyChangedEventHandler oldHandler, curHandler = this.propertyChanged;
                 do
                 {
                     oldHandler = curHandler;
                     PropertyChangedEventHandler newHandler = (PropertyChangedEventHandler)
                     Delegate.Remove(oldHandler, value);
-                    curHandler = System.Threading.Interlocked.CompareExchange<PropertyChangedEventHandler>(ref this.cp, newHandler, oldHandler);
+                    curHandler = System.Threading.Interlocked.CompareExchange<PropertyChangedEventHandler>(ref this.propertyChanged, newHandler, oldHandler);
                 } while (curHandler != oldHandler);
             }
         }
@@ -116,7 +116,7 @@ namespace LorraZo.Main.ViewModel
             // Copying the field first means a handler removed on another thread after the null
             // check cannot leave a null delegate to invoke; handlers run synchronously on the
             // calling thread.
-            PropertyChangedEventHandler tempPropertyChanged = cp;
+            PropertyChangedEventHandler tempPropertyChanged = propertyChanged;
             if (tempPropertyChanged != null)
             {
                 PropertyChangedEventArgs args = new PropertyChangedEventArgs(propertyName);

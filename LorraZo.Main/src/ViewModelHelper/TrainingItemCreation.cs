@@ -47,7 +47,7 @@ namespace LorraZo.Main.ViewModelHelper
                     SpeedMax = motionItem.MaxSpeed,
                     Autospeed = motionItem.AutospeedEnabled ? (int)motionItem.SelectedAutospeedValue : 0,
                     TestResult = 0,
-                    ActivityStateID = (int)ActivityState.Convert(ActivityStateEnum.Initial)  // training item is new and active on training card
+                    ActivityStateID = ActivityState.Convert(ActivityStateEnum.Initial)  // training item is new and active on training card
                 };
             }
             else
@@ -55,7 +55,7 @@ namespace LorraZo.Main.ViewModelHelper
                 trainingItem = new TrainingItem()
                 {
                     TestResult = 0,
-                    ActivityStateID = (int)ActivityState.Convert(ActivityStateEnum.Initial)  // training item is new and active on training card
+                    ActivityStateID = ActivityState.Convert(ActivityStateEnum.Initial)  // training item is new and active on training card
                 };
             }
 
