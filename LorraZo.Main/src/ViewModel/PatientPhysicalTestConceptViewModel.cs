@@ -33,25 +33,25 @@ namespace LorraZo.Main.ViewModel
             {
                 foreach (int exerID in exers)
                 {
-                    // A test ID of 0 means the exercise maps to no test machine, so it is skipped.
+                    // A machine ID of 0 means the exercise maps to no test machine, so it is skipped.
                     // Each remaining exercise costs one machine type query in its own UnitOfWork.
-                    int testID = GlobalData.ExerIDTestID_MachineID(exerID);
-                    if (testID != 0)
+                    int machineID = GlobalData.ExerIDTestID_MachineID(exerID);
+                    if (machineID != 0)
                     {
                         TypeDevice deviceType;
                         using (UnitOfWork uow = new UnitOfWork())
                         {
-                            deviceType = uow.Machines.GetMachineType(testID);
+                            deviceType = uow.Machines.GetMachineType(machineID);
                         }
 
                         // Device types other than strength and cardio are dropped without notice.
                         if (deviceType == TypeDevice.STRENGTH)
                         {
-                            _strengthTest.AddDictElement(testID, new List<int> { exerID });
+                            _strengthTest.AddDictElement(machineID, new List<int> { exerID });
                         }
                         else if (deviceType == TypeDevice.CARDIO)
                         {
-                            _cardioTest.AddDictElement(testID, new List<int> { exerID });
+                            _cardioTest.AddDictElement(machineID, new List<int> { exerID });
                         }
                     }
                 }
