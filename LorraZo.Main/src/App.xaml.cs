@@ -17,6 +17,8 @@ using System.Linq;
 using System.Reflection;
 using System.Resources;
 using System.Security;
+using System.Security.Cryptography;
+using System.Text;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
@@ -733,8 +735,11 @@ namespace LorraZo.Main
                             case AppProperty.CLIENT_MODE_PWD:
                                 SecureString securePwd = (System.Security.SecureString)Properties[key];
                                 string unsafePwd = SecureStringUtils.ConvertToUnsecureString(securePwd);
+                                // Encrypted for the current Windows user, so the file does not
+                                // hold the password as plain text.
+                                byte[] protectedPwd = ProtectedData.Protect(Encoding.UTF8.GetBytes(unsafePwd), null, DataProtectionScope.CurrentUser);
 
-                                writer.WriteLine("{0},{1}", key.ToString(), unsafePwd);
+                                writer.WriteLine("{0},{1}", key.ToString(), Convert.ToBase64String(protectedPwd));
                                 break;
                             // This value and the next are written as they are; formatting a null
                             // value this way gives an empty field instead of an exception.
@@ -796,6 +801,16 @@ namespace LorraZo.Main
                             switch (key)
                             {
                                 case AppProperty.CLIENT_MODE_PWD:
+                                    // PersistIsolatedStorage writes it encrypted; a value that
+                                    // does not decrypt was written as plain text by an earlier
+                                    // version and is read as it stands.
+                                    try
+                                    {
+                                        valueStr = Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(valueStr), null, DataProtectionScope.CurrentUser));
+                                    }
+                                    catch (Exception ex) when (ex is FormatException || ex is CryptographicException)
+                                    {
+                                    }
                                     securePwd = SecureStringUtils.ConvertToSecureString(valueStr);
                                     // If the conversion gives no result, the property is left
                                     // unset and restore moves to the next line.

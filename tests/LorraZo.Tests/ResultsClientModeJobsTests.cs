@@ -183,6 +183,8 @@ namespace LorraZo.Tests
                 // App.OnExit writes the properties to isolated storage and the next start reads them back.
                 App app = new App();
                 typeof(App).GetMethod("PersistIsolatedStorage", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(app, null);
+                using (StreamReader stored = new StreamReader(AppStore().OpenFile("LorraZoStorage.txt", FileMode.Open)))
+                    Assert.DoesNotContain("kiosk,7", stored.ReadToEnd());   // the password is not kept as plain text
                 app.Properties.Clear();
                 typeof(App).GetMethod("RestoreIsolatedStorage", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(app, null);
 
@@ -442,9 +444,7 @@ namespace LorraZo.Tests
         private static void KeepingAppState(Action action)
         {
             Hashtable properties = new Hashtable(Application.Current.Properties);
-            Url domain = AppDomain.CurrentDomain.Evidence.Cast<object>().OfType<Url>().First();
-            Url assembly = typeof(App).Assembly.Evidence.Cast<object>().OfType<Url>().First();
-            IsolatedStorageFile store = IsolatedStorageFile.GetStore(IsolatedStorageScope.User | IsolatedStorageScope.Domain | IsolatedStorageScope.Assembly, domain, assembly);
+            IsolatedStorageFile store = AppStore();
             const string file = "LorraZoStorage.txt";
             byte[] saved = null;
             if (store.FileExists(file))
@@ -464,6 +464,14 @@ namespace LorraZo.Tests
                 else
                     using (Stream stream = store.OpenFile(file, FileMode.Create)) stream.Write(saved, 0, saved.Length);
             }
+        }
+
+        /// <summary>The isolated store App's storage file is kept in.</summary>
+        private static IsolatedStorageFile AppStore()
+        {
+            Url domain = AppDomain.CurrentDomain.Evidence.Cast<object>().OfType<Url>().First();
+            Url assembly = typeof(App).Assembly.Evidence.Cast<object>().OfType<Url>().First();
+            return IsolatedStorageFile.GetStore(IsolatedStorageScope.User | IsolatedStorageScope.Domain | IsolatedStorageScope.Assembly, domain, assembly);
         }
     }
 }
