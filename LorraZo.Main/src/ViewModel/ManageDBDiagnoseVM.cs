@@ -459,8 +459,11 @@ namespace LorraZo.Main.ViewModel
             System.Threading.Thread.Sleep(5000);
 
             // STEP2: Verify connection to database server (using MySql ODBC driver)       
+            // Step 2 appends its detail, settings and hint to errorStr, so the code's description
+            // is put in front of them rather than replacing them.
+            errorStr = "";
             errorCode = Step2_VerifyMySqlConnection(dbSettings, ref errorStr);
-            errorStr = StringLibrary.GetErrorCodeAppString(errorCode);
+            errorStr = StringLibrary.GetErrorCodeAppString(errorCode) + errorStr;
             // Any code other than NoError stops the run at step 2.
             if (errorCode != ErrorCodeApp.NONE)
             {
@@ -495,7 +498,7 @@ namespace LorraZo.Main.ViewModel
             // STEP3: Verify connection to database (through Entity Framework)
             errorCode = Step3_VerifyEFConnection(dbSettings, ref errorStr);
             // On failure, errorStr holds the text that Step3_VerifyEFConnection built, including
-            // the connection string.
+            // the connection string with its password masked.
             if (errorCode != ErrorCodeApp.NONE)
             {
                 res = new BackgroundWorkerResult { Step = currentStep, IsSuccess = false, ErrorMsg = errorStr };
@@ -599,12 +602,14 @@ namespace LorraZo.Main.ViewModel
         ErrorCodeApp Step3_VerifyEFConnection(DBSettings dbSettings, ref string errorStr)
         {
             // Checks the generated connection string first and reports InvalidConnectionString
-            // with the string if it is rejected.
+            // with the string if it is rejected. The string is shown with its password masked,
+            // as step 2 shows the settings.
             string connStr = UnitOfWork.GenerateEFConnString(dbSettings);
+            string shownConnStr = connStr.Replace("password=" + dbSettings.Password + ";", "password=xxxx;");
             bool connStatus = UnitOfWork.VerifyEFConnString(connStr);
             if (connStatus == false)
             {
-                errorStr = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.DB_CONN_STRING_MYSQL_FAIL) + ": " + connStr;
+                errorStr = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.DB_CONN_STRING_MYSQL_FAIL) + ": " + shownConnStr;
                 return ErrorCodeApp.DB_CONN_STRING_MYSQL_FAIL;
             }
 
@@ -619,8 +624,8 @@ namespace LorraZo.Main.ViewModel
                 catch
                 {
                     // Any exception from CheckConnection becomes DBConnectionInvalid with the
-                    // connection string; the exception itself is not logged.
-                    errorStr = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.DB_CONN_FAIL_CHECK_SERVER) + ": " + connStr;
+                    // masked connection string; the exception itself is not logged.
+                    errorStr = StringLibrary.GetErrorCodeAppString(ErrorCodeApp.DB_CONN_FAIL_CHECK_SERVER) + ": " + shownConnStr;
                     return ErrorCodeApp.DB_CONN_FAIL_CHECK_SERVER;
                 }                
             }
@@ -647,19 +652,6 @@ namespace LorraZo.Main.ViewModel
             {
                 task.Done = true;
                 task.Success = res.IsSuccess ? YesNoMaybe.YES : YesNoMaybe.NO;
-
-                if (res.Step == 1)
-                {
-                    task.Success = YesNoMaybe.NO;
-                }
-                if (res.Step == 2)
-                {
-                    task.Success = YesNoMaybe.MAYBE;
-                }
-                if (res.Step == 3)
-                {
-                    task.Success = YesNoMaybe.YES;  
-                }
             }
 
             // After step 1 of 3 the status reads "Busy with step 2"; after the last step it shows
