@@ -25,9 +25,12 @@ namespace LorraZo.Main.Extensions
         public object ConvertBack(object value, Type targetType, object parameter,
         System.Globalization.CultureInfo culture)
         {
-            // ConvertBack needs plain integer text; formatted time text makes Int32.Parse throw
-            // FormatException.
-            int secs = Int32.Parse(value.ToString());
+            // Reads the "mm:ss" text that Convert produces, e.g. "02:05" gives 125; plain integer
+            // text is taken as seconds.
+            string[] parts = value.ToString().Split(':');
+            int secs = Int32.Parse(parts[parts.Length - 1]);
+            if (parts.Length > 1)
+                secs += Int32.Parse(parts[0]) * 60;
             return secs;
         }
 
