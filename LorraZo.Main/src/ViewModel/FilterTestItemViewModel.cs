@@ -250,10 +250,7 @@ namespace LorraZo.Main.ViewModel
                     _filterQuantities.Add(new FilterQuantity(this, QuantityID.V_KMH, GetQuantityDisplayName(QuantityID.V_KMH), i++, true));
                     _filterQuantities.Add(new FilterQuantity(this, QuantityID.POWER_W, GetQuantityDisplayName(QuantityID.POWER_W), i++, false));
                     _filterQuantities.Add(new FilterQuantity(this, QuantityID.FEV1_BTPS, GetQuantityDisplayName(QuantityID.FEV1_BTPS), i++, false));
-                    // This label is indexed directly instead of through GetQuantityDisplayName, so
-                    // the map must contain SAO2_DROP or the constructor throws
-                    // KeyNotFoundException.
-                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.SAO2_DROP, _quantityID_DisplayName[QuantityID.SAO2_DROP], i++, false));
+                    _filterQuantities.Add(new FilterQuantity(this, QuantityID.SAO2_DROP, GetQuantityDisplayName(QuantityID.SAO2_DROP), i++, false));
                     _filterQuantities.Add(new FilterQuantity(this, pefUnit, GetQuantityDisplayName(pefUnit), i++, false));
                     ConditionalAddItem(_filterQuantities, QuantityID.BMI, i++, false);
                     ConditionalAddItem(_filterQuantities, QuantityID.VE, i++, false);
