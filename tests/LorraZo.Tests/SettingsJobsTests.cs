@@ -261,6 +261,7 @@ namespace LorraZo.Tests
                 Msg.Messenger.Register<CreateStrengthExerciseVM>("SHOW_DIALOG_CREATE_STRENGTH_EXERCISE", create.OnShow);
                 try
                 {
+                    exercises.AddExerciseCommand.Execute(null);   // the row of an exercise whose machine is not in the gym
                     exercises.AddExerciseCommand.Execute(exercises.ExercisesStrength.First(e => e.MachineID == 1).MachineGroup);
                 }
                 finally

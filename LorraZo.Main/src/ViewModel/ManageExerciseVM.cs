@@ -347,7 +347,8 @@ namespace LorraZo.Main.ViewModel
 
         /// <summary>
         /// The command parameter is used as the machine only if it is a MachineViewModel; anything
-        /// else reaches the dialog as null.
+        /// else, such as the null machine of an exercise whose machine is not in the gym, opens
+        /// no dialog, because the new exercise needs a machine.
         /// </summary>
         void AddExercise(Object machineGroup)
         {
@@ -356,6 +357,10 @@ namespace LorraZo.Main.ViewModel
             if (machineGroup is MachineViewModel)
             {
                 machineGroupVM = machineGroup as MachineViewModel;
+            }
+            else
+            {
+                return;
             }
 
             // create the CreateStrengthExercise dialog
