@@ -360,9 +360,9 @@ namespace LorraZo.Main.ViewModel
 
             // If card is no longer inserted, return
             if (Application.Current.Properties.Contains(AppProperty.CARD_INSERTED)
-                && (bool)Application.Current.Properties[AppProperty.CARD_INSERTED] == true)
+                && (bool)Application.Current.Properties[AppProperty.CARD_INSERTED] == false)
             {
-                // When CARD_INSERTED is present and true, no write happens and the empty message
+                // When CARD_INSERTED is present and false, no write happens and the empty message
                 // means no status dialog appears.
                 result.StatusCode = ResultStatusCode.ERROR;
                 result.StatusMsg = "";
