@@ -164,9 +164,9 @@ namespace LorraZo.Main.ViewModel
                         break;
                     case QuantityID.ENERGY_KCAL:
                     case QuantityID.WORK_KCAL:
-                        Target2Name = Strings.Quantity_Target + " " + unitOfWork.Quantities.GetNameAndUnit_2lines(distanceQuantityID);
-                        Value2Name = unitOfWork.Quantities.GetNameAndUnit_2lines(distanceQuantityID);
-                        DurationName = unitOfWork.Quantities.GetNameAndUnit_2lines(QuantityID.DIST_KM);
+                        Target2Name = Strings.Quantity_Target + " " + unitOfWork.Quantities.GetNameAndUnit_2lines(q2);
+                        Value2Name = unitOfWork.Quantities.GetNameAndUnit_2lines(q2);
+                        DurationName = unitOfWork.Quantities.GetNameAndUnit_2lines(QuantityID.TIME_S);
                         IsDurationVisible = true;
                         break;
                     case QuantityID.TIME_S:
