@@ -600,10 +600,15 @@ namespace LorraZo.Tests
                 PatientTrainingCreationViewModel sheet = (PatientTrainingCreationViewModel)patient.CurrentSheet;
                 TrainingTestJobsTests.AddMachine(sheet, 1);
                 ((PatientTrainingConceptViewModel)sheet.TrainingConcept).AddToTrainingProgramCommand.Execute(null);
-                TrainingProgramViewModel program = ((TrainingProgramCreationViewModel)patient.CurrentSheet).TrainingProgram;
+                TrainingProgramCreationViewModel programSheet = (TrainingProgramCreationViewModel)patient.CurrentSheet;
+                TrainingProgramViewModel program = programSheet.TrainingProgram;
                 program.CopyLastTrainingCommand.Execute(null);
+                object shown = programSheet.SessionDetail;
                 program.CreateTrainingCardCommand.Execute(null);
                 dialogs.AwaitCardWritten();
+                // Then the session after the written one is shown, as the next to write.
+                Assert.True(SpinWait.SpinUntil(() => programSheet.SessionDetail != shown, TimeSpan.FromSeconds(10)));
+                Assert.Equal(2, Assert.IsType<SessionPreviewVM>(programSheet.SessionDetail).SeqNr);
             }
             Assert.Equal(ErrorCodeTransferModule.SUCCESS, card.Module.RetrieveData(out ExportDataList read));
             using (UnitOfWork uow = new UnitOfWork())

@@ -742,12 +742,15 @@ namespace LorraZo.Main.ViewModel
                         CCStatusViewModel statusVM = new CCStatusViewModel(CCStatusEnum.SUCCESS, Strings.Info_RemoveCard);
                         Messenger.NotifyColleagues("SHOW_DIALOG_CC_STATUS", statusVM);
 
-                        // After a successful write, the next Initial session held in memory is
-                        // refreshed through UpdateActiveTraining and then made current and shown.
+                        // After a successful write, the written session (still the first Initial
+                        // one in memory) is refreshed through UpdateActiveTraining, so the next
+                        // Initial session is made current and shown.
+                        SessionVM writtenSession = GetNextSessionForCC();
+                        if (writtenSession != null)
+                            writtenSession.UpdateActiveTraining(writtenSession.SessionID);
                         SessionVM nextSession = GetNextSessionForCC();
                         if (nextSession != null)
                         {
-                            nextSession.UpdateActiveTraining(nextSession.SessionID);
                             DisplaySessionDetail(nextSession);
                         }
                     }
