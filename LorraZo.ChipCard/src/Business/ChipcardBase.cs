@@ -125,11 +125,11 @@ namespace LorraZo.ChipCard.Business
         /// </summary>
         protected ErrorCodeTransferModule Initialise()
         {
-            bool bReaderInitialised = InitialiseReader();
-
-            // StartCardEvents does nothing while a thread exists, so the old thread must be
-            // stopped and cleared before a new one can start.
+            // The old detection thread is stopped first, because it uses the MCard context that
+            // InitialiseReader disposes, and StartCardEvents does nothing while a thread exists.
             StopCardEvents();
+
+            bool bReaderInitialised = InitialiseReader();
 
             StartCardEvents();
 
