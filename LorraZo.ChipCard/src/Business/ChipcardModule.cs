@@ -1014,6 +1014,7 @@ namespace LorraZo.ChipCard.Business
                         WriteToBuffer<KLANTINFO2>(ref destinationIndex, ref writeBuffer, this.DataTables[tatItem.bTableType]);
                         break;
                     case CCTableType.TAB_APPARAATDEF:
+                        WriteToBuffer<APPARAATDEF>(ref destinationIndex, ref writeBuffer, this.DataTables[tatItem.bTableType]);
                         break;
                     case CCTableType.TAB_SERIEMOTION:
                         WriteToBuffer<SERIEMOTION>(ref destinationIndex, ref writeBuffer, this.DataTables[tatItem.bTableType]);
