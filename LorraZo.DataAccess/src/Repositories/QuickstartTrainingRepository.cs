@@ -135,17 +135,17 @@ namespace LorraZo.DataAccess.Repositories
 				return ErrorCodeApp.NONE;
 			}
 
-			QuickstartTrainItem item = this.Context.QuickstartTrainItems.Find(quickstartID);
-			// An unknown ID is reported as Success with a null list, the same as a non-positive
-			// one.
-			if (item == null)
-			{
-				orderedItems = null;
-				return ErrorCodeApp.NONE;
-			}
-
 			try
 			{
+				QuickstartTrainItem item = this.Context.QuickstartTrainItems.Find(quickstartID);
+				// An unknown ID is reported as Success with a null list, the same as a non-positive
+				// one.
+				if (item == null)
+				{
+					orderedItems = null;
+					return ErrorCodeApp.NONE;
+				}
+
 				switch (seriesType)
 				{
 					case SeriesType.SERIES_STRENGTH:
