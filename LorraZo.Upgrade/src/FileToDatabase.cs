@@ -617,7 +617,9 @@ namespace LorraZo.Upgrade
                     uow.Machines.Insert(machine);
                     {
                         int identifier = 0;
-                        uow.SaveUow(out identifier);
+                        // SaveUow logs a failure and returns its code instead of throwing.
+                        if (uow.SaveUow(out identifier) != ErrorCodeApp.NONE)
+                            return;
                     }
                 }
                 catch (Exception ex) // problem: if the machine has SeriesType.SERIES_STRENGTH, it cannot be inserted:

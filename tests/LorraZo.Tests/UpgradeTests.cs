@@ -37,6 +37,8 @@ namespace LorraZo.Tests
             Write(folder, @"ERGO\POWER.EXR", "101:4201", "102:34", "104:P", "103:Ergometer power", "105:10 400 5", "106:80");
             Write(folder, "NEW.DEV", "1:16001", "2:NEW", "3:2", "5:Newer machine");   // ids from 16000 are left out
             Write(folder, @"NEW\A.EXR", "101:16002");
+            Write(folder, "LONG.DEV", "1:43", "2:A SHORT NAME TOO LONG TO STORE", "3:2", "5:Refused machine");   // not stored, nor its exercises
+            Write(folder, @"LONG\A.EXR", "101:4301", "104:L", "103:Long", "105:5 150 5", "106:20", "116:0");
 
             // FileAccessor takes file names after the last backslash, so the folder ends with one.
             FileToDatabase.CreateMachineDatabaseFromFile(folder + "\\", "Machines");
