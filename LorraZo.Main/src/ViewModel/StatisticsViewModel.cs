@@ -429,22 +429,22 @@ namespace LorraZo.Main.ViewModel
 
 
         /// <summary>
-        /// Builds one data line in header order from each value's string form, with no quoting or
-        /// escaping; a null string field becomes an empty column, because string concatenation
-        /// treats null as empty.
+        /// Builds one data line in header order from each value's string form; a text field that
+        /// holds the separator, a quote or a line break is quoted by CsvField. A null string field
+        /// becomes an empty column, because string concatenation treats null as empty.
         /// </summary>
         string GeneratePatientInfoString(Patient patient, string _separator)
         {
-            string info = patient.CustomID + _separator;
-            info += patient.FirstName + _separator;
-            info += patient.MiddleName + _separator;
-            info += patient.Surname + _separator;
-            info += patient.Street + _separator;
-            info += patient.City + _separator;
-            info += patient.Postcode + _separator;
-            info += patient.Country + _separator;
-            info += patient.Email + _separator;
-            info += patient.PhoneNo + _separator;
+            string info = CsvField(patient.CustomID, _separator) + _separator;
+            info += CsvField(patient.FirstName, _separator) + _separator;
+            info += CsvField(patient.MiddleName, _separator) + _separator;
+            info += CsvField(patient.Surname, _separator) + _separator;
+            info += CsvField(patient.Street, _separator) + _separator;
+            info += CsvField(patient.City, _separator) + _separator;
+            info += CsvField(patient.Postcode, _separator) + _separator;
+            info += CsvField(patient.Country, _separator) + _separator;
+            info += CsvField(patient.Email, _separator) + _separator;
+            info += CsvField(patient.PhoneNo, _separator) + _separator;
 
 
             // The birth date is formatted by ConvertToDisplay.GetDateFormattedString rather than
@@ -456,6 +456,17 @@ namespace LorraZo.Main.ViewModel
             info += patient.MaxHR;
 
             return info;
+        }
+
+        /// <summary>
+        /// A field that holds the separator, a quote or a line break is put in quotes with its
+        /// quotes doubled, so it stays one column; for example a,b gives "a,b".
+        /// </summary>
+        static string CsvField(string field, string _separator)
+        {
+            if (field == null || (!field.Contains(_separator) && !field.Contains("\"") && !field.Contains("\n") && !field.Contains("\r")))
+                return field;
+            return "\"" + field.Replace("\"", "\"\"") + "\"";
         }
 
 
